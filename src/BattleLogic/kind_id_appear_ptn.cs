@@ -1,0 +1,30 @@
+namespace BattleLogic {
+	/// <summary>
+	/// Values run 0 to 22 in declared order; inserting one renumbers every later entry.
+	/// </summary>
+	public enum kind_id_appear_ptn {
+		MOVE_POS_FROM_LEFT,
+		MOVE_POS_FROM_TOP_AND_BOUNCE,
+		MOVE_POS_FROM_BOTTOM,
+		MOVE_POS_WITH_BOUNCE_FROM_LEFT_AND_BOUNCE,
+		MOVE_POS_FROM_LEFT_UP_WITH_FLYING,
+		GARUDA_WING,
+		NEZUMI_NO_MURE,
+		MAKO_AND_BARNY,
+		KIMEN_SOU,
+		AUNASU,
+		HYOUKO_NO_NUSHI,
+		MUMA,
+		NAHATO_HIKINIGE,
+		NAHATO_BATTLE,
+		ARAKESU,
+		BYUNEI_SKY_GUWEIN,
+		BYUNEI_SKY_BYUNEI,
+		FORUNEUSU_SYOU,
+		FORUNEUSU,
+		FORUNEUSU_HEI,
+		LAST_BATTLE,
+		SOUL_SUCCER,
+		RIHITO_BATTLE,
+	}
+}

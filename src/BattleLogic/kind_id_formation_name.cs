@@ -1,0 +1,41 @@
+namespace BattleLogic {
+	/// <summary>
+	/// Each value 0 to 31 is the bit position in judge_bit_formation_name; FREE_FIGHT_1 at 31 is
+	/// the int sign bit.
+	/// </summary>
+	public enum kind_id_formation_name {
+		FREE_FIGHT_5,
+		SPECULATION,
+		WHIRL_WIND,
+		HOUTENBU_NO_JIN,
+		GENBU_JIN,
+		POWER_RISE,
+		RYUU_JIN,
+		TRI_ANCHOR,
+		KOKETSU_JIN,
+		HUNTER_SHIFT,
+		DESERT_LANCE_5,
+		FREE_FIGHT_BOTSU_1,
+		EVENT_JYUTU_SENSYA_NORMAL,
+		EVENT_JYUTU_SENSYA_CROSS,
+		EVENT_GUEIN_KYOUTOU,
+		EVENT_TOURNAMENT,
+		FREE_FIGHT_4,
+		BATTLE_SHIELD,
+		SPELL_PYRAMID,
+		DESERT_LANCE_4,
+		YONIN_SONO_YON,
+		YONIN_SONO_GO,
+		YONIN_SONO_ROKU,
+		YONIN_SONO_NANA,
+		FREE_FIGHT_3,
+		CLOSE_DELTA,
+		OPEN_DELTA,
+		SANNIN_SONO_SAN,
+		SANNIN_SONO_YON,
+		FREE_FIGHT_2,
+		LIFE_SHIELD,
+		FREE_FIGHT_1,
+		NUM,
+	}
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// A default-initialised state reads as k_EClientGameActive, value 0.
+/// </summary>
+internal enum EClientGameState {
+	k_EClientGameActive,
+	k_EClientGameWinner,
+	k_EClientGameLoser,
+}

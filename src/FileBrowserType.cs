@@ -1,0 +1,7 @@
+/// <summary>
+/// File is 0 and therefore the value of an unset field.
+/// </summary>
+public enum FileBrowserType {
+	File,
+	Directory,
+}

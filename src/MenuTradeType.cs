@@ -1,0 +1,31 @@
+/// <summary>
+/// NONE is 25, the count of trade kinds declared before it.
+/// </summary>
+public enum MenuTradeType {
+	PERIO,
+	POINT,
+	PROPE,
+	TARANK,
+	ACNUM,
+	TOAS,
+	TOFU,
+	ALFU,
+	FFNT,
+	REFO,
+	PROCTIV,
+	TRUST,
+	PROAC,
+	FUNBO,
+	PROBO,
+	BEACOS,
+	TOWPOP,
+	MARPRI,
+	FEE,
+	DAYS,
+	BIDVAL,
+	REQAM,
+	SELSTO,
+	ACQEXP,
+	COMNAM,
+	NONE,
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Holds nothing but a parameterless constructor.
+/// </summary>
+internal class RSA
+{
+	public RSA()
+	{
+	}
+}

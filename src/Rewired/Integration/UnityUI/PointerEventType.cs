@@ -1,0 +1,11 @@
+using UnityEngine.EventSystems;
+
+namespace Rewired.Integration.UnityUI {
+    /// <summary>
+    /// Mouse is 0 and Touch is 1 by implicit numbering.
+    /// </summary>
+    public enum PointerEventType {
+        Mouse,
+        Touch
+    }
+}

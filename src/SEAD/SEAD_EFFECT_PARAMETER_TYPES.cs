@@ -1,0 +1,132 @@
+namespace SEAD{
+
+/**
+ * @brief Enumeration of Effect types.
+ */
+    public enum SEAD_EFFECT_PARAMETER_TYPES
+    {
+        /// <summary>
+        /// -1 sits outside every group below, so it never collides with a real parameter.
+        /// </summary>
+        EFFECT_PARAM_NONE = -1,
+
+        /// <summary>
+        /// Reverb parameters count up from 0 with no explicit values. The 53 entries run 0 to 52
+        /// (0x34) and stay below the compressor group at 0x100.
+        /// </summary>
+        REVERB_PARAM_DEPTH,
+        REVERB_PARAM_WET_VOLUME,
+        REVERB_PARAM_DRY_VOLUME,
+        REVERB_PARAM_REFLECTION_ROOM_TYPE,
+        REVERB_PARAM_REFLECTION_VOLUME,
+        REVERB_PARAM_REVERB_ROOM_SIZE,
+        REVERB_PARAM_REVERB_PREDELAY,
+        REVERB_PARAM_REVERB_VOLUME,
+        REVERB_PARAM_REVERB_TIME,
+        REVERB_PARAM_DAMPING,
+        REVERB_PARAM_DIFFUSION,
+        REVERB_PARAM_SCATTER_GAIN,
+        REVERB_PARAM_REVERB_EQ_LOW_FILTER_TYPE,
+        REVERB_PARAM_REVERB_EQ_LOW_FILTER_FREQ,
+        REVERB_PARAM_REVERB_EQ_LOW_FILTER_INVQ,
+        REVERB_PARAM_REVERB_EQ_LOW_FILTER_GAIN,
+        REVERB_PARAM_REVERB_EQ_MIDLOW_FILTER_TYPE,
+        REVERB_PARAM_REVERB_EQ_MIDLOW_FILTER_FREQ,
+        REVERB_PARAM_REVERB_EQ_MIDLOW_FILTER_INVQ,
+        REVERB_PARAM_REVERB_EQ_MIDLOW_FILTER_GAIN,
+        REVERB_PARAM_REVERB_EQ_MIDDLE_FILTER_TYPE,
+        REVERB_PARAM_REVERB_EQ_MIDDLE_FILTER_FREQ,
+        REVERB_PARAM_REVERB_EQ_MIDDLE_FILTER_INVQ,
+        REVERB_PARAM_REVERB_EQ_MIDDLE_FILTER_GAIN,
+        REVERB_PARAM_REVERB_EQ_MIDHIGH_FILTER_TYPE,
+        REVERB_PARAM_REVERB_EQ_MIDHIGH_FILTER_FREQ,
+        REVERB_PARAM_REVERB_EQ_MIDHIGH_FILTER_INVQ,
+        REVERB_PARAM_REVERB_EQ_MIDHIGH_FILTER_GAIN,
+        REVERB_PARAM_REVERB_EQ_HIGH_FILTER_TYPE,
+        REVERB_PARAM_REVERB_EQ_HIGH_FILTER_FREQ,
+        REVERB_PARAM_REVERB_EQ_HIGH_FILTER_INVQ,
+        REVERB_PARAM_REVERB_EQ_HIGH_FILTER_GAIN,
+        /// <summary>
+        /// Inserting a reverb entry shifts every later reverb value, this one included, but no
+        /// other group.
+        /// </summary>
+        REVERB_PARAM_MATERIAL_TYPE,
+        REVERB_PARAM_MATERIAL_EQ_LOW_FILTER_TYPE,
+        REVERB_PARAM_MATERIAL_EQ_LOW_FILTER_FREQ,
+        REVERB_PARAM_MATERIAL_EQ_LOW_FILTER_INVQ,
+        REVERB_PARAM_MATERIAL_EQ_LOW_FILTER_GAIN,
+        REVERB_PARAM_MATERIAL_EQ_MIDLOW_FILTER_TYPE,
+        REVERB_PARAM_MATERIAL_EQ_MIDLOW_FILTER_FREQ,
+        REVERB_PARAM_MATERIAL_EQ_MIDLOW_FILTER_INVQ,
+        REVERB_PARAM_MATERIAL_EQ_MIDLOW_FILTER_GAIN,
+        REVERB_PARAM_MATERIAL_EQ_MIDDLE_FILTER_TYPE,
+        REVERB_PARAM_MATERIAL_EQ_MIDDLE_FILTER_FREQ,
+        REVERB_PARAM_MATERIAL_EQ_MIDDLE_FILTER_INVQ,
+        REVERB_PARAM_MATERIAL_EQ_MIDDLE_FILTER_GAIN,
+        REVERB_PARAM_MATERIAL_EQ_MIDHIGH_FILTER_TYPE,
+        REVERB_PARAM_MATERIAL_EQ_MIDHIGH_FILTER_FREQ,
+        REVERB_PARAM_MATERIAL_EQ_MIDHIGH_FILTER_INVQ,
+        REVERB_PARAM_MATERIAL_EQ_MIDHIGH_FILTER_GAIN,
+        REVERB_PARAM_MATERIAL_EQ_HIGH_FILTER_TYPE,
+        REVERB_PARAM_MATERIAL_EQ_HIGH_FILTER_FREQ,
+        REVERB_PARAM_MATERIAL_EQ_HIGH_FILTER_INVQ,
+        REVERB_PARAM_MATERIAL_EQ_HIGH_FILTER_GAIN,
+
+        /// <summary>
+        /// Each effect starts at its own multiple of 0x100, so the high byte names the effect and
+        /// the low byte the parameter. For example, FILTER_PARAM_Q is 0x201.
+        /// </summary>
+        COMPRESSOR_PARAM_THRESHOLD                  = 0x100,
+        COMPRESSOR_PARAM_RATIO,
+        COMPRESSOR_PARAM_INPUTGAIN,
+        COMPRESSOR_PARAM_POSTGAIN,
+        COMPRESSOR_PARAM_ATTACK,
+        COMPRESSOR_PARAM_RELEASE,
+        COMPRESSOR_PARAM_SIDECHAIN_INPUT_BUS,
+        COMPRESSOR_PARAM_SIDECHAIN_INPUT_SLOT,
+
+        /// <summary>
+        /// Parameters in a group follow the base by implicit increment: FILTER_PARAM_TYPE is 0x203.
+        /// </summary>
+        FILTER_PARAM_FREQUENCY                      = 0x200,
+        FILTER_PARAM_Q,
+        FILTER_PARAM_GAIN,
+        FILTER_PARAM_TYPE,
+
+        SIDECHAIN_INPUT_PARAM_SEND_LEVEL            = 0x300,
+        SIDECHAIN_INPUT_PARAM_TEST_TONE_LEVEL,
+
+        SIMPLE_FILTER_PARAM_FREQUENCY               = 0x400,
+        SIMPLE_FILTER_PARAM_TYPE,
+
+        FLANGER_PARAM_DELAY                         = 0x500,
+        FLANGER_PARAM_LFO_DEPTH,
+        FLANGER_PARAM_LFO_FREQUENCY,
+        FLANGER_PARAM_DRY_VOLUME,
+        FLANGER_PARAM_WET_VOLUME,
+
+        GRANULAR_PITCHSHIFT_PARAM_PITCH             = 0x600,
+        GRANULAR_PITCHSHIFT_PARAM_GRAIN_FREQUENCY,
+
+        HILBERT_FILTER_PARAM_SHIFT                  = 0x700,
+
+        /// <summary>
+        /// A group can hold up to 256 parameters before it runs into the next base.
+        /// </summary>
+        FOURIER_ANALYSIS_BLOCK_SIZE                 = 0x800,
+        FOURIER_ANALYSIS_UPDATE_RATE,
+
+        /// <summary>
+        /// This group jumps to 0x1000, leaving 0x900 to 0xF00 unused.
+        /// </summary>
+        BUILD_REVERB_DEPTH                          = 0x1000,
+        BUILD_REVERB_DRY,
+        BUILD_REVERB_WET,
+        BUILD_REVERB_EARLY,
+        BUILD_REVERB_REVERB,
+        BUILD_REVERB_REVERB_DELAY,
+        BUILD_REVERB_REVERB_TIME,
+        BUILD_REVERB_REVERB_LPF,
+    };
+
+}
