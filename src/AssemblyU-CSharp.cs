@@ -267,10 +267,10 @@ public class MenuTradeGroupTecSelect : MenuBase
     {
         // ctor
         this.m_menuWindowName = "trademenu01030301";
-        this.aqi = new string[10];
-        for (int i = 0; i < this.aqi.Length; i++)
+        this.m_currentTouchList = new string[10];
+        for (int i = 0; i < this.m_currentTouchList.Length; i++)
         {
-            this.aqi[i] = "mtxt_trdgrs_" + (i + 1).ToString("000");
+            this.m_currentTouchList[i] = "mtxt_trdgrs_" + (i + 1).ToString("000");
         }
         this.m_wazaMax = 0;
         for (int j = 0; j < this.m_wazaArray.Length; j++)
@@ -317,7 +317,7 @@ public class MenuTradeGroupTecSelect : MenuBase
         // m_wazaArray[m_select], which is then the default 0.
         if (this.m_wazaMax > 0)
         {
-            SetSelectObject(this.aqi[this.m_cursor], true, true);
+            SetSelectObject(this.m_currentTouchList[this.m_cursor], true, true);
         }
         MenuManager.InitTradeMenuPlayarAndSecretary(GetMenuObjectCharacter("chpic_n_001"), GetMenuObjectCharacter("chpic_n_002"));
         GetMenuObject("mtxt_trdgre_002").SetVisible(false);
@@ -365,7 +365,7 @@ public class MenuTradeGroupTecSelect : MenuBase
                 default:
                     // A touch on a row either confirms, when CursorTouch returns true, or just
                     // moves the selection, with m_select rebuilt from row and page.
-                    if (CursorTouch(ref this.m_cursor, this.aqi, text))
+                    if (CursorTouch(ref this.m_cursor, this.m_currentTouchList, text))
                     {
                         Decision();
                         break;
@@ -408,7 +408,7 @@ public class MenuTradeGroupTecSelect : MenuBase
         if (CursorInputPage(ref this.m_cursor, ref this.m_page, input, 10, this.m_wazaMax, 2, 0))
         {
             SEselect();
-            SetSelectObject(this.aqi[this.m_cursor], true, true);
+            SetSelectObject(this.m_currentTouchList[this.m_cursor], true, true);
             this.m_select = this.m_cursor + 10 * this.m_page;
             SetWindow();
             // The row texts are only rewritten when the page actually changed. The detail window
@@ -696,10 +696,10 @@ public class MenuTradeBeardTec : MenuBase
     {
         // ctor
         this.m_menuWindowName = "trademenu010304";
-        this.aqi = new string[8];
-        for (int i = 0; i < this.aqi.Length; i++)
+        this.m_currentTouchList = new string[8];
+        for (int i = 0; i < this.m_currentTouchList.Length; i++)
         {
-            this.aqi[i] = "mtxt_trdtas_" + (i + 1).ToString("000");
+            this.m_currentTouchList[i] = "mtxt_trdtas_" + (i + 1).ToString("000");
         }
         this.m_wazaTable = MenuManager.GetTradeTacticsIdTable();
         this.m_cursor = 0;
@@ -727,7 +727,7 @@ public class MenuTradeBeardTec : MenuBase
         // cost instead of indexing the table.
         if (this.m_wazaTable.Length != 0)
         {
-            SetSelectObject(this.aqi[this.m_cursor], true, true);
+            SetSelectObject(this.m_currentTouchList[this.m_cursor], true, true);
         }
         GetMenuObjectFont("mtxt_n_001").SetMenuListText(MenuSheetType.CMD, 967);
         MenuManager.InitTradeMenuPlayarAndSecretary(GetMenuObjectCharacter("chpic_n_001"), GetMenuObjectCharacter("chpic_n_002"));
@@ -768,7 +768,7 @@ public class MenuTradeBeardTec : MenuBase
                 default:
                     // Here a true return from CursorTouch ends handling with no change. Only a
                     // false return updates the selection and description.
-                    if (CursorTouch(ref this.m_cursor, this.aqi, text))
+                    if (CursorTouch(ref this.m_cursor, this.m_currentTouchList, text))
                         break;
                     // The absolute index is row + 8 * page. Row 2 on page 1 gives 10.
                     this.m_select = this.m_cursor + 8 * this.m_page;
@@ -803,7 +803,7 @@ public class MenuTradeBeardTec : MenuBase
         if (CursorInputPage(ref this.m_cursor, ref this.m_page, input, 8, this.m_wazaTable.Length, 2, 0))
         {
             SEselect();
-            SetSelectObject(this.aqi[this.m_cursor], true, true);
+            SetSelectObject(this.m_currentTouchList[this.m_cursor], true, true);
             this.m_select = this.m_cursor + 8 * this.m_page;
             SetExplain();
             if (this.m_page != num)

@@ -22,6 +22,7 @@ public class BattleAction
 	public List<bool> _miss = new List<bool>();
 	public List<AvoidType> _avoid = new List<AvoidType>();
 	public List<bool> _stun = new List<bool>();
+	public List<bool> _isEvasiveDeadZone = new List<bool>();	// 忌避構響
 	public List<BattleLogic.kind_id_bad_status_0> _me_bad_status_act = new List<BattleLogic.kind_id_bad_status_0>();
 	public List<bool> _me_bad_status_blind = new List<bool>();
 	public List<bool> _me_bad_status_poison = new List<bool>();
@@ -162,6 +163,7 @@ public class BattleAction
 		_use_spell.Add(ar._use_spell);
 		_miss.Add(ar._miss);
 		_stun.Add(ar._stun);
+		_isEvasiveDeadZone.Add(ar._isEvasiveDeadZone);
 		// These lists record the target index, not the ActResult value; -1 means none.
 		if(ar._mikiri!=-1){
 			_mikiri.Add(ar._you);
@@ -215,6 +217,7 @@ public class BattleAction
 		swap(_helth, idx1, idx2);
 		swap(_miss, idx1, idx2);
 		swap(_stun, idx1, idx2);
+		swap(_isEvasiveDeadZone, idx1, idx2);
 	}
 	
 	/// <summary>
@@ -402,6 +405,7 @@ public class ActResult
 	public bool _miss;
 	public AvoidType _avoid;
 	public bool _stun;
+	public bool _isEvasiveDeadZone;
 	public int _mikiri;
 	public int _hirameki;
 	public int _mikiri_hirameki;
@@ -431,6 +435,7 @@ public class ActResult
 		_dmg_motion_invalid_flag = false;
 		_miss = false;
 		_stun = false;
+		_isEvasiveDeadZone = false;
 		_mikiri = -1;
 		_avoid = AvoidType.NONE;
 		_hirameki = -1;

@@ -97,7 +97,7 @@ public class BattleCharaNameWindow
 		string s = this.name;
 		int newX = 0;
 		int newY = 0;
-		// This checks language against a literal 1, not e_LANGUAGE_TBL.ENGLISH. In that case the
+		// This checks language against a literal 1, not UserProfile.LANGUAGE_ID.ENGLISH. In that case the
 		// fixed origin (586, 28) is used instead of being offset from posX/posY.
 		if(GameCore.m_userProfile.language == 1) {
 			newX = 570 + 16;
@@ -142,11 +142,11 @@ public class BattleCharaNameWindow
 
 	public void SetCommanderName() {
 		// The label is fixed and not read from npcName.
-		this.name = GameCore.m_userProfile.language == (int)e_LANGUAGE_TBL.ENGLISH ? "Commander Mode" : "コマンダーモード" ;
+		this.name = GameCore.m_userProfile.language == (int)UserProfile.LANGUAGE_ID.ENGLISH ? "Commander Mode" : "コマンダーモード" ;
 	}
 	public void SetWindowCharaName() {
 		string s = string.Empty;
-		if(GameCore.m_userProfile.language == (int)e_LANGUAGE_TBL.ENGLISH) {
+		if(GameCore.m_userProfile.language == (int)UserProfile.LANGUAGE_ID.ENGLISH) {
 			// npcName column 1 holds the English name and column 0 the Japanese one.
 			s = (GameCore.m_scriptDrive.data.npcName[this.DataIntegrity(), 1]);
 		} else {
@@ -157,7 +157,7 @@ public class BattleCharaNameWindow
 
 	public void SetWindowCharaName(int actCharaNum) {
 		string s = string.Empty;
-		if(GameCore.m_userProfile.language == (int)e_LANGUAGE_TBL.ENGLISH) {
+		if(GameCore.m_userProfile.language == (int)UserProfile.LANGUAGE_ID.ENGLISH) {
 			s = (GameCore.m_scriptDrive.data.npcName[this.DataIntegrity(actCharaNum), 1]);
 		} else {
 			s = (GameCore.m_scriptDrive.data.npcName[this.DataIntegrity(actCharaNum), 0]);

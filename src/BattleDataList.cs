@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using CSVLoadSystem;
 
 /// <summary>
 /// Static holder for the CSV menu data. isMake decides whether SetUp loads it again.

@@ -1219,7 +1219,7 @@ public partial class BattleEffect {
         btlChara.SetPriority(2649);
         btlChara.SetPos(x, y);
         btlChara.SetPose(p);
-        int pal = m_party_ch[you].m_img.m_palette;
+        Color32[] pal = m_party_ch[you].m_img.m_palette;
         btlChara.m_img.SetPalette(pal);
 
         effectCharaDrawOrd = new EffectCharaDrawOrder();

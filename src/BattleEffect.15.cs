@@ -1,10 +1,7 @@
 using UnityEngine.SceneManagement;
 using System.IO;//ファイル入出力用
 using System.Text;//文字列操作用
-using UnityEngine.Assertions;
 using UnityEngine;
-using Lib;
-using DigitalRuby.RainMaker;
 //エフェクトデータ管理クラス
 public partial class BattleEffect
 {

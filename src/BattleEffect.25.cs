@@ -1,4 +1,4 @@
-using Battle;
+using static Battle;
 using BattleEff;
 using BattleEff.Support;
 using System;

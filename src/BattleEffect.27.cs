@@ -657,7 +657,7 @@ public partial class BattleEffect
 
         // -1 makes the attack animation restart from its first frame on the next update.
         frame_cnt = -1;
-        m_cmd_task[ m_act_cnt ]._animationType = ATTACK_TYPE.ATTACK;
+        m_cmd_task[ m_act_cnt ]._animationType = (int)BattleAction.AnimType.PLAYER_SKILL;
 
         // Maps the counter weapon in _use_spell[0] to an attack animation and sound. Pairs 1/2,
         // 3/4, 16/17 and 19/20/21 share a result. Unknown values get the default.

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;
-using LoadManager;
 using System;
 
 public partial class BattleEffect
@@ -71,7 +70,7 @@ public partial class BattleEffect
 		if (ba._skill_id == (int)SpellID.FEI)
 		{
 			//モンスターのBattleActionだった場合
-			if (ba._animationType == (int)ANIMATION_TYPE.BATTLE_MONSTER && ba._mikiri.Count == 1)
+			if (ba._animationType == (int)BattleAction.AnimType.ENEMY_SKILL && ba._mikiri.Count == 1)
 			{
 				int result;
 				string jumpTag = string.Empty;
@@ -303,13 +302,13 @@ public partial class BattleEffect
 		string[,] animTimeLine = m_animTimeLine_pc;
 		switch (ba._animationType)
 		{
-			case (int)ANIMATION_TYPE.BATTLE_PLAYERUNIT:
+			case (int)BattleAction.AnimType.PLAYER_SKILL:
 				animTimeLine = m_animTimeLine_pc;
 				break;
-			case (int)ANIMATION_TYPE.BATTLE_MONSTER:
+			case (int)BattleAction.AnimType.ENEMY_SKILL:
 				animTimeLine = m_animTimeLine_mo;
 				break;
-			case (int)ANIMATION_TYPE.BATTLE_BIGGEST_TRISH:
+			case (int)BattleAction.AnimType.FORM_SKILL:
 				animTimeLine = m_animTimeLine_jn;
 				break;
 		}
@@ -378,7 +377,7 @@ public partial class BattleEffect
 		{
 			// Player attacks play the miss sound at the attacker's position. Other attacks use the
 			// first target's position, or the attacker's if there is no target.
-			if (ba._animationType == (int)ANIMATION_TYPE.BATTLE_PLAYERUNIT)
+			if (ba._animationType == (int)BattleAction.AnimType.PLAYER_SKILL)
 			{
 				SoundManager.PlaySEwithPos(Sound.getSeName(0, 221), m_position[ba._me[0]].x);
 			}
@@ -422,7 +421,7 @@ public partial class BattleEffect
 		//frame_per_timeの分だけ鳴らす
 		if (karaburi_frame_count % frame_per_time == 0)
 		{
-			if (ba._animationType == (int)ANIMATION_TYPE.BATTLE_PLAYERUNIT)
+			if (ba._animationType == (int)BattleAction.AnimType.PLAYER_SKILL)
 			{
 				SoundManager.PlaySEwithPos(Sound.getSeName(0, 221), m_position[ba._me[0]].x);
 			}
@@ -460,7 +459,7 @@ public partial class BattleEffect
 		if (IsMiss(side))
 		{
 			// PCの攻撃は攻撃側の位置でSE鳴らす
-			if (ba._animationType == (int)ANIMATION_TYPE.BATTLE_PLAYERUNIT)
+			if (ba._animationType == (int)BattleAction.AnimType.PLAYER_SKILL)
 			{
 				SoundManager.PlaySEwithPos(Sound.getSeName(0, 221), m_position[ba._me[0]].x);
 			}
@@ -602,7 +601,7 @@ public partial class BattleEffect
 		{ //モンスター混乱だったら処理しない
 			return true;
 		}
-		if (ba._animationType != (int)ANIMATION_TYPE.BATTLE_PLAYERUNIT)
+		if (ba._animationType != (int)BattleAction.AnimType.PLAYER_SKILL)
 		{//パーティ攻撃 or 一人飛び出して一周消える
 			return true;
 		}

@@ -213,7 +213,7 @@ public partial class BattleEffect
     /// </summary>
     /// <param name="useOffset">横ずれ値を加算するかどうか</param>
     /// <param name="opt">オプション。　0ビット目：ボスが味方の場合、もともと足元中央で返しているのを頭上中央に変更する</param>
-    public Vector2 GetNullPos(BattleEffectEvangelion bee, bool useOffset, int opt = 0)
+    public Vector2 GetNullPos(BattleEffectEvangelion bee, bool useOffset = true, int opt = 0)
     {
         int idx = bee.idx;
         Vector2 pos = EffectData.ZERO_VECTOR;
@@ -589,7 +589,7 @@ public partial class BattleEffect
         return analCommand.IndexOf("end");
     }
 
-    private Monster.ColorAnim GetHoseiColorAnim(string key)
+    private static Monster.ColorAnim GetHoseiColorAnim(string key)
     {
         switch (key)
         {

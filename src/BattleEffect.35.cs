@@ -132,11 +132,11 @@ public partial class BattleEffect
     {
         if (opt == 0)
         {
-            if (this.MON_DETARAME_HIT_FRAME <= frame && frame <= 26)
+            if (MON_DETARAME_HIT_FRAME <= frame && frame <= 26)
             {
                 return true;
             }
-            if (this.SHINPI_KAIFUKU_FRAME <= frame && frame <= this.MIGHTYCYCLONE_THROW_FRAME)
+            if (SHINPI_KAIFUKU_FRAME <= frame && frame <= MIGHTYCYCLONE_THROW_FRAME)
             {
                 return true;
             }
@@ -147,7 +147,7 @@ public partial class BattleEffect
             {
                 return true;
             }
-            if (this.INOCHI_KAIFUKU_FRAME_LV3 <= frame && frame <= this.MONSTER_ID_DOBI)
+            if (INOCHI_KAIFUKU_FRAME_LV3 <= frame && frame <= MONSTER_ID_DOBI)
             {
                 return true;
             }
@@ -172,7 +172,7 @@ public partial class BattleEffect
         BattleAction battleAction = this.m_cmd_task[this.m_act_cnt];
         int num = battleAction._me[0];
         int num2 = this.jentoruCount++;
-        if (num2 <= this.JENTORU_MAX_FRAME)
+        if (num2 <= JENTORU_MAX_FRAME)
         {
             switch (this.jentoruCount)
             {
@@ -182,7 +182,7 @@ public partial class BattleEffect
                     this.m_shape[num] = ((!this.isRunNoHasiruhoukouHidari) ? 6 : 9);
                     break;
                 case 4:
-                    this.m_shape[num] = ((!this.isRunNoHasiruhoukouHidari) ? this.MON_DETARAME_HIT_FRAME : this.INVERT_HANTEN);
+                    this.m_shape[num] = ((!this.isRunNoHasiruhoukouHidari) ? MON_DETARAME_HIT_FRAME : INVERT_HANTEN);
                     break;
                 case 5:
                     // Damage is queued only on frame 5, and only when the first target index is
@@ -194,7 +194,7 @@ public partial class BattleEffect
                     }
                     break;
                 case 7:
-                    this.m_shape[num] = ((!this.isRunNoHasiruhoukouHidari) ? 25 : this.MONSTER_ID_MUKUCHA);
+                    this.m_shape[num] = ((!this.isRunNoHasiruhoukouHidari) ? 25 : MONSTER_ID_MUKUCHA);
                     break;
             }
             return false;
@@ -396,7 +396,7 @@ public partial class BattleEffect
         switch (this.daybreMode)
         {
             case BattleEffect.DayBreMode.BG_FIRST_EXTEND:
-                if (this.daybreCounter < this.SP_DART_ARROW_MAX)
+                if (this.daybreCounter < SP_DART_ARROW_MAX)
                 {
                     // A linear ramp of 18.181818 per frame (for example frame 11 gives about 200).
                     // The phase snaps to DAY_BRE_BG_EXTEND_PARAM when it ends.
@@ -405,7 +405,7 @@ public partial class BattleEffect
                     return false;
                 }
                 this.daybreCounter = 0;
-                this.daybreBgExtendParam = this.DAY_BRE_BG_EXTEND_PARAM;
+                this.daybreBgExtendParam = DAY_BRE_BG_EXTEND_PARAM;
                 this.daybreMode = BattleEffect.DayBreMode.MONSTER_INVITE_DEMENTION;
                 break;
             case BattleEffect.DayBreMode.MONSTER_INVITE_DEMENTION:
@@ -432,12 +432,12 @@ public partial class BattleEffect
                 this.daybreMode = BattleEffect.DayBreMode.BG_SECOND_EXTEND;
                 break;
             case BattleEffect.DayBreMode.BG_SECOND_EXTEND:
-                if (this.daybreCounter < this.JENTORU_MAX_FRAME)
+                if (this.daybreCounter < JENTORU_MAX_FRAME)
                 {
                     // Shrinks from DAY_BRE_BG_EXTEND_PARAM by 11.764706 per frame, then snaps to
                     // 0.
                     float num4 = 11.764706f * (float)this.daybreCounter;
-                    this.daybreBgExtendParam = this.DAY_BRE_BG_EXTEND_PARAM - num4;
+                    this.daybreBgExtendParam = DAY_BRE_BG_EXTEND_PARAM - num4;
                     return false;
                 }
                 this.daybreCounter = 0;
@@ -499,14 +499,14 @@ public partial class BattleEffect
     private bool cmd_jigen_calc()
     {
         this.jigenCounter++;
-        if (this.jigenCounter < this.JIGEN_BG_FRAME)
+        if (this.jigenCounter < JIGEN_BG_FRAME)
         {
             float t = 0.028571429f;
-            this.jigenParam = Mathf.Lerp(0f, this.JIGEN_BG_MAX_PARAM, t * (float)this.jigenCounter);
+            this.jigenParam = Mathf.Lerp(0f, JIGEN_BG_MAX_PARAM, t * (float)this.jigenCounter);
         }
         else
         {
-            this.jigenParam = this.JIGEN_BG_MAX_PARAM;
+            this.jigenParam = JIGEN_BG_MAX_PARAM;
             BattleLogic.BattleScene._is_none_bg_raster = false;
             BattleLogic.BattleScene._is_jigendan_bg_eff = false;
             if (this.jigenSpBg != null)
@@ -575,7 +575,7 @@ public partial class BattleEffect
         // After frame 25, a movable target also slides left by OOTUNAMI_SARAWARE_X each frame.
         if (25 < this.ootunamiCounter[num] && !this.IsUgokanai(task._you[num]))
         {
-            this.m_position[task._you[num]].x -= this.OOTUNAMI_SARAWARE_X;
+            this.m_position[task._you[num]].x -= OOTUNAMI_SARAWARE_X;
         }
         // Ends when the target is past x = -240 or within 4 frames of the timeline's forced end,
         // and pins x at -240 either way.
@@ -641,7 +641,7 @@ public partial class BattleEffect
     /// </summary>
     private bool cmd_kyuuketuchr_calc()
     {
-        int num = this.ONE_RYUUSIN_ACT_FRAME;
+        int num = ONE_RYUUSIN_ACT_FRAME;
         BattleAction task = this.GetTask();
         int num2 = task._me[0];
         bool flag = task._you[0] < 10;
@@ -737,7 +737,7 @@ public partial class BattleEffect
         int num = 500;
         int num2 = 0;
         moveOperate.set_wait(num);
-        num2 += this.MON_DETARAME_HIT_FRAME;
+        num2 += MON_DETARAME_HIT_FRAME;
         moveOperate.set_frame_act(new FrameAction(num2, delegate
         {
             this._flash.setup(16, new Color32(byte.MaxValue, byte.MaxValue, byte.MaxValue, byte.MaxValue), new Color32(byte.MaxValue, byte.MaxValue, byte.MaxValue, 0));
@@ -764,9 +764,9 @@ public partial class BattleEffect
         moveOperate.set_frame_act(new FrameAction(num2, delegate
         {
             GameCore.m_battle.change_last_bg_to_eclipse();
-            GameCore.m_battle.bgMap.SetObjDisp(this.KUROI_MOON, false);
-            GameCore.m_battle.bgMap.SetObjDisp(this.AKAI_MOON, true);
-            SoundManager.PlaySE(Sound.getSeName(0, this.SHINPI_KAIFUKU_FRAME));
+            GameCore.m_battle.bgMap.SetObjDisp(KUROI_MOON, false);
+            GameCore.m_battle.bgMap.SetObjDisp(AKAI_MOON, true);
+            SoundManager.PlaySE(Sound.getSeName(0, SHINPI_KAIFUKU_FRAME));
         }));
         num2 += 2;
         moveOperate.set_frame_act(new FrameAction(num2, delegate
@@ -793,15 +793,15 @@ public partial class BattleEffect
         num2 += 134;
         moveOperate.set_frame_act(new FrameAction(num2, delegate
         {
-            GameCore.m_battle.bgMap.SetObjDisp(this.AKAI_MOON, false);
+            GameCore.m_battle.bgMap.SetObjDisp(AKAI_MOON, false);
         }));
         num2 += 116;
         moveOperate.set_frame_act(new FrameAction(num2, delegate
         {
             this.btlEffBgFader.SetFadeIn(36);
-            GameCore.m_battle.bgMap.SetObjDisp(this.KUROI_MOON, true);
+            GameCore.m_battle.bgMap.SetObjDisp(KUROI_MOON, true);
         }));
-        num2 += this.INOCHI_KAIFUKU_FRAME_LV1;
+        num2 += INOCHI_KAIFUKU_FRAME_LV1;
         moveOperate.set_frame_act(new FrameAction(num2, delegate
         {
             // The final step clears the eclipse flag and moves the display phase to TERMINAL. It
@@ -998,7 +998,7 @@ public partial class BattleEffect
             // ラストバトルの場合
             else if(BattleWork.last_battle_flag) {
                 if(BattleWork.sarah_commander_flag && player_narabi_id == GameCore.m_partyWork._party_number - 1) {
-                    this.m_party_ch[player_narabi_id].m_hide = true;
+                    m_party_ch[player_narabi_id].m_hide = true;
                     return;
                 }
                 this.appear_order_p_last(player_narabi_id);

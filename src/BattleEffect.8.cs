@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using BattleCharaParams;
 
 using Rewired;
 using System;

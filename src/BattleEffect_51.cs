@@ -453,8 +453,8 @@ public partial class BattleEffect
 				if (target < 10) {
 						// The target is drawn at depth 0.98 and the effect at 0.99 with a
 						// LessEqual test, so depth decides which parts overlap.
-						this.m_party_ch [target].SetDepthWrite (true);
-						this.m_party_ch [target].SetDepth (0.98f);
+						m_party_ch [target].SetDepthWrite (true);
+						m_party_ch [target].SetDepth (0.98f);
 				} else {
 						this.m_monsters [target % 10].SetDepth (0.98f);
 				}
@@ -518,8 +518,8 @@ public partial class BattleEffect
 				effInfo.nullPosType = NullPosType.B;
 				Vector2 position = GetNullPos (effInfo, true);
 				if (target < 10) {
-						this.m_party_ch [target].SetDepthWrite (true);
-						this.m_party_ch [target].SetDepth (0.98f);
+						m_party_ch [target].SetDepthWrite (true);
+						m_party_ch [target].SetDepth (0.98f);
 				} else {
 						this.m_monsters [target % 10].SetDepth (0.98f);
 				}

@@ -1,10 +1,8 @@
 using System.Collections.Generic;
-using FieldConst;
 using System.Linq;
 using System;
 using UnityEngine;
 using DataStruct;
-using STM = StaticTextMessage;
 
 public partial class BattleEffect
 {
@@ -263,7 +261,7 @@ public partial class BattleEffect
     /// </summary>
     private bool IsPlayerSkill(int animType)
     {
-        return (int)ANIM_TYPE.PLAYER_SKILL == animType;//cs_is_ta_mon_magic 
+        return (int)BattleAction.AnimType.PLAYER_SKILL == animType;//cs_is_ta_mon_magic 
     }
 
     /// <summary>
@@ -271,7 +269,7 @@ public partial class BattleEffect
     /// </summary>
     private bool IsMonsterSkill(int animType)
     {
-        return (int)ANIM_TYPE.MON_MAGIC == animType;//cs_is_ta_mon_spell
+        return (int)BattleAction.AnimType.ENEMY_SKILL == animType;//cs_is_ta_mon_spell
     }
 
     /// <summary>
@@ -279,7 +277,7 @@ public partial class BattleEffect
     /// </summary>
     private bool IsFormationSkill(int animType)
     {
-        return (int)ANIM_TYPE.PLAYER_FORMATION_SKILL == animType;//cs_is_hissatu_master
+        return (int)BattleAction.AnimType.FORM_SKILL == animType;//cs_is_hissatu_master
     }
 
     /// <summary>
@@ -366,7 +364,7 @@ public partial class BattleEffect
 
     private float GetGamenHajiOffsetY(int unitIdx)
     {
-        var ofsY = GetSize(unitIdx, SizeSpecification.HALF_HEIGHT);
+        float ofsY = GetSize(unitIdx, SizeSpecification.HALF_HEIGHT);
 
         // During the event, unit 18 uses a quarter of its half height as the offset.
         if (BattleWork.nezumi_event_flag && unitIdx == 18)
@@ -382,6 +380,8 @@ public partial class BattleEffect
         EASE_OUT_EXPO,
         EASE_IN_CIRC,
         EASE_OUT_CIRC,
+        STRONG_ACCELERATION = EASE_IN_EXPO,
+        STRONG_DECELERATION = EASE_OUT_EXPO,
     }
     /// <summary>
     /// NONE returns 0, not min, so callers must check for NONE before using the result as a

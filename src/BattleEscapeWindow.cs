@@ -15,7 +15,7 @@ public class BattleEscapeWindow {
 	/// </summary>
 	public void Init() {
 		// The message language is fixed at Init, so a language change afterwards is not reflected.
-		message = (GameCore.m_userProfile.language == (int)e_LANGUAGE_TBL.ENGLISH ? "Cannot Flee!" : "退却できない！");
+		message = (GameCore.m_userProfile.language == (int)UserProfile.LANGUAGE_ID.ENGLISH ? "Cannot Flee!" : "退却できない！");
 		window = new CVariableWindow();
 		window.Initialize(0);
 		window.SetPos(145, 5);

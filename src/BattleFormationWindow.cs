@@ -66,7 +66,7 @@ public class BattleFormationWindow{
 		//デフォルトの左上位置をセットし、コマンドを表示する
 		int newX = 0;
 		int newY = 0;
-		if(GameCore.m_userProfile.language == (int)e_LANGUAGE_TBL.ENGLISH) {
+		if(GameCore.m_userProfile.language == (int)UserProfile.LANGUAGE_ID.ENGLISH) {
 			newX = posX + 15;
 			newY = posY + 20;
 		}else {

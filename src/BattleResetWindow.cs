@@ -244,7 +244,7 @@ public class BattleResetWindow {
 		int choiceOffsetX = offsetX + this.choiceXOffset;
 		int choiceOffsetY = offsetY + this.choiceYOffset;
 		//英語か日本語で描画を抽出してくれる
-		if(GameCore.m_userProfile.language == (int)e_LANGUAGE_TBL.ENGLISH) {
+		if(GameCore.m_userProfile.language == (int)UserProfile.LANGUAGE_ID.ENGLISH) {
 			for(int i = 0; i < descEnglish.Length; i++){
 				GS.DrawStringMenu(descEnglish[i],offsetX, offsetY + this.colLine * i, 0, new Color(255f / 255f, 255f / 255f, 255f / 255f), 
 				                  GS.FontEffect.CURSOR, 0,3,this.fontSize);
@@ -276,7 +276,7 @@ public class BattleResetWindow {
 		this.StringColorUpdate();
 		int language = GameCore.m_userProfile.language;
 		int cordNum = this.cursorLine;
-		string str = language == (int)e_LANGUAGE_TBL.ENGLISH        ? 
+		string str = language == (int)UserProfile.LANGUAGE_ID.ENGLISH        ? 
 		             this.choiceEnglish[cordNum] : this.choiceJapanese[cordNum];
 		UnityEngine.Color newColor = this.GetNewStrColor();	
 		GS.DrawStringMenu(str,px ,py + cordNum * this.choiceColLine, 0, new UnityEngine.Color(newColor.r, newColor.g , newColor.b, newColor.a), 

@@ -3,12 +3,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using DataTable;
+using static DataTable;
 using DataStruct.EventBattleData;
-using PrivaRia.Debug;
 using DataStruct;
 using PrivaRia;
-using PrivaRia.File;
 /// <summary>
 /// Holds only static state and constants, so every copy of this struct shares the same data.
 /// </summary>
@@ -555,7 +553,7 @@ public struct BattleWork
 	/// </summary>
 	public static void GetFormSkill(int formationID)
 	{
-		DataStruct.Formation.formation_base_data formation_base_data = DataTable.DataTable.formation_base_data_table[formationID];
+		DataStruct.Formation.formation_base_data formation_base_data = DataTable.formation_base_data_table[formationID];
 		FormSkillList.Clear();
 		if (formation_base_data._fomation_skill_id_00 > 0)
 		{
@@ -639,7 +637,7 @@ public struct BattleWork
 		{
 			return false;
 		}
-		DataStruct.Formation.skill_formation_data skill_formation_data = DataTable.DataTable.skill_formation_data_table[formSkillID];
+		DataStruct.Formation.skill_formation_data skill_formation_data = DataTable.skill_formation_data_table[formSkillID];
 		ActFormSkill.Clear();
 		act_player_1.Clear();
 		act_player_2.Clear();
@@ -674,7 +672,7 @@ public struct BattleWork
 	/// </summary>
 	public static bool check_can_act(int formSkillID)
 	{
-		DataStruct.Formation.skill_formation_data skill_formation_data = DataTable.DataTable.skill_formation_data_table[formSkillID];
+		DataStruct.Formation.skill_formation_data skill_formation_data = DataTable.skill_formation_data_table[formSkillID];
 		// Fusion skills always use the last two party slots. With _party_number 4, num is 3, so
 		// slots 1 and 2 are used. A party of 2 or fewer cannot use them.
 		if (skill_formation_data._spell_fusion_flag)
@@ -821,7 +819,7 @@ public struct BattleWork
 	/// </summary>
 	public static bool check_unit_weapon(int formSkillID, int unit_idx)
 	{
-		DataStruct.Formation.skill_formation_data skill_formation_data = DataTable.DataTable.skill_formation_data_table[formSkillID];
+		DataStruct.Formation.skill_formation_data skill_formation_data = DataTable.skill_formation_data_table[formSkillID];
 		BattleLogic.weapon_has_kind item_kind_list = GameCore.m_battle._unit_players[unit_idx]._weapon_manager.get_weapons_item_kind_list();
 		if (skill_formation_data._use_must_join_weapon_sword > 0 && (item_kind_list.sword_flag || item_kind_list.raipier_flag || item_kind_list.star_sword_flag || item_kind_list.bastard_flag))
 		{
@@ -892,7 +890,7 @@ public struct BattleWork
 	/// </summary>
 	public static void get_spell_list(int formSkillID)
 	{
-		DataStruct.Formation.skill_formation_data skill_formation_data = DataTable.DataTable.skill_formation_data_table[formSkillID];
+		DataStruct.Formation.skill_formation_data skill_formation_data = DataTable.skill_formation_data_table[formSkillID];
 		must_spell.Clear();
 		if (skill_formation_data._use_must_join_jyutsu_byakko > 0)
 		{
@@ -2209,7 +2207,7 @@ public struct BattleWork
 		last_boss_fatal_skill._miss.Add(false);
 		last_boss_fatal_skill._is_invalid.Add(false);
 		last_boss_fatal_skill._avoid.Add(AvoidType.NONE);
-		last_boss_fatal_skill._animationNum = DataTable.BattleSkillDataTable.BattleSkillTable[0]._animationNum[0];
+		last_boss_fatal_skill._animationNum = BattleSkillDataTable.BattleSkillTable[0]._animationNum[0];
 		last_boss_fatal_skill._animationType = 0;
 		last_boss_fatal_skill._skillName = "パンチ";
 	}

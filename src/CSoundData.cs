@@ -103,4 +103,10 @@ class CSoundData
     };
 
 	public static string SEDirectory = "Sound/SE/";
+
+	// Sound.getSeName の種別（0:B_ 戦闘）
+	public static class TYPE
+	{
+		public const int BATTLE = 0;
+	}
 }

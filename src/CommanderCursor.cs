@@ -122,7 +122,7 @@ public class CommanderCursor
 	/// <param name="_array">敵名前のリスト</param>
 	/// <param name="_name">カーソルセットしたい名前</param>
 	/// <param name="_target">ターゲット種類</param>
-	public void SetTargetCursor(string[] _array, string _name, int _target = BattleMenu.ATTACK_LEADER) {
+	public void SetTargetCursor(string[] _array, string _name, int _target = BattleMenu.BattleMenuCursor.ATTACK_LEADER) {
 		this.selectCursor.SetVisible(true);
 
 		int t = _target;
@@ -138,7 +138,7 @@ public class CommanderCursor
 		int i = System.Array.IndexOf(_array, _name);
 		
 
-		if(t == BattleMenu.ATTACK_ENEMY) {
+		if(t == BattleMenu.BattleMenuCursor.ATTACK_ENEMY) {
 
 			List<MonsterGift> monsterList = BattleWork.monster_list;
 			// The size comes from the originally named monster, read before the scan below moves i
@@ -171,7 +171,7 @@ public class CommanderCursor
 
 			this.selectCursor.SetPos(px, py);
 		}
-		if(t == BattleMenu.ATTACK_LEADER || t == BattleMenu.ATTACK_REONEED) {
+		if(t == BattleMenu.BattleMenuCursor.ATTACK_LEADER || t == BattleMenu.BattleMenuCursor.ATTACK_REONEED) {
 			List<Character> party = BattleEffect.m_party_ch;
 			int max = GameCore.m_battle.memberMax;
 			BattleLogic.BattleUnit[] unit_pl = GameCore.m_battle._unit_players;
@@ -183,7 +183,7 @@ public class CommanderCursor
 					continue;
 				}
 				//リオネの脱出通知カーソルは選択不可
-				if(t == BattleMenu.ATTACK_REONEED && unit_pl[index]._reoneed_flag) {
+				if(t == BattleMenu.BattleMenuCursor.ATTACK_REONEED && unit_pl[index]._reoneed_flag) {
 					continue;
 				}
 

@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using GameMain;
+using static GameMain;
 
 /// <summary>
 /// Singleton helper that writes or reads the shared settings file across frames, then destroys its

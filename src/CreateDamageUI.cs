@@ -151,7 +151,9 @@ public class CreateDamageUi
   {
     NORMAL = 0,
     HEAL,
-    DEAD
+    DEAD,
+    DMG_NEUTRAL = NORMAL,
+    DMG_WEAK = HEAL,
   }
 
   public class DamegeInfo

@@ -28,4 +28,11 @@ public static class Debug
 	public static void LogException(object message)
 	{
 	}
+	public static void Assert(bool condition, object message)
+	{
+	}
+	public static UnityEngine.ILogger unityLogger
+	{
+		get { return UnityEngine.Debug.unityLogger; }
+	}
 }

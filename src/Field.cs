@@ -23,6 +23,7 @@ public class Field
 		MASK_CHANGE_END,
 		ENCOUNT,
 	};
+	public const State FS_MAIN = State.NORMAL;
 
 	public int m_offset_x = (-12);
 	public int m_offset_y = 6;
@@ -3828,7 +3829,7 @@ Debug.Log("script_id="+m_jump_event);
 		win.SetType(0);
 		win.SetPos(480 - wx / 2, 270 - wy / 2);
 		win.SetSize(wx, wy);
-		win.AddString(str, ((wx - GS.StrDot(str)) / 2) - 24, 5);
+		win.AddString(str, ((wx - GS.StrDot(str)) / 2) - 24, 5, 0);
 		win.m_disp_cursor = true;
 
 		GameCore.PausePlayTime(true);

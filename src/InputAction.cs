@@ -1,9 +1,6 @@
 using UnityEngine;
 using DataStruct;
-using DataManager;
-using UnitData;
 
-using BattleCommon;
 using BattleLogic;
 
 

@@ -17,7 +17,7 @@ public class InputManager {
 
 	static private FlicInput m_flic_input = new FlicInput(); // フリック
 	static private SlideInput m_slide_input = new SlideInput(); // スライド
-	static private KeyInput m_key_input = new KeyInput(); // キー
+	static private global::KeyInput m_key_input = new global::KeyInput(); // キー
 	/// <summary>
 	/// Only rects on this layer take new taps or are found by position.
 	/// </summary>
@@ -1088,6 +1088,20 @@ public enum KeyInputType
 
 	public const int BUTTON_L = 1024;
 	public const int BUTTON_R = 1536;
+
+	// メニュー入力のビット値（GetMenuInput / IsInput が返す・受ける値）
+	public const int MENU_DC = 16;	// 決定
+	public const int MENU_BC = 32;	// キャンセル
+	public const int MENU_SPECIAL_INPUT_0 = 512;	// LB
+	public const int MENU_SPECIAL_INPUT_1 = 256;	// RB
+	public static class Key { public const int UP = 1, DOWN = 2, LEFT = 4, RIGHT = 8, DECIDE = 16, CANCEL = 32, CLOSE = 64, R3 = 256, L3 = 512; }
+	public static class BUTTONFLAG { public const int OK = 16, CANCEL = 32, CLOSE = 64; }
+	public static class ButtonID { public const int Up = 1, Down = 2, Action = 16, Cancel = 32; }
+	public static class MenuInputDef { public const int KETTEI = 16, KYANSERU = 32, ZL = 64, ZR = 128, RB = 256, LB = 512, START = 1024, SELECT = 2048; }
+	public static class kind_btn { public const int CC_CMD_VIEWSW = 2048; }
+	public static class kind_btn_msg { public const int CC_CMD_NEXT = 16, CC_CMD_CANCEL = 32, CC_CMD_BACK = 64; }
+	public enum KeyInput { BTN_A = 16, BTN_B = 32, LEFT_SHOULDER = 64 }
+	public enum JoyKeyIndex { _NONE = 0, _LEFT = 4, _RIGHT = 8, _DECIDE = 16, _CANCEL = 32, _DECIDE_TEC = 64, _INFO = 128, _PAGE_DOWN = 256, _PAGE_UP = 512 }
 
 	private static ScreenCtrl.WindowSizeChanged m_callbackMonitorScreenChanged = null;
 }

@@ -1,3 +1,7 @@
+global using MMenu;
+// GameCore reads the menu ids as MMenu.MENU_ID.
+namespace MMenu;
+
 /// <summary>
 /// Values are implicit from TITLE at 0; inserting a member renumbers every later one.
 /// </summary>
@@ -123,4 +127,11 @@ public enum MENU_ID {
 	/// NONE is 113; default(MENU_ID) is TITLE, not NONE.
 	/// </summary>
 	NONE,
+	// Aliases of the values above that some callers name.
+	TITLE_MENU = TITLE,
+	COMMAND = 1,	// GetFindPrevMenu: search from the menu one back
+	TRADE_RESULT_ENEMY = 4,	// TradeManager's debug agent list skips these three and ends at TRADE_EYES
+	TRADE_RESULT_SHINKI = 5,
+	TRADE_RESUKT_YOSO = 7,
+	TRADE_EYES = 20,
 }

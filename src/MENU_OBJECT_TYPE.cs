@@ -9,4 +9,5 @@ public enum MENU_OBJECT_TYPE {
 	TOUNAMENT,
 	WINDOW,
 	NONE,
+	TEXT = FONT,	// 文字（FONT の別名）
 }

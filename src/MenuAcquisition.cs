@@ -19,7 +19,7 @@ public class MenuAcquisitionFund : MenuBase
 	public MenuAcquisitionFund(MENU_ID type) : base(type)
 	{
 		this.m_menuWindowName = "trademenu0202";
-		this.aqi = new string[]{"mtxt_trdar_001", "mtxt_trdar_002", "mtxt_trdar_003", "mtxt_trdar_004", "mtxt_trdar_005", "mtxt_trdar_006", "mtxt_trdar_007", "mtxt_trdar_008", "mtxt_trdar_009", "mtxt_trdar_010"};
+		this.m_currentTouchList = new string[]{"mtxt_trdar_001", "mtxt_trdar_002", "mtxt_trdar_003", "mtxt_trdar_004", "mtxt_trdar_005", "mtxt_trdar_006", "mtxt_trdar_007", "mtxt_trdar_008", "mtxt_trdar_009", "mtxt_trdar_010"};
 		this.m_propertyIdTable = TradeManager.pPrIdTable;
 		this.m_select = TradeManager.selectFund;
 		// pageMax is the last zero-based page: 10 entries give 0 and 11 give 1. An empty table
@@ -80,7 +80,7 @@ public class MenuAcquisitionFund : MenuBase
 		this.m_isCancel = false;
 		this.SetPage();
 		this.SetWindow();
-		base.SetSelectObject(this.aqi[this.m_cursor], true, true);
+		base.SetSelectObject(this.m_currentTouchList[this.m_cursor], true, true);
 		// A share of 128 or more means fully owned. The flashing prompt is hidden because funding
 		// is refused there.
 		if (TradeManager.pPrSelfRate[this.m_select] >= 128)
@@ -135,7 +135,7 @@ public class MenuAcquisitionFund : MenuBase
 							{
 								if (!(buttonName == "btn_center"))
 								{
-									if (base.CursorTouch(ref this.m_cursor, this.aqi, button_name_touch_up))
+									if (base.CursorTouch(ref this.m_cursor, this.m_currentTouchList, button_name_touch_up))
 									{
 										this.Decision();
 									}
@@ -209,7 +209,7 @@ public class MenuAcquisitionFund : MenuBase
 		}
 		this.SEselect();
 		this.m_select = this.m_cursor + this.m_page * 10;
-		base.SetSelectObject(this.aqi[this.m_cursor], true, true);
+		base.SetSelectObject(this.m_currentTouchList[this.m_cursor], true, true);
 		this.SetWindow();
 		if (TradeManager.pPrSelfRate[this.m_select] >= 128)
 		{
@@ -420,7 +420,7 @@ public class MenuAcquisitionFundGroup : MenuBase
 	public MenuAcquisitionFundGroup(MENU_ID type) : base(type)
 	{
 		this.m_menuWindowName = "trademenu0202";
-		this.aqi = new string[]{"mtxt_trdar_001", "mtxt_trdar_002", "mtxt_trdar_003", "mtxt_trdar_004", "mtxt_trdar_005", "mtxt_trdar_006", "mtxt_trdar_007", "mtxt_trdar_008", "mtxt_trdar_009", "mtxt_trdar_010"};
+		this.m_currentTouchList = new string[]{"mtxt_trdar_001", "mtxt_trdar_002", "mtxt_trdar_003", "mtxt_trdar_004", "mtxt_trdar_005", "mtxt_trdar_006", "mtxt_trdar_007", "mtxt_trdar_008", "mtxt_trdar_009", "mtxt_trdar_010"};
 		this.m_groupIdTable = TradeManager.pGrIdTable;
 		this.m_pageMax = (-1 + this.m_groupIdTable.Length) / 10;
 		this.m_select = TradeManager.selectGroup;
@@ -455,7 +455,7 @@ public class MenuAcquisitionFundGroup : MenuBase
 		this.m_isCancel = false;
 		this.SetPage();
 		this.SetWindow();
-		base.SetSelectObject(this.aqi[this.m_cursor], true, true);
+		base.SetSelectObject(this.m_currentTouchList[this.m_cursor], true, true);
 		if (this.m_groupSelfRateTable[this.m_select] != 128)
 		{
 			this.m_flashText.SetVisible(true);
@@ -493,7 +493,7 @@ public class MenuAcquisitionFundGroup : MenuBase
 						{
 							if (!(buttonName == "btn_center"))
 							{
-								if (base.CursorTouch(ref this.m_cursor, this.aqi, button_name_touch_up))
+								if (base.CursorTouch(ref this.m_cursor, this.m_currentTouchList, button_name_touch_up))
 								{
 									this.Decision();
 								}
@@ -559,7 +559,7 @@ public class MenuAcquisitionFundGroup : MenuBase
 		this.m_select = this.m_cursor + this.m_page * 10;
 		this.SEselect();
 		this.SetWindow();
-		base.SetSelectObject(this.aqi[this.m_cursor], true, true);
+		base.SetSelectObject(this.m_currentTouchList[this.m_cursor], true, true);
 		if (this.m_groupSelfRateTable[this.m_select] != 128)
 		{
 			this.m_flashText.SetVisible(true);
@@ -971,7 +971,7 @@ public class MenuAcquisitionTactics : MenuBase
 	public MenuAcquisitionTactics(MENU_ID type) : base(type)
 	{
 		this.m_menuWindowName = "trademenu0204";
-		this.aqi = new string[]{"mtxt_trdtas_001", "mtxt_trdtas_002", "mtxt_trdtas_003", "mtxt_trdtas_004", "mtxt_trdtas_005", "mtxt_trdtas_006", "mtxt_trdtas_007", "mtxt_trdtas_008"};
+		this.m_currentTouchList = new string[]{"mtxt_trdtas_001", "mtxt_trdtas_002", "mtxt_trdtas_003", "mtxt_trdtas_004", "mtxt_trdtas_005", "mtxt_trdtas_006", "mtxt_trdtas_007", "mtxt_trdtas_008"};
 		this.m_tacticsIdTable = TradeManager.pTaIdTable;
 		this.m_pageMax = (-1 + this.m_tacticsIdTable.Length) / 8;
 		this.m_select = TradeManager.selectTactics;
@@ -1005,7 +1005,7 @@ public class MenuAcquisitionTactics : MenuBase
 		this.m_isCancel = false;
 		this.SetPage();
 		this.SetWindow();
-		base.SetSelectObject(this.aqi[this.m_cursor], true, true);
+		base.SetSelectObject(this.m_currentTouchList[this.m_cursor], true, true);
 		base.SetMenuButton(MenuButton.BUTTON_TYPE.NONE, MenuButton.BUTTON_TYPE.OK, MenuButton.BUTTON_TYPE.RETURN, true);
 	}
 
@@ -1042,7 +1042,7 @@ public class MenuAcquisitionTactics : MenuBase
 							{
 								if (!(buttonName == "btn_center"))
 								{
-									if (base.CursorTouch(ref this.m_cursor, this.aqi, button_name_touch_up))
+									if (base.CursorTouch(ref this.m_cursor, this.m_currentTouchList, button_name_touch_up))
 									{
 										this.Decision();
 									}
@@ -1110,7 +1110,7 @@ public class MenuAcquisitionTactics : MenuBase
 		this.SEselect();
 		this.m_select = this.m_cursor + this.m_page * 8;
 		this.SetWindow();
-		base.SetSelectObject(this.aqi[this.m_cursor], true, true);
+		base.SetSelectObject(this.m_currentTouchList[this.m_cursor], true, true);
 		if (this.m_page != num)
 		{
 			this.SetPage();

@@ -100,7 +100,7 @@ public class MenuAcquisitionMain : MenuBase
 	public MenuAcquisitionMain(MENU_ID type) : base(type)
 	{
 		m_menuWindowName = "trademenu0201a";
-		aqi =	new string[]{
+		m_currentTouchList =	new string[]{
 							"mtxt_cmd_1090",
 							"mtxt_cmd_1091",
 							"mtxt_cmd_1092",
@@ -182,7 +182,7 @@ public class MenuAcquisitionMain : MenuBase
 		SetText();
 		// Called before SetSelectItem has filled the list, so m_select must still be 0 at this
 		// point.
-		SetSelectObject( aqi[m_select], true, true );
+		SetSelectObject( m_currentTouchList[m_select], true, true );
 
 		m_isSelect = false;
 		m_isGiveup = false;
@@ -303,7 +303,7 @@ public class MenuAcquisitionMain : MenuBase
 				Pause();
 				break;
 			default:
-				if(CursorTouch(ref m_select, aqi, button)){
+				if(CursorTouch(ref m_select, m_currentTouchList, button)){
 					SEselect();
 					Decision();
 				}
@@ -340,7 +340,7 @@ public class MenuAcquisitionMain : MenuBase
 				default:
 					if(CursorInput(ref m_select, input, 1, m_selectMax)){
 						SEselect();
-						SetSelectObject( aqi[m_select], true, true );
+						SetSelectObject( m_currentTouchList[m_select], true, true );
 					}
 					break;
 				}
@@ -404,7 +404,7 @@ public class MenuAcquisitionMain : MenuBase
 			// cursor back.
 			m_prevSelect = m_select;
 			m_select = 0;
-			SetSelectObject( aqi[m_select], true, true );
+			SetSelectObject( m_currentTouchList[m_select], true, true );
 			SetSelectItem(true);
 			SetSelectWindow(1);
 
@@ -417,7 +417,7 @@ public class MenuAcquisitionMain : MenuBase
 			SEcancel();
 			m_state = MAIN;
 			m_select = m_prevSelect;
-			SetSelectObject( aqi[m_select], true, true );
+			SetSelectObject( m_currentTouchList[m_select], true, true );
 			SetSelectItem(false);
 			SetSelectWindow(m_selectMax);
 
@@ -499,7 +499,7 @@ public class MenuAcquisitionMain : MenuBase
 			// 5 is the give-up command id returned by GetSelectIdx while the prompt is open; the
 			// slot 0 label is swapped for the prompt text.
 			m_selectList[0] = 5;
-			( GetMenuObjectFont( aqi[0] ) ).SetMenuListText(MenuSheetType.CMD, 1095);
+			( GetMenuObjectFont( m_currentTouchList[0] ) ).SetMenuListText(MenuSheetType.CMD, 1095);
 			m_selectMax = 1;
 		}
 		else
@@ -530,16 +530,16 @@ public class MenuAcquisitionMain : MenuBase
 			m_selectMax = itmp;
 			for(int i = 0; i < m_selectMax; i++)
 			{
-				( GetMenuObjectFont( aqi[i] ) ).SetNamingData(
-					NamingAnalysis.Analysis( aqi[m_selectList[i]] ) );
+				( GetMenuObjectFont( m_currentTouchList[i] ) ).SetNamingData(
+					NamingAnalysis.Analysis( m_currentTouchList[m_selectList[i]] ) );
 			}
 		}
 
 		// Every one of the five slots is updated so that slots at or beyond m_selectMax are both
 		// hidden and untouchable.
-		for(int i = 0; i < aqi.Length; i++)
+		for(int i = 0; i < m_currentTouchList.Length; i++)
 		{
-			MenuObject	moButton = GetMenuObject( aqi[i] );
+			MenuObject	moButton = GetMenuObject( m_currentTouchList[i] );
 			moButton.SetVisible( i < m_selectMax );
 			moButton.SetEnableTouch( i < m_selectMax );
 		}
@@ -882,8 +882,8 @@ public class MenuAcquisitionMain : MenuBase
 		// hidden.
 		for( int i = 0; i < m_selectMax; ++i )
 		{
-			GetMenuObjectBase( aqi[i] ).SetVisible( isVisible );
-			InputManager.set_enable_touch( aqi[i], isVisible );
+			GetMenuObjectBase( m_currentTouchList[i] ).SetVisible( isVisible );
+			InputManager.set_enable_touch( m_currentTouchList[i], isVisible );
 		}
 		if( isVisible )
 		{
@@ -891,7 +891,7 @@ public class MenuAcquisitionMain : MenuBase
 			// on.
 			m_isNotPause = false;
 
-			SetSelectObject(aqi[m_select], true, true );
+			SetSelectObject(m_currentTouchList[m_select], true, true );
 
 			SetMenuButton( MenuButton.BUTTON_TYPE.PAUSE,
 							MenuButton.BUTTON_TYPE.OK,

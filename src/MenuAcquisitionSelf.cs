@@ -11,7 +11,7 @@ public class MenuAcquisitionSelf : MenuBase {
 	public MenuAcquisitionSelf(MENU_ID type) : base(type){
 		m_menuWindowName = "trademenu0205a";
 
-		aqi = new string[]{"trtxt_selsto_001", "trtxt_selsto_002", "trtxt_selsto_003", "trtxt_selsto_004", "trtxt_selsto_005", "trtxt_selsto_006", "trtxt_selsto_007", "trtxt_selsto_008", "trtxt_selsto_009", "trtxt_selsto_010"};
+		m_currentTouchList = new string[]{"trtxt_selsto_001", "trtxt_selsto_002", "trtxt_selsto_003", "trtxt_selsto_004", "trtxt_selsto_005", "trtxt_selsto_006", "trtxt_selsto_007", "trtxt_selsto_008", "trtxt_selsto_009", "trtxt_selsto_010"};
 
 		//--------------------------------
 		int md = TradeManager.selectPropertyId;
@@ -71,14 +71,14 @@ public class MenuAcquisitionSelf : MenuBase {
 		//--------------------------------
 
 		//選択肢数(10種類設定)のフォントの基本点をセット
-		for(int i=0;i<aqi.Length;i++){
-			MenuObjectFont font = GetMenuObjectFont(aqi[i]);
+		for(int i=0;i<m_currentTouchList.Length;i++){
+			MenuObjectFont font = GetMenuObjectFont(m_currentTouchList[i]);
 			font.SetBasePoint(BasePointType.RIGHT);
 		}
 
 		//--------------------------------
 		for(int i=0;i<10;i++){
-			MenuObjectFont font = GetMenuObjectFont(aqi[i]);//10種類フォントでインスタンスを宣言
+			MenuObjectFont font = GetMenuObjectFont(m_currentTouchList[i]);//10種類フォントでインスタンスを宣言
 			string strMoney = string.Empty;
 			// Slots past the table end stay blank and untouchable, so touch can only pick existing
 			// amounts.
@@ -103,7 +103,7 @@ public class MenuAcquisitionSelf : MenuBase {
 
 		GetMenuObjectFont("trtxt_tofu_R").SetText(MenuManager.GetTradeMoneyTextZero(TradeManager.pMoney, false));
 		//--------------------------------
-		SetSelectObject(aqi[m_select], true, true);//デフォ設定
+		SetSelectObject(m_currentTouchList[m_select], true, true);//デフォ設定
 
 		//--------------------------------
 		SetMenuButton(MenuButton.BUTTON_TYPE.NONE, MenuButton.BUTTON_TYPE.OK, MenuButton.BUTTON_TYPE.RETURN);
@@ -139,7 +139,7 @@ public class MenuAcquisitionSelf : MenuBase {
 				Decision();
 				break;
 			default:
-				if(CursorTouch(ref m_select, aqi, button)){
+				if(CursorTouch(ref m_select, m_currentTouchList, button)){
 					Decision();
 				}
 				break;
@@ -157,7 +157,7 @@ public class MenuAcquisitionSelf : MenuBase {
 				default:
 					//--------------------------------
 					if(CursorInput(ref m_select, input, 2, m_moneyTable.Length)){
-						SetSelectObject(aqi[m_select], true, true);
+						SetSelectObject(m_currentTouchList[m_select], true, true);
 					}
 					break;
 				}

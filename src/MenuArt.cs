@@ -21,7 +21,7 @@ internal class MenuArt : MenuBase {
 		m_select = 0;
 		m_artsNum = 0;
 		m_menuWindowName = "mainmenu0502";
-		aqi = new string[]{"mtxt_mgcp_001", "mtxt_mgcp_002", "mtxt_mgcp_003", "mtxt_mgcp_004", "mtxt_mgcp_005", "mtxt_mgcp_006", "mtxt_mgcp_007", "mtxt_mgcp_008", "mtxt_mgcp_009", "mtxt_mgcp_010"};
+		m_currentTouchList = new string[]{"mtxt_mgcp_001", "mtxt_mgcp_002", "mtxt_mgcp_003", "mtxt_mgcp_004", "mtxt_mgcp_005", "mtxt_mgcp_006", "mtxt_mgcp_007", "mtxt_mgcp_008", "mtxt_mgcp_009", "mtxt_mgcp_010"};
 		m_notSelectTable = null;
 
 		m_changeSelect = -1;
@@ -65,7 +65,7 @@ internal class MenuArt : MenuBase {
 		}
 
 		//-------- 
-		SetSelectObject(aqi[m_select], true, true);
+		SetSelectObject(m_currentTouchList[m_select], true, true);
 	}
 
 	protected override void Update(){
@@ -100,7 +100,7 @@ internal class MenuArt : MenuBase {
 				break;
 			default:
 				//--------
-				if(CursorTouch(ref m_select, aqi, button)){
+				if(CursorTouch(ref m_select, m_currentTouchList, button)){
 					Decision();
 				}else{
 					SetWindow();
@@ -134,9 +134,9 @@ internal class MenuArt : MenuBase {
 				default:
 					//--------
 					if(CursorInput(ref m_select, input, 2, m_artsNum)){
-						// Indexes the aqi slots with m_artsNum as the limit, so the cursor never
+						// Indexes the m_currentTouchList slots with m_artsNum as the limit, so the cursor never
 						// lands on a hidden slot.
-						SetSelectObject(m_menuWindow.GetMenuObject<MenuObject>(aqi[m_select]), true, true);
+						SetSelectObject(m_menuWindow.GetMenuObject<MenuObject>(m_currentTouchList[m_select]), true, true);
 						SetWindow();
 						SEselect();
 					}
@@ -171,7 +171,7 @@ internal class MenuArt : MenuBase {
 			SEkettei2();
 			//--------
 
-			m_cursorObj.SetCursor(GetMenuObject(aqi[m_select]), MenuCursor.CURSOR_ID.MAIN, -1);
+			m_cursorObj.SetCursor(GetMenuObject(m_currentTouchList[m_select]), MenuCursor.CURSOR_ID.MAIN, -1);
 
 			//--------
 			SetMenuButton(MenuButton.BUTTON_ID.CENTER, MenuButton.BUTTON_TYPE.OK);
@@ -190,7 +190,7 @@ internal class MenuArt : MenuBase {
 			m_select = m_changeSelect;
 			m_changeSelect = -1;
 
-			SetSelectObject(aqi[m_select], true, true);
+			SetSelectObject(m_currentTouchList[m_select], true, true);
 			//--------
 			SetArtsTable();
 			SetArts();
@@ -389,12 +389,12 @@ internal class MenuArt : MenuBase {
 				artsFont.SetVisible(true);
 				// List message ids are offset by one from the skill id.
 				artsFont.SetMenuListMsgId(artsId+1);
-				GetMenuObject(aqi[i]).SetEnableTouch(true);
+				GetMenuObject(m_currentTouchList[i]).SetEnableTouch(true);
 				m_artsNum++;
 				
 			}else{
 				artsFont.SetVisible(false);
-				GetMenuObject(aqi[i]).SetEnableTouch(false);
+				GetMenuObject(m_currentTouchList[i]).SetEnableTouch(false);
 			}
 		}
 		//--------
@@ -405,7 +405,7 @@ internal class MenuArt : MenuBase {
 			effectValue.SetVisible(true);
 			costMessage.SetVisible(true);
 			//--------
-			SetSelectObject(aqi[m_select], true, true);
+			SetSelectObject(m_currentTouchList[m_select], true, true);
 			SetWindow();
 			//--------
 			if(m_type == MENU_ID.SHOP_ART_SEAL_LIST){

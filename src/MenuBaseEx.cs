@@ -67,7 +67,7 @@ public abstract class MenuBaseEx : MenuBase {
 //--------------------------
 // からのオブジェクトを生成
 	public void InitFromParam (string name, int[,] prm ) {
-		GameObject prefab = (GameObject)Instantiate(Resources.Load("ui/fbx/"+name));
+		GameObject prefab = (GameObject)Object.Instantiate(Resources.Load("ui/fbx/"+name));
 		System.Collections.Generic.List<MenuObjectBase> m_menuObjectList;
 		m_menuObjectList = new System.Collections.Generic.List<MenuObjectBase>();
 

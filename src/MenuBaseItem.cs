@@ -26,7 +26,7 @@ public class MenuBaseItem : MenuBase
 		if (this.m_itemSyuruiNum > 0)
 		{
 			this.m_menuManager.SetCursorSpace(40f, 0);
-			this.SetSelectObject(this.aqi[this.m_cursor], true, true);
+			this.SetSelectObject(this.m_currentTouchList[this.m_cursor], true, true);
 			this.SetExplain();
 		}
 	}
@@ -104,7 +104,7 @@ public class MenuBaseItem : MenuBase
 
 	protected void FuncTouchCursor(string touchName)
 	{
-		if (this.CursorTouch(ref this.m_cursor, this.aqi, touchName))
+		if (this.CursorTouch(ref this.m_cursor, this.m_currentTouchList, touchName))
 		{
 			this.Decision();
 		}
@@ -206,7 +206,7 @@ public class MenuBaseItem : MenuBase
 	protected void ChangeCursor(bool isSetList)
 	{
 		this.m_select = this.m_cursor + this.m_page * 4;
-		this.SetSelectObject(this.aqi[this.m_cursor], true, true);
+		this.SetSelectObject(this.m_currentTouchList[this.m_cursor], true, true);
 		this.SetExplain();
 		if (isSetList)
 		{
@@ -241,7 +241,7 @@ public class MenuBaseItem : MenuBase
 	protected virtual void Cancel()
 	{
 		this.SEcancel();
-		this.m_menuManager.PrevMenu(MenuBase.MENU_ID.NONE);
+		this.m_menuManager.PrevMenu(MENU_ID.NONE);
 	}
 
 	protected virtual void Exit()

@@ -6,7 +6,7 @@ internal class MenuCombatReady : MenuBase
 	public MenuCombatReady(MENU_ID type) : base(type)
 	{
 		this.m_menuWindowName = "combatmenu0101";
-		this.aqi = new string[]
+		this.m_currentTouchList = new string[]
 		{
 			"mtxt_cmd_1145",
 			"mtxt_cmd_1146"

@@ -6,7 +6,7 @@ public class MenuCombatReadyFormation : MenuBase
 	public MenuCombatReadyFormation(MENU_ID type) : base(type)
 	{
 		this.m_menuWindowName = "combatmenu010201";
-		this.aqi = new string[]
+		this.m_currentTouchList = new string[]
 		{
 			"mtxt_comfo_001",
 			"mtxt_comfo_002"
@@ -62,7 +62,7 @@ public class MenuCombatReadyFormation : MenuBase
 		{
 			this.m_tex = null;
 		}
-		this.SetSelectObject(this.aqi[this.m_select], true, true);
+		this.SetSelectObject(this.m_currentTouchList[this.m_select], true, true);
 		this.SetMenuButton(MenuButton.BUTTON_TYPE.CLOSE, MenuButton.BUTTON_TYPE.OK, MenuButton.BUTTON_TYPE.RETURN, true);
 		this.m_menuGuide.CreateGuide(MenuGuide.GUIDE_POSITION.RIGHT, MenuGuide.GUIDE_TYPE.NONE);
 	}
@@ -88,7 +88,7 @@ public class MenuCombatReadyFormation : MenuBase
 			{
 				this.ProcessCancel();
 			}
-			else if (this.CursorTouch(ref this.m_select, this.aqi, text))
+			else if (this.CursorTouch(ref this.m_select, this.m_currentTouchList, text))
 			{
 				this.ProceesOK();
 			}
@@ -119,7 +119,7 @@ public class MenuCombatReadyFormation : MenuBase
 					if (this.CursorInput(ref this.m_select, menuInput, 1, 2, null))
 					{
 						this.SetFormationText(MenuManager.Instance.GetCombatFormation(this.m_select));
-						this.SetSelectObject(this.aqi[this.m_select], true, true);
+						this.SetSelectObject(this.m_currentTouchList[this.m_select], true, true);
 						this.SetFormationTex();
 						this.SEselect();
 					}
@@ -161,7 +161,7 @@ public class MenuCombatReadyFormation : MenuBase
 	public void SetFormation(int Index, int FormationID)
 	{
 		string text = MenuListText.GetText(25, FormationID + 1, -1);
-		this.m_menuWindow.GetMenuObject<MenuObjectFont>(this.aqi[Index]).SetText(text);
+		this.m_menuWindow.GetMenuObject<MenuObjectFont>(this.m_currentTouchList[Index]).SetText(text);
 	}
 
 	public void SetFormationText(int FormationID)

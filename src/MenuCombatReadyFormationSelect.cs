@@ -7,7 +7,7 @@ internal class MenuCombatReadyFormationSelect : MenuBase
 	public MenuCombatReadyFormationSelect(MENU_ID type) : base(type)
 	{
 		this.m_menuWindowName = "combatmenu010201";
-		this.aqi = new string[]
+		this.m_currentTouchList = new string[]
 		{
 			"mtxt_comfo_001",
 			"mtxt_comfo_002",
@@ -91,7 +91,7 @@ internal class MenuCombatReadyFormationSelect : MenuBase
 			{
 				this.ProcessRBtn();
 			}
-			else if (this.CursorTouch(ref this.m_select, this.aqi, text))
+			else if (this.CursorTouch(ref this.m_select, this.m_currentTouchList, text))
 			{
 				this.ProceesOK();
 			}
@@ -148,7 +148,7 @@ internal class MenuCombatReadyFormationSelect : MenuBase
 
 	public void SetFormation(int Index, int FormationID)
 	{
-		MenuObjectFont menuObjectFont = this.GetMenuObjectFont(this.aqi[Index]);
+		MenuObjectFont menuObjectFont = this.GetMenuObjectFont(this.m_currentTouchList[Index]);
 		if (FormationID < 0)
 		{
 			menuObjectFont.SetText("－－－－－");
@@ -197,10 +197,10 @@ internal class MenuCombatReadyFormationSelect : MenuBase
 	{
 		int page = this.m_Page;
 		// Handles both cursor movement and page turning across the whole list.
-		if (this.CursorInputPage(ref this.m_select, ref this.m_Page, input, this.aqi.Length, this.m_FormationList.Count, 1, 0))
+		if (this.CursorInputPage(ref this.m_select, ref this.m_Page, input, this.m_currentTouchList.Length, this.m_FormationList.Count, 1, 0))
 		{
 			this.SEselect();
-			this.SetSelectObject(this.aqi[this.m_select], true, true);
+			this.SetSelectObject(this.m_currentTouchList[this.m_select], true, true);
 			this.SetFormationTex();
 			this.SetFormationText(this.m_select, this.m_Page);
 			// The labels are refilled only when the page actually changes.
@@ -253,7 +253,7 @@ internal class MenuCombatReadyFormationSelect : MenuBase
 	{
 		// Returns -1 past the end of the list, so rows beyond the last formation stay
 		// unselectable.
-		int num = this.m_select + this.m_Page * this.aqi.Length;
+		int num = this.m_select + this.m_Page * this.m_currentTouchList.Length;
 		if (this.m_FormationList.Count <= num)
 		{
 			return -1;
@@ -312,19 +312,19 @@ internal class MenuCombatReadyFormationSelect : MenuBase
 	{
 		// Every row is first reset to dashes with touch turned off, so rows past the list end on
 		// the last page stay blank.
-		for (int i = 0; i < this.aqi.Length; i++)
+		for (int i = 0; i < this.m_currentTouchList.Length; i++)
 		{
 			this.SetFormation(i, -1);
 		}
-		for (int j = 0; j < this.aqi.Length; j++)
+		for (int j = 0; j < this.m_currentTouchList.Length; j++)
 		{
-			int num = j + Page * this.aqi.Length;
+			int num = j + Page * this.m_currentTouchList.Length;
 			if (this.m_FormationList.Count > num)
 			{
 				this.SetFormation(j, this.m_FormationList[num]);
 			}
 		}
-		this.SetSelectObject(this.m_menuWindow.GetMenuObject<MenuObjectFont>(this.aqi[this.m_select]), true, true);
+		this.SetSelectObject(this.m_menuWindow.GetMenuObject<MenuObjectFont>(this.m_currentTouchList[this.m_select]), true, true);
 		this.SetFormationText(this.m_select, this.m_Page);
 		this.m_menuWindow.GetMenuObject<MenuObjectFont>("sttxt_page_R").SetText(string.Format("{0}", Page + 1));
 		this.m_menuWindow.GetMenuObject<MenuObjectFont>("sttxt_pagex_R").SetText(string.Format("{0}", this.m_MaxPage + 1));

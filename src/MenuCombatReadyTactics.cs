@@ -9,7 +9,7 @@ internal class MenuCombatReadyTactics : MenuBase
 	public MenuCombatReadyTactics(MENU_ID type) : base(type)
 	{
 		m_menuWindowName = "combatmenu010301";
-		aqi = new string[]
+		m_currentTouchList = new string[]
 		{
 			"mtxt_comta_001",
 			"mtxt_comta_002",

@@ -10,7 +10,7 @@ internal class MenuCombatReadyTacticsSelect : MenuBase
 	public MenuCombatReadyTacticsSelect(MENU_ID type) : base(type)
 	{
 		m_menuWindowName = "combatmenu010302";
-		aqi = new string[]
+		m_currentTouchList = new string[]
 		{
 			"mtxt_comta_001",
 			"mtxt_comta_002",

@@ -9,7 +9,7 @@ internal class MenuConfigWindow : MenuBase
 	public MenuConfigWindow(MENU_ID type) : base(type)
 	{
 		m_menuWindowName = "config_a1-4";
-		aqi = new string[]
+		m_currentTouchList = new string[]
 		{
 			"mtxt_cmd_1414",
 			"mtxt_cmd_1415",
@@ -38,7 +38,7 @@ internal class MenuConfigWindow : MenuBase
 		menuObjectFont2.SetMenuListText(MenuSheetType.CMD, 1418);
 		m_menuWindow.AddMenuObject(menuObjectFont2);
 		m_menuManager.SetSign("pic_n", MenuSign.SIGN_ID.SETTING, MenuSign.Point.NO_CANGE);
-		SetSelectObject(aqi[m_select], true, true);
+		SetSelectObject(m_currentTouchList[m_select], true, true);
 		SetPage();
 		SetMenuButton(MenuButton.BUTTON_TYPE.NONE, MenuButton.BUTTON_TYPE.NONE, MenuButton.BUTTON_TYPE.RETURN, false);
 		// With a single page the page buttons are hidden and cannot be touched; otherwise a page
@@ -67,7 +67,7 @@ internal class MenuConfigWindow : MenuBase
 			{
 				Cancel();
 			}
-			else if (CursorTouch(ref m_select, aqi, button_name_touch_up))
+			else if (CursorTouch(ref m_select, m_currentTouchList, button_name_touch_up))
 			{
 				Decision();
 			}
@@ -97,7 +97,7 @@ internal class MenuConfigWindow : MenuBase
 					if (CursorInputPage(ref m_select, ref m_page, menuInput, 12, ScreenCtrl.m_resolutions.Count + 2 * (m_pageMax + 1), 2, 32))
 					{
 						SEselect();
-						SetSelectObject(aqi[m_select], true, true);
+						SetSelectObject(m_currentTouchList[m_select], true, true);
 						if (page != m_page)
 						{
 							// A page change counts only from the page buttons or on a resolution

@@ -49,7 +49,7 @@ public class MenuConnect : MenuBase
 		m_mtxt_cmd_n_003.SetBasePoint(BasePointType.CENTER);
 		m_mtxt_cmd_n_002.RegisterTouchList(true);
 		m_mtxt_cmd_n_003.RegisterTouchList(true);
-		m_aTouchList = new string[2] { "mtxt_cmd_n_002", "mtxt_cmd_n_003" };
+		m_currentTouchList = new string[2] { "mtxt_cmd_n_002", "mtxt_cmd_n_003" };
 		m_mtxt_cmd_n_002.SetVisible(false);
 		m_mtxt_cmd_n_003.SetVisible(false);
 		m_isSelect = false;

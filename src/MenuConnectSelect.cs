@@ -13,7 +13,7 @@ public class MenuConnectSelect : MenuBase
 		: base(type)
 	{
 		m_menuWindowName = "titlemenu0601";
-		m_aTouchList = new string[2] { "mtxt_cmd_201_C", "mtxt_cmd_202_C" };
+		m_currentTouchList = new string[2] { "mtxt_cmd_201_C", "mtxt_cmd_202_C" };
 		m_select = 0;
 	}
 
@@ -23,7 +23,7 @@ public class MenuConnectSelect : MenuBase
 		m_proc = 0;
 		m_menuManager.ChangeWall(1);
 		m_menuManager.SetSign("pic_n_001", MenuSign.SIGN_ID.CONNECT);
-		SetSelectObject(m_aTouchList[m_select], true);
+		SetSelectObject(m_currentTouchList[m_select], true);
 		SetMenuButton(MenuButton.BUTTON_TYPE.NONE, MenuButton.BUTTON_TYPE.OK, MenuButton.BUTTON_TYPE.RETURN);
 	}
 
@@ -43,7 +43,7 @@ public class MenuConnectSelect : MenuBase
 			default:
 				// Touching an entry that is already selected confirms it; touching a different
 				// entry only moves the selection.
-				if (CursorTouch(ref m_select, m_aTouchList, buttonNameTouchUp))
+				if (CursorTouch(ref m_select, m_currentTouchList, buttonNameTouchUp))
 				{
 					Decision();
 				}
@@ -71,10 +71,10 @@ public class MenuConnectSelect : MenuBase
 		default:
 			// The returned flag is true only when the selection actually changed, so sound and
 			// highlight are not repeated at the list ends.
-			if (CursorInput(ref m_select, menuInput, 1, m_aTouchList.Length))
+			if (CursorInput(ref m_select, menuInput, 1, m_currentTouchList.Length))
 			{
 				SEselect();
-				SetSelectObject(m_aTouchList[m_select], true);
+				SetSelectObject(m_currentTouchList[m_select], true);
 			}
 			break;
 		}

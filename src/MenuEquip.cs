@@ -81,7 +81,7 @@ internal class MenuEquip : MenuBase
 		SetEqip();
 		SetItemInfo();
 		m_menuManager.SetCursorSpace(40f);
-		SetSelectObject(m_aTouchList[m_select], true);
+		SetSelectObject(m_currentTouchList[m_select], true);
 		SetMenuButton(MenuButton.BUTTON_TYPE.CLOSE, MenuButton.BUTTON_TYPE.CHANGE, MenuButton.BUTTON_TYPE.RETURN);
 	}
 
@@ -109,7 +109,7 @@ internal class MenuEquip : MenuBase
 				Cancel();
 				break;
 			default:
-				if (CursorTouch(ref m_select, m_aTouchList, buttonNameTouchUp))
+				if (CursorTouch(ref m_select, m_currentTouchList, buttonNameTouchUp))
 				{
 					Decision();
 					break;
@@ -146,11 +146,11 @@ internal class MenuEquip : MenuBase
 			RBtn();
 			break;
 		default:
-			if (CursorInputVertical(ref m_select, menuInput, 4, m_aTouchList.Length, loop: true, m_koteiFlagTable))
+			if (CursorInputVertical(ref m_select, menuInput, 4, m_currentTouchList.Length, true, m_koteiFlagTable))
 			{
 				SEselect();
 				SetItemInfo();
-				MenuObject selectObject = m_menuWindow.GetMenuObject<MenuObject>(m_aTouchList[m_select]);
+				MenuObject selectObject = m_menuWindow.GetMenuObject<MenuObject>(m_currentTouchList[m_select]);
 				SetSelectObject(selectObject, true);
 			}
 			break;
@@ -159,7 +159,7 @@ internal class MenuEquip : MenuBase
 
 	private void SetTouchList()
 	{
-		m_aTouchList = new string[8]
+		m_currentTouchList = new string[8]
 		{
 			"mtxt_itm_n_001",
 			"mtxt_itm_n_002",
@@ -345,7 +345,7 @@ internal class MenuEquip : MenuBase
 			}
 			SEkettei2();
 			m_cursorObj.SetSpace(40f, 1);
-			m_cursorObj.SetCursor(GetMenuObject(m_aTouchList[m_select]), 1);
+			m_cursorObj.SetCursor(GetMenuObject(m_currentTouchList[m_select]), 1);
 			string[] array = new string[4];
 			bool[] array2 = new bool[4];
 			// The swap is limited to the group of the chosen slot. For armor, m_select is moved
@@ -355,7 +355,7 @@ internal class MenuEquip : MenuBase
 				m_proc = 1;
 				for (int i = 0; i < 4; i++)
 				{
-					array[i] = m_aTouchList[i];
+					array[i] = m_currentTouchList[i];
 					array2[i] = IsKotei(i);
 				}
 				if (partyCharaId == 4)
@@ -369,7 +369,7 @@ internal class MenuEquip : MenuBase
 				m_select -= 4;
 				for (int j = 0; j < 4; j++)
 				{
-					array[j] = m_aTouchList[j + 4];
+					array[j] = m_currentTouchList[j + 4];
 					array2[j] = IsKotei(j + 4);
 				}
 			}
@@ -382,7 +382,7 @@ internal class MenuEquip : MenuBase
 					array[k] = string.Empty;
 				}
 			}
-			m_aTouchList = array;
+			m_currentTouchList = array;
 			m_koteiFlagTable = array2;
 			RegisterTouch();
 			m_cangeSelect = m_select;
@@ -442,7 +442,7 @@ internal class MenuEquip : MenuBase
 		// Putting the cursor back on the source slot makes Change end the swap as a no-op with the
 		// cancel sound.
 		m_select = m_cangeSelect;
-		SetSelectObject(m_aTouchList[m_select], true);
+		SetSelectObject(m_currentTouchList[m_select], true);
 		Change();
 	}
 

@@ -84,7 +84,7 @@ class MenuEquipSelect : MenuBase
 	public MenuEquipSelect(MENU_ID type) : base(type)
 	{
 		m_menuWindowName = "mainmenu0404";
-		m_cursor_names = new string[]
+		m_currentTouchList = new string[]
         {
 			"mtxt_itm_n_001", "mtxt_itm_n_002",
 			"mtxt_itm_n_003", "mtxt_itm_n_004",
@@ -226,7 +226,7 @@ class MenuEquipSelect : MenuBase
 		if (m_equipNum > 0)
 		{
 			m_menuManager.SetCursorSpace(40f);
-			SetSelectObject(m_cursor_names[m_cursor], true);
+			SetSelectObject(m_currentTouchList[m_cursor], true);
 		}
 
 		//ボタン
@@ -256,7 +256,7 @@ class MenuEquipSelect : MenuBase
                 break;
             default:
                 //ボタン以外-子が順番に入力.
-                if (CursorTouch(ref m_cursor, m_cursor_names, touch)) {
+                if (CursorTouch(ref m_cursor, m_currentTouchList, touch)) {
                     Decision();
                 } else {
                     // A touch on a row that was not confirmed only moves the selection, so the
@@ -502,7 +502,7 @@ class MenuEquipSelect : MenuBase
 	private void ChangeCursor(bool isSetList = false)
 	{
 		m_select = m_cursor + m_page * LIST_SIZE;
-		SetSelectObject(m_cursor_names[m_cursor], true);
+		SetSelectObject(m_currentTouchList[m_cursor], true);
 		if (isSetList)
 			SetListWindow();
 	}

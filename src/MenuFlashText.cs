@@ -1,4 +1,4 @@
-using GS;
+using static GS;
 using UnityEngine;
 
 /// <summary>

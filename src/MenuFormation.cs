@@ -525,7 +525,7 @@ internal class MenuFormation : MenuBase
         m_selectChara = 0;
         m_selectChangeChara = -1;
         m_partyNum = MenuManager.GetPartyMemberNum();
-        m_aoidTouchList = MenuTouchList;
+        m_currentTouchList = MenuTouchList;
         m_menuWindowName = "mainmenu0701";
         m_partyWork = GameCore.m_partyWork;
     }
@@ -612,12 +612,12 @@ internal class MenuFormation : MenuBase
 
         // When the list is longer than the six visible rows, scroll so the current formation is
         // the top row. Clamp so the last page stays full.
-        if (m_formationTable.Length > m_aoidTouchList.Length)
+        if (m_formationTable.Length > m_currentTouchList.Length)
         {
             m_selectTop = m_select;
-            if (m_selectTop > m_formationTable.Length - m_aoidTouchList.Length)
+            if (m_selectTop > m_formationTable.Length - m_currentTouchList.Length)
             {
-                m_selectTop = m_formationTable.Length - m_aoidTouchList.Length;
+                m_selectTop = m_formationTable.Length - m_currentTouchList.Length;
             }
         }
 
@@ -794,7 +794,7 @@ internal class MenuFormation : MenuBase
                             // CursorTouch returns true when an already selected row is touched
                             // again, which counts as confirming it. Otherwise the touched row just
                             // becomes the selection.
-                            if (CursorTouch(ref select, m_aoidTouchList, name))
+                            if (CursorTouch(ref select, m_currentTouchList, name))
                             {
                                 Decision();
                             }
@@ -807,7 +807,7 @@ internal class MenuFormation : MenuBase
                         }
                         else if (m_proc == PROC.REPLACE)
                         {
-                            if (CursorTouch(ref m_selectChara, m_aoidTouchList, name))
+                            if (CursorTouch(ref m_selectChara, m_currentTouchList, name))
                             {
                                 Decision();
                             }
@@ -819,7 +819,7 @@ internal class MenuFormation : MenuBase
                         else if (m_proc == PROC.TEC)
                         {
                             int select = m_selectTec - m_selectTopTec;
-                            if (!CursorTouch(ref select, m_aoidTouchList, name))
+                            if (!CursorTouch(ref select, m_currentTouchList, name))
                             {
                                 SEselect();
                                 m_selectTec = select + m_selectTopTec;
@@ -883,10 +883,10 @@ internal class MenuFormation : MenuBase
                         {
                             int viewTop = m_selectTop;
                             if (CursorInputScroll(ref m_select, ref m_selectTop,
-                                buttons, m_aoidTouchList.Length, m_formationTable.Length))
+                                buttons, m_currentTouchList.Length, m_formationTable.Length))
                             {
                                 SEselect();
-                                SetSelectObject(m_aoidTouchList[m_select - m_selectTop],
+                                SetSelectObject(m_currentTouchList[m_select - m_selectTop],
                                     true, true);
                                 SetFormationExplain();
                                 if (viewTop != m_selectTop)
@@ -901,7 +901,7 @@ internal class MenuFormation : MenuBase
                                 1, m_charas.Length))
                             {
                                 SEselect();
-                                SetSelectObject(m_aoidTouchList[m_selectChara],
+                                SetSelectObject(m_currentTouchList[m_selectChara],
                                     true, true);
                             }
                         }
@@ -909,7 +909,7 @@ internal class MenuFormation : MenuBase
                         {
                             int viewTop = m_selectTopTec;
                             if (CursorInputScroll(ref m_selectTec, ref m_selectTopTec,
-                                buttons, m_aoidTouchList.Length, m_tecTable.Length + 1))
+                                buttons, m_currentTouchList.Length, m_tecTable.Length + 1))
                             {
                                 SEselect();
                                 m_flashText.SetVisible(true);
@@ -919,7 +919,7 @@ internal class MenuFormation : MenuBase
                                 {
                                     m_flashText.SetVisible(false);
                                 }
-                                SetSelectObject(m_aoidTouchList[m_selectTec - m_selectTopTec],
+                                SetSelectObject(m_currentTouchList[m_selectTec - m_selectTopTec],
                                     true, true);
                                 SetTecExplain();
                                 if (viewTop != m_selectTopTec)
@@ -982,7 +982,7 @@ internal class MenuFormation : MenuBase
     {
         if (m_proc == PROC.MENU)
         {
-            m_aoidTouchList = MenuTouchList;
+            m_currentTouchList = MenuTouchList;
             RegisterTouch();
 
             m_window[0].SetVisible(true);
@@ -1023,9 +1023,9 @@ internal class MenuFormation : MenuBase
             SetFormationExplain();
             SetFormationType();
 
-            if (m_aoidTouchList.Length > 0)
+            if (m_currentTouchList.Length > 0)
             {
-                SetSelectObject(m_aoidTouchList[m_select - m_selectTop], true, true);
+                SetSelectObject(m_currentTouchList[m_select - m_selectTop], true, true);
             }
 
             SetMenuButton(MenuButton.BUTTON_ID.LEFT, MenuButton.BUTTON_TYPE.NONE);
@@ -1056,10 +1056,10 @@ internal class MenuFormation : MenuBase
 
     private void SetMenuWindow()
     {
-        for (int i = 0; i < m_aoidTouchList.Length; ++i)
+        for (int i = 0; i < m_currentTouchList.Length; ++i)
         {
             int idx = m_selectTop + i;
-            MenuObjectFont mobj = GetMenuObjectFont(m_aoidTouchList[i]);
+            MenuObjectFont mobj = GetMenuObjectFont(m_currentTouchList[i]);
 
             if (idx < m_formationTable.Length)
             {
@@ -1100,13 +1100,13 @@ internal class MenuFormation : MenuBase
         SetFormationTable();
         // Clamp the scroll top so a shorter list still fills the visible rows. If the old
         // selection is now past the end, reset both the selection and the top to 0.
-        if (m_aoidTouchList.Length >= m_formationTable.Length)
+        if (m_currentTouchList.Length >= m_formationTable.Length)
         {
             m_selectTop = 0;
         }
-        else if (m_selectTop >= m_formationTable.Length - m_aoidTouchList.Length)
+        else if (m_selectTop >= m_formationTable.Length - m_currentTouchList.Length)
         {
-            m_selectTop = m_formationTable.Length - m_aoidTouchList.Length;
+            m_selectTop = m_formationTable.Length - m_currentTouchList.Length;
         }
 
         if (m_select > m_formationTable.Length - 1)
@@ -1117,7 +1117,7 @@ internal class MenuFormation : MenuBase
 
         SetMenuWindow();
         SetFormationType();
-        SetSelectObject(m_aoidTouchList[m_select - m_selectTop], true, true);
+        SetSelectObject(m_currentTouchList[m_select - m_selectTop], true, true);
         SetFormationExplain();
     }
 
@@ -1237,7 +1237,7 @@ internal class MenuFormation : MenuBase
         // by repeatedly picking the unused index with the greatest y. Ties keep the lower index,
         // because the comparison is strict.
         int m_playerNum = SelectTable[m_partyNum][m_selectFormation];
-        m_aoidTouchList = new string[m_charas.Length];
+        m_currentTouchList = new string[m_charas.Length];
         m_charaNarabi = new int[m_charas.Length];
         for (int i = 0; i < m_playerNum; ++i)
         {
@@ -1280,7 +1280,7 @@ internal class MenuFormation : MenuBase
 
         for (int i = 0; i < m_charas.Length; ++i)
         {
-            m_aoidTouchList[i] = m_charas[m_charaNarabi[i]].name;
+            m_currentTouchList[i] = m_charas[m_charaNarabi[i]].name;
         }
 
         RegisterTouch();
@@ -1289,7 +1289,7 @@ internal class MenuFormation : MenuBase
     private void InitializeReplace()
     {
         ReplaceRegisterTouch();
-        SetSelectObject(m_aoidTouchList[m_selectChara], true, true);
+        SetSelectObject(m_currentTouchList[m_selectChara], true, true);
         m_isAutoCursor = true;
         m_window[0].SetVisible(true);
 
@@ -1346,7 +1346,7 @@ internal class MenuFormation : MenuBase
             {
                 SEcancel();
                 m_selectChangeChara = -1;
-                SetSelectObject(m_aoidTouchList[m_selectChara], true, true);
+                SetSelectObject(m_currentTouchList[m_selectChara], true, true);
                 return;
             }
 
@@ -1417,7 +1417,7 @@ internal class MenuFormation : MenuBase
             m_cursorObj.SetCursor(null, 1);
         }
 
-        m_aoidTouchList = MenuTouchList;
+        m_currentTouchList = MenuTouchList;
         RegisterTouch();
 
         m_window[0].SetVisible(true);
@@ -1442,7 +1442,7 @@ internal class MenuFormation : MenuBase
         ft.SetVisible(true);
         ft.SetMenuListText(MenuSheetType.CMD, 246);
 
-        SetSelectObject(m_aoidTouchList[m_selectTec - m_selectTopTec], true, true);
+        SetSelectObject(m_currentTouchList[m_selectTec - m_selectTopTec], true, true);
 
         SetMenuButton(MenuButton.BUTTON_ID.LEFT, MenuButton.BUTTON_TYPE.NONE);
         SetMenuButton(MenuButton.BUTTON_ID.RIGHT, MenuButton.BUTTON_TYPE.NONE);
@@ -1524,10 +1524,10 @@ internal class MenuFormation : MenuBase
 
     private void SetTecWindow()
     {
-        for (int i = 0; i < m_aoidTouchList.Length; ++i)
+        for (int i = 0; i < m_currentTouchList.Length; ++i)
         {
             int idx = m_selectTopTec + i;
-            MenuObjectFont mobj = GetMenuObjectFont(m_aoidTouchList[i]);
+            MenuObjectFont mobj = GetMenuObjectFont(m_currentTouchList[i]);
 
             // Row 0 of the tactics list is the formation itself, so the list length is the tactic
             // count plus one and tactic indices are shifted by one.
@@ -1607,7 +1607,7 @@ internal class MenuFormation : MenuBase
     private void WindowSizeAdjustment(int listSize)
     {
         MenuObject btnDown = GetMenuObject("btn_D_btn");
-        if (listSize > m_aoidTouchList.Length)
+        if (listSize > m_currentTouchList.Length)
         {
             btnDown.SetVisible(true);
             btnDown.SetEnableTouch(true);
@@ -1661,10 +1661,10 @@ internal class MenuFormation : MenuBase
             // The scroll-down button moves down one row and wraps to the top after the last page.
             // The selection is pulled into view if it scrolled off.
             ++m_selectTop;
-            if (m_selectTop > m_formationTable.Length - m_aoidTouchList.Length)
+            if (m_selectTop > m_formationTable.Length - m_currentTouchList.Length)
             {
                 m_selectTop = 0;
-                if (m_select >= m_aoidTouchList.Length)
+                if (m_select >= m_currentTouchList.Length)
                 {
                     m_select = 0;
                     SetFormationExplain();
@@ -1675,7 +1675,7 @@ internal class MenuFormation : MenuBase
                 m_select = m_selectTop;
                 SetFormationExplain();
             }
-            SetSelectObject(m_aoidTouchList[m_select - m_selectTop], true, true);
+            SetSelectObject(m_currentTouchList[m_select - m_selectTop], true, true);
             SetMenuWindow();
         }
         else if (m_proc == PROC.TEC)
@@ -1683,10 +1683,10 @@ internal class MenuFormation : MenuBase
             SEselect();
             ++m_selectTopTec;
             // The tactics list length here counts the extra formation row at index 0.
-            if (m_selectTopTec > m_tecTable.Length + 1 - m_aoidTouchList.Length)
+            if (m_selectTopTec > m_tecTable.Length + 1 - m_currentTouchList.Length)
             {
                 m_selectTopTec = 0;
-                if (m_selectTec >= m_aoidTouchList.Length)
+                if (m_selectTec >= m_currentTouchList.Length)
                 {
                     m_selectTec = 0;
                     SetTecExplain();
@@ -1697,7 +1697,7 @@ internal class MenuFormation : MenuBase
                 m_selectTec = m_selectTopTec;
                 SetTecExplain();
             }
-            SetSelectObject(m_aoidTouchList[m_selectTec - m_selectTopTec], true, true);
+            SetSelectObject(m_currentTouchList[m_selectTec - m_selectTopTec], true, true);
             SetTecWindow();
         }
     }

@@ -1,7 +1,6 @@
 using UnityEngine;
-using UI;
 using Rewired;
-using DataTable;
+using static DataTable;
 
 class MenuItem : MenuBaseItem
 {
@@ -248,7 +247,7 @@ class MenuItem : MenuBaseItem
 				else if (m_proc == TOUCH_LAYER_CHARA_SELECT || m_proc == 4)
 				{
 					// 名前から番号の取得
-					if (CursorTouch(ref m_select, aqi, button))
+					if (CursorTouch(ref m_select, m_currentTouchList, button))
 					{
 						//タッチで決定
 						Decision();
@@ -266,7 +265,7 @@ class MenuItem : MenuBaseItem
 		}
 		else
 		{
-			int iKeyType = InputManager.GetMenuInput(false, InputManager.KeyInputType.Normal);
+			int iKeyType = InputManager.GetMenuInput(false, 0, InputManager.KeyInputType.Normal);
 
 			if (iKeyType > 0)
 			{
@@ -288,11 +287,11 @@ class MenuItem : MenuBaseItem
 						// The character row is navigated as one line. The confirmation choices are
 						// laid out over two lines.
 						int visibleLineNum = m_proc == TOUCH_LAYER_CHARA_SELECT ? 1 : 2;
-						if (CursorInput(ref m_select, iKeyType, visibleLineNum, aqi.Length))
+						if (CursorInput(ref m_select, iKeyType, visibleLineNum, m_currentTouchList.Length))
 						{
 							//キャラを変更
 							SEselect();
-							SetSelectObject(aqi[m_select]);
+							SetSelectObject(m_currentTouchList[m_select]);
 							SetCharaCursor();
 						}
 					}
@@ -466,7 +465,7 @@ class MenuItem : MenuBaseItem
 
 		// cursor
 		m_cursorObj.SetSpace(40.0f, 6);
-		m_cursorObj.SetCursor(GetMenuObject(aqi[m_cursor]), 6, 1);
+		m_cursorObj.SetCursor(GetMenuObject(m_currentTouchList[m_cursor]), 6, 1);
 
 		// text
 		m_flashText.Clear(0);
@@ -477,7 +476,7 @@ class MenuItem : MenuBaseItem
 			SetTouchLayer(TOUCH_LAYER_CHARA_SELECT);
 			m_cursorObj.SetSpace(20.0f, 0);
 
-			SetSelectObject(aqi[m_select]);
+			SetSelectObject(m_currentTouchList[m_select]);
 
 
 			ClearExplain();
@@ -489,7 +488,7 @@ class MenuItem : MenuBaseItem
 		{
 			// In party-wide mode there is nothing to pick, so touches are cleared and every member
 			// gets a cursor of its own.
-			aqi = new string[] { };
+			m_currentTouchList = new string[] { };
 			RegisterTouch();
 			int num = MenuManager.GetPartyMemberNum();
 			for (int i = 0; i < num; i++)
@@ -515,7 +514,7 @@ class MenuItem : MenuBaseItem
 		SetArrowState(true, true);
 		if (m_itemSyuruiNum > 0)
 		{
-			SetSelectObject(aqi[m_cursor]);
+			SetSelectObject(m_currentTouchList[m_cursor]);
 			m_cursorObj.SetSpace(40.0f, 0);
 		}
 		else
@@ -561,7 +560,7 @@ class MenuItem : MenuBaseItem
 
 		// Cursor，Touch設定：表示アイテム
 		SetTouchLayer(TOUCH_LAYER_THROW_SELECT);
-		SetSelectObject(aqi[m_select]);
+		SetSelectObject(m_currentTouchList[m_select]);
 		m_cursorObj.SetSpace(0.0f, 0);
 		// Cursors 1 to 5 held the per-member cursors of party-wide mode.
 		for (int i = 1; i < 6; i++)
@@ -592,7 +591,7 @@ class MenuItem : MenuBaseItem
 			SetTouchLayer(TOUCH_LAYER_CHARA_SELECT);
 			m_cursorObj.SetSpace(20.0f, 0);
 
-			SetSelectObject(aqi[m_select]);
+			SetSelectObject(m_currentTouchList[m_select]);
 
 
 			ClearExplain();
@@ -602,7 +601,7 @@ class MenuItem : MenuBaseItem
 		}
 		else if (m_proc == TOUCH_LAYER_THROW_SELECT)
 		{
-			aqi = new string[] { };
+			m_currentTouchList = new string[] { };
 			RegisterTouch();
 			{
 				int i = 0; for (int End = m_objCharaTable.Length; i < End; ++i)
@@ -630,7 +629,7 @@ class MenuItem : MenuBaseItem
 		SetArrowState(true, true);
 		if (m_itemSyuruiNum > 0)
 		{
-			SetSelectObject(aqi[m_cursor]);
+			SetSelectObject(m_currentTouchList[m_cursor]);
 			m_cursorObj.SetSpace(40.0f, 0);
 		}
 		else

@@ -17,6 +17,7 @@ class MenuKeyConfig : MenuBase
 
     int m_select;
     int m_proc = 0;
+    enum Proc { Normal, Change }
     MenuObjectTexture m_flashIcon;
     float m_alpha;
     float m_addition;
@@ -40,13 +41,13 @@ class MenuKeyConfig : MenuBase
         // indices 0-32 are filled below.
         int num = 11 + 11 + 2 + 9;
 
-        m_sign = new string[num];
+        m_currentTouchList = new string[num];
         m_notSelectTable = new bool[num];
         // Slots 0-21 are the pad and keyboard icons pic_n_001 to pic_n_022; on Xbox One the
         // keyboard half (11-21) cannot be selected.
         for (int i = 0; i < 22; i++)
         {
-            m_sign[i] = "pic_n_" + (i + 1).ToString("000");
+            m_currentTouchList[i] = "pic_n_" + (i + 1).ToString("000");
             if (GameMain.isXboxOne)
             {
                 m_notSelectTable[i] = i > 10;
@@ -61,7 +62,7 @@ class MenuKeyConfig : MenuBase
         for (int i = 0; i < 11; i++)
         {
             int k = 22 + i;
-            m_sign[k] = string.Format("mtxt_cmd_n_{0:000}_C", i + 1);
+            m_currentTouchList[k] = string.Format("mtxt_cmd_n_{0:000}_C", i + 1);
             if (GameMain.isXboxOne)
             {
                 m_notSelectTable[k] = true;
@@ -143,7 +144,7 @@ class MenuKeyConfig : MenuBase
         {
             if (m_notSelectTable[i])
             {
-                InputManager.set_enable_touch(m_sign[i], false);
+                InputManager.set_enable_touch(m_currentTouchList[i], false);
             }
         }
         // On Xbox One the keyboard and mouse parts stay on screen but are drawn faded to show they
@@ -177,7 +178,7 @@ class MenuKeyConfig : MenuBase
         // the selection moves.
         m_cursorObj.SetSpace(CursorSpace[m_select / 11]);
         m_cursorObj.SetIsOriginPoint(true);
-        SetSelectObject(m_sign[m_select], true, true);
+        SetSelectObject(m_currentTouchList[m_select], true, true);
         SetMenuButton(MenuButton.BUTTON_TYPE.NONE, MenuButton.BUTTON_TYPE.NONE, MenuButton.BUTTON_TYPE.RETURN, true);
 	}
 	
@@ -221,7 +222,7 @@ class MenuKeyConfig : MenuBase
                     default:
                         // A tap on the row that is already selected confirms it; a tap on another
                         // row only moves the cursor.
-                        if (CursorTouch(ref m_select, m_sign, name))
+                        if (CursorTouch(ref m_select, m_currentTouchList, name))
                         {
                             Decision();
                         }
@@ -249,11 +250,11 @@ class MenuKeyConfig : MenuBase
                         default:
                             // Vertical moves step by 11 between columns and skip rows flagged in
                             // m_notSelectTable.
-                            if (CursorInputVertical(ref m_select, input, 11, m_sign.Length, false, m_notSelectTable))
+                            if (CursorInputVertical(ref m_select, input, 11, m_currentTouchList.Length, false, m_notSelectTable))
                             {
                                 SEselect();
                                 m_cursorObj.SetSpace(CursorSpace[m_select / 11]);
-                                SetSelectObject(m_sign[m_select], true, true);
+                                SetSelectObject(m_currentTouchList[m_select], true, true);
                             }
                             break;
                     }
@@ -598,7 +599,7 @@ class MenuKeyConfig : MenuBase
             commonWork._mouse[0] = commonWork._mouse[1];
             commonWork._mouse[1] = temp;
             SetMouseFont();
-            SetSelectObject(m_sign[m_select], true, true);
+            SetSelectObject(m_currentTouchList[m_select], true, true);
         }
 
         else if (m_select < 22)

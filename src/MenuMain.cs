@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Top-level menu; each entry in m_selectTable opens the MENU_ID at the same index in m_nextMenu,
+/// Top-level menu; each entry in m_currentTouchList opens the MENU_ID at the same index in m_nextMenu,
 /// so the two arrays must stay the same length and order.
 /// </summary>
 public class MenuMain : MenuBase
@@ -17,7 +17,7 @@ public class MenuMain : MenuBase
 	{
 		m_menuWindowName = "mainmenu01";
 		m_select = 0;
-		m_selectTable = new string[7] { "mtxt_cmd_392", "mtxt_cmd_394", "mtxt_cmd_393", "mtxt_cmd_391", "mtxt_cmd_395", "mtxt_cmd_397", "mtxt_cmd_396" };
+		m_currentTouchList = new string[7] { "mtxt_cmd_392", "mtxt_cmd_394", "mtxt_cmd_393", "mtxt_cmd_391", "mtxt_cmd_395", "mtxt_cmd_397", "mtxt_cmd_396" };
 		m_nextMenu = new MENU_ID[7]
 		{
 			MENU_ID.CHARA_SELECT_EQU,
@@ -49,7 +49,7 @@ public class MenuMain : MenuBase
 		m_menuWindow.GetMenuObject<MenuObjectFont>("mtxt_frm_n").SetMenuListMsgId(MenuManager.GetCurrentFrm());
 		m_menuWindow.GetMenuObject<MenuObjectFont>("mtxt_placem_n").SetText(GameCore.GetPlaceName());
 		m_charaDis = new MenuSimpleStatusDisplay(m_menuWindow);
-		SetSelectObject(m_selectTable[m_select]);
+		SetSelectObject(m_currentTouchList[m_select]);
 		SetMenuButton(MenuButton.BUTTON_TYPE.SYNOPSIS, MenuButton.BUTTON_TYPE.NONE, MenuButton.BUTTON_TYPE.RETURN);
 	}
 
@@ -76,7 +76,7 @@ public class MenuMain : MenuBase
 			default:
 				// A touch on the already-highlighted entry confirms it; a touch on another entry
 				// only moves the cursor and plays the select sound.
-				if (CursorTouch(ref m_select, m_selectTable, text))
+				if (CursorTouch(ref m_select, m_currentTouchList, text))
 				{
 					Decision();
 				}
@@ -105,11 +105,11 @@ public class MenuMain : MenuBase
 			Scenario();
 			break;
 		default:
-			// Cursor moves over one column of m_selectTable.Length rows.
-			if (CursorInput(ref m_select, num, 1, m_selectTable.Length))
+			// Cursor moves over one column of m_currentTouchList.Length rows.
+			if (CursorInput(ref m_select, num, 1, m_currentTouchList.Length))
 			{
 				SEselect();
-				SetSelectObject(m_selectTable[m_select]);
+				SetSelectObject(m_currentTouchList[m_select]);
 			}
 			break;
 		}

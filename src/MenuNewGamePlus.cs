@@ -35,7 +35,7 @@ internal class MenuNewGamePlus : MenuBase
 		this.m_menuGuide.SetVisibleGuide(MenuGuide.GUIDE_POSITION.RIGHT, false);
 		if (GameCore.m_userProfile.language == 1)
 		{
-			menuObjectFont.SetBasePoint(MenuObject.BasePointType.CENTER);
+			menuObjectFont.SetBasePoint(BasePointType.CENTER);
 		}
 	}
 

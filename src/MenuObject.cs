@@ -101,6 +101,9 @@ public class MenuObjectBase
 /// </summary>
 public class MenuObject : MenuObjectBase
 {
+	// SetCharaIconAndName に渡す向き
+	public static class COLOR_NAME { public const int LEVEL = 1; }
+
 	protected Rect m_rect;
 
 	protected float m_orgWidth;

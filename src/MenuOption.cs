@@ -24,7 +24,7 @@ internal class MenuOption : MenuBase
 	}
 	private int m_select;
 	/// <summary>
-	/// Indexed by row, not by OptionItem; row i's two choices are aqi[i * 2] and aqi[i * 2 + 1].
+	/// Indexed by row, not by OptionItem; row i's two choices are m_currentTouchList[i * 2] and m_currentTouchList[i * 2 + 1].
 	/// </summary>
 	private int[] m_select2;
 	private MenuOption.OptionItem[] m_item = new MenuOption.OptionItem[]
@@ -55,7 +55,7 @@ internal class MenuOption : MenuBase
 		}
 		// Two object names per row in row order, skipping every third name, which is the row
 		// label: row 2 is "mtxt_cmd_n_008" and "mtxt_cmd_n_009".
-		this.aqi = new string[]
+		this.m_currentTouchList = new string[]
 		{
 			"mtxt_cmd_n_002",
 			"mtxt_cmd_n_003",
@@ -172,10 +172,10 @@ internal class MenuOption : MenuBase
 	}
 	private void Touch(string touchName)
 	{
-		// Touch works on the flat aqi index: row 1 with choice 1 gives 3, and 3 / 2 and 3 % 2
+		// Touch works on the flat m_currentTouchList index: row 1 with choice 1 gives 3, and 3 / 2 and 3 % 2
 		// bring back row 1, choice 1.
 		int num = this.m_select * 2 + this.m_select2[this.m_select];
-		if (this.CursorTouch(ref num, this.aqi, touchName))
+		if (this.CursorTouch(ref num, this.m_currentTouchList, touchName))
 		{
 			this.Decision();
 			return;
@@ -417,7 +417,7 @@ internal class MenuOption : MenuBase
 	private string GetSelectObjectName(int select)
 	{
 		// The cursor goes to the choice currently picked in that row.
-		return this.aqi[select * 2 + this.m_select2[select]];
+		return this.m_currentTouchList[select * 2 + this.m_select2[select]];
 	}
 	private void Decision()
 	{

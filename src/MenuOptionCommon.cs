@@ -2,7 +2,7 @@ using UnityEngine;
 using Rewired;
 
 /// <summary>
-/// Settings hub. aqi interleaves items with pic_active_* names that can never be picked, so a step
+/// Settings hub. m_currentTouchList interleaves items with pic_active_* names that can never be picked, so a step
 /// of 2 moves between rows.
 /// </summary>
 internal class MenuOptionCommon : MenuBase
@@ -16,7 +16,7 @@ internal class MenuOptionCommon : MenuBase
     {
         this.m_menuWindowName = "config_a1-3";
 
-        this.aqi = new string[]
+        this.m_currentTouchList = new string[]
         {
             "mtxt_cmd_1402",
             "pic_active_001",
@@ -46,7 +46,7 @@ internal class MenuOptionCommon : MenuBase
 
         // Marks the pic_active_* entries so that cursor movement skips them; their touch is also
         // turned off in Initialize.
-        this.m_notSelectTable = new bool[this.aqi.Length];
+        this.m_notSelectTable = new bool[this.m_currentTouchList.Length];
         this.m_notSelectTable[1] = true;
         this.m_notSelectTable[3] = true;
         this.m_notSelectTable[5] = true;
@@ -64,7 +64,7 @@ internal class MenuOptionCommon : MenuBase
         menuObject = this.GetMenuObject("pic_active_004");
         menuObject.SetEnableTouch(false);
         this.m_menuManager.SetSign("pic_n", MenuSign.SIGN_ID.SETTING, MenuSign.Point.NO_CANGE);
-        this.SetSelectObject(this.aqi[this.m_select]);
+        this.SetSelectObject(this.m_currentTouchList[this.m_select]);
 
         if (GameMain.isXboxOne)
         {
@@ -80,7 +80,7 @@ internal class MenuOptionCommon : MenuBase
             font2.SetColor(2);
             font3.SetColor(2);
 
-            // Indexed by aqi position; entries 4 and 6 to 9 are off on Xbox One.
+            // Indexed by m_currentTouchList position; entries 4 and 6 to 9 are off on Xbox One.
             if (this.m_isXboxNotIdx[this.m_select])
             {
                 m_flashText.SetVisible(false);
@@ -115,7 +115,7 @@ internal class MenuOptionCommon : MenuBase
                 }break;
                 default:
                 {
-                     if (this.CursorTouch(ref this.m_select, this.aqi, touchName))
+                     if (this.CursorTouch(ref this.m_select, this.m_currentTouchList, touchName))
                     {
                         this.Decision();
                     }
@@ -150,15 +150,15 @@ internal class MenuOptionCommon : MenuBase
         default:
         {
             int m_select_old = this.m_select;
-            // Steps by 2 across the aqi entries and skips the ones marked in m_notSelectTable.
+            // Steps by 2 across the m_currentTouchList entries and skips the ones marked in m_notSelectTable.
             // Sound and redraw happen only when the cursor really moves.
-            if (this.CursorInput(ref this.m_select, num, 2, this.aqi.Length, this.m_notSelectTable))
+            if (this.CursorInput(ref this.m_select, num, 2, this.m_currentTouchList.Length, this.m_notSelectTable))
             {
                 if(m_select_old != m_select)
                 {
                     SEselect();
 
-                    this.SetSelectObject(this.aqi[this.m_select]);
+                    this.SetSelectObject(this.m_currentTouchList[this.m_select]);
 
                     FlashObj();
                 }

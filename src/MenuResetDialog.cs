@@ -42,7 +42,7 @@ internal class MenuResetDialog : MenuBase
         this.m_cursorObj.SetCursorPriority(9100, 0);
         this.m_menuWindow = new MenuWindow("ResetDialog");
         // Message line. Quit adds two choices below it; every other type has no choices and an
-        // empty aqi.
+        // empty m_currentTouchList.
         this.m_mtxt_cmd_n_001 = new MenuObjectFont("m_mtxt_cmd_n_001", new Rect(0f, 0f, 200.7646f, 27.9538f), string.Empty);
         this.m_mtxt_cmd_n_001.SetPosition(0f, 40f);
         this.m_mtxt_cmd_n_001.SetColor(1);
@@ -67,7 +67,7 @@ internal class MenuResetDialog : MenuBase
             this.m_mtxt_cmd_n_001.SetMenuListText(MenuSheetType.CMD, 1251);
             this.m_mtxt_cmd_n_002.SetMenuListText(MenuSheetType.CMD, 1252);
             this.m_mtxt_cmd_n_003.SetMenuListText(MenuSheetType.CMD, 1253);
-            this.aqi = new string[]
+            this.m_currentTouchList = new string[]
             {
                 "m_mtxt_cmd_n_002",
                 "m_mtxt_cmd_n_003",
@@ -75,22 +75,22 @@ internal class MenuResetDialog : MenuBase
         }
         else if (this.m_type == MENU_ID.UWP_SIGN_OUT)
         {
-            this.aqi = new string[0];
+            this.m_currentTouchList = new string[0];
             this.m_mtxt_cmd_n_001.SetText(MenuListText.GetText(13, 1231, -1));
         }
         else if (this.m_type == MENU_ID.SAVE_STORAGE_ERROR)
         {
-            this.aqi = new string[0];
+            this.m_currentTouchList = new string[0];
             this.m_mtxt_cmd_n_001.SetMenuListText(MenuSheetType.CMD, 1505);
         }
         else if (this.m_type == MENU_ID.SAVE_BROKEN_ERROR)
         {
-            this.aqi = new string[0];
+            this.m_currentTouchList = new string[0];
             this.m_mtxt_cmd_n_001.SetMenuListText(MenuSheetType.CMD, 1528);
         }
         else if (this.m_type == MENU_ID.SAVE_BROKEN_ERROR_AUTO)
         {
-            this.aqi = new string[0];
+            this.m_currentTouchList = new string[0];
             this.m_mtxt_cmd_n_001.SetMenuListText(MenuSheetType.CMD, 1527);
         }
 
@@ -105,9 +105,9 @@ internal class MenuResetDialog : MenuBase
         InputManager.SetTouchLayer(9);
         InputManager.SetInputLock(0, true);
         // Guards the empty choice list that the non-quit types use.
-        if (this.aqi != null && this.aqi.Length > this.m_select)
+        if (this.m_currentTouchList != null && this.m_currentTouchList.Length > this.m_select)
         {
-            this.SetSelectObject(this.aqi[this.m_select]);
+            this.SetSelectObject(this.m_currentTouchList[this.m_select]);
         }
 
         MenuManager.Instance.cursor.objBody.SetActive(false);
@@ -147,7 +147,7 @@ internal class MenuResetDialog : MenuBase
         string touchName = InputManager.get_button_name_touch_up(0);
         if (touchName.Length > 0)
         {
-            if (this.CursorTouch(ref this.m_select, this.aqi, touchName))
+            if (this.CursorTouch(ref this.m_select, this.m_currentTouchList, touchName))
             {
                 this.Decision();
             }
@@ -179,11 +179,11 @@ internal class MenuResetDialog : MenuBase
             }
             default:
             {
-                // With no choices, aqi.Length is 0 and the cursor has nothing to move to.
-                if (this.CursorInput(ref this.m_select, num, 1, this.aqi.Length, null))
+                // With no choices, m_currentTouchList.Length is 0 and the cursor has nothing to move to.
+                if (this.CursorInput(ref this.m_select, num, 1, this.m_currentTouchList.Length, null))
                 {
                     this.SEselect();
-                    this.SetSelectObject(this.aqi[this.m_select]);
+                    this.SetSelectObject(this.m_currentTouchList[this.m_select]);
                 }
             }break;
         }

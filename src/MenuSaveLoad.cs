@@ -6,7 +6,7 @@ internal class MenuSaveLoadSelect : MenuBase
     private const int AUTO_SAVE = 4;
 
     /// <summary>
-    /// Rows 0 to 3 map to paged slots and row 4 maps to slot 0. This holds only when aqi has five
+    /// Rows 0 to 3 map to paged slots and row 4 maps to slot 0. This holds only when m_currentTouchList has five
     /// entries.
     /// </summary>
     private int m_select;       // com seleção no menu (quando 4, significa que está selecionado o save de emergência)
@@ -29,9 +29,9 @@ internal class MenuSaveLoadSelect : MenuBase
         // The save menu lists only the four paged rows. Load and handover add a fifth row, which
         // is the emergency save (index AUTO_SAVE).
         if(type == MENU_ID.SAVE_SELECT)
-            aqi = new string[]{"mtxt_cmd_039_001_C", "mtxt_cmd_039_002_C", "mtxt_cmd_039_003_C", "mtxt_cmd_039_004_C"};
+            m_currentTouchList = new string[]{"mtxt_cmd_039_001_C", "mtxt_cmd_039_002_C", "mtxt_cmd_039_003_C", "mtxt_cmd_039_004_C"};
         else
-            aqi = new string[]{"mtxt_cmd_039_001_C", "mtxt_cmd_039_002_C", "mtxt_cmd_039_003_C", "mtxt_cmd_039_004_C", "mtxt_cmd_039_005_C"};
+            m_currentTouchList = new string[]{"mtxt_cmd_039_001_C", "mtxt_cmd_039_002_C", "mtxt_cmd_039_003_C", "mtxt_cmd_039_004_C", "mtxt_cmd_039_005_C"};
         
         m_select    = 0;
         int totalSaveSlot = 16;
@@ -114,7 +114,7 @@ internal class MenuSaveLoadSelect : MenuBase
         SetSaveSlotWindow();
         
         m_tatsujin = GetMenuObject("pic_tatsujin");
-        SetSelectObject(m_menuWindow.GetMenuObject<MenuObjectFont>(aqi[m_select]), true, true);
+        SetSelectObject(m_menuWindow.GetMenuObject<MenuObjectFont>(m_currentTouchList[m_select]), true, true);
     }
 
     protected override void Update()
@@ -131,7 +131,7 @@ internal class MenuSaveLoadSelect : MenuBase
                 case "btn_right":   Cancel();       break;
                 default :
                 {
-                    if(CursorTouch(ref m_select, aqi, objName)) // alterando a seleção do cursor
+                    if(CursorTouch(ref m_select, m_currentTouchList, objName)) // alterando a seleção do cursor
                         Decision();
                     else
                         SEselect();
@@ -149,9 +149,9 @@ internal class MenuSaveLoadSelect : MenuBase
                 {
                     default :
                     {
-                        if(CursorInput(ref m_select, input, 1, aqi.Length)) // mudando seleção no cursor
+                        if(CursorInput(ref m_select, input, 1, m_currentTouchList.Length)) // mudando seleção no cursor
                         {
-                            SetSelectObject(aqi[m_select], true, true);
+                            SetSelectObject(m_currentTouchList[m_select], true, true);
                             SEselect();
                         }
                         break;
@@ -471,7 +471,7 @@ internal class MenuSaveLoadCheck : MenuBase
         m_saveData = SaveData.m_SaveData[m_saveSlot];
 
         // Index 0 means yes and index 1 means no, as Decision tests m_select == 0.
-        aqi = new string[]{"mtxt_cmd_022_C", "mtxt_cmd_021_C"};
+        m_currentTouchList = new string[]{"mtxt_cmd_022_C", "mtxt_cmd_021_C"};
 
         m_select    = 0;
         m_proc      = 0;
@@ -529,7 +529,7 @@ internal class MenuSaveLoadCheck : MenuBase
 
         // The cursor starts on "no", so a stray confirm does not save or load.
         m_select = 1;
-        SetSelectObject(aqi[m_select], true, true);
+        SetSelectObject(m_currentTouchList[m_select], true, true);
 
         if(m_type == MENU_ID.SAVE_CHECK)
         {
@@ -565,7 +565,7 @@ internal class MenuSaveLoadCheck : MenuBase
                 case "btn_left":    Close();  break;
                 default :
                 {
-                    if(CursorTouch(ref m_select, aqi, objName))
+                    if(CursorTouch(ref m_select, m_currentTouchList, objName))
                         Decision();
                     else
                         SEselect();
@@ -589,7 +589,7 @@ internal class MenuSaveLoadCheck : MenuBase
                 {
                     if(CursorInput(ref m_select, input, 1, 2)) // Escolhendo cursor "Sim/Não"
                     {
-                        SetSelectObject(m_menuWindow.GetMenuObject<MenuObject>(aqi[m_select]), true, true);
+                        SetSelectObject(m_menuWindow.GetMenuObject<MenuObject>(m_currentTouchList[m_select]), true, true);
                         SEselect();
                     }
 
@@ -736,9 +736,9 @@ internal class MenuScenarioTop : MenuBase
         // The fourth entry exists only when the first party member in _tsuikajun is 5. Initialize
         // hides its label and marker in the other case.
         if(GameCore.m_partyWork._tsuikajun[0] == 5)
-            aqi = new string[]{"mtxt_cmd_696", "mtxt_cmd_697", "mtxt_cmd_698", "mtxt_cmd_699"};
+            m_currentTouchList = new string[]{"mtxt_cmd_696", "mtxt_cmd_697", "mtxt_cmd_698", "mtxt_cmd_699"};
         else
-            aqi = new string[]{"mtxt_cmd_696", "mtxt_cmd_697", "mtxt_cmd_698"};
+            m_currentTouchList = new string[]{"mtxt_cmd_696", "mtxt_cmd_697", "mtxt_cmd_698"};
     }
 
     protected override void Initialize()
@@ -759,7 +759,7 @@ internal class MenuScenarioTop : MenuBase
             m_newFlag[3] = false;
         }
 
-        SetSelectObject(m_menuWindow.GetMenuObject<MenuObjectFont>(aqi[m_select]), true, true);
+        SetSelectObject(m_menuWindow.GetMenuObject<MenuObjectFont>(m_currentTouchList[m_select]), true, true);
         for (int i=0; i<4; i++)
             GetMenuObject("pic_new_"+(i+1).ToString("000")).SetVisible(m_newFlag[i]);
 
@@ -779,7 +779,7 @@ internal class MenuScenarioTop : MenuBase
                 case "btn_center":  Decision(); break;
                 default :
                 {
-                    if(CursorTouch(ref m_select, aqi, objName))
+                    if(CursorTouch(ref m_select, m_currentTouchList, objName))
                         Decision();
                     else
                         SEselect();
@@ -803,10 +803,10 @@ internal class MenuScenarioTop : MenuBase
 
                     default :
                     {
-                        if(CursorInput(ref m_select, input, 1, aqi.Length))
+                        if(CursorInput(ref m_select, input, 1, m_currentTouchList.Length))
                         {
                             SEselect();
-                            SetSelectObject(m_menuWindow.GetMenuObject<MenuObject>(aqi[m_select]), true, true);
+                            SetSelectObject(m_menuWindow.GetMenuObject<MenuObject>(m_currentTouchList[m_select]), true, true);
                         }
                         break;
                     }
@@ -877,7 +877,7 @@ public class MenuScenarioMemory : MenuBase
         m_select = 0;
         m_selectPrev = 0;
         m_proc = 0;
-        aqi = new string[]{"mtxt_cmd_n_001","mtxt_cmd_n_002"};
+        m_currentTouchList = new string[]{"mtxt_cmd_n_001","mtxt_cmd_n_002"};
     }
 
     protected override void Initialize()
@@ -900,12 +900,12 @@ public class MenuScenarioMemory : MenuBase
         
         m_menuManager.SetSign("pic_n_001", MenuSign.SIGN_ID.SCENARIO, MenuSign.Point.NO_CANGE);
 
-        // m_newFlag is indexed by row, so aqi.Length must not exceed 2 where SetSelectMessage
+        // m_newFlag is indexed by row, so m_currentTouchList.Length must not exceed 2 where SetSelectMessage
         // reads it.
         m_newFlag[0] = ScenarioManager.CheckNewFlag(3);
         m_newFlag[1] = ScenarioManager.CheckNewFlag(4);
         SetSelectMessage();
-        SetSelectObject(m_menuWindow.GetMenuObject<MenuObjectFont>(aqi[m_select]), true, true);
+        SetSelectObject(m_menuWindow.GetMenuObject<MenuObjectFont>(m_currentTouchList[m_select]), true, true);
 
         SetMenuButton(MenuButton.BUTTON_TYPE.CLOSE, MenuButton.BUTTON_TYPE.OK, MenuButton.BUTTON_TYPE.RETURN, true);
     }
@@ -923,7 +923,7 @@ public class MenuScenarioMemory : MenuBase
                 case "btn_center":  Decision(); break;
                 default :
                 {
-                    if(CursorTouch(ref m_select, aqi, objName))
+                    if(CursorTouch(ref m_select, m_currentTouchList, objName))
                         Decision();
                     else
                         SEselect();
@@ -950,7 +950,7 @@ public class MenuScenarioMemory : MenuBase
                         if(CursorInput(ref m_select, input, 1, 2))
                         {
                             SEselect();
-                            SetSelectObject(m_menuWindow.GetMenuObject<MenuObject>(aqi[m_select]), true, true);
+                            SetSelectObject(m_menuWindow.GetMenuObject<MenuObject>(m_currentTouchList[m_select]), true, true);
                         }
                         break;
                     }
@@ -1014,7 +1014,7 @@ public class MenuScenarioMemory : MenuBase
             m_proc--;
             m_select = m_selectPrev;
             SetSelectMessage();
-            SetSelectObject(m_menuWindow.GetMenuObject<MenuObject>(aqi[m_select]), true, true);
+            SetSelectObject(m_menuWindow.GetMenuObject<MenuObject>(m_currentTouchList[m_select]), true, true);
         }
         else
         {
@@ -1031,7 +1031,7 @@ public class MenuScenarioMemory : MenuBase
                 GetMenuObjectFont("mtxt_cmd_n_001").SetMenuListMsgId(716);
                 GetMenuObjectFont("mtxt_cmd_n_002").SetMenuListMsgId(717);
 
-                for(int i=0; i<aqi.Length; i++)
+                for(int i=0; i<m_currentTouchList.Length; i++)
                     GetMenuObject("pic_new_"+(i+1).ToString("000")).SetVisible(m_newFlag[i]);
                 
                 break;
@@ -1042,7 +1042,7 @@ public class MenuScenarioMemory : MenuBase
                 GetMenuObjectFont("mtxt_cmd_n_002").SetMenuListMsgId(720);
 
                 // The new markers belong to the first level only and are hidden at level 1.
-                for(int i=0; i<aqi.Length; i++)
+                for(int i=0; i<m_currentTouchList.Length; i++)
                     GetMenuObject("pic_new_"+(i+1).ToString("000")).SetVisible(false);
                 
                 break;

@@ -37,7 +37,7 @@ public class MenuScenarioSelect : MenuBase
 		}
 		m_idTable = list.ToArray();
 
-		m_cursorTable =	new string[LIST_SIZE]{
+		m_currentTouchList =	new string[LIST_SIZE]{
 			"mtxt_rcdti_n_001",
 			"mtxt_rcdti_n_002",
 			"mtxt_rcdti_n_003",
@@ -106,7 +106,7 @@ public class MenuScenarioSelect : MenuBase
 				default:	
 					// A touch on a row that is already selected counts as a decision; a touch on
 					// another row only moves the cursor there.
-					if( CursorTouch( ref m_cursor, m_cursorTable, btnName ) == true )
+					if( CursorTouch( ref m_cursor, m_currentTouchList, btnName ) == true )
 					{
 						Decision();
 					}
@@ -158,7 +158,7 @@ public class MenuScenarioSelect : MenuBase
 	
 	private void ChangeCursor( bool isChangePage )
 	{
-		SetSelectObject( m_cursorTable[m_cursor], true, true );
+		SetSelectObject( m_currentTouchList[m_cursor], true, true );
 		// m_select is the absolute index into m_idTable; with cursor 2 on page 1 it is 2 + 6 = 8.
 		m_select = m_cursor + ( m_page * LIST_SIZE );
 		ChangeAreaInfo();
@@ -305,7 +305,7 @@ public class MenuScenarioSelectOther : MenuBase
 	public	MenuScenarioSelectOther( MENU_ID type ) : base( type )
 	{
 		m_menuWindowName = "synopsismenu0303";
-		m_cursorTable	= new string[6]{ 
+		m_currentTouchList	= new string[6]{ 
 			"mtxt_n_001",
 			"mtxt_n_002",
 			"mtxt_n_003",
@@ -314,7 +314,7 @@ public class MenuScenarioSelectOther : MenuBase
 			"mtxt_n_006"
 		};
 		
-		m_itemNum = m_cursorTable.Length;
+		m_itemNum = m_currentTouchList.Length;
 		
 		List<int> items = new List<int>();
 		List<bool> newFlags = new List<bool>();
@@ -411,7 +411,7 @@ public class MenuScenarioSelectOther : MenuBase
 		}
 		
 		InitWindow();
-		SetSelectObject( (MenuObject) m_menuWindow.GetMenuObject<MenuObjectFont>(m_cursorTable[m_cursor]), true, true );
+		SetSelectObject( (MenuObject) m_menuWindow.GetMenuObject<MenuObjectFont>(m_currentTouchList[m_cursor]), true, true );
 
 		SetMenuButton(
 			MenuButton.BUTTON_TYPE.CLOSE,
@@ -439,7 +439,7 @@ public class MenuScenarioSelectOther : MenuBase
 	    		case "btn_center":
 	    			Decision(); break;
 	    		default:
-					if( CursorTouch( ref m_cursor, m_cursorTable, btnName ) == true )
+					if( CursorTouch( ref m_cursor, m_currentTouchList, btnName ) == true )
 					{
 						Decision();
 					}
@@ -493,7 +493,7 @@ public class MenuScenarioSelectOther : MenuBase
 	{
 		SEselect();
 		m_select = m_cursor + m_page * LIST_SIZE;
-		SetSelectObject( m_cursorTable[m_cursor], true, true );			
+		SetSelectObject( m_currentTouchList[m_cursor], true, true );			
 		SetInfo();
 		
 		if( isSetPage == true )

@@ -38,4 +38,5 @@ public enum MenuSheetType {
 	MAX,
 	GNE_PO,
 	NONE,
+	TOWN = PLACE_M,	// 町の名前（PLACE_M の別名）
 }

@@ -12,7 +12,7 @@ public class MenuShopTop : MenuBase
 	public	MenuShopTop( MENU_ID type ) : base( type )
 	{
 		m_menuWindowName = "shopmenu0101";
-		m_cursorTable	= new string[2]{ 
+		m_currentTouchList	= new string[2]{ 
 			"mtxt_cmd_n_002",
 			"mtxt_cmd_n_003"
 		};
@@ -69,7 +69,7 @@ public class MenuShopTop : MenuBase
 		{
 			m_cursorObj.SetSpace( 10.00f, 0 );
 		}
-		SetSelectObject( m_cursorTable[m_select], true, true );
+		SetSelectObject( m_currentTouchList[m_select], true, true );
 		
 		if( m_type == MENU_ID.TITLE_HANDOVER_TOP )
 		{
@@ -105,7 +105,7 @@ public class MenuShopTop : MenuBase
 	    		case "btn_right":
 	    			Cancel(); break;
 	    		default:
-					if( CursorTouch( ref m_select, m_cursorTable, btnName ) == true )
+					if( CursorTouch( ref m_select, m_currentTouchList, btnName ) == true )
 					{
 						Decision();
 					}
@@ -128,9 +128,9 @@ public class MenuShopTop : MenuBase
 				case 16:
 					Decision(); break;
 				default:
-					if( CursorInput( ref m_select, input, 1, m_cursorTable.Length ) == true )
+					if( CursorInput( ref m_select, input, 1, m_currentTouchList.Length ) == true )
 					{
-						SetSelectObject( m_cursorTable[m_select], true, true );
+						SetSelectObject( m_currentTouchList[m_select], true, true );
 						SEselect();
 					}
 					break;
@@ -243,7 +243,7 @@ public class MenuShopItemList : MenuBaseItem
 	public	MenuShopItemList( MENU_ID type ) : base( type )
 	{
 		m_menuWindowName = "shopmenu010201";
-		m_cursorTable	= new string[4]{ 
+		m_currentTouchList	= new string[4]{ 
 			"mtxt_itm_n_001",
 			"mtxt_itm_n_002",
 			"mtxt_itm_n_003",
@@ -355,7 +355,7 @@ public class MenuShopItemList : MenuBaseItem
 
 		for( int i=0; i<4; i++ )
 		{
-			m_itemNameTable[i] = GetMenuObjectFont( m_cursorTable[i] );
+			m_itemNameTable[i] = GetMenuObjectFont( m_currentTouchList[i] );
 			m_itemNameTable[i].SetMenuListText( MenuSheetType.ITEM, 0 );
 			m_itemSubTable[i] = GetMenuObjectFont( "sttxt_motisu_" + (i+1).ToString( "000" ) + "_R" );
 

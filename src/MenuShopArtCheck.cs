@@ -26,7 +26,7 @@ public class MenuShopArtCheck : MenuBase
 	public MenuShopArtCheck( MENU_ID type ) : base( type ){
 		m_menuWindowName = "shopmenu020204";
 
-		aqi = new string[]{
+		m_currentTouchList = new string[]{
 			"mtxt_cmd_022",
 			"mtxt_cmd_170",
 		};
@@ -41,7 +41,7 @@ public class MenuShopArtCheck : MenuBase
 			m_prevMenuSeal = GetFindPrevMenu<MenuArt>( 1 );
 		}
 
-		// Cursor starts on the second entry of aqi, the cancel choice, so an accidental confirm
+		// Cursor starts on the second entry of m_currentTouchList, the cancel choice, so an accidental confirm
 		// does not buy or seal.
 		m_select = 1;
 	}
@@ -191,7 +191,7 @@ public class MenuShopArtCheck : MenuBase
 		mCost.SetText( MenuManager.GetArtsCostText( m_selectArtId ) );
 
 		m_proc = 0;
-		SetSelectObject( aqi[ m_select ], true, true );
+		SetSelectObject( m_currentTouchList[ m_select ], true, true );
 
 	    // Language 1 gets a leading space on the consumption text; the same language index picks
 	    // English headings in MenuSign.
@@ -230,7 +230,7 @@ public class MenuShopArtCheck : MenuBase
 		            default   :
 			            // A touch on the already selected choice confirms; a touch on another
 			            // choice only moves the cursor.
-			            if (CursorTouch(ref m_select, aqi, name))
+			            if (CursorTouch(ref m_select, m_currentTouchList, name))
 			            {
 							Decision();	//	決定
 			            }
@@ -264,9 +264,9 @@ public class MenuShopArtCheck : MenuBase
 						break;
 						default   :
 				            //入力方法変数変化チェック
-				           if (CursorInput(ref m_select, key, aqi.Length, aqi.Length, null))
+				           if (CursorInput(ref m_select, key, m_currentTouchList.Length, m_currentTouchList.Length, null))
 				            {
-				               SetSelectObject(aqi[m_select], true, true);
+				               SetSelectObject(m_currentTouchList[m_select], true, true);
 				               SEselect();		//	カーソル移動
 				            }
 						break;

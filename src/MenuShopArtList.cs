@@ -22,7 +22,7 @@ public class MenuShopArtList : MenuBase
 	{
 		this.m_menuWindowName = "shopmenu020203";
 		this.m_menuSub = base.GetFindPrevMenu<MenuSub>(1);
-		this.aqi = new string[]
+		this.m_currentTouchList = new string[]
 		{
 			"mtxt_mgcp_001",
 			"mtxt_mgcp_002",
@@ -31,9 +31,9 @@ public class MenuShopArtList : MenuBase
 			"mtxt_mgcp_005",
 			"mtxt_mgcp_006"
 		};
-		for (int i = 0; i < this.aqi.Length; i++)
+		for (int i = 0; i < this.m_currentTouchList.Length; i++)
 		{
-			this.SetTouchRectAdjust(this.aqi[i], 0, 0, 0, 48);
+			this.SetTouchRectAdjust(this.m_currentTouchList[i], 0, 0, 0, 48);
 		}
 		this.m_select = 0;
 		this.m_partyIdx = this.m_menuSub.GetSelect();
@@ -91,7 +91,7 @@ public class MenuShopArtList : MenuBase
 				this.Exit();
 				return;
 			default:
-				if (this.CursorTouch(ref this.m_select, this.aqi, text))
+				if (this.CursorTouch(ref this.m_select, this.m_currentTouchList, text))
 				{
 					this.Decision();
 					return;
@@ -125,7 +125,7 @@ public class MenuShopArtList : MenuBase
 			default:
 				if (this.CursorInput(ref this.m_select, menuInput, 1, this.m_productTable.Length, null))
 				{
-					this.SetSelectObject(this.aqi[this.m_select], true, true);
+					this.SetSelectObject(this.m_currentTouchList[this.m_select], true, true);
 					this.SEselect();
 					this.SetExplain();
 				}
@@ -188,7 +188,7 @@ public class MenuShopArtList : MenuBase
 
 	private void SetShopArtList()
 	{
-		for (int i = 0; i < this.aqi.Length; i++)
+		for (int i = 0; i < this.m_currentTouchList.Length; i++)
 		{
 			string text = (i + 1).ToString("000");
 			MenuObjectFont menuObjectFont = base.GetMenuObjectFont("mtxt_mgcp_" + text);
@@ -242,7 +242,7 @@ public class MenuShopArtList : MenuBase
 				this.m_select = this.m_productTable.Length - 1;
 			}
 			this.SetExplain();
-			this.SetSelectObject(this.aqi[this.m_select], true, true);
+			this.SetSelectObject(this.m_currentTouchList[this.m_select], true, true);
 		}
 	}
 

@@ -79,12 +79,12 @@ public class MenuShopArtSelect : MenuBase
 			}
 		}
 		this.m_artsTypeTable = list.ToArray();
-		this.aqi = new string[this.m_artsTypeTable.Length];
-		for (int j = 0; j < this.aqi.Length; j++)
+		this.m_currentTouchList = new string[this.m_artsTypeTable.Length];
+		for (int j = 0; j < this.m_currentTouchList.Length; j++)
 		{
 			// Only the first four touch labels exist, so there can be at most four categories.
-			this.aqi[j] = this.touchTable[j];
-			this.SetTouchRectAdjust(this.aqi[j], 0, 0, 0, 48);
+			this.m_currentTouchList[j] = this.touchTable[j];
+			this.SetTouchRectAdjust(this.m_currentTouchList[j], 0, 0, 0, 48);
 		}
 	}
 
@@ -93,9 +93,9 @@ public class MenuShopArtSelect : MenuBase
 		this.m_menuManager.SetSign("pic_n_001", MenuSign.SIGN_ID.BUY, MenuSign.Point.NO_CANGE);
 		this.SetArtsSelect();
 		this.m_menuManager.SetCursorSpace(40f, 0);
-		if (this.aqi.Length > 0)
+		if (this.m_currentTouchList.Length > 0)
 		{
-			this.SetSelectObject(this.aqi[this.m_select], true, true);
+			this.SetSelectObject(this.m_currentTouchList[this.m_select], true, true);
 		}
 		if (GameCore.m_userProfile.language == 1)
 		{
@@ -118,7 +118,7 @@ public class MenuShopArtSelect : MenuBase
 				this.Exit();
 				break;
 			default:
-				if (this.CursorTouch(ref this.m_select, this.aqi, text))
+				if (this.CursorTouch(ref this.m_select, this.m_currentTouchList, text))
 				{
 					this.Decision();
 				}
@@ -146,9 +146,9 @@ public class MenuShopArtSelect : MenuBase
 					this.Exit();
 					break;
 				default:
-					if (this.CursorInput(ref this.m_select, menuInput, 2, this.aqi.Length, null))
+					if (this.CursorInput(ref this.m_select, menuInput, 2, this.m_currentTouchList.Length, null))
 					{
-						this.SetSelectObject(this.aqi[this.m_select], true, true);
+						this.SetSelectObject(this.m_currentTouchList[this.m_select], true, true);
 						this.SEselect();
 					}
 					break;

@@ -91,7 +91,7 @@ public class MenuShopArtsSeal : MenuBase
                 default :
 		            // On layer 1 a touch that only moves the cursor also refreshes the
 		            // explanation, which still follows m_select[0].
-		            if (CursorTouch(ref m_select[ m_proc ], aqi, name))
+		            if (CursorTouch(ref m_select[ m_proc ], m_currentTouchList, name))
 		            {
 		               Decision();
 		            }
@@ -142,7 +142,7 @@ public class MenuShopArtsSeal : MenuBase
 		                    // on layer 1 there are just the two choices.
 		                    if (CursorInput(ref m_select[0], nMenuInput, 2, m_artsTable.Length, null))
 		                    {
-		                        SetSelectObject(aqi[m_select[0]], true, true);
+		                        SetSelectObject(m_currentTouchList[m_select[0]], true, true);
 		                        SEselect();		//	カーソル移動
 		                        SetExplain();
 		                    }
@@ -151,7 +151,7 @@ public class MenuShopArtsSeal : MenuBase
 		                {
 		                    if (CursorInput(ref m_select[1], nMenuInput, 2, 2, null))
 		                    {
-		                        SetSelectObject(aqi[m_select[1]], true, true);
+		                        SetSelectObject(m_currentTouchList[m_select[1]], true, true);
 		                        SEselect();		//	カーソル移動
 		                    }
 		                }
@@ -288,7 +288,7 @@ public class MenuShopArtsSeal : MenuBase
 		SetExplain();
 
 		if( m_artsTable.Length > 0 ){
-			SetSelectObject( aqi[ m_select[ m_proc ] ], true, true );
+			SetSelectObject( m_currentTouchList[ m_select[ m_proc ] ], true, true );
 		}
 
 		if( m_proc == 0 ){

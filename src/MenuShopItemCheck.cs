@@ -27,7 +27,7 @@ public class MenuShopItemCheck : MenuBase
 	public MenuShopItemCheck(MENU_ID type) : base(type)
 	{
 		this.m_menuWindowName = "shopmenu010202";
-		this.aqi = new string[]
+		this.m_currentTouchList = new string[]
 		{
 			"mtxt_cmd_022",
 			"mtxt_cmd_170"
@@ -187,7 +187,7 @@ public class MenuShopItemCheck : MenuBase
 		if (this.m_isBuySell)
 		{
 			base.GetMenuObjectFont("mtxt_cmd_n_003").SetMenuListMsgId(808);
-			this.SetSelectObject(this.aqi[this.m_select], true, true);
+			this.SetSelectObject(this.m_currentTouchList[this.m_select], true, true);
 		}
 		else
 		{
@@ -244,7 +244,7 @@ public class MenuShopItemCheck : MenuBase
 					this.Exit();
 					break;
 				default:
-					if (this.CursorTouch(ref this.m_select, this.aqi, text))
+					if (this.CursorTouch(ref this.m_select, this.m_currentTouchList, text))
 					{
 						this.Decision();
 					}
@@ -283,7 +283,7 @@ public class MenuShopItemCheck : MenuBase
 						if (this.m_isBuySell && this.CursorInput(ref this.m_select, menuInput, 2, 2, null))
 						{
 							this.SEselect();
-							this.SetSelectObject(this.aqi[this.m_select], true, true);
+							this.SetSelectObject(this.m_currentTouchList[this.m_select], true, true);
 						}
 						break;
 					}
@@ -429,7 +429,7 @@ public class MenuShopItemCheck : MenuBase
 		{
 			return;
 		}
-		// m_select 0 is the confirm entry (aqi[0]); any other entry cancels the same way as the
+		// m_select 0 is the confirm entry (m_currentTouchList[0]); any other entry cancels the same way as the
 		// back button.
 		if (this.m_select == 0)
 		{

@@ -42,7 +42,7 @@ internal class MenuSound : MenuBase
 	public MenuSound(MENU_ID type) : base(type)
 	{
 		m_menuWindowName = "config_c1";
-		text = new string[4] { "mtxt_cmd_1450", "mtxt_cmd_1451", "pic_vol_tsumami_001", "pic_vol_tsumami_002" };
+		m_currentTouchList = new string[4] { "mtxt_cmd_1450", "mtxt_cmd_1451", "pic_vol_tsumami_001", "pic_vol_tsumami_002" };
 	}
 
 	protected override void Initialize()
@@ -64,7 +64,7 @@ internal class MenuSound : MenuBase
 		m_mtxtSeValue = GetMenuObjectFont("mtxt_cmd_n_002");
 		m_mtxtBgmValue.SetBasePoint(BasePointType.RIGHT);
 		m_mtxtSeValue.SetBasePoint(BasePointType.RIGHT);
-		SetSelectObject(text[m_select], true, true);
+		SetSelectObject(m_currentTouchList[m_select], true, true);
 		SetBgm();
 		SetSe();
 		SetMenuButton(MenuButton.BUTTON_TYPE.NONE, MenuButton.BUTTON_TYPE.NONE, MenuButton.BUTTON_TYPE.RETURN, true);
@@ -87,7 +87,7 @@ internal class MenuSound : MenuBase
 				m_selectHandle = m_handle01;
 				m_selectGauge = m_gauge01;
 				m_select = 0;
-				SetSelectObject(text[0], true, true);
+				SetSelectObject(m_currentTouchList[0], true, true);
 			}
 			else if (touchName == "pic_vol_tsumami_002")
 			{
@@ -96,7 +96,7 @@ internal class MenuSound : MenuBase
 				m_selectHandle = m_handle02;
 				m_selectGauge = m_gauge02;
 				m_select = 1;
-				SetSelectObject(text[1], true, true);
+				SetSelectObject(m_currentTouchList[1], true, true);
 			}
 			if (m_selectHandle != null)
 			{
@@ -143,7 +143,7 @@ internal class MenuSound : MenuBase
 		default:
 			if (CursorInput(ref m_select, input, 1, 2, null))
 			{
-				SetSelectObject(text[m_select], true, true);
+				SetSelectObject(m_currentTouchList[m_select], true, true);
 				SEselect();
 			}
 			break;
@@ -221,7 +221,7 @@ internal class MenuSound : MenuBase
 		Vector3 scale = menuObjectTexture2.scale;
 		scale.x = (float)v * 0.01f;
 		menuObjectTexture2.scale = scale;
-		menuObjectTexture.RegisterTouchList(visible: true, 0);
+		menuObjectTexture.RegisterTouchList(true, 0);
 	}
 
 	private void SetBgm()

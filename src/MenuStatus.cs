@@ -134,7 +134,7 @@ internal class MenuStatus : MenuBase
 				menuObject.SetText(string.Empty);
 				// Label numbering skips after the fifth entry: j 0–4 map to 001–005, and j 5–6 map
 				// to 008–009.
-				m_menuWindow.GetMenuObject<MenuObjectFont>("mtxt_cmd_167_" + ((j < 5) ? (j + 1) : (j + 3)).ToString("000")).SetVisible(visible: false);
+				m_menuWindow.GetMenuObject<MenuObjectFont>("mtxt_cmd_167_" + ((j < 5) ? (j + 1) : (j + 3)).ToString("000")).SetVisible(false);
 			}
 		}
 	}

@@ -36,17 +36,17 @@ public class MenuSub : MenuBase
 		: base(type)
 	{
 		m_menuWindowName = "mainmenu0201";
-		m_selectTable = new string[MenuManager.GetPartyMemberNum()];
+		m_currentTouchList = new string[MenuManager.GetPartyMemberNum()];
 		string text = string.Empty;
-		for (int i = 0; i < m_selectTable.Length; i++)
+		for (int i = 0; i < m_currentTouchList.Length; i++)
 		{
 			text = "mtxt_player_n_" + (i + 1).ToString("000");
-			m_selectTable[i] = text;
+			m_currentTouchList[i] = text;
 			// Widens each name's touch area by 32 to the right and 48 downward as given to
 			// SetTouchRectAdjust.
 			SetTouchRectAdjust(text, 0, 0, 32, 48);
 		}
-		m_notSelectTable = new bool[m_selectTable.Length];
+		m_notSelectTable = new bool[m_currentTouchList.Length];
 		for (int j = 0; j < m_notSelectTable.Length; j++)
 		{
 			m_notSelectTable[j] = true;
@@ -287,7 +287,7 @@ public class MenuSub : MenuBase
 		m_tatsujin = GetMenuObject("pic_tatsujin");
 		SetWindow();
 		// An empty party leaves no entry to put the cursor on.
-		if (m_selectTable.Length != 0)
+		if (m_currentTouchList.Length != 0)
 		{
 			SetCursor();
 		}
@@ -325,7 +325,7 @@ public class MenuSub : MenuBase
 				Cancel();
 				break;
 			default:
-				if (CursorTouch(ref m_select, m_selectTable, text))
+				if (CursorTouch(ref m_select, m_currentTouchList, text))
 				{
 					Decision();
 				}
@@ -355,7 +355,7 @@ public class MenuSub : MenuBase
 			Close();
 			break;
 		default:
-			// Cursor limit uses the party size, which equals m_selectTable.Length from the
+			// Cursor limit uses the party size, which equals m_currentTouchList.Length from the
 			// constructor.
 			if (CursorInput(ref m_select, num, 1, MenuManager.GetPartyMemberNum()))
 			{
@@ -368,9 +368,9 @@ public class MenuSub : MenuBase
 
 	private void SetWindow()
 	{
-		for (int i = 0; i < m_selectTable.Length; i++)
+		for (int i = 0; i < m_currentTouchList.Length; i++)
 		{
-			MenuObjectFont menuObjectFont = GetMenuObjectFont(m_selectTable[i]);
+			MenuObjectFont menuObjectFont = GetMenuObjectFont(m_currentTouchList[i]);
 			// Colour 0 marks a selectable member, colour 3 one that is not.
 			if (m_notSelectTable[i])
 			{
@@ -385,7 +385,7 @@ public class MenuSub : MenuBase
 
 	private void SetCursor()
 	{
-		SetSelectObject(m_selectTable[m_select]);
+		SetSelectObject(m_currentTouchList[m_select]);
 		m_charaDis.SetCursor(m_select);
 		FuncCursor();
 	}

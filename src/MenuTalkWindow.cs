@@ -1,4 +1,4 @@
-using GS;
+using static GS;
 using UnityEngine;
 using UnityEngine.Rendering;
 using Sprite = GS.Sprite;
@@ -32,10 +32,10 @@ public class MenuTalkWindow
 	public void Initialize(int left, int top, int right, int bottom)
 	{
 		SetRect(left, top, right, bottom);
-		m_winC = Util.LoadTexture("menu/msg/msg_c.png", error: false);
-		m_winB = Util.LoadTexture("menu/msg/msg_b.png", error: false);
-		m_winH = Util.LoadTexture("menu/msg/msg_h.png", error: false);
-		m_winW = Util.LoadTexture("menu/msg/msg_w.png", error: false);
+		m_winC = Util.LoadTexture("menu/msg/msg_c.png", false);
+		m_winB = Util.LoadTexture("menu/msg/msg_b.png", false);
+		m_winH = Util.LoadTexture("menu/msg/msg_h.png", false);
+		m_winW = Util.LoadTexture("menu/msg/msg_w.png", false);
 		// Repeat wrapping lets the stretched edge and centre sprites tile the texture.
 		m_winC.wrapMode = TextureWrapMode.Repeat;
 		m_winB.wrapMode = TextureWrapMode.Repeat;
@@ -49,7 +49,7 @@ public class MenuTalkWindow
 			m_winSprite[i].SetPriority(4000);
 			m_winSprite[i].SetDepthTest(CompareFunction.LessEqual);
 			m_winSprite[i].SetDepth(0f);
-			m_winSprite[i].SetDepthWrite(flag: true);
+			m_winSprite[i].SetDepthWrite(true);
 		}
 		m_winSprite[0].SetTexture(m_winC, false);
 		// The flip values 0–3 mirror the single corner texture into each of the four corners.

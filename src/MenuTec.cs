@@ -83,7 +83,7 @@ class MenuTec : MenuBase
 
 	protected override void	Update()
 	{
-		string key = InputManager.Instance.button_name_touch_up;
+		string key = InputManager.get_button_name_touch_up();
 
 		m_isAutoCursor		  = true;
 		if(key.Length > 0)
@@ -122,7 +122,7 @@ class MenuTec : MenuBase
 		}
 		else
 		{
-			int input	= InputManager.Instance.GetMenuInput();
+			int input	= InputManager.GetMenuInput();
 
 			if(input > 0)
 			{

@@ -1,4 +1,3 @@
-using UI.ini;
 using UnityEngine;
 
 /// <summary>
@@ -28,7 +27,7 @@ internal class MenuTecLearning : MenuBase
 	public MenuTecLearning(MENU_ID type) : base(type)
 	{
 		this.m_menuWindowName = "mainmenu0608";
-		this.aqi = new string[]
+		this.m_currentTouchList = new string[]
 		{
 			"mtxt_cmd_749",
 			"mtxt_cmd_750"
@@ -132,7 +131,7 @@ internal class MenuTecLearning : MenuBase
 			}
 			// A touch on a command first moves the cursor; only a touch on the already selected
 			// command counts as a decision.
-			if (!this.CursorTouch(ref this.m_select, this.aqi, button_name_touch_up))
+			if (!this.CursorTouch(ref this.m_select, this.m_currentTouchList, button_name_touch_up))
 			{
 				this.SEselect();
 			}
@@ -166,7 +165,7 @@ internal class MenuTecLearning : MenuBase
 					if (this.m_isLearning && this.CursorInput(ref this.m_select, menuInput, 2, 2, null))
 					{
 						this.SEselect();
-						this.SetSelectObject(this.aqi[this.m_select], true, true);
+						this.SetSelectObject(this.m_currentTouchList[this.m_select], true, true);
 					}
 					break;
 				}
@@ -310,7 +309,7 @@ internal class MenuTecLearning : MenuBase
 		this.m_select = 0;
 		if (this.m_isLearning)
 		{
-			this.SetSelectObject(this.aqi[this.m_select], true, true);
+			this.SetSelectObject(this.m_currentTouchList[this.m_select], true, true);
 		}
 	}
 

@@ -77,7 +77,7 @@ class MenuTecSelect : MenuBase
 
 	protected override void	Update()
 	{
-		string key = InputManager.Instance.button_name_touch_up;
+		string key = InputManager.get_button_name_touch_up();
 
 		if(key.Length > 0)
 		{
@@ -116,7 +116,7 @@ class MenuTecSelect : MenuBase
 		}
 		else
 		{
-			int input	= InputManager.Instance.GetMenuInput();
+			int input	= InputManager.GetMenuInput();
 
 			if(input > 0)
 			{

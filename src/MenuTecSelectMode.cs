@@ -1,6 +1,6 @@
 /// <summary>
 /// Shows a member's weapon skills and offers a choice between the TEC and TEC_SELECT_TYPE menus.
-/// m_nextMenu must stay parallel to text.
+/// m_nextMenu must stay parallel to m_currentTouchList.
 /// </summary>
 internal class MenuTecSelectMode : MenuBase
 {
@@ -16,7 +16,7 @@ internal class MenuTecSelectMode : MenuBase
 	{
 		m_menuWindowName = "mainmenu0602";
 		m_select = 0;
-		text = new string[2] { "mtxt_cmd_560", "mtxt_cmd_561" };
+		m_currentTouchList = new string[2] { "mtxt_cmd_560", "mtxt_cmd_561" };
 		m_nextMenu = new MENU_ID[2]
 		{
 			MENU_ID.TEC,
@@ -29,7 +29,7 @@ internal class MenuTecSelectMode : MenuBase
 		m_charaDis = new MenuSimpleStatusDisplay(m_menuWindow, -1);
 		// The member comes from the MenuSub one level back.
 		m_selectParty = GetFindPrevMenu<MenuSub>(1).GetSelect();
-		SetSelectObject(text[m_select], true, true);
+		SetSelectObject(m_currentTouchList[m_select], true, true);
 		SetWindow();
 		SetMenuButton(MenuButton.BUTTON_TYPE.CLOSE, MenuButton.BUTTON_TYPE.NONE, MenuButton.BUTTON_TYPE.RETURN, true);
 	}
@@ -55,7 +55,7 @@ internal class MenuTecSelectMode : MenuBase
 			default:
 				// A touch on the item already selected confirms it. A touch on another item only
 				// moves the cursor.
-				if (CursorTouch(ref m_select, text, touchName))
+				if (CursorTouch(ref m_select, m_currentTouchList, touchName))
 				{
 					Decision();
 				}
@@ -87,7 +87,7 @@ internal class MenuTecSelectMode : MenuBase
 			if (CursorInput(ref m_select, input, 1, 2, null))
 			{
 				SEselect();
-				SetSelectObject(m_menuWindow.GetMenuObject<MenuObject>(text[m_select]), true, true);
+				SetSelectObject(m_menuWindow.GetMenuObject<MenuObject>(m_currentTouchList[m_select]), true, true);
 			}
 			break;
 		}

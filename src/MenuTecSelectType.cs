@@ -79,7 +79,7 @@ class MenuTecSelectType : MenuBase
 
 	protected override void	Update()
 	{
-		string key = InputManager.Instance.button_name_touch_up;
+		string key = InputManager.get_button_name_touch_up();
 
 		if(key.Length > 0)
 		{
@@ -115,7 +115,7 @@ class MenuTecSelectType : MenuBase
 		}
 		else
 		{
-			int input = InputManager.Instance.GetMenuInput();
+			int input = InputManager.GetMenuInput();
 
 			if(input > 0)
 			{

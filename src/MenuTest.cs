@@ -1,5 +1,4 @@
 using System.IO;
-using UI.Window;
 using UnityEngine;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using System;
-using UI.ini;
 using UnityEngine;
 
 /// <summary>
@@ -150,7 +149,7 @@ internal class MenuTitleChara : MenuBase
 		// Party slot 7 has its looks set to 108, the same value as the last character in the
 		// second gender row.
 		GameCore.m_playerWork[7]._looks = 108;
-		this.SetSelectObject(this.aqi[this.m_select[this.m_proc]], true, true);
+		this.SetSelectObject(this.m_currentTouchList[this.m_select[this.m_proc]], true, true);
 		this.SetMenuButton(MenuButton.BUTTON_TYPE.CLOSE, MenuButton.BUTTON_TYPE.OK, MenuButton.BUTTON_TYPE.RETURN, true);
 	}
 
@@ -172,7 +171,7 @@ internal class MenuTitleChara : MenuBase
 				this.ProceesClose();
 				return;
 			}
-			if (!this.CursorTouch(ref this.m_select[this.m_proc], this.aqi, button_name_touch_up))
+			if (!this.CursorTouch(ref this.m_select[this.m_proc], this.m_currentTouchList, button_name_touch_up))
 			{
 				this.SetWindow();
 				this.SEselect();
@@ -207,11 +206,11 @@ internal class MenuTitleChara : MenuBase
 						2,
 						1
 					};
-					if (this.CursorInput(ref this.m_select[this.m_proc], menuInput, array[this.m_proc], this.aqi.Length, null))
+					if (this.CursorInput(ref this.m_select[this.m_proc], menuInput, array[this.m_proc], this.m_currentTouchList.Length, null))
 					{
 						this.SetWindow();
 						this.SEselect();
-						this.SetSelectObject(this.aqi[this.m_select[this.m_proc]], true, true);
+						this.SetSelectObject(this.m_currentTouchList[this.m_select[this.m_proc]], true, true);
 					}
 					break;
 				}
@@ -343,7 +342,7 @@ internal class MenuTitleChara : MenuBase
 			this.m_proc++;
 			this.SetPage();
 			this.SetWindow();
-			this.SetSelectObject(this.aqi[this.m_select[this.m_proc]], true, true);
+			this.SetSelectObject(this.m_currentTouchList[this.m_select[this.m_proc]], true, true);
 			return;
 		}
 		int index = this.m_NameID[this.m_select[0], this.m_select[1]];
@@ -368,7 +367,7 @@ internal class MenuTitleChara : MenuBase
 			this.m_proc--;
 			this.SetPage();
 			this.SetWindow();
-			this.SetSelectObject(this.aqi[this.m_select[this.m_proc]], true, true);
+			this.SetSelectObject(this.m_currentTouchList[this.m_select[this.m_proc]], true, true);
 			return;
 		}
 		// Cancel returns to the previous menu if a title mode menu comes right before it;

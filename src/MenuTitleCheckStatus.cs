@@ -21,7 +21,7 @@ public class MenuTitleCheckStatus : MenuBase {
     public MenuTitleCheckStatus(MENU_ID type) : base(type) {
         // Index 0 starts the game and index 1 goes back. Decision and the default cursor in
         // Initialize depend on this order.
-        this.aqi = new string[] {"mtxt_cmd_022", "mtxt_cmd_170"};
+        this.m_currentTouchList = new string[] {"mtxt_cmd_022", "mtxt_cmd_170"};
         this.m_menuWindowName = "titlemenu0305";
         // Runs when the menu is built, so the party data read in Initialize already describes the
         // new hero.
@@ -60,7 +60,7 @@ public class MenuTitleCheckStatus : MenuBase {
         // The cursor starts on "back" rather than "start", so a stray confirm does not begin the
         // story.
         this.m_select = 1;
-        this.SetSelectObject(this.aqi[this.m_select], true, true);
+        this.SetSelectObject(this.m_currentTouchList[this.m_select], true, true);
         this.SetMenuButton(MenuButton.BUTTON_TYPE.CLOSE, MenuButton.BUTTON_TYPE.NONE, MenuButton.BUTTON_TYPE.RETURN, true);
     }
 
@@ -76,7 +76,7 @@ public class MenuTitleCheckStatus : MenuBase {
                 this.Close();
             } else if (a == "btn_right") {
                 this.Cancel();
-            } else if (this.CursorTouch(ref this.m_select, this.aqi, name)) {
+            } else if (this.CursorTouch(ref this.m_select, this.m_currentTouchList, name)) {
                 this.Decision();
             } else {
                 this.SEselect();
@@ -103,7 +103,7 @@ public class MenuTitleCheckStatus : MenuBase {
                     default:
                         if (this.CursorInput(ref this.m_select, menuInput, 2, 2, null)) {
                             this.SEselect();
-                            this.SetSelectObject(this.aqi[this.m_select], true, true);
+                            this.SetSelectObject(this.m_currentTouchList[this.m_select], true, true);
                         }
                         return;
                 }

@@ -8,7 +8,7 @@ internal class MenuTitleMode : MenuBase {
     public MenuTitleMode(MENU_ID type) : base(type) {
         this.m_menuWindowName = "titlemenu0204";
         // Index 0 sets the "faddcontent" flag to 1 and index 1 sets it to 0.
-        this.aqi = new string[] {"mtxt_cmd_072", "mtxt_cmd_073"};
+        this.m_currentTouchList = new string[] {"mtxt_cmd_072", "mtxt_cmd_073"};
     }
 
     ~MenuTitleMode() {
@@ -39,11 +39,11 @@ internal class MenuTitleMode : MenuBase {
         }
         this.m_menuManager.ChangeWall(1);
         this.m_menuManager.SetSign("pic_n_001", MenuSign.SIGN_ID.MODE_SELECT, MenuSign.Point.NO_CANGE);
-        for (int i = 0; i < this.aqi.Length; i++) {
+        for (int i = 0; i < this.m_currentTouchList.Length; i++) {
             // Registers each option for touch input so that CursorTouch can match it by name.
-            this.m_menuWindow.GetMenuObject<MenuObjectFont>(this.aqi[i]).RegisterTouchList(true, 0);
+            this.m_menuWindow.GetMenuObject<MenuObjectFont>(this.m_currentTouchList[i]).RegisterTouchList(true, 0);
         }
-        this.SetSelectObject(this.m_menuWindow.GetMenuObject<MenuObjectFont>(this.aqi[this.m_Cursor]), true, true);
+        this.SetSelectObject(this.m_menuWindow.GetMenuObject<MenuObjectFont>(this.m_currentTouchList[this.m_Cursor]), true, true);
         this.SetMenuButton(MenuButton.BUTTON_TYPE.CLOSE, MenuButton.BUTTON_TYPE.NONE, MenuButton.BUTTON_TYPE.RETURN, true);
         if (GameCore.m_userProfile.language == 1) {
             menuObjectFont.SetBasePoint(BasePointType.CENTER);
@@ -65,7 +65,7 @@ internal class MenuTitleMode : MenuBase {
                 this.ProceesOK();
             } else if (a == "btn_right") {
                 this.ProceesCancel();
-            } else if (this.CursorTouch(ref this.m_Cursor, this.aqi, name)) {
+            } else if (this.CursorTouch(ref this.m_Cursor, this.m_currentTouchList, name)) {
                 this.ProceesOK();
             } else {
                 this.SEselect();
@@ -86,8 +86,8 @@ internal class MenuTitleMode : MenuBase {
                     default:
                         // The options are laid out as a single column, so only vertical movement
                         // changes the cursor.
-                        if (this.CursorInput(ref this.m_Cursor, menuInput, 1, this.aqi.Length, null)) {
-                            this.SetSelectObject(this.aqi[this.m_Cursor], true, true);
+                        if (this.CursorInput(ref this.m_Cursor, menuInput, 1, this.m_currentTouchList.Length, null)) {
+                            this.SetSelectObject(this.m_currentTouchList[this.m_Cursor], true, true);
                             this.SEselect();
                         }
                         return;

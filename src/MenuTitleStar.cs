@@ -12,7 +12,7 @@ internal class MenuTitleStar : MenuBase {
 
     public MenuTitleStar(MENU_ID type) : base(type) {
         this.m_menuWindowName = "titlemenu0303";
-        this.aqi = new string[]{"mtxt_cmd_n_001", "mtxt_cmd_n_002", "mtxt_cmd_n_003", "mtxt_cmd_n_004", "mtxt_cmd_n_005"};
+        this.m_currentTouchList = new string[]{"mtxt_cmd_n_001", "mtxt_cmd_n_002", "mtxt_cmd_n_003", "mtxt_cmd_n_004", "mtxt_cmd_n_005"};
     }
 
     ~MenuTitleStar() {
@@ -51,7 +51,7 @@ internal class MenuTitleStar : MenuBase {
                 this.ProceesOK();
             } else if (a == "btn_right") {
                 this.ProceesCancel();
-            } else if (this.CursorTouch(ref this.m_Cursor, this.aqi, name)) {
+            } else if (this.CursorTouch(ref this.m_Cursor, this.m_currentTouchList, name)) {
                 this.ProceesOK();
             } else {
                 this.SEselect();

@@ -25,7 +25,7 @@ class MenuTitleWeapon : MenuBase
 		: base(type)
 	{
 		m_menuWindowName = "titlemenu0304";
-		m_touchNameTbl = new string[]
+		m_currentTouchList = new string[]
 		{
 			"sttxt_buki_001",
 			"sttxt_buki_002",
@@ -105,7 +105,7 @@ class MenuTitleWeapon : MenuBase
 				default:
 					// Touching the entry that already has the cursor confirms it; touching another
 					// entry only moves the cursor.
-					if (CursorTouch(ref m_Cursor, m_touchNameTbl, touch))
+					if (CursorTouch(ref m_Cursor, m_currentTouchList, touch))
 					{
 						ProceesOK();
 					}

@@ -1,4 +1,3 @@
-using RPG.UI;
 using UnityEngine;
 
 internal class MenuTournamentPrepare : MenuBase
@@ -192,7 +191,7 @@ internal class MenuTournamentPrepare : MenuBase
 				default:
 					// A touch that lands on the currently selected entry confirms it; touching any
 					// other entry only moves the selection and plays the select sound.
-					if (CursorTouch(ref m_select[m_selectIdx], aqi, buttonName))
+					if (CursorTouch(ref m_select[m_selectIdx], m_currentTouchList, buttonName))
 					{
 						Decision();
 					}
@@ -226,10 +225,10 @@ internal class MenuTournamentPrepare : MenuBase
 						Cancel();
 						break;
 					default:
-						if (CursorInput(ref m_select[m_selectIdx], input, 1, aqi.Length))
+						if (CursorInput(ref m_select[m_selectIdx], input, 1, m_currentTouchList.Length))
 						{
 							SEselect();
-							SetSelectObject(aqi[m_select[m_selectIdx]], true);
+							SetSelectObject(m_currentTouchList[m_select[m_selectIdx]], true);
 						}
 						break;
 					}
@@ -265,7 +264,7 @@ internal class MenuTournamentPrepare : MenuBase
 			else
 			{
 				m_proc = PROC.REPLACE;
-				SetSelectObject(aqi[m_select[m_selectIdx]], true);
+				SetSelectObject(m_currentTouchList[m_select[m_selectIdx]], true);
 				MenuObjectCharacter[] charas2 = m_charas;
 				foreach (MenuObjectCharacter menuObjectCharacter2 in charas2)
 				{
@@ -360,14 +359,14 @@ internal class MenuTournamentPrepare : MenuBase
 		}
 		// The menu cursor covers only menu entries 1 to 3, so selection value 0 is the entry at
 		// m_menus[1]; Decision maps 0 to fight, 1 to reorder and 2 to forfeit.
-		aqi = new string[3];
-		for (int j = 0; j < aqi.Length; j++)
+		m_currentTouchList = new string[3];
+		for (int j = 0; j < m_currentTouchList.Length; j++)
 		{
-			aqi[j] = m_menus[j + 1].name;
+			m_currentTouchList[j] = m_menus[j + 1].name;
 		}
 		RegisterTouch();
 		m_selectIdx = 0;
-		SetSelectObject(aqi[m_select[m_selectIdx]], true);
+		SetSelectObject(m_currentTouchList[m_select[m_selectIdx]], true);
 		SetMenuButton(MenuButton.BUTTON_TYPE.INFO, MenuButton.BUTTON_TYPE.NONE, MenuButton.BUTTON_TYPE.NONE, false);
 	}
 
@@ -376,10 +375,10 @@ internal class MenuTournamentPrepare : MenuBase
 		m_proc = PROC.REPLACE;
 		SetVisibleMenuObj(m_lines, true);
 		SetVisibleWindow(m_replaceWindows, true);
-		aqi = new string[m_partyNum];
+		m_currentTouchList = new string[m_partyNum];
 		for (int i = 0; i < m_charas.Length; i++)
 		{
-			aqi[i] = m_charas[i].name;
+			m_currentTouchList[i] = m_charas[i].name;
 			m_charas[i].SetPriority(PRIORITY_REPLACE);
 		}
 		RegisterTouch();
@@ -387,7 +386,7 @@ internal class MenuTournamentPrepare : MenuBase
 		// replace list, so each screen reopens at its last position.
 		m_selectIdx = 1;
 		SetMenuButton(MenuButton.BUTTON_TYPE.INFO, MenuButton.BUTTON_TYPE.NONE, MenuButton.BUTTON_TYPE.RETURN, false);
-		SetSelectObject(aqi[m_select[m_selectIdx]], true);
+		SetSelectObject(m_currentTouchList[m_select[m_selectIdx]], true);
 	}
 
 	/// <summary>
@@ -416,7 +415,7 @@ internal class MenuTournamentPrepare : MenuBase
 		{
 			for (int i = 0; i < m_charas.Length; i++)
 			{
-				aqi[i] = m_charas[i].name;
+				m_currentTouchList[i] = m_charas[i].name;
 			}
 		}
 	}
@@ -428,10 +427,10 @@ internal class MenuTournamentPrepare : MenuBase
 			// Maps left to 1 and right to 2 as step values for CursorInput; left and right only
 			// move the cursor on the replace list.
 			input = ((input == 4) ? 1 : 2);
-			if (CursorInput(ref m_select[m_selectIdx], input, 1, aqi.Length))
+			if (CursorInput(ref m_select[m_selectIdx], input, 1, m_currentTouchList.Length))
 			{
 				SEselect();
-				SetSelectObject(aqi[m_select[m_selectIdx]], true);
+				SetSelectObject(m_currentTouchList[m_select[m_selectIdx]], true);
 			}
 		}
 	}
@@ -532,7 +531,7 @@ internal class MenuTournamentPrepare : MenuBase
 		ClearScreen();
 		SetDetailsInfoPos();
 		// An empty list leaves nothing selectable while the details are shown.
-		aqi = new string[0];
+		m_currentTouchList = new string[0];
 		SetMenuButton(MenuButton.BUTTON_TYPE.NONE, MenuButton.BUTTON_TYPE.NONE, MenuButton.BUTTON_TYPE.RETURN, false);
 	}
 
@@ -547,7 +546,7 @@ internal class MenuTournamentPrepare : MenuBase
 				// Leaving swap mode puts the cursor back on the member that was picked first.
 				m_select[m_selectIdx] = m_changeSelect;
 				m_menuManager.ResetCursor();
-				SetSelectObject(aqi[m_select[m_selectIdx]], true);
+				SetSelectObject(m_currentTouchList[m_select[m_selectIdx]], true);
 			}
 			else
 			{

@@ -25,7 +25,7 @@ public class MenuTradeChangeSecretary : MenuBase {
 	public MenuTradeChangeSecretary ( MENU_ID type) : base(type)
 	{
 		m_menuWindowName = "trademenu010503";
-		aqi = m_charaArray;
+		m_currentTouchList = m_charaArray;
 		
 		// The table is looked up with agent+1, so TradeManager.agent is zero-based here.
 		m_secretaryPicList = MenuManager.GetTownSecretaryTable(TradeManager.agent+1);
@@ -56,7 +56,7 @@ public class MenuTradeChangeSecretary : MenuBase {
 
 		SetListWindow();
 
-		SetSelectObject(aqi[m_cursor],true,true);
+		SetSelectObject(m_currentTouchList[m_cursor],true,true);
 
 		// Language 1 places the label and its value side by side. The value's left edge is worked
 		// out first, then the value is anchored to the label's right edge, so the two steps must
@@ -104,7 +104,7 @@ public class MenuTradeChangeSecretary : MenuBase {
 			default:
 				// A touch on the slot that is already selected confirms it. A touch on any other
 				// slot only moves the cursor there.
-				if(CursorTouch(ref m_cursor,aqi,touchButton))
+				if(CursorTouch(ref m_cursor,m_currentTouchList,touchButton))
 				{
 					Decision();
 				}
@@ -114,7 +114,7 @@ public class MenuTradeChangeSecretary : MenuBase {
 					// m_select is an absolute index into m_secretaryPicList, while m_cursor is
 					// relative to the current page.
 					m_select = m_cursor + m_page*LIST_SIZE;
-					SetSelectObject(aqi[m_cursor],true,true);
+					SetSelectObject(m_currentTouchList[m_cursor],true,true);
 				}
 				break;
 			}
@@ -162,7 +162,7 @@ public class MenuTradeChangeSecretary : MenuBase {
 		{
 			SEselect();
 			m_select = m_cursor + m_page*LIST_SIZE;
-			SetSelectObject(aqi[m_cursor],true,true);
+			SetSelectObject(m_currentTouchList[m_cursor],true,true);
 			
 			if(m_page != page)
 			{

@@ -20,7 +20,7 @@ public class MenuTradeAcquisitionCheck : MenuBase
 		: base(type)
 	{
 		m_menuWindowName = "trademenu010402a";
-		aqi = new string[2] { "mtxt_cmd_022", "mtxt_cmd_021" };
+		m_currentTouchList = new string[2] { "mtxt_cmd_022", "mtxt_cmd_021" };
 		// Reads the selection and the ally or rival flags from the menu one level back, so that
 		// menu must be the one that opened this screen.
 		MenuTradePropertyAcquisition gecoTargetPreMenu = GetFindPrevMenu<MenuTradePropertyAcquisition>(1);
@@ -38,7 +38,7 @@ public class MenuTradeAcquisitionCheck : MenuBase
 		for (int i = 0; i < array.Length; i++)
 		{
 			MenuObjectFont menuObjectFont = GetMenuObjectFont(array[i]);
-			menuObjectFont.SetBasePoint(MenuObjectFont.BasePointType.LEFT);
+			menuObjectFont.SetBasePoint(BasePointType.LEFT);
 		}
 		MenuManager.TradeMenuBalloon3(m_menuWindow);
 		MenuManager.InitTradeMenuPlayarAndSecretary(GetMenuObjectCharacter("chpic_n_001"), GetMenuObjectCharacter("chpic_n_002"));
@@ -46,19 +46,19 @@ public class MenuTradeAcquisitionCheck : MenuBase
 		menuObjectCharacter.SetCharacterId(TradeData.town[TradeManager.agent].broker - 1);
 		GetMenuObjectFont("mtxt_trdar_1016").SetMenuListText(MenuSheetType.CMD, 1016);
 		SetWindow();
-		SetSelectObject(aqi[m_select]);
+		SetSelectObject(m_currentTouchList[m_select]);
 		if (GameCore.m_userProfile.language == 1)
 		{
 			MenuObjectFont menuObjectFont2 = GetMenuObjectFont("mtxt_trdar_002");
 			FbxObjSetX(menuObjectFont2, 69.4f);
 			MenuObjectFont menuObjectFont3 = GetMenuObjectFont("mtxt_cmd_951");
 			MenuObjectFont menuObjectFont4 = GetMenuObjectFont("trtxt_tarank_R");
-			menuObjectFont3.SetBasePoint(MenuObjectFont.BasePointType.RIGHT);
+			menuObjectFont3.SetBasePoint(BasePointType.RIGHT);
 			// For language 1 the two labels swap text and alignment, so the rank value ends up
 			// before its caption.
 			menuObjectFont3.SetText(menuObjectFont4.GetText());
 			menuObjectFont4.SetMenuListText(MenuSheetType.CMD, 951);
-			menuObjectFont4.SetBasePoint(MenuObjectFont.BasePointType.LEFT);
+			menuObjectFont4.SetBasePoint(BasePointType.LEFT);
 			FbxObjPlusX(menuObjectFont3, 41f);
 		}
 		SetMenuButton(MenuButton.BUTTON_TYPE.CLOSE, MenuButton.BUTTON_TYPE.NONE, MenuButton.BUTTON_TYPE.RETURN);
@@ -89,7 +89,7 @@ public class MenuTradeAcquisitionCheck : MenuBase
 				Cancel();
 				break;
 			default:
-				if (CursorTouch(ref m_select, aqi, button_name_touch_))
+				if (CursorTouch(ref m_select, m_currentTouchList, button_name_touch_))
 				{
 					Decision();
 				}
@@ -118,9 +118,9 @@ public class MenuTradeAcquisitionCheck : MenuBase
 			Cancel();
 			break;
 		default:
-			if (CursorInput(ref m_select, menuInput, MOVE_MODE.LR, aqi.Length))
+			if (CursorInput(ref m_select, menuInput, MOVE_MODE.LR, m_currentTouchList.Length))
 			{
-				SetSelectObject(aqi[m_select]);
+				SetSelectObject(m_currentTouchList[m_select]);
 				SEselect();
 			}
 			break;

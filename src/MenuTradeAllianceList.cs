@@ -43,7 +43,7 @@ public class MenuTradeAllianceList : MenuBase
 		// width so the two sit side by side.
 		FbxObjSetX(menuObject, menuObjectFont.position.x - (float)menuObjectFont.width * 0.5f + (float)menuObject.width * 0.5f);
 		FbxObjSetX(menuObjectFont, menuObjectFont.position.x + (float)menuObject.width);
-		menuObjectFont.SetBasePoint(MenuObjectFont.BasePointType.LEFT);
+		menuObjectFont.SetBasePoint(BasePointType.LEFT);
 		MenuManager.TradeMenuBalloon(m_menuWindow);
 		if (GameCore.m_userProfile.language == 0)
 		{
@@ -61,8 +61,8 @@ public class MenuTradeAllianceList : MenuBase
 			MenuObjectFont menuObjectFont2 = GetMenuObjectFont("trtxt_perio_R");
 			FbxObjSetX(obj, menuObjectFont2.position.x - (float)menuObjectFont2.width * 0.5f + (float)obj.width * 0.5f);
 			FbxObjSetX(menuObjectFont2, obj.position.x + (float)obj.width * 0.5f + (float)menuObjectFont2.width * 0.5f);
-			obj.SetBasePoint(MenuObjectFont.BasePointType.RIGHT);
-			menuObjectFont2.SetBasePoint(MenuObjectFont.BasePointType.LEFT);
+			obj.SetBasePoint(BasePointType.RIGHT);
+			menuObjectFont2.SetBasePoint(BasePointType.LEFT);
 			obj.SetText(obj.GetText() + " ");
 			MenuObjectFont menuObjectFont3 = GetMenuObjectFont("mtxt_cmd_954");
 			menuObjectFont3.SetText(" " + menuObjectFont3.GetText());

@@ -29,7 +29,7 @@ public class MenuTradePropertyAcquisition : MenuBase
 		m_menuWindowName = "trademenu010401a";
 		// Slot names for the four visible rows. The cursor indexes this array and is always a row
 		// on the current page, never a row in the whole list.
-		aqi = new string[4] { "mtxt_trdar_001", "mtxt_trdar_002", "mtxt_trdar_003", "mtxt_trdar_004" };
+		m_currentTouchList = new string[4] { "mtxt_trdar_001", "mtxt_trdar_002", "mtxt_trdar_003", "mtxt_trdar_004" };
 		m_propatyIdTable = MenuManager.GetAgentIdAcquirePropaty(TradeManager.agent);
 		m_cursor = 0;
 		m_select = 0;
@@ -63,7 +63,7 @@ public class MenuTradePropertyAcquisition : MenuBase
 	protected override void Initialize()
 	{
 		MenuObjectFont menuObjectFont = GetMenuObjectFont("trtxt_tofu_R");
-		menuObjectFont.SetBasePoint(MenuObjectFont.BasePointType.LEFT);
+		menuObjectFont.SetBasePoint(BasePointType.LEFT);
 		MenuManager.TradeMenuBalloon(m_menuWindow);
 		MenuObjectFont menuObjectFont2 = GetMenuObjectFont("sttxt_page_R");
 		MenuObjectFont menuObjectFont3 = GetMenuObjectFont("sttxt_pagex_R");
@@ -81,12 +81,12 @@ public class MenuTradePropertyAcquisition : MenuBase
 		// The highlight is skipped only when the list is empty.
 		if (m_propatyIdTable.Length > 0)
 		{
-			SetSelectObject(aqi[m_cursor]);
+			SetSelectObject(m_currentTouchList[m_cursor]);
 		}
 		if (GameCore.m_userProfile.language == 1)
 		{
 			MenuObjectFont obj = GetMenuObjectFont("mtxt_trdar_005_R");
-			obj.SetBasePoint(MenuObjectFont.BasePointType.LEFT);
+			obj.SetBasePoint(BasePointType.LEFT);
 			FbxObjSetX(obj, -67.94f);
 			FbxObjSetX("pic_n", 231f);
 		}
@@ -119,7 +119,7 @@ public class MenuTradePropertyAcquisition : MenuBase
 				// If the touch hits the row already under the cursor, it is treated as a confirm.
 				// Any other row moves the cursor there, and the absolute selection is then
 				// recomputed.
-				if (CursorTouch(ref m_cursor, aqi, button_name_touch_))
+				if (CursorTouch(ref m_cursor, m_currentTouchList, button_name_touch_))
 				{
 					Decision();
 					break;
@@ -165,7 +165,7 @@ public class MenuTradePropertyAcquisition : MenuBase
 		{
 			SEselect();
 			m_select = m_cursor + m_page * 4;
-			SetSelectObject(aqi[m_cursor]);
+			SetSelectObject(m_currentTouchList[m_cursor]);
 			SetWindow();
 			if (num != m_page)
 			{
@@ -216,7 +216,7 @@ public class MenuTradePropertyAcquisition : MenuBase
 			GetMenuObjectFont("trtxt_marpri").SetText("1");
 			GetMenuObjectFont("trtxt_fee").SetText("0");
 			GetMenuObjectFont("trtxt_refo_R").SetText("0");
-			GetMenuObjectFont("trtxt_refo_R").SetBasePoint(MenuObjectFont.BasePointType.LEFT);
+			GetMenuObjectFont("trtxt_refo_R").SetBasePoint(BasePointType.LEFT);
 			GetMenuObject("pic_n").SetVisible(false);
 			GetMenuObject("pic_star").SetVisible(false);
 			string text = MenuManager.GetPropertyName(num);
@@ -340,7 +340,7 @@ public class MenuTradePropertyAcquisition : MenuBase
 		MenuObjectFont menuObjectFont8 = GetMenuObjectFont("trtxt_refo_R");
 		long propertyIncomeAnticipate = TradeManager.GetPropertyIncomeAnticipate(num);
 		menuObjectFont8.SetText(MenuManager.GetTradeMoneyText(propertyIncomeAnticipate));
-		menuObjectFont8.SetBasePoint(MenuObjectFont.BasePointType.LEFT);
+		menuObjectFont8.SetBasePoint(BasePointType.LEFT);
 	}
 
 	private void Decision()

@@ -19,7 +19,7 @@ public class MenuTradePropertySelect : MenuBase {
 	public MenuTradePropertySelect(MENU_ID type) : base(type){
 		m_menuWindowName = "trademenu01030201";
 
-		aqi = new string[]{
+		m_currentTouchList = new string[]{
 			"mtxt_trdar_001",
 			"mtxt_trdar_002",
 			"mtxt_trdar_003",
@@ -88,7 +88,7 @@ public class MenuTradePropertySelect : MenuBase {
 		}
 
 		if( m_propertyTable.Length > 0 ) {
-			SetSelectObject(aqi[m_cursor], true, true);
+			SetSelectObject(m_currentTouchList[m_cursor], true, true);
 		}
 
 //海外言語の場合
@@ -135,7 +135,7 @@ public class MenuTradePropertySelect : MenuBase {
 				
 				//タッチを押したとき
 				default:
-					if( CursorTouch( ref m_cursor, aqi, s ) ) {
+					if( CursorTouch( ref m_cursor, m_currentTouchList, s ) ) {
 						Decision();
 					} else {
 						// Keeps the absolute index in step with the touched row before the detail
@@ -177,7 +177,7 @@ public class MenuTradePropertySelect : MenuBase {
 		if( CursorInputPage( ref m_cursor, ref m_page, input, LIST_SIZE, m_propertyTable.Length, 1, 0) ) {
 			SEselect();
 			m_select = m_cursor + m_page * LIST_SIZE;
-			SetSelectObject( aqi[ m_cursor ], true, true );
+			SetSelectObject( m_currentTouchList[ m_cursor ], true, true );
 			SetWindow();
 			//ページ情報を変更した場合は情報を更新する
 			if( prevPage != m_page ) {

@@ -20,7 +20,7 @@ public class MenuTradeRankTable : MenuBase
 	{
 		m_menuWindowName = "trademenu010305";
 
-		m_selectItemList = new string[]
+		m_currentTouchList = new string[]
 		{
 			"mtxt_trdar_001",
 			"mtxt_trdar_002",
@@ -153,7 +153,7 @@ public class MenuTradeRankTable : MenuBase
 		SetWindow();
 		
 		m_cursorObj.SetSpace(72.0f);
-		SetSelectObject(m_selectItemList[m_cursor], true, true);
+		SetSelectObject(m_currentTouchList[m_cursor], true, true);
 		
 		if (m_type == MENU_ID.TRADE_RANKTABLE)
 		{
@@ -225,7 +225,7 @@ public class MenuTradeRankTable : MenuBase
 			default:
 				// A true return is left without action; on false the selection follows the touched
 				// row and the detail panel is refreshed.
-				if (CursorTouch(ref m_cursor, m_selectItemList, input))
+				if (CursorTouch(ref m_cursor, m_currentTouchList, input))
 				{
 				}
 				else
@@ -271,7 +271,7 @@ public class MenuTradeRankTable : MenuBase
 		if (CursorInputPage(ref m_cursor, ref m_page, input, LIST_SIZE, m_itemMax, 1, 0))
 		{
 			SEselect();
-			SetSelectObject(m_selectItemList[m_cursor], true, true);
+			SetSelectObject(m_currentTouchList[m_cursor], true, true);
 			
 			m_select = m_cursor + m_page * LIST_SIZE;
 			SetWindow();

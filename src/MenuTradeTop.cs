@@ -329,7 +329,7 @@ public class MenuTradeTop : MenuBase {
 				default:
 					// A touch on the already selected item counts as a decision; a touch on any
 					// other item only moves the selection.
-					if( CursorTouch( ref m_select[m_proc], aqi, s )) {
+					if( CursorTouch( ref m_select[m_proc], m_currentTouchList, s )) {
 						Decision();
 					} else {
 						SEselect();
@@ -353,8 +353,8 @@ public class MenuTradeTop : MenuBase {
 					default:
 						int width = inputWidth[ m_proc ];//左右移動用
 						//現在のカーソルの位置、キー入力情報、カーソルの移動できる幅、移動できるグループ内のメニューの合計数
-						if( CursorInput( ref m_select[m_proc], input, width, aqi.Length )) {
-							SetSelectObject(aqi[ m_select[m_proc] ], true, true);
+						if( CursorInput( ref m_select[m_proc], input, width, m_currentTouchList.Length )) {
+							SetSelectObject(m_currentTouchList[ m_select[m_proc] ], true, true);
 							SEselect();
 							SetExplain();
 						}
@@ -485,18 +485,18 @@ public class MenuTradeTop : MenuBase {
 		}
 		//ターゲットオブジェクトのレイヤー番号
 		SetTouchLayer( touchLayer[m_proc] );
-		MenuObjectFont[] mof = new MenuObjectFont[aqi.Length];
+		MenuObjectFont[] mof = new MenuObjectFont[m_currentTouchList.Length];
 		
 		//配列分繰り返し
 		for( int i = 0; i < mof.Length; i++ ){
 
-			mof[i] = GetMenuObjectFont( aqi[i] );
+			mof[i] = GetMenuObjectFont( m_currentTouchList[i] );
 			mof[i].SetVisible(true);	//可視メニューに表示
 
 		}
-		if( aqi.Length > 0 ) {
-			// Requires m_select[m_proc] to be below aqi.Length for the current layer.
-			SetSelectObject( aqi[ m_select[m_proc] ], true, true );
+		if( m_currentTouchList.Length > 0 ) {
+			// Requires m_select[m_proc] to be below m_currentTouchList.Length for the current layer.
+			SetSelectObject( m_currentTouchList[ m_select[m_proc] ], true, true );
 		}
 
 		//開始待ち

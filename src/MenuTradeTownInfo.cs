@@ -19,7 +19,7 @@ public class MenuTradeTownInfo : MenuBase
 	{
 		m_menuWindowName = "trademenu010306";
 
-		m_selectItemList = new string[]
+		m_currentTouchList = new string[]
 		{
 			"mtxt_placem_n_001",
 			"mtxt_placem_n_002",
@@ -93,7 +93,7 @@ public class MenuTradeTownInfo : MenuBase
 		
 		SetPage();
 		SetWindow();
-		SetSelectObject(m_selectItemList[m_cursor], true, true);
+		SetSelectObject(m_currentTouchList[m_cursor], true, true);
 		
 		if (GameCore.m_userProfile.language == 1)
 		{
@@ -145,7 +145,7 @@ public class MenuTradeTownInfo : MenuBase
 				break;				
 				
 			default:
-				if (CursorTouch(ref m_cursor, m_selectItemList, input))
+				if (CursorTouch(ref m_cursor, m_currentTouchList, input))
 				{
 				}
 				else
@@ -189,7 +189,7 @@ public class MenuTradeTownInfo : MenuBase
 		if (CursorInputPage(ref m_cursor, ref m_page, input, LIST_SIZE, m_townTable.Length, 1, 0))
 		{
 			SEselect();
-			SetSelectObject(m_selectItemList[m_cursor], true, true);
+			SetSelectObject(m_currentTouchList[m_cursor], true, true);
 			
 			m_select = m_cursor + m_page * LIST_SIZE;
 			SetWindow();

@@ -23,7 +23,7 @@ public class MenuTradeTransLineChart : MenuBase
 
 		// Names are ordered left, right, left, right so the cursor index walks the grid row by
 		// row.
-		m_selectItemList = new string[]
+		m_currentTouchList = new string[]
 		{
 			"mtxt_trdit_001",
 			"mtxt_trdit_005",
@@ -65,7 +65,7 @@ public class MenuTradeTransLineChart : MenuBase
 		SetWindow();
 		
 		m_cursorObj.SetSpace(40.0f);
-		SetSelectObject(m_selectItemList[m_cursor], true, true);
+		SetSelectObject(m_currentTouchList[m_cursor], true, true);
 		SetMenuButton(MenuButton.BUTTON_TYPE.CLOSE, MenuButton.BUTTON_TYPE.NONE, MenuButton.BUTTON_TYPE.RETURN);
 
 		TradeManager.ItemMonitorInit();
@@ -113,7 +113,7 @@ public class MenuTradeTransLineChart : MenuBase
 				break;
 				
 			default:
-				if (CursorTouch(ref m_cursor, m_selectItemList, input))
+				if (CursorTouch(ref m_cursor, m_currentTouchList, input))
 				{
 				}
 				else
@@ -159,7 +159,7 @@ public class MenuTradeTransLineChart : MenuBase
 		if (CursorInputPage(ref m_cursor, ref m_page, input, LIST_SIZE, m_itemTable.Length, 2, 0))
 		{
 			SEselect();
-			SetSelectObject(m_selectItemList[m_cursor], true, true);
+			SetSelectObject(m_currentTouchList[m_cursor], true, true);
 			
 			m_select = m_cursor + 8 * m_page;
 			SetWindow();
@@ -185,7 +185,7 @@ public class MenuTradeTransLineChart : MenuBase
 			string temp1 = ((i / 2) + (((i % 2) * 4) + 1)).ToString("000");
 			string temp2 = ((i / 2) + (((i % 2) * 5) + 1)).ToString("000");
 			
-			MenuObjectFont mofName = GetMenuObjectFont(m_selectItemList[i]);
+			MenuObjectFont mofName = GetMenuObjectFont(m_currentTouchList[i]);
 			MenuObjectFont mofDemand = GetMenuObjectFont("trtxt_proctiv_" + temp1 + "_R");
 			MenuObject objYaruki = GetMenuObject("pic_tatsujin_" + temp2);
 

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using GS;
+using static GS;
 using UnityEngine;
 
 //
@@ -15,7 +15,7 @@ public class MenuWarehousList : MenuBaseItem
         // The list shows four rows per page; the index tables and the m_cursor arithmetic all
         // assume four entries.
         m_menuWindowName = "storagemenu02";
-        m_itemNameList = new string[4] {
+        m_currentTouchList = new string[4] {
 												"mtxt_itm_n_001",
 												"mtxt_itm_n_002",
 												"mtxt_itm_n_003",
@@ -154,7 +154,7 @@ public class MenuWarehousList : MenuBaseItem
         }
 
         //----- 個数を更新しておく ------
-        MenuObject fontText = GetMenuObjectFont("sttxt_pagex_R");
+        MenuObjectFont fontText = GetMenuObjectFont("sttxt_pagex_R");
         fontText.SetStatusOptionId(m_pageMax + 1);
 
         // After a kind is removed, the selection and page are pulled back so they stay within the
@@ -173,7 +173,7 @@ public class MenuWarehousList : MenuBaseItem
             // The cursor is the row on the current page, for example m_select 6 on page 1 gives
             // row 2.
             m_cursor = m_select - m_page * 4;
-            SetSelectObject(m_itemNameList[m_cursor], true, true);
+            SetSelectObject(m_currentTouchList[m_cursor], true, true);
 
             SetExplain();
         }

@@ -1,4 +1,4 @@
-using GS;
+using static GS;
 using UnityEngine;
 
 //
@@ -19,7 +19,7 @@ public class MenuWarehousSelect : MenuBase
         // The three entries are in the same order as the categories in menu_type in
         // MenuWarehousList.
         m_menuWindowName = "storagemenu03";
-        m_itemNameList = new string[3]  {
+        m_currentTouchList = new string[3]  {
                                             "mtxt_cmd_455",
                                             "mtxt_cmd_163",
                                             "mtxt_cmd_164"
@@ -38,7 +38,7 @@ public class MenuWarehousSelect : MenuBase
         SetMenuFontMsgId("mtxt_cmd_163", (int)CommandMessageID.CMNMSG_STORAGE_2);
         SetMenuFontMsgId("mtxt_cmd_164", (int)CommandMessageID.CMNMSG_STORAGE_3);
 
-        SetSelectObject(m_itemNameList[m_select], true, true);
+        SetSelectObject(m_currentTouchList[m_select], true, true);
 
         SetMenuButton(MenuButton.BUTTON_TYPE.EXIT, MenuButton.BUTTON_TYPE.OK, MenuButton.BUTTON_TYPE.RETURN);
     }
@@ -60,7 +60,7 @@ public class MenuWarehousSelect : MenuBase
                 default:
                     // Touching the entry that is already selected confirms it; touching another
                     // entry only moves the selection.
-                    if (CursorTouch(ref m_select, m_itemNameList, button))
+                    if (CursorTouch(ref m_select, m_currentTouchList, button))
                     {
                         Decision();
                     }
@@ -82,10 +82,10 @@ public class MenuWarehousSelect : MenuBase
                 case 32: Cancel(); break;
                 case 16: Decision(); break;
                 default:
-                    if (this.CursorInput(ref m_select, iKeyTrg, 1, m_itemNameList.Length))
+                    if (this.CursorInput(ref m_select, iKeyTrg, 1, m_currentTouchList.Length))
                     {
                         SEselect();
-                        SetSelectObject(m_itemNameList[m_select], true, true);
+                        SetSelectObject(m_currentTouchList[m_select], true, true);
                     }
                     break;
             }

@@ -1,5 +1,5 @@
 using System;
-using GS;
+using static GS;
 using UnityEngine;
 
 public class Monster : SSObject {

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using DataStruct;
+using Encount = DataStruct.Encount;
 using DataStruct.EventBattleData;
 
 public class MonsterEncountCalc
@@ -936,7 +937,7 @@ public class MonsterEncountCalc
 				_place_id = 0;
 			}
 
-			int				id	= DataTable.search_select_sub_monster(_place_id, _decide_value);
+			id	= DataTable.search_select_sub_monster(_place_id, _decide_value);
 
 			_dm_encount.set_text(" モンスター : " + DataTable.enemy_name_table[id]);
 

@@ -4,7 +4,7 @@ using System.Linq;
 using BattleLogic;
 using DataStruct;
 using DataStruct.Encount;
-using MapInfo;
+using static MapInfo;
 using UnityEngine;
 
 public class PartyWork

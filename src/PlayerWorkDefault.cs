@@ -1,5 +1,4 @@
 using UnityEngine;
-using UniRx;
 
 /// <summary>
 /// Plain value type: assigning or passing it copies every field, so changing a copy leaves the

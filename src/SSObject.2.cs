@@ -1,6 +1,5 @@
 using System.IO;
 using UnityEngine;
-using ArcFileTask;
 using System.Threading;
 
 public partial class SSObject

@@ -2124,7 +2124,7 @@ public class SarahCommander
         }
 
         DrawColorString(curTargetString, cursorLine);
-        cmdPageNameWindow.SetEquipNameText(weaponID: WeaponManager.LIST_MATERIAL_ART_NAME);
+        cmdPageNameWindow.SetEquipNameText(WeaponManager.LIST_MATERIAL_ART_NAME);
         cmdDescWindow.SetDescText(cpList[page][cursorLine]);
     }
 
@@ -2231,7 +2231,7 @@ public class SarahCommander
         }
 
         DrawColorString(curTargetString, cursorLine);
-        cmdPageNameWindow.SetEquipNameText(weaponID: WeaponManager.LIST_SPELL_NAME);
+        cmdPageNameWindow.SetEquipNameText(WeaponManager.LIST_SPELL_NAME);
 
         cmdDescWindow.SetDescText(cpList[page][cursorLine]);
     }
@@ -3245,7 +3245,7 @@ public class SarahCommander
         // Cancel puts the members of the formation skill back to shape 6.
         for (int i = 0; i < BattleWork.ActFormSkill.Count; i++)
         {
-            eft.SetShapeCommanderMode(BattleWork.ActFormSkill[i], shape: 6);
+            eft.SetShapeCommanderMode(BattleWork.ActFormSkill[i], 6);
         }
 
         State prevState = prevStateStack.Pop();

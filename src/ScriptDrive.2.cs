@@ -4,7 +4,6 @@ using System;
 using Rewired;
 
 public partial class ScriptDrive {
-	public Dictionary<string, int> m_script_label;
     /// <summary>
     /// shakeCounter -1 shakes forever. Otherwise the offset changes every shakeInterval frames and
     /// is reset once the counter reaches 0. shakeValue flips sign each time, so the added offsets

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Rewired;
-using Debug = UnityEngine.Debug;
 
 /// <summary>
 /// フィールド/戦闘スクリプト制御クラス

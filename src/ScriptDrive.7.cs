@@ -2,10 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using Rewired;
-using DbgSheet;
-using vnstrdatabase;
-using vnkeyscandatabase;
-using keyconfigtable;
 
 public partial class ScriptDrive
 {

@@ -76,7 +76,7 @@ internal class Title : MenuBase
 	public Title(MENU_ID type) : base(type)
 	{
 		this.m_menuWindowName = "title";
-		this.aqi = new string[]
+		this.m_currentTouchList = new string[]
 		{
 			"pic_newgame",
 			"pic_continue",
@@ -122,7 +122,7 @@ internal class Title : MenuBase
 		this.m_waitText = new MenuObjectFont("mttxt_n", new Rect(0f, 0f, 232.95f, 27.95f), string.Empty);
 		this.m_waitText.position = new Vector3(0f, -131.92f);
 		this.m_waitText.SetColor(1);
-		this.m_waitText.SetBasePoint(MenuObject.BasePointType.CENTER);
+		this.m_waitText.SetBasePoint(BasePointType.CENTER);
 		this.m_waitText.SetAlpha(0f);
 		this.m_menuWindow.AddMenuObject(this.m_waitText);
 		if (GameCore.m_userProfile.language == 0)
@@ -197,7 +197,7 @@ internal class Title : MenuBase
 		{
 			this.m_demoCount = 0;
 			this.SetSelectObject(button_name_touch_up, true, true);
-			if (this.CursorTouch(ref this.m_select, this.aqi, button_name_touch_up))
+			if (this.CursorTouch(ref this.m_select, this.m_currentTouchList, button_name_touch_up))
 			{
 				this.Decision();
 			}
@@ -214,7 +214,7 @@ internal class Title : MenuBase
 				this.m_demoCount = 0;
 				if (menuInput != 16)
 				{
-					if (this.CursorInput(ref this.m_select, menuInput, 1, this.aqi.Length, null))
+					if (this.CursorInput(ref this.m_select, menuInput, 1, this.m_currentTouchList.Length, null))
 					{
 						this.SetSelectObject(this.m_selectObjNameTable[this.m_select], true, true);
 						this.SEselect();

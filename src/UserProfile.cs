@@ -20,6 +20,10 @@ public class UserProfile{
     public const int EventDebug = 2;
     public int eventTrigger;
 
+    // language / eventTrigger の値
+    public enum LANGUAGE_ID { JAPANESE = Japanese, ENGLISH = English }
+    public enum TRIGGER { ON = EventOn, OFF = EventOff, PAD = EventDebug }
+
     // コンストラクタ
     public UserProfile(){
         // 以下デフォルト値を入力

@@ -3996,7 +3996,7 @@ namespace BattleLogic
 				_weapon_manager.setup(2, shield_id);
 				DataStruct.Item.item_shield_data item_shield_data = DataTable.search_shield(shield_id);
 				_defense_manager.shield_setup(item_shield_data._defense, item_shield_data._avoid_percent, item_shield_data._guarder_flag, item_shield_data._attack_attr);
-				_defense_manager._shield._type = (((item_shield_data._kind_id == 12 || item_shield_data._kind_id == 14) ? true : false) ? ((shield.shield_type)((item_shield_data._item_id != 87) ? 1 : 3)) : shield.shield_type.U_SHIELD);
+				_defense_manager._shield._type = (((item_shield_data._kind_id == 12 || item_shield_data._kind_id == 14) ? true : false) ? ((shield.shield_type)((item_shield_data._item_id != 87) ? 1 : 3)) : shield.shield_type.GUARDER);
 			}
 			armor_set_for_enemy(monster_base_data._equip_armor_id_0, monster_base_data._equip_armor_id_1);
 			_formation.setup();
@@ -4097,7 +4097,7 @@ namespace BattleLogic
 					}
 					DataStruct.Item.item_shield_data item_shield_data = DataTable.search_shield(array[i]);
 					_defense_manager.shield_setup(item_shield_data._defense, item_shield_data._avoid_percent, item_shield_data._guarder_flag, item_shield_data._attack_attr);
-					_defense_manager._shield._type = (((item_shield_data._kind_id == 12 || item_shield_data._kind_id == 14) ? true : false) ? ((shield.shield_type)((item_shield_data._item_id != 87) ? 1 : 3)) : shield.shield_type.U_SHIELD);
+					_defense_manager._shield._type = (((item_shield_data._kind_id == 12 || item_shield_data._kind_id == 14) ? true : false) ? ((shield.shield_type)((item_shield_data._item_id != 87) ? 1 : 3)) : shield.shield_type.GUARDER);
 				}
 				else
 				{

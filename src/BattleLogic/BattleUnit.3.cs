@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using BattleLogic;
-using DataStruct.Battle;
 using DataStruct.Skill;
 using DataStruct.Item;
 

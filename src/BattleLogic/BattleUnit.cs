@@ -1,7 +1,5 @@
 using UnityEngine;
-using UnitData;
 using DataStruct;
-using BattleCommon;
 
 
 namespace BattleLogic {

@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
-using Data;
+using static Data;
 using DataStruct;
 using DataStruct.Skill;
-using DataStruct.Magic;
 using DataStruct.Formation;
-using KodungeonSys;
 using UnityEngine;
 using DataStruct.Item;
 

@@ -9,5 +9,6 @@ namespace BattleLogic {
 		KONRAN,
 		KYOUKOU,
 		NONE,
+		HYPNOTIC = BERSERKER,	// 狂戦士 (battle effects name it so)
 	}
 }

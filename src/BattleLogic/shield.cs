@@ -359,7 +359,7 @@ namespace BattleLogic
 		/// <param name="slayer">対象スレイヤー値</param>
 		public void slayer_add(kind_id_slayer slayer)
         {
-            if (slayer == kind_id_slayer.none) return;
+            if (slayer == kind_id_slayer.ZERO) return;
             // none is skipped because shifting by its value would set a real bit.
             slayer_add((judge_bit_slayer)(1 << (int)slayer));
         }
@@ -387,7 +387,7 @@ namespace BattleLogic
             flag |= ((_slayer_bit & judge_bit_slayer.MALE   ) != 0 && (ref_bit & judge_bit_slayer.FEMALE) != 0);
             flag |= ((_slayer_bit & judge_bit_slayer.FEMALE ) != 0 && (ref_bit & judge_bit_slayer.MALE  ) != 0);
             // NO_SEX must be fully set on this side, and the other side must be male or female.
-            flag |= ((_slayer_bit & (judge_bit_slayer.NO_SEX )) == (judge_bit_slayer.NO_SEX ) && ((ref_bit & judge_bit_slayer.MALE) != 0 || (ref_bit & judge_bit_slayer.FEMALE) != 0));
+            flag |= ((_slayer_bit & (judge_bit_slayer.MALE | judge_bit_slayer.FEMALE)) == (judge_bit_slayer.MALE | judge_bit_slayer.FEMALE) && ((ref_bit & judge_bit_slayer.MALE) != 0 || (ref_bit & judge_bit_slayer.FEMALE) != 0));
 
             return flag;
         }
@@ -411,16 +411,16 @@ namespace BattleLogic
 
         public bool is_attack_kind_invalid(int value)
         {
-            judge_bit_attack bit = judge_bit_attack.none;
+            judge_bit_attack bit = judge_bit_attack.NONE;
             // Values 1 to 6 map to attack kinds; anything else maps to none, which no rule
             // matches.
-            bit = (value == 1) ? judge_bit_attack.METAL :
-                  (value == 2) ? judge_bit_attack.DRAKE :
-                  (value == 3) ? judge_bit_attack.POISON :
-                  (value == 4) ? judge_bit_attack.NECROMANCER :
-                  (value == 5) ? judge_bit_attack.UNDEAD :
-                  (value == 6) ? judge_bit_attack.CONTRACTER :
-                                 judge_bit_attack.none;
+            bit = (value == 1) ? judge_bit_attack.GROUND :
+                  (value == 2) ? judge_bit_attack.ANTI_AIR :
+                  (value == 3) ? judge_bit_attack.GAZE :
+                  (value == 4) ? judge_bit_attack.SONIC :
+                  (value == 5) ? judge_bit_attack.THROW :
+                  (value == 6) ? judge_bit_attack.WATER :
+                                 judge_bit_attack.NONE;
             return is_attack_kind_invalid(bit);
         }
         /// <summary>

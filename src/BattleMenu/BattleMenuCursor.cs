@@ -7,6 +7,12 @@ namespace BattleMenu
   
   public class BattleMenuCursor
   {
+    // キー入力（CommanderCursor の並び）
+    public const int UP = 1, DOWN = 2, RIGHT = 4, LEFT = 8;
+    // ターゲットスティック（技の targetFlag）
+    public const int FRONT_TRIPLE_TOP_STICK = 0, ACTION_TRIPLE_STICK = 3, DOUBLE_CHO_STICK = 7;
+    // ターゲットカーソルの種類（CursorTargetType の並び）
+    public const int ATTACK_ENEMY = 0, ATTACK_LEADER = 1, ATTACK_REONEED = 2;
     List<int> cursorStickList = new List<int>();
     /// <summary>
     /// Per-formation order of party slots the cursor visits, one-based; indexed by the formation ID

@@ -448,8 +448,9 @@ namespace MassCombat
 		/// Starts the visual effect for id. m_currentEffect becomes non-null until that effect
 		/// reports isend, which IsEffectRunEnd reads.
 		/// </summary>
-		private void EffectCall(int id, bool isPlayer)
+		private void EffectCall(int id, bool my_ene_flg)
 		{
+			bool isPlayer = my_ene_flg;
 			// Ids 0, 8 and 35 return here before any effect or sound starts.
 			if (id == 0 || id == 8 || id == 35)
 			{

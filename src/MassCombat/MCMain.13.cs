@@ -1,5 +1,4 @@
 using UnityEngine;
-using soltetia.labs;
 
 namespace MassCombat {
 public partial class MCMain

@@ -1,8 +1,5 @@
 using System;
 using UnityEngine;
-using PelvaVio;
-using GameLogic.MassUnit;
-using GameLogic;
 using UnityEngine.Rendering;
 using System.Collections.Generic;
 
@@ -320,8 +317,9 @@ namespace MassCombat
             /// The list holds unit indices in ascending order and is empty when every unit has one
             /// of those bits.
             /// </summary>
-            public List<int> GetAliveUnitIdList(bool isPlayer)
+            public List<int> GetAliveUnitIdList(bool playerCheck)
             {
+                bool isPlayer = playerCheck;
                 List<int> alive = new List<int>();
                 var myWork = GetMyUnitWork(isPlayer);
                 for (int i = 0; i < myWork.Length; ++i)

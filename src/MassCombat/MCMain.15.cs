@@ -1,13 +1,8 @@
 using System;
 using System.Linq;
 using UnityEngine;
-using DG.Tweening;
-using GameDataEditor;
 using UnityEngine.UI;
 using Rewired;
-using FMODUnity;
-using Rewired.UI;
-using Bas;
 using UnityEngine.SceneManagement;
 
 namespace MassCombat

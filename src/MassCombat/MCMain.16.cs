@@ -1,4 +1,4 @@
-using GS;
+using static GS;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -220,7 +220,7 @@ namespace MassCombat
 
 			private int m_time;
 
-			public void Initialize(int time, int delay = 0)
+			public void Initialize(int time = 0, int delay = 0)
 			{
 				m_proc = 0;
 				m_delay = delay;
@@ -286,7 +286,7 @@ namespace MassCombat
 
 			private ObjDrawOnUnit[] m_effectTable;
 
-			public void Initialize(int time, int delay = 0)
+			public void Initialize(int time = 0, int delay = 0)
 			{
 				m_proc = 0;
 				m_delay = delay;
@@ -319,7 +319,7 @@ namespace MassCombat
 					{
 						int myUnitId = aliveUnitIdList[i];
 						m_effectTable[i] = em.CreateEffect<ObjDrawOnUnit>();
-						m_effectTable[i].Initialize(myUnitId, 5, 2, checkPlayer: true, Sys.Rand(0, 20));
+						m_effectTable[i].Initialize(myUnitId, 5, 2, isPlayer: true, Sys.Rand(0, 20));
 					}
 					sound_efect1(E_KONRAN);
 					m_proc++;

@@ -328,7 +328,7 @@ namespace MassCombat
             private int m_delay;
             private int m_time;
 
-            public void Initialize(int time, int delay = 0)
+            public void Initialize(int time = 0, int delay = 0)
             {
                 m_proc = 0;
                 m_delay = delay;

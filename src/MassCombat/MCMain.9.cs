@@ -297,7 +297,7 @@ namespace MassCombat
             this.mwk9 = num1;
             // When id1 is 16, a closed gate blocks all contact, so no target is reported even if
             // boxes overlap.
-            if (this.id1 != 16 || this.m_bg.IsGateOpen())
+            if (id1 != 16 || this.m_bg.IsGateOpen())
                 return;
             this.mwk9 = -1;
         }
@@ -318,7 +318,7 @@ namespace MassCombat
                 ++index1;
             }
             this.mwk9 = num1;
-            if (this.id1 != 16 || this.m_bg.IsGateOpen())
+            if (id1 != 16 || this.m_bg.IsGateOpen())
                 return;
             this.mwk9 = -1;
         }
@@ -1165,7 +1165,7 @@ namespace MassCombat
 
         private bool sound_e_def()
         {
-            this.sound_efect1(E_DEF);
+            sound_efect1(E_DEF);
             return true;
         }
 

@@ -1,6 +1,5 @@
 namespace Rewired {
     using Rewired.Platforms;
-    using Rewired.UI;
     using Rewired.Utils;
     using Rewired.Utils.Interfaces;
     using System.ComponentModel;

@@ -701,25 +701,25 @@ namespace BattleEff.Support
 		private void SwichPlayerSkillPattern(BattleEffectSeparatedSettings bess,BattleAction act){
 			switch(act._skill_id){
 				//行動ポート被ダメ
-				case (int)SeSKILL.HARAINUKE:
+				case (int)BattleWork.DefinePlayerSkillId.HARAINUKE:
 					PatternHarainuke(bess,act._you[0]);
 					break;
 
-				case (int)SeSKILL.MUNENOCLEARTEAR:
+				case (int)BattleWork.DefinePlayerSkillId.DANSINGU_SOODO:
 					PatternDansinnguSoodo(bess,act._you[0]);
 					break;
 
 				//行動ポート被ダメ
-				case (int)SeSKILL.GYAKUGIRI:
+				case (int)BattleWork.DefinePlayerSkillId.GYAKUHUU_NO_TATI:
 					PatternGyakuhuuNoTati(bess,act._you[0]);
 					break;
 
-				case (int)SeSKILL.KASSATU_JYUURYOKUHA:
+				case (int)BattleWork.DefinePlayerSkillId.KASSATU_JYUURYOKU_HA:
 					PatternKassatuJyuuryokuha(bess,act._you[0]);
 					break;
 					
 				//行動ポート被ダメ(forceOrder6)
-				case (int)SeSKILL.SINGAN_WEIVU:
+				case (int)BattleWork.DefinePlayerSkillId.SYOTTO_WEIBU:
 					PatternSyottoWeibu(bess,act._you[0]);
 					break;
 					

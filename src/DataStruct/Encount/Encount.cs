@@ -1,4 +1,3 @@
-using Alneza_namespace;
 
 // encount 関するパラメーターの受け渡し
 namespace DataStruct.Encount

@@ -1,4 +1,3 @@
-using Alneza_namespace;
 
 namespace DataStruct.Enemy
 {

@@ -1,4 +1,3 @@
-using Alneza_namespace;
 using BattleLogic;
 
 namespace DataStruct.Formation

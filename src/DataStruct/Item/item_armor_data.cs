@@ -108,7 +108,7 @@ public struct item_armor_data
 		                                  BattleLogic.kind_id_chisou.ZERO : BattleLogic.kind_id_chisou.SOURYU
 		                                  ,BattleLogic.kind_id_item_armor.ZERO		);
 		 _chisou_heal.change_heal_chisou( !chisou_heal_syucho_flag ?
-		                                  BattleLogic.kind_id_chisou.ZERO : BattleLogic.kind_id_chisou.SHUCHO
+		                                  BattleLogic.kind_id_chisou.ZERO : BattleLogic.kind_id_chisou.SYUCHOH
 		                                  ,BattleLogic.kind_id_item_armor.ZERO		);
 		 _chisou_heal.change_heal_chisou( !chisou_heal_byakko_flag ?
 		                                  BattleLogic.kind_id_chisou.ZERO : BattleLogic.kind_id_chisou.BYAKKO

@@ -396,12 +396,10 @@ namespace DataStruct.Skill
             add_bits |= this._slayer_male_flag ? (int)(BattleLogic.judge_bit_slayer.MALE) : 0;
             add_bits |= this._slayer_female_flag ? (int)(BattleLogic.judge_bit_slayer.FEMALE) : 0;
             add_bits |= this._slayer_undead_flag ? (int)(BattleLogic.judge_bit_slayer.UNDEAD) : 0;
-            add_bits |= this._slayer_demi_human_flag ? (int)(BattleLogic.judge_bit_slayer.DEMIHUMAN) : 0;
+            add_bits |= this._slayer_demi_human_flag ? (int)(BattleLogic.judge_bit_slayer.DEMI_HUMAN) : 0;
             add_bits |= this._slayer_beast_flag ? (int)(BattleLogic.judge_bit_slayer.BEAST) : 0;
             add_bits |= this._slayer_snake_flag ? (int)(BattleLogic.judge_bit_slayer.SNAKE) : 0;
-            // The reptile flag maps to ZOOM_REITEL. Rename neither side without checking how the
-            // other is matched.
-            add_bits |= this._slayer_reptiles_flag ? (int)(BattleLogic.judge_bit_slayer.ZOOM_REITEL) : 0;
+            add_bits |= this._slayer_reptiles_flag ? (int)(BattleLogic.judge_bit_slayer.RAPTILES) : 0;
             add_bits |= this._slayer_frog_flag ? (int)(BattleLogic.judge_bit_slayer.FROG) : 0;
             add_bits |= this._slayer_bird_flag ? (int)(BattleLogic.judge_bit_slayer.BIRD) : 0;
             add_bits |= this._slayer_insect_flag ? (int)(BattleLogic.judge_bit_slayer.INSECT) : 0;

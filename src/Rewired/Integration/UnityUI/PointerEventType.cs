@@ -1,4 +1,3 @@
-using UnityEngine.EventSystems;
 
 namespace Rewired.Integration.UnityUI {
     /// <summary>

@@ -1,0 +1,12 @@
+/// <summary>
+/// ScriptDrive の進行状態（status）の値。ScriptDrive.cs の Ready..InTboxOpen と同じ並び。
+/// </summary>
+public enum R3MsgState
+{
+	NONE = 0,
+	WAIT = 1,
+	MESSAGE = 2,
+	PAUSE = 3,
+	SELECT = 4,
+	KEYWAIT = 5,
+}

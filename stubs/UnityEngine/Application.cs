@@ -1,0 +1,147 @@
+// Stand-in for Unity's player environment: Application (folders set by the host, Quit raises a flag the host
+// reads), SceneManager/Scene, QualitySettings, SystemInfo, Screen (960x540), Input (nothing pressed) and
+// AndroidJavaClass (does nothing).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+
+namespace UnityEngine
+{
+	public static class Application
+	{
+		public static string dataPath { get; set; } = Path.Combine(Directory.GetCurrentDirectory(), "Assets");
+		private static string m_streamingAssetsPath;
+		public static string streamingAssetsPath { get => m_streamingAssetsPath ?? Path.Combine(dataPath, "StreamingAssets"); set => m_streamingAssetsPath = value; }
+		public static string persistentDataPath { get; set; } = Path.Combine(Path.GetTempPath(), "persistent");
+		public static string productName { get; set; } = "Game";
+		public static RuntimePlatform platform => RuntimePlatform.WindowsPlayer;
+		public static int targetFrameRate = -1;
+		public static ThreadPriority backgroundLoadingPriority = ThreadPriority.Normal;
+
+		// Set by Quit; the host reads it and stops running frames.
+		public static bool quitRequested { get; private set; }
+		public static void Quit() => quitRequested = true;
+		public static void OpenURL(string url) { }
+
+		public static void LoadLevel(string name) => SceneManagement.SceneManager.LoadScene(name, false);
+		public static void LoadLevelAdditive(string name) => SceneManagement.SceneManager.LoadScene(name, true);
+	}
+
+	public static class QualitySettings
+	{
+		public static int vSyncCount = 1;
+	}
+
+	public static class SystemInfo
+	{
+		public static string deviceModel => "PC";
+		public static string deviceName => Environment.MachineName;
+	}
+
+	public static class Screen
+	{
+		public static int width { get; private set; } = 960;
+		public static int height { get; private set; } = 540;
+		public static bool fullScreen;
+		public static Resolution currentResolution => new Resolution { width = width, height = height };
+		public static Resolution[] resolutions => new[] { currentResolution };
+
+		public static void SetResolution(int w, int h, bool full)
+		{
+			width = w;
+			height = h;
+			fullScreen = full;
+		}
+	}
+
+	// No keyboard, mouse or touch: the host presses Rewired actions instead.
+	public static class Input
+	{
+		public static bool GetKey(KeyCode key) => false;
+		public static bool GetKeyDown(KeyCode key) => false;
+		public static bool GetKeyUp(KeyCode key) => false;
+		public static bool GetButton(string buttonName) => false;
+		public static float GetAxis(string axisName) => 0f;
+		public static bool GetMouseButton(int button) => false;
+		public static bool GetMouseButtonDown(int button) => false;
+		public static bool GetMouseButtonUp(int button) => false;
+		public static Vector3 mousePosition => Vector3.zero;
+		public static int touchCount => 0;
+		public static Touch[] touches => new Touch[0];
+		public static Touch GetTouch(int index) => touches[index];
+	}
+
+	public class AndroidJavaClass : IDisposable
+	{
+		public AndroidJavaClass(string className) { }
+		public void CallStatic(string methodName, params object[] args) { }
+		public void Dispose() { }
+	}
+}
+
+namespace UnityEngine.SceneManagement
+{
+	public struct Scene
+	{
+		public string name { get; internal set; }
+		public bool isLoaded { get; internal set; }
+	}
+
+	// Scenes are names only: loading one calls sceneBuilder, which the host sets to build that scene's objects.
+	// A level load (Application.LoadLevel) happens at the end of the frame, as in Unity; without "additive" it
+	// first destroys every root object not kept by DontDestroyOnLoad.
+	public static class SceneManager
+	{
+		public static Action<string> sceneBuilder;
+		private static readonly List<string> s_loaded = new List<string>();
+		private static string s_active;
+		private static readonly List<(string name, bool additive)> s_pending = new List<(string, bool)>();
+
+		public static Scene GetActiveScene() => GetSceneByName(s_active);
+		public static Scene GetSceneByName(string name) => new Scene { name = s_loaded.FirstOrDefault(n => n == name), isLoaded = s_loaded.Contains(name) };
+
+		public static bool SetActiveScene(Scene scene)
+		{
+			if (!scene.isLoaded)
+			{
+				return false;
+			}
+			s_active = scene.name;
+			return true;
+		}
+
+		// The host calls this for the first scene; it is built at once.
+		public static void LoadScene(string name) => Load(name, false);
+
+		internal static void LoadScene(string name, bool additive) => s_pending.Add((name, additive));
+
+		public static AsyncOperation UnloadSceneAsync(string name)
+		{
+			s_loaded.Remove(name);
+			return new AsyncOperation();
+		}
+
+		internal static void LoadPending()
+		{
+			while (s_pending.Count > 0)
+			{
+				var (name, additive) = s_pending[0];
+				s_pending.RemoveAt(0);
+				Load(name, additive);
+			}
+		}
+
+		private static void Load(string name, bool additive)
+		{
+			if (!additive)
+			{
+				PlayerLoop.DestroyScene();
+				s_loaded.Clear();
+				s_active = name;
+			}
+			s_loaded.Add(name);
+			sceneBuilder?.Invoke(name);
+		}
+	}
+}

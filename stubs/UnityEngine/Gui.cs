@@ -1,0 +1,97 @@
+// Stand-in for Unity's immediate-mode GUI (GUI, GUILayout, GUIStyle, GUIStyleState, GUIContent,
+// GUILayoutOption, GUISkin) and UnityEngine.UI.Text. Nothing is drawn and nothing is clicked: buttons return
+// false, sliders and scroll views return the value given; the styles keep what is set on them.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public static class GUI
+	{
+		public static Color color = Color.white;
+		public static bool changed;
+		public static GUISkin skin = new GUISkin();
+
+		public static bool Button(Rect position, string text) => false;
+		public static bool Button(Rect position, string text, GUIStyle style) => false;
+		public static void Label(Rect position, string text) { }
+		public static void Label(Rect position, string text, GUIStyle style) { }
+		public static void Box(Rect position, string text) { }
+		public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue) => value;
+		public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect) => scrollPosition;
+		public static void EndScrollView() { }
+	}
+
+	public static class GUILayout
+	{
+		public static void BeginVertical(GUIStyle style, params GUILayoutOption[] options) { }
+		public static void EndVertical() { }
+		public static void Label(string text, params GUILayoutOption[] options) { }
+	}
+
+	public sealed class GUILayoutOption { }
+
+	public class GUIContent
+	{
+		public string text;
+		public GUIContent(string text) { this.text = text; }
+	}
+
+	public class GUIStyleState
+	{
+		public Color textColor = Color.black;
+	}
+
+	public class GUIStyle
+	{
+		public Font font;
+		public int fontSize;
+		public float fixedWidth;
+		public TextAnchor alignment;
+		public GUIStyleState normal = new GUIStyleState(), hover = new GUIStyleState();
+
+		public GUIStyle() { }
+
+		public GUIStyle(GUIStyle other)
+		{
+			font = other.font;
+			fontSize = other.fontSize;
+			fixedWidth = other.fixedWidth;
+			alignment = other.alignment;
+			normal = new GUIStyleState { textColor = other.normal.textColor };
+			hover = new GUIStyleState { textColor = other.hover.textColor };
+		}
+
+		// Half the font size a character wide (Unity's default 13 when the size is 0), one line high.
+		public Vector2 CalcSize(GUIContent content)
+		{
+			int size = fontSize > 0 ? fontSize : 13;
+			return new Vector2(content.text.Length * size * 0.5f, size + 4);
+		}
+	}
+
+	public class GUISkin : Object
+	{
+		private readonly Dictionary<string, GUIStyle> m_styles = new Dictionary<string, GUIStyle>();
+		public GUIStyle box => GetStyle("box");
+		public GUIStyle verticalScrollbar => GetStyle("verticalscrollbar");
+		public GUIStyle verticalScrollbarThumb => GetStyle("verticalscrollbarthumb");
+
+		public GUIStyle GetStyle(string styleName)
+		{
+			string key = styleName.ToLowerInvariant();
+			if (!m_styles.TryGetValue(key, out GUIStyle s))
+			{
+				m_styles[key] = s = new GUIStyle();
+			}
+			return s;
+		}
+	}
+}
+
+namespace UnityEngine.UI
+{
+	public class Text : MonoBehaviour
+	{
+		public string text = "";
+	}
+}
