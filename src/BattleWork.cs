@@ -37,6 +37,32 @@ public struct BattleWork
 		Cancel2
 	}
 
+	// 敵ユニットの ID は 10 から (味方は 0 から 9)
+	public const int MONSTER_ID_OFFSET = 10;
+
+	// コマンドのページ (0 から 3 は武器欄)
+	public enum COMMAND_PAGE
+	{
+		MATERIAL_ART = 4,
+		SPELL = 5,
+		LEAVE = 6
+	}
+
+	// 戦闘場所 (battle_place_name_table の並び)
+	public enum place_type_id
+	{
+		DUNGEON_WATER = 0,
+		DUNGEON_NO_WATER = 1,
+		ARTIFICIAL_STRUCTURE = 2,
+		RUINES = 3,
+		OUTDOOR = 4,
+		FOREST = 6,
+		DESERT = 7,
+		COLD_AREA = 8,
+		SKY = 9,
+		UNDER_WATER = 14
+	}
+
 	public enum kind_id_battle_state
 	{
 		WIN,

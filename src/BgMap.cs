@@ -30,7 +30,8 @@ using UnityEngine;
 ///       indexes MapInfo's events; attribute bit 0x08 runs it, 0x10/0x20 pick the mask).
 ///   Missing lines leave zeros (open floor).
 /// The floor table is StreamingAssets/map/floor.txt, read by InitMapData:
-///   floor &lt;no&gt; &lt;data_name&gt; &lt;org_id&gt; &lt;btl_id&gt; &lt;name_id&gt;   (org_id: MapInfo number or -1)
+///   floor &lt;no&gt; &lt;data_name&gt; &lt;org_id&gt; &lt;btl_id&gt; &lt;name_id&gt;   (org_id: MapInfo number or -1;
+///       a floor listed again under another name keeps its first line's data)
 ///   btl &lt;btl_id&gt; &lt;battle map name&gt;
 /// </summary>
 public class BgMap
@@ -142,6 +143,7 @@ public class BgMap
 	}
 
 	private static List<FloorInfo> s_floor = new List<FloorInfo>();
+	private static Dictionary<string, int> s_floor_index = new Dictionary<string, int>();
 	private static Dictionary<int, string> s_btl_name = new Dictionary<int, string>();
 
 	public string m_fname;
@@ -225,6 +227,7 @@ public class BgMap
 	public static void InitMapData()
 	{
 		s_floor.Clear();
+		s_floor_index.Clear();
 		s_btl_name.Clear();
 		read_text("map/floor.txt", (w, r) =>
 		{
@@ -234,6 +237,11 @@ public class BgMap
 				while (s_floor.Count <= no)
 				{
 					s_floor.Add(null);
+				}
+				s_floor_index[w[2]] = no;
+				if (s_floor[no] != null)
+				{
+					return;		// another name of the same floor
 				}
 				FloorInfo info = new FloorInfo();
 				info.data_name = w[2];
@@ -265,14 +273,8 @@ public class BgMap
 	}
 	public static int GetFloorIndex(string name)
 	{
-		for (int i = 0; i < s_floor.Count; i++)
-		{
-			if (s_floor[i] != null && s_floor[i].data_name == name)
-			{
-				return i;
-			}
-		}
-		return -1;
+		int no;
+		return s_floor_index.TryGetValue(name, out no) ? no : -1;
 	}
 	public static string GetBtlMapName(int btl_id)
 	{

@@ -3,7 +3,7 @@
 /// </summary>
 public static class WindowController {
 	public static class WindowType {
-		public const int def = 0;		// 枠なし
-		public const int d_wind = 1;	// 枠あり
+		public const int def = Window.TypeNoFrame;		// 枠なし
+		public const int d_wind = Window.TypeNormal;	// 枠あり
 	}
 }

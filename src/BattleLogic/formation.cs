@@ -36,21 +36,21 @@ namespace BattleLogic
 
         public bool FREE_FIGHT_confim()
         {
-            return _id == (int)formation_set_index_id.FREE_FIGHT
-                        || _id == (int)formation_set_index_id.ARKS_PROMPTED_ME_A_WAY
-                        || _id == (int)formation_set_index_id.DEVIL_FORMATION
-                        || _id == (int)formation_set_index_id.RAGNAROK
-                        || _id == (int)formation_set_index_id.THUNDERBOLT;
+            return _id == (int)kind_id_formation_name.FREE_FIGHT_1
+                        || _id == (int)kind_id_formation_name.FREE_FIGHT_2
+                        || _id == (int)kind_id_formation_name.FREE_FIGHT_3
+                        || _id == (int)kind_id_formation_name.FREE_FIGHT_4
+                        || _id == (int)kind_id_formation_name.FREE_FIGHT_5;
         }
 
         public bool GENBU_JIN_confim()
         {
-            return _id == (int)formation_set_index_id.GENBU_JIN;
+            return _id == (int)kind_id_formation_name.GENBU_JIN;
         }
 
         public bool SPELL_PYRAMID_confim()
         {
-            return _id == (int)formation_set_index_id.SPELL_PYRAMID;
+            return _id == (int)kind_id_formation_name.SPELL_PYRAMID;
         }
 
         public bool GENBU_JIN_or_spepira_confim()

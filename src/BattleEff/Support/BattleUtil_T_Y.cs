@@ -263,16 +263,16 @@ public class MoveOperate{
 		float p = _cur_frame*_per_time;
 		switch( _time_ptn ){
 			case time_curve_ptn.NORMAL:
-				rtn = PrivaRia.Math.Interpolation.linear( 0,1,p );
+				rtn = PrivaRia.Math.Interpolation.linear( 0f,1f,p );
 				break;
 			case time_curve_ptn.SLOW_FAST:
-				rtn = PrivaRia.Math.Interpolation.slow_to_fast( 0,1,p );
+				rtn = PrivaRia.Math.Interpolation.slow_to_fast( 0f,1f,p );
 				break;
 			case time_curve_ptn.FAST_SLOW:
-				rtn = PrivaRia.Math.Interpolation.fast_to_slow( 0,1,p );
+				rtn = PrivaRia.Math.Interpolation.fast_to_slow( 0f,1f,p );
 				break;
 			case time_curve_ptn.SLOW_FAST_SLOW:
-				rtn = PrivaRia.Math.Interpolation.slow_fast_slow( 0,1,p );
+				rtn = PrivaRia.Math.Interpolation.slow_fast_slow( 0f,1f,p );
 				break;
 			// An unknown pattern yields 0, which would keep the object at its start and never
 			// finish the move.

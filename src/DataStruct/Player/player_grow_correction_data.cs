@@ -37,27 +37,27 @@ public struct player_grow_correction_data
 	} 
 	
 	/// <summary>
-	/// The index is compared against player_grow_kind_ids values; any other index returns -1
+	/// The index is compared against kind_id_grow_act values; any other index returns -1
 	/// instead of throwing, so -1 cannot be told apart from a stored -1.
 	/// </summary>
 	public int this[int i] { get {
 		switch( i )
 		{
-				case 	(int)player_grow_kind_ids.HP:				return _hp;							
-				case	(int)player_grow_kind_ids.WP:				return _wp;
-				case	(int)player_grow_kind_ids.JP:				return _jp;
-				case	(int)player_grow_kind_ids.COMMANDER_LV:		return _commander_Lv;
-				case	(int)player_grow_kind_ids.SLASH:			return _slash;
-				case 	(int)player_grow_kind_ids.BEAT:				return _beat;							
-				case	(int)player_grow_kind_ids.THRUST:			return _thrust;
-				case	(int)player_grow_kind_ids.SHOOT:			return _shoot;
-				case	(int)player_grow_kind_ids.WRESTLE:			return _wrestle;
-				case	(int)player_grow_kind_ids.BLUE_DRAGON:		return _souryu;
-				case 	(int)player_grow_kind_ids.RED_SUZAKU:		return _syuchoh;							
-				case	(int)player_grow_kind_ids.WHITE_TIGER:		return _byakko;
-				case	(int)player_grow_kind_ids.BLACK_TORTOISE:	return _genbu;
-				case	(int)player_grow_kind_ids.SUN:				return _sun;
-				case	(int)player_grow_kind_ids.MOON:				return _moon;
+				case 	(int)BattleLogic.kind_id_grow_act.HP:				return _hp;							
+				case	(int)BattleLogic.kind_id_grow_act.WP:				return _wp;
+				case	(int)BattleLogic.kind_id_grow_act.JP:				return _jp;
+				case	(int)BattleLogic.kind_id_grow_act.COMMANDER:		return _commander_Lv;
+				case	(int)BattleLogic.kind_id_grow_act.SLASH:			return _slash;
+				case 	(int)BattleLogic.kind_id_grow_act.BEAT:				return _beat;							
+				case	(int)BattleLogic.kind_id_grow_act.THRUST:			return _thrust;
+				case	(int)BattleLogic.kind_id_grow_act.SHOOT:			return _shoot;
+				case	(int)BattleLogic.kind_id_grow_act.WRESTLE:			return _wrestle;
+				case	(int)BattleLogic.kind_id_grow_act.SOURYU:		return _souryu;
+				case 	(int)BattleLogic.kind_id_grow_act.SYUCHOH:		return _syuchoh;							
+				case	(int)BattleLogic.kind_id_grow_act.BYAKKO:		return _byakko;
+				case	(int)BattleLogic.kind_id_grow_act.GENBU:	return _genbu;
+				case	(int)BattleLogic.kind_id_grow_act.SUN:				return _sun;
+				case	(int)BattleLogic.kind_id_grow_act.MOON:				return _moon;
 		}
 		return -1;
 	}

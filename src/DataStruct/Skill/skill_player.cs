@@ -135,33 +135,33 @@ public struct skill_player
 			case kind_id_item_kind.SWORD:
 			case kind_id_item_kind.SCIMITAR:
 			case kind_id_item_kind.STAR_SWORD:
-				return _usable_execution_level_id == (int)kind_id_skill_execute_level.SWORD;
+				return _usable_execution_level_id == (int)kind_id_use_exec_level.SWORD;
 			case kind_id_item_kind.GREAT_SWORD:
 			case kind_id_item_kind.SHAMSHIR:
 			case kind_id_item_kind.ICE_BLADE:
-				return _usable_execution_level_id == (int)kind_id_skill_execute_level.GREAT_SWORD;
+				return _usable_execution_level_id == (int)kind_id_use_exec_level.G_SWORD;
 			case kind_id_item_kind.BASTARD:
-				return _usable_execution_level_id == (int)kind_id_skill_execute_level.SWORD ||
-				       _usable_execution_level_id == (int)kind_id_skill_execute_level.GREAT_SWORD;
+				return _usable_execution_level_id == (int)kind_id_use_exec_level.SWORD ||
+				       _usable_execution_level_id == (int)kind_id_use_exec_level.G_SWORD;
 			case kind_id_item_kind.AXE:
-				return _usable_execution_level_id == (int)kind_id_skill_execute_level.AXE;
+				return _usable_execution_level_id == (int)kind_id_use_exec_level.AXE;
 			case kind_id_item_kind.CLUB:
 			case kind_id_item_kind.STUFF:
-				return _usable_execution_level_id == (int)kind_id_skill_execute_level.CLUB;
+				return _usable_execution_level_id == (int)kind_id_use_exec_level.CLUB;
 			case kind_id_item_kind.FLEURET:
-				return _usable_execution_level_id == (int)kind_id_skill_execute_level.RAPIER;
+				return _usable_execution_level_id == (int)kind_id_use_exec_level.RAPIER;
 			case kind_id_item_kind.RAIPIER:
-				return _usable_execution_level_id == (int)kind_id_skill_execute_level.SWORD ||
-				       _usable_execution_level_id == (int)kind_id_skill_execute_level.RAPIER;
+				return _usable_execution_level_id == (int)kind_id_use_exec_level.SWORD ||
+				       _usable_execution_level_id == (int)kind_id_use_exec_level.RAPIER;
 			case kind_id_item_kind.POLE_ARM:
 			case kind_id_item_kind.HALBERT:
 			case kind_id_item_kind.TRIDENT:
-				return _usable_execution_level_id == (int)kind_id_skill_execute_level.SPEAR;
+				return _usable_execution_level_id == (int)kind_id_use_exec_level.SPEAR;
 			case kind_id_item_kind.BOW:
-				return _usable_execution_level_id == (int)kind_id_skill_execute_level.SHOOT;
+				return _usable_execution_level_id == (int)kind_id_use_exec_level.SHOOT;
 			case kind_id_item_kind.ZERO:
 			default:
-				return _usable_execution_level_id == (int)kind_id_skill_execute_level.WRESTLE;
+				return _usable_execution_level_id == (int)kind_id_use_exec_level.WRESTLE;
 				
 		}
 	}

@@ -1,0 +1,7 @@
+/// <summary>
+/// UserProfile.language と比べる値.
+/// </summary>
+public static class Language
+{
+	public const int ENGLISH = (int)LanguageID.English;
+}

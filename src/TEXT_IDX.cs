@@ -1,0 +1,5 @@
+public enum TEXT_IDX
+{
+	HIRA,
+	KANJI,
+}
