@@ -46,8 +46,9 @@ namespace MassCombat
 		byte[] mc_combat_mess_disp_tbl = s_combat_mess_disp_tbl;
 		static byte[] s_combat_mess_disp_tbl;
 
-		int[] my_butai = new int[EBUTAI_MAX];	// 無作為隊の隊毎のユニット数
-		int[] ene_butai = new int[EBUTAI_MAX];
+		// 無作為隊の隊毎のユニット数（終わった戦いの生き残り。次の戦いへ持ち越す）
+		static int[] my_butai = new int[EBUTAI_MAX];
+		static int[] ene_butai = new int[EBUTAI_MAX];
 
 		static MCMain()
 		{
