@@ -3,36 +3,38 @@ using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 
+// Map file format. A map is a text file StreamingAssets/data/<name>.txt (Util.fopen also takes it from
+// StreamingAssets/<name>.txt), name as given to Load and LoadAttr (e.g. "map/m03f1a"). One
+// statement a line, words separated by blanks, '#' starts a comment. Numbers are decimal, or hex
+// with 0x. Positions and sizes of images are in screen pixels of the map (one cell is 8 dots = 18
+// pixels), the map's top left corner is 0,0.
+//   Read by Load:
+//   layer <name> <image> <x> <y> <w> <h> <priority> [scroll]
+//       an image (.png or .gif) drawn w x h at x,y; "scroll" adds m_scroll_bg_y to its y.
+//   obj <index> <name> <image or map> <x> <y> <visible 0/1> <priority>
+//       a map object; a name without .png/.gif is a map file of its own (a sub map, m_bg). Objects
+//       whose name starts with "door" are doors: shown while shut, hidden while open.
+//   mask <no> <image> <x> <y> <w> <h> <priority>
+//       a layer of black-out mask no (masks are numbered from 0 and hidden at first; in the field
+//       mask n is hidden while the player stands where the event attribute's 0x30 bits are n << 4,
+//       and the others are shown).
+//   fld <name> <path>    a FldObject loaded from path (.geo/.map).
+//   Read by LoadAttr:
+//   size <w> <h>       the map in cells.
+//   scroll <x1> <y1> <x2> <y2>   camera limits in cells (default 0 0 w h).
+//   exit <xo1> <yo1> <xo2> <yo2>   exit frame in cells: walking onto column xo1 / xo2, row
+//       yo1+4 / yo2 leaves by map edge 2 / 3 / 0 / 1 (default 0 -4 w-1 h-1).
+//   attr     followed by h lines of w hex numbers: the cell attributes (Field.ATTR_*).
+//   event    followed by h lines of w hex numbers: event attribute << 16 | event id (the id
+//       indexes MapInfo's events; attribute bit 0x08 runs it, 0x10/0x20 pick the mask).
+//   Missing lines leave zeros (open floor).
+// The floor table is StreamingAssets/data/map/floor.txt, read by InitMapData:
+//   floor <no> <data_name> <org_id> <btl_id> <name_id>   (org_id: MapInfo number or -1;
+//       a floor listed again under another name keeps its first line's data)
+//   btl <btl_id> <battle map name>
 /// <summary>
 /// The map of a floor (also battle, world and area backgrounds): image layers, map objects, black-out
 /// masks and 3D fld objects, and for the field the cell attributes that Field moves against.
-///
-/// File format. A map is a text file StreamingAssets/&lt;name&gt;.txt, name as given to Load and LoadAttr
-/// (e.g. "map/m03f1a"). One statement a line, words separated by blanks, '#' starts a comment.
-/// Numbers are decimal, or hex with 0x. Positions and sizes of images are in screen pixels of the map
-/// (one cell is 8 dots = 18 pixels), the map's top left corner is 0,0.
-///   Read by Load:
-///   layer &lt;name&gt; &lt;image&gt; &lt;x&gt; &lt;y&gt; &lt;w&gt; &lt;h&gt; &lt;priority&gt; [scroll]
-///       an image (.png or .gif) drawn w x h at x,y; "scroll" adds m_scroll_bg_y to its y.
-///   obj &lt;index&gt; &lt;name&gt; &lt;image or map&gt; &lt;x&gt; &lt;y&gt; &lt;visible 0/1&gt; &lt;priority&gt;
-///       a map object; a name without .png/.gif is a map file of its own (a sub map, m_bg). Objects
-///       whose name starts with "door" are doors: shown while shut, hidden while open.
-///   mask &lt;no&gt; &lt;image&gt; &lt;x&gt; &lt;y&gt; &lt;w&gt; &lt;h&gt; &lt;priority&gt;
-///       a layer of black-out mask no (masks are numbered from 0 and hidden at first).
-///   fld &lt;name&gt; &lt;path&gt;    a FldObject loaded from path (.geo/.map).
-///   Read by LoadAttr:
-///   size &lt;w&gt; &lt;h&gt;       the map in cells.
-///   scroll &lt;x1&gt; &lt;y1&gt; &lt;x2&gt; &lt;y2&gt;   camera limits in cells (default 0 0 w h).
-///   exit &lt;xo1&gt; &lt;yo1&gt; &lt;xo2&gt; &lt;yo2&gt;   exit frame in cells: walking onto column xo1 / xo2, row
-///       yo1+4 / yo2 leaves by map edge 2 / 3 / 0 / 1 (default 0 -4 w-1 h-1).
-///   attr     followed by h lines of w hex numbers: the cell attributes (Field.ATTR_*).
-///   event    followed by h lines of w hex numbers: event attribute &lt;&lt; 16 | event id (the id
-///       indexes MapInfo's events; attribute bit 0x08 runs it, 0x10/0x20 pick the mask).
-///   Missing lines leave zeros (open floor).
-/// The floor table is StreamingAssets/map/floor.txt, read by InitMapData:
-///   floor &lt;no&gt; &lt;data_name&gt; &lt;org_id&gt; &lt;btl_id&gt; &lt;name_id&gt;   (org_id: MapInfo number or -1;
-///       a floor listed again under another name keeps its first line's data)
-///   btl &lt;btl_id&gt; &lt;battle map name&gt;
 /// </summary>
 public class BgMap
 {

@@ -45,7 +45,7 @@ public class CSound
 
 	public void Release()
 	{
-		SEAD.API.seadBankDestroy( m_BankID );
+		SEAD.API.seadBankDestroy( m_BankID, false );
 		// Shared resident buffers are not freed here because CSoundList frees them.
 		if ( m_IsLoad )
 		{
@@ -129,7 +129,7 @@ public class CSound
 
 	public void SetVolume( float Volume )
 	{
-		SEAD.API.seadSoundSetVolume( m_SoundID, Volume );
+		SEAD.API.seadSoundSetVolume( m_SoundID, Volume, 0.0f );
 	}
 
 	public void SetVolume( float Volume, float fadeTime )
@@ -158,7 +158,7 @@ public class CSound
 		if ( SEAD.API.seadSoundGetState( m_SoundID ) != SEAD.SEAD_SOUND_STATE.PLAYING )
 			return;
 
-		SEAD.API.seadSoundSuspend( m_SoundID );
+		SEAD.API.seadSoundSuspend( m_SoundID, 0.0f );
 	}
 
 	public void Resume()
@@ -166,7 +166,7 @@ public class CSound
 		if ( SEAD.API.seadSoundGetState( m_SoundID ) != SEAD.SEAD_SOUND_STATE.PAUSED )
 			return;
 		
-		SEAD.API.seadSoundResume( m_SoundID );
+		SEAD.API.seadSoundResume( m_SoundID, 0.0f );
 	}
 
 	public string GetFileName()

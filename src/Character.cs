@@ -10,7 +10,8 @@ using UnityEngine.Rendering;
 /// Picture data (m_pic_d) is read from obj/pic_data.txt: one line per picture number, four numbers
 /// "obj_type cgx hit_size palette": obj_type indexes objtype.bin, cgx is the first 8x8 tile of the
 /// picture in the shared sheet obj/obj_cgx.gif (16 tiles a row), hit_size holds the hit box half
-/// width in its low nibble and the height in its high nibble (cells), palette indexes obj_palette.bin.
+/// width in its low nibble and the height in its high nibble (cells), palette is the obj_palette.bin
+/// palette (Data.GetObjPalette). Speeds (SetSpeed) run 0-4: 1, 1, 2, 4, 8 dots a frame.
 /// </summary>
 public class Character
 {

@@ -41,7 +41,7 @@ public class CommonWorkSaveLoad : MonoBehaviour
 	public static void	Write () {
 		Create();
 		ms_state = STATE.WRITE_START;
-		ms_instance.m_buf = GameMain.GameCore.m_commonWork.GetSaveFile();
+		ms_instance.m_buf = GameCore.m_commonWork.GetSaveFile();
 		ms_instance.m_size = (CommonWork.Size);
 
 	}

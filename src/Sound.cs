@@ -12,6 +12,21 @@ public class Sound
         END
     }
 
+    // 効果音の種別 (getSeName の type: 0 = B_, 1 = E_, 2 = A_)
+    public static class SE_TYPE { public const int SYSTEM = 1; }
+    public enum sename_system { sename_system = 2 }
+    public enum EFFECT_ID { SE_SYSTEM = 1, SE_MAP = 1, SE_DOORS = 1, SE_TRAP = 1 }
+    public enum Se_Id { VOLCANO = 1 }
+
+    // 種別ごとの効果音番号
+    public enum system_se { ERROR = 2, SEL_CLOSE = 3, SEL_CANCEL = 4, SEL_OK = 5, SHOP = 6, SEL_MOVE = 17 }
+    public enum SE_SYSTEM { SE_CANCEL = 3, SE_SELECT = 17 }
+    public enum SE { MENU_FADE = 10 }
+    public enum SE_MAP { MAP_FALL = 20, MAP_SCENE_TRANSITION_APPEARANCE = 21, MAP_BOSS_APPEARANCE = 22 }
+    public enum SE_DOORS { SE_GATE_METAL = 30 }
+    public enum SE_TRAP { SE_MAGIC_SILLY_MAMEINU = 40 }
+    public enum Id_volcano { VOLUME = 50 }
+
 
     public static Sound.Truck[]				truck = null;
     public static int[]						no = null;
@@ -345,6 +360,16 @@ public class Sound
         // File names use a three digit number, e.g. type 1 and no 7 give E_007.sab.
         filename = formatstr + "_" + no.ToString("D3") + ".sab";
         return filename;
+    }
+
+    public static string getSeName(sename_system type, int no)
+    {
+        return getSeName((int)type, no);
+    }
+
+    public static string getSeName(SE no)
+    {
+        return getSeName(SE_TYPE.SYSTEM, (int)no);
     }
 
     public static void setSe(int type, int no, int pri)

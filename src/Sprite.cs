@@ -3107,6 +3107,7 @@ public static partial class GS
 
 	public class	Sprite
 	{
+		public static class FlipMode { public const int FLIP_Y = FLIP_VERTICAL; }	// SetFlip の値
 		public	Material		m_mtl;
 		public	Vector4			m_xywh;
 		public	Vector4			m_uvwh;
@@ -3136,7 +3137,7 @@ public static partial class GS
 			m_scale		= Vector3.one;
 		}
 
-		public Sprite(bool use_palette)
+		public Sprite(bool use_palette = false)
 		{
 			if(use_palette)
 				m_shader_id	=ShaderUtil.Type.SPRITE_2D_PAL;

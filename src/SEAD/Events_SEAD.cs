@@ -39,6 +39,9 @@ namespace SEAD
         /// Paused
         /// </summary>
         PAUSED,
+        // 無効 (INVALID) の別名
+        NONE = INVALID,
+        INACTIVE = INVALID,
     }
 
 	/// <summary>
