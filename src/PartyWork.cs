@@ -15,6 +15,13 @@ public class PartyWork
         MAX = 32
     }
 
+    // _tr_flag の添字 (0-20 は本社ID, 21 と 22 は一度きりの通知)
+    public enum LOGIC_FLAG
+    {
+        GIANT_BASE_ACQUIRED = 23,
+        CASINO_ACQUIRED = 24
+    }
+
     public const int _savings_max_value = 2147483647;
     public const int DataVersion = 4;
     public bool _dash_flag;

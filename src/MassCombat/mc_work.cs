@@ -55,8 +55,8 @@ namespace MassCombat
 		public int anim2_mcobj;
 		//描画
 		public int m_pri;
-		public int screen_x;
-		public int screen_y;
+		public float screen_x { get { return MCMain.get_screen_x(ux); } }	// 画面上の位置
+		public float screen_y { get { return MCMain.get_screen_y(uy); } }
 	};
 
 	/// <summary>
