@@ -289,6 +289,15 @@ namespace BattleLogic
 		// 演出番号と技名
 		private static void set_animation(BattleAction ba, int kind, int skill_id)
 		{
+			if (kind == 2)
+			{
+				ba._animationNum = skill_id;
+				if (PrivaRia.Math.is_in(skill_id, 0, BattleDataList.formSkillDataList.Count - 1))
+				{
+					ba._skillName = BattleDataList.formSkillDataList[skill_id].nameJpn;
+				}
+				return;
+			}
 			if (kind == 1)
 			{
 				if (PrivaRia.Math.is_in(skill_id, 0, EnemyBattleSkillDataTable.EnemyBattleSkillTable.Length - 1))
