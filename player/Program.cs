@@ -88,13 +88,13 @@ public static class Program
 		log.WriteLine(m_frame + " " + m_shown);
 	}
 
-	/// <summary>Runs frames, holding the actions listed for each frame number (counted from the start).</summary>
+	/// <summary>Runs frames, holding the actions listed for each frame (counted from 1, the first frame of this call).</summary>
 	public static void Frames(int count, Dictionary<int, List<string>> pressed, TextWriter log)
 	{
-		for (int end = m_frame + count; m_frame < end && !Application.quitRequested; )
+		for (int begin = m_frame; m_frame < begin + count && !Application.quitRequested; )
 		{
 			m_frame++;
-			Rewired.ReInput.SetPressed(pressed.TryGetValue(m_frame, out var actions) ? actions : new List<string>());
+			Rewired.ReInput.SetPressed(pressed.TryGetValue(m_frame - begin, out var actions) ? actions : new List<string>());
 			PlayerLoop.RunFrame();
 			string now = GameCore.m_state + " " + OpenMenu();
 			if (now != m_shown)

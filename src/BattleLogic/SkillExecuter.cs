@@ -159,7 +159,7 @@ namespace BattleLogic
 				if (skill._use_jp > 0) acter.jp_use(acter.use_jp_calc(skill_id));
 			}
 
-			BattleAction ba = _one_skills_act;
+			BattleAction ba = _one_skills_act = new BattleAction();
 			ba._me.Add(acter._unit_id);
 			ba._skill_id = skill_id;
 			ba._acter_name = acter.get_own_name();

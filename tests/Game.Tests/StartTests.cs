@@ -5,15 +5,6 @@ using Xunit;
 
 public class StartTests
 {
-	static string Assets()
-	{
-		for (string dir = Directory.GetCurrentDirectory(); dir != null; dir = Path.GetDirectoryName(dir))
-		{
-			if (Directory.Exists(Path.Combine(dir, "Assets", "StreamingAssets"))) return Path.Combine(dir, "Assets");
-		}
-		throw new DirectoryNotFoundException("Assets");
-	}
-
 	static int TitleCursor()
 	{
 		var manager = (MenuManager)typeof(MenuManager).GetField("m_instance", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
@@ -21,13 +12,15 @@ public class StartTests
 		return (int)title.GetType().GetField("m_select", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(title);
 	}
 
+	static void Press(string action)
+	{
+		Program.Frames(2, new Dictionary<int, List<string>> { { 1, new List<string> { action } } }, new StringWriter());
+	}
+
 	[Fact]
 	public void BootsThroughTheLogosAndTheOpeningToTheTitleWhereKeysMoveTheCursor()
 	{
-		var log = new StringWriter();
-		Program.Start(Assets(), log);
-		Program.Frames(450, new Dictionary<int, List<string>>(), log);
-		string[] lines = log.ToString().Split('\n', System.StringSplitOptions.RemoveEmptyEntries);
+		string[] lines = GameBoot.Log.Split('\n', System.StringSplitOptions.RemoveEmptyEntries);
 		var states = new List<string>();
 		foreach (string line in lines) states.Add(line.Split(' ')[1]);
 		Assert.Equal("BOOT", states[0]);
@@ -37,9 +30,9 @@ public class StartTests
 		Assert.EndsWith("TITLE TITLE", lines[lines.Length - 1].Trim());
 
 		int first = TitleCursor();
-		Program.Frames(10, new Dictionary<int, List<string>> { { 452, new List<string> { "KeyDown" } } }, log);
+		Press("KeyDown");
 		Assert.NotEqual(first, TitleCursor());
-		Program.Frames(10, new Dictionary<int, List<string>> { { 462, new List<string> { "KeyUp" } } }, log);
+		Press("KeyUp");
 		Assert.Equal(first, TitleCursor());
 	}
 }
