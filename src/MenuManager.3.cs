@@ -26,8 +26,15 @@ public partial class MenuManager
 		return GameCore.m_playerWork[charaId]._looks;
 	}
 
+	/// <summary>
+	/// An empty party slot (or one past the party) has no picture: NamingData.VARIABLE_NUMBER.
+	/// </summary>
 	public static int GetPartyPictureId(int partyNum)
 	{
+		if (partyNum >= GameCore.m_partyWork._tsuikajun.Length || GetPartyCharaId(partyNum) >= GameCore.m_playerWork.Length)
+		{
+			return NamingData.VARIABLE_NUMBER;
+		}
 		return GetCharaPictureId(GetPartyCharaId(partyNum));
 	}
 

@@ -303,6 +303,7 @@ public partial class MenuManager
 		m_cursor.AllClear();
 		m_flashText.AllClear();
 		m_menuGuide.GuideRemoveAll();
+		InputManager.SetTouchLayer(0);
 		for (int i = 0; i < (int)MenuButton.BUTTON_ID.MAX; i++)
 		{
 			m_menuButton.SetVisible((MenuButton.BUTTON_ID)i, false);

@@ -6,6 +6,7 @@
 //   .ttf .otf .fontsettings   Font; a line "fontSize: N" in a .fontsettings file sets its size (default 16)
 //   .prefab.txt      a prefab, turned into a GameObject tree named after the file. One line per object, '#'
 //                    starts a comment:  <name> <x> <y> <z> [<w> <h>] [mat=<n>] [particle] [inactive]
+//                    (a name with a space is written in double quotes)
 //                    <name> "." is the root itself, "a/b" puts b under an earlier a, anything else goes under
 //                    the root; x y z is its localPosition; w h gives it a MeshFilter with a w x h quad mesh and a
 //                    MeshRenderer with n materials (default 1); "particle" adds a ParticleSystem.
@@ -109,7 +110,7 @@ namespace UnityEngine
 			var root = new GameObject(name);
 			foreach (string line in lines)
 			{
-				string[] f = line.Split('#')[0].Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+				string[] f = Regex.Matches(line.Split('#')[0], "\"[^\"]*\"|\\S+").Select(m => m.Value.Trim('"')).ToArray();
 				if (f.Length < 4)
 				{
 					continue;

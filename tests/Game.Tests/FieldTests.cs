@@ -1,0 +1,170 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Xunit;
+
+/// <summary>
+/// The field and its event scripts: a new game from the title puts the hero on the start map, held keys walk him
+/// against the map's attributes, and ScriptDrive runs a script (its labels, jumps and flags) to its end.
+/// Each test leaves the game on the title again by the soft reset that the game itself uses.
+/// </summary>
+public class FieldTests : IDisposable
+{
+	// A new game as the title starts it when no character is picked (Title.Decision, default branch).
+	static void NewGame()
+	{
+		GameBoot.Ensure();
+		MenuManager.Instance.MenuExit(GameCore.State.FIELD, true, false);
+		GameCore.m_partyWork._tsuikajun[0] = byte.MaxValue;
+		GameCore.m_partyWork._narabi[0] = byte.MaxValue;
+		GameCore.m_partyWork._party_number = 0;
+		GameCore.ScenarioStart();
+		Run(60);
+	}
+
+	static void Run(int frames, string action = null)
+	{
+		var pressed = new Dictionary<int, List<string>>();
+		for (int f = 1; action != null && f <= frames; f++) pressed[f] = new List<string> { action };
+		Program.Frames(frames, pressed, new StringWriter());
+	}
+
+	public void Dispose()
+	{
+		if (GameCore.m_state == GameCore.State.TITLE) return;
+		GameCore.SoftReset(1);
+		Run(30);
+	}
+
+	[Fact]
+	public void ANewGamePutsTheHeroOnTheStartMapAndHeldKeysWalkHimUpToAWall()
+	{
+		NewGame();
+		Character hero = GameCore.m_field.m_player;
+		Assert.Equal(GameCore.State.FIELD, GameCore.m_state);
+		Assert.Equal(Field.State.NORMAL, GameCore.m_field.m_state);
+		Assert.Equal(BgMap.GetFloorIndex("m03f1a"), GameCore.m_partyWork._hero_map_id);
+		Assert.Equal((32, 51), (hero.m_cell_x, hero.m_cell_y));
+
+		Run(8, "KeyRight");
+		Run(10);
+		Assert.Equal((33, 51), (hero.m_cell_x, hero.m_cell_y));
+
+		// The room's last row (55) is wall: walking down stops on row 54 however long the key is held.
+		Run(60, "KeyDown");
+		Run(10);
+		Assert.Equal((33, 54), (hero.m_cell_x, hero.m_cell_y));
+		Assert.Equal(54 * 8, hero.m_y);
+	}
+
+	[Fact]
+	public void TheOpeningScriptShowsItsTextThenEndsWritingItsResultWhileTheHeroWaits()
+	{
+		NewGame();
+		Character hero = GameCore.m_field.m_player;
+		ScriptDrive drive = GameCore.m_scriptDrive;
+		drive.data.workMem[0xFE] = 0;
+		drive.SetEvent("opdemo");
+		Run(30, "KeyLeft");
+		Assert.True(GameCore.IsEvent());
+		Assert.Equal("Opening demo.", drive.messageWindow[0].line[0]);
+		Assert.Equal(0, drive.data.workMem[0xFE]);
+		Assert.Equal((32, 51), (hero.m_cell_x, hero.m_cell_y));
+
+		Run(120);
+		Assert.False(GameCore.IsEvent());
+		Assert.Equal(MessageWindow.Closed, drive.messageWindow[0].status);
+		Assert.Equal(2, drive.data.workMem[0xFE]);
+		Run(8, "KeyLeft");
+		Run(10);
+		Assert.Equal((31, 51), (hero.m_cell_x, hero.m_cell_y));
+	}
+
+	[Fact]
+	public void WallsBlockOnlyWithAllTheirBitsAndOneWayCellsOnlyFromOneSide()
+	{
+		NewGame();
+		Field field = GameCore.m_field;
+		Character hero = field.m_player;
+		var cases = new (int attr, int dir, bool open)[]
+		{
+			(0, 3, true),
+			(Field.ATTR_OB1, 3, false),
+			(Field.ATTR_OB2, 3, false),
+			(Field.ATTR_OBN, 3, true),
+			(Field.ATTR_TBOX, 3, false),
+			(Field.ATTR_OBU, 1, false),
+			(Field.ATTR_OBU, 0, true),
+			(Field.ATTR_OBD, 0, false),
+			(Field.ATTR_OBD, 3, true),
+		};
+		foreach (var c in cases)
+		{
+			field.m_bg.SetAttr(33, 51, c.attr);
+			hero.m_dir = c.dir;
+			Assert.True(c.open == field.can_move(hero, 33, 51), "attr " + c.attr.ToString("X") + " dir " + c.dir);
+		}
+	}
+
+	// A script added beside the game's own (r3script): a failed check skips its goto, a <label> line calls and
+	// returns, a passed check jumps, and a message before the end waits for a key.
+	const string Script =
+		"fldcheck|||\n" +
+		"|setFlag $<flag0100>$3||\n" +
+		"|checkFlag $<flag0100>$12||\n" +
+		"|goto fldwrong||\n" +
+		"|set1Byte $E0$01||\n" +
+		"|<fldsub>||\n" +
+		"|checkFlag $<flag0100>$34||\n" +
+		"|goto fldright||\n" +
+		"|set1Byte $E2$01||\n" +
+		"|end||\n" +
+		"fldsub|||\n" +
+		"|set1Byte $E1$01||\n" +
+		"|end||\n" +
+		"fldright|||\n" +
+		"|set1Byte $E3$01||\n" +
+		"||Done.|Done.\n" +
+		"|end||\n" +
+		"fldwrong|||\n" +
+		"|set1Byte $E4$01||\n" +
+		"|end||\n";
+
+	[Fact]
+	public void ScriptChecksSkipOrTakeTheirGotoAndLabelLinesCallAndReturn()
+	{
+		NewGame();
+		string root = Path.Combine(Path.GetTempPath(), "field-tests-resources");
+		Directory.CreateDirectory(Path.Combine(root, "r3script"));
+		foreach (string file in Directory.GetFiles(Path.Combine(GameBoot.Assets(), "Resources", "r3script")))
+		{
+			File.Copy(file, Path.Combine(root, "r3script", Path.GetFileName(file)), true);
+		}
+		File.AppendAllText(Path.Combine(root, "r3script", "r3script.txt"), Script);
+		ScriptDrive game = GameCore.m_scriptDrive;
+		string resources = UnityEngine.Resources.root;
+		try
+		{
+			UnityEngine.Resources.root = root;
+			var drive = new ScriptDrive();
+			UnityEngine.Resources.root = resources;
+			drive.SetUp();
+			GameCore.m_scriptDrive = drive;
+			drive.SetEvent("fldcheck");
+			Run(60);
+			int[] mem = drive.data.workMem;
+			Assert.Equal(3, GameCore.GetFlag(100));
+			Assert.Equal((1, 1, 0, 1, 0), (mem[0xE0], mem[0xE1], mem[0xE2], mem[0xE3], mem[0xE4]));
+			Assert.Equal("Done.", drive.messageWindow[0].line[0]);
+			Assert.True(GameCore.IsEvent());
+			Run(2, "KeyButton0");
+			Run(30);
+			Assert.False(GameCore.IsEvent());
+		}
+		finally
+		{
+			UnityEngine.Resources.root = resources;
+			GameCore.m_scriptDrive = game;
+		}
+	}
+}
