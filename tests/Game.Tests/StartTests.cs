@@ -29,6 +29,8 @@ public class StartTests
 		Assert.True(states.IndexOf("OPENNING") < states.IndexOf("TITLE"));
 		Assert.EndsWith("TITLE TITLE", lines[lines.Length - 1].Trim());
 
+		// Other tests may have just come back to the title: let its fade-in end before keys count.
+		Program.Frames(30, new Dictionary<int, List<string>>(), new StringWriter());
 		int first = TitleCursor();
 		Press("KeyDown");
 		Assert.NotEqual(first, TitleCursor());
