@@ -5,7 +5,8 @@ using Xunit;
 
 /// <summary>
 /// The field and its event scripts: a new game from the title puts the hero on the start map, held keys walk him
-/// against the map's attributes, and ScriptDrive runs a script (its labels, jumps and flags) to its end.
+/// against the map's attributes and out by its exit to the area and world maps and on to another map, and
+/// ScriptDrive runs a script (its labels, jumps and flags) to its end.
 /// Each test leaves the game on the title again by the soft reset that the game itself uses.
 /// </summary>
 public class FieldTests : IDisposable
@@ -50,7 +51,7 @@ public class FieldTests : IDisposable
 		Run(10);
 		Assert.Equal((33, 51), (hero.m_cell_x, hero.m_cell_y));
 
-		// The room's last row (55) is wall: walking down stops on row 54 however long the key is held.
+		// The room's last row (55) is wall but for the exit at column 31: walking down stops on row 54 however long the key is held.
 		Run(60, "KeyDown");
 		Run(10);
 		Assert.Equal((33, 54), (hero.m_cell_x, hero.m_cell_y));
@@ -104,6 +105,34 @@ public class FieldTests : IDisposable
 			hero.m_dir = c.dir;
 			Assert.True(c.open == field.can_move(hero, 33, 51), "attr " + c.attr.ToString("X") + " dir " + c.dir);
 		}
+	}
+
+	[Fact]
+	public void WalkingOutOfTheStartMapOpensTheAreaMapAndAPlaceThereEntersAnotherMap()
+	{
+		NewGame();
+		Run(8, "KeyLeft");
+		Run(40, "KeyDown");
+		Run(60);
+		Assert.Equal(Field.State.AREA_MAP, GameCore.m_field.m_state);
+		Assert.Equal("map/wld_01", GameCore.m_areamp.m_bg.m_fname);
+
+		// The fourth button opens the world map; each of its regions opens this area again.
+		Run(2, "KeyButton3");
+		Run(60);
+		Assert.Equal("map/wld_17", GameCore.m_areamp.m_bg.m_fname);
+		Run(2, "KeyButton0");
+		Run(60);
+		Assert.Equal("map/wld_01", GameCore.m_areamp.m_bg.m_fname);
+
+		// The cursor starts on the place back to the start map; the next place enters m03out.
+		Run(2, "KeyRight");
+		Run(2, "KeyButton0");
+		Run(90);
+		Character hero = GameCore.m_field.m_player;
+		Assert.Equal(Field.State.NORMAL, GameCore.m_field.m_state);
+		Assert.Equal(BgMap.GetFloorIndex("m03out"), GameCore.m_partyWork._hero_map_id);
+		Assert.Equal((10, 8), (hero.m_cell_x, hero.m_cell_y));
 	}
 
 	// A script added beside the game's own (r3script): a failed check skips its goto, a <label> line calls and

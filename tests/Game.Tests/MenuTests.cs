@@ -79,6 +79,11 @@ public class MenuTests
 			Assert.Equal(1, GameCore.m_partyWork._party_number);
 			Assert.NotEqual(255, GameCore.m_partyWork._tsuikajun[0]);
 			Assert.True(GameCore.m_playerWork[GameCore.m_partyWork._tsuikajun[0]]._once_join);
+			// The hero's start script has put the chosen hero on the start map.
+			Assert.Equal(BgMap.GetFloorIndex("m03f1a"), GameCore.m_partyWork._hero_map_id);
+			Assert.Equal((32, 51), (GameCore.m_field.m_player.m_cell_x, GameCore.m_field.m_player.m_cell_y));
+			Assert.Equal(GameCore.m_scriptDrive.NpcNumberToPicNumber(GameCore.m_partyWork._tsuikajun[0]), GameCore.m_field.m_player.m_pic_no);
+			Assert.False(GameCore.IsEvent());
 		}
 		finally
 		{
