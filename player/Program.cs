@@ -1,5 +1,5 @@
 // The host: plays Unity's part for the Game scene. It points Application's folders at Assets/,
-// builds what the Game scene holds (the main camera carrying GameMain), runs frames, presses the
+// builds what the Game scene holds (the main camera carrying GameMain and ScreenCtrl), runs frames, presses the
 // Rewired actions that an input file lists, and prints a line whenever GameCore's state or the
 // open menu changes.
 //
@@ -82,6 +82,7 @@ public static class Program
 			camera.tag = "MainCamera";
 			camera.AddComponent<Camera>();
 			camera.AddComponent<GameMain>();
+			camera.AddComponent<ScreenCtrl>().m_mainCamera = camera.GetComponent<Camera>();
 		};
 		SceneManager.LoadScene("Game");
 		m_shown = GameCore.m_state + " -";

@@ -170,6 +170,80 @@ public class MenuTests
 		}
 	}
 
+	[Fact]
+	public void EquippingArmourFromTheFieldMenuRaisesDefenceAndTakesItFromTheBag()
+	{
+		var thrown = new List<System.Exception>();
+		System.Action<System.Exception> old = UnityEngine.PlayerLoop.exceptionHandler;
+		try
+		{
+			NewGame();
+			// What the menus throw in a frame (the member list's labels, for one) lands here.
+			UnityEngine.PlayerLoop.exceptionHandler = thrown.Add;
+			int hero = MenuManager.GetPartyCharaId(0);
+			// No armour worn and one leather armour in the bag.
+			for (int i = 4; i < 8; i++) MenuManager.EquipPartyCharaItem(0, i, -1, false);
+			GameCore.m_partyWork.add_item_to_backpack(96);
+			int held = MenuManager.GetItemNum(96);
+			MenuManager.GetCharaArmorTotal(hero, out int def, out _);
+			OpenFromField(MENU_ID.MAIN);
+			Press("KeyButton0");
+			Assert.Equal(MENU_ID.CHARA_SELECT_EQU, Open());
+			Press("KeyButton0");
+			Assert.Equal(MENU_ID.EQUIP, Open());
+			// The first armour slot, then the first armour in the list (row 0 takes off what is worn).
+			Press("KeyRight", 2);
+			Press("KeyButton0");
+			Assert.Equal(MENU_ID.EQUIP_SELECT, Open());
+			Press("KeyDown", 2);
+			Press("KeyButton0");
+			Assert.Equal(MENU_ID.EQUIP, Open());
+			Assert.Equal(96, MenuManager.GetCharaEquipId(hero, 4));
+			MenuManager.GetCharaArmorTotal(hero, out int worn, out _);
+			Assert.Equal(def + DataTable.search_armor(96)._physic_defense, worn);
+			Assert.Equal(held - 1, MenuManager.GetItemNum(96));
+			Assert.Empty(thrown);
+		}
+		finally
+		{
+			UnityEngine.PlayerLoop.exceptionHandler = old;
+			BackToTitle();
+		}
+	}
+
+	[Fact]
+	public void SavingFromTheFieldMenuWritesTheChosenSlot()
+	{
+		SaveData.SaveDataOne[] summaries = (SaveData.SaveDataOne[])SaveData.m_SaveData.Clone();
+		int slot = SaveData.m_CurrentSaveLoadSlot;
+		uint count = SaveData.m_saveCount;
+		try
+		{
+			NewGame();
+			GameCore.m_partyWork._party_money = 4321;
+			OpenFromField(MENU_ID.MAIN);
+			for (int i = 0; i < 6; i++) Press("KeyDown", 2);
+			Press("KeyButton0");
+			Assert.Equal(MENU_ID.SAVE_SELECT, Open());
+			// The second slot, then yes (the cursor starts on no).
+			Press("KeyDown", 2);
+			Press("KeyButton0");
+			Assert.Equal(MENU_ID.SAVE_CHECK, Open());
+			Press("KeyUp", 2);
+			Press("KeyButton0", 120);
+			Assert.Equal(MENU_ID.MAIN, Open());
+			Assert.Equal(4321, SaveData.m_SaveData[2].m_partyWork._party_money);
+			Assert.Equal(2, SaveData.m_CurrentSaveLoadSlot);
+		}
+		finally
+		{
+			BackToTitle();
+			SaveData.m_SaveData = summaries;
+			SaveData.m_CurrentSaveLoadSlot = slot;
+			SaveData.m_saveCount = count;
+		}
+	}
+
 	static void Hold(KeyInput input, params string[] actions)
 	{
 		ReInput.SetPressed(actions);
