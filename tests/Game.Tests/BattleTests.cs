@@ -52,6 +52,48 @@ public class BattleTests
 	}
 
 	[Fact]
+	public void TouchingTheStartMapsMonsterRunsItsBattleByConfirmPressesBackToTheFieldWithTheMoneyItWon()
+	{
+		GameBoot.Ensure();
+		NewGameParty();
+		// As the status menu's yes starts the game (MenuTitleCheckStatus.Decision).
+		MenuManager.Instance.MenuExit(GameCore.State.FIELD, true, false);
+		GameCore.ScenarioStart();
+		var confirm = new Dictionary<int, List<string>> { { 1, new List<string> { "KeyButton0" } } };
+		try
+		{
+			Program.Frames(120, new Dictionary<int, List<string>>(), new StringWriter());
+			// The start map's monster (map_info.bin) stands two cells right of the hero: walking right touches it.
+			var right = new Dictionary<int, List<string>> { { 1, new List<string> { "KeyRight" } } };
+			for (int i = 0; i < 30 && GameCore.m_field.m_state == Field.State.NORMAL; i++) Program.Frames(1, right, new StringWriter());
+			Assert.Equal(Field.State.ENCOUNT, GameCore.m_field.m_state);
+			var cell = (GameCore.m_field.m_player.m_cell_x, GameCore.m_field.m_player.m_cell_y);
+			int money = GameCore.m_partyWork._party_money;
+			bool fought = false;
+			for (int i = 0; i < 300 && !(fought && GameCore.m_state == GameCore.State.FIELD); i++)
+			{
+				Program.Frames(4, confirm, new StringWriter());
+				fought |= GameCore.m_state == GameCore.State.BATTLE;
+			}
+			Assert.True(fought);
+			Assert.Equal(GameCore.State.FIELD, GameCore.m_state);
+			Assert.Equal(BattleWork.kind_id_battle_state.WIN, BattleWork.battle_state_id);
+			Assert.True(BattleWork.result_data_oramu > 0);
+			Assert.Equal(money + BattleWork.result_data_oramu, GameCore.m_partyWork._party_money);
+			Assert.Equal(cell, (GameCore.m_field.m_player.m_cell_x, GameCore.m_field.m_player.m_cell_y));
+			Assert.True(GameCore.m_field.m_npc[1].m_hide);
+			// The battle's end script (btlendall) fades the field in and hands it back to the player.
+			Program.Frames(60, new Dictionary<int, List<string>>(), new StringWriter());
+			Assert.False(GameCore.IsEvent());
+		}
+		finally
+		{
+			GameCore.SoftReset(1);
+			Program.Frames(30, new Dictionary<int, List<string>>(), new StringWriter());
+		}
+	}
+
+	[Fact]
 	public void WeaponDamageTruncatesTheSkillTermAndDefenseCountsHalfNeverBelowZero()
 	{
 		var calc = new damage_calc();
