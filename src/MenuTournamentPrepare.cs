@@ -77,10 +77,9 @@ internal class MenuTournamentPrepare : MenuBase
 			m_lines[j].SetBasePoint(BasePointType.CENTER);
 		}
 		m_charas = new MenuObjectCharacter[m_partyNum];
-		// Sized for six slots regardless of party size, so the copy back into _narabi in Decision
-		// also writes the unused tail slots; only the first m_partyNum entries are filled from the
-		// current order.
-		m_charaNarabi = new int[6];
+		// A copy of all six slots, so the copy back into _narabi in Decision keeps the empty tail
+		// slots empty.
+		m_charaNarabi = (int[])GameCore.m_partyWork._narabi.Clone();
 		for (int k = 0; k < m_charas.Length; k++)
 		{
 			// m_charaNarabi starts as a copy of the party order and is only written back to
