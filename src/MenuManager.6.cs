@@ -325,9 +325,10 @@ public partial class MenuManager
 		return CheckPropertyInItem(propertyIds, new int[] { itemId });
 	}
 
+	// A trade lost leaves no properties obtained (null).
 	public static bool CheckPropertyInItem(int[] propertyIds, int[] itemIds)
 	{
-		return CollectTradeItem(propertyIds, out int[] ok, out int[] no).Intersect(itemIds).Any();
+		return propertyIds != null && CollectTradeItem(propertyIds, out int[] ok, out int[] no).Intersect(itemIds).Any();
 	}
 
 	//--------------------------
