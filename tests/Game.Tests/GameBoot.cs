@@ -25,7 +25,7 @@ public static class GameBoot
 	{
 		if (m_log != null) return;
 		// The game saves under the user's documents folder; the tests save under a fresh temp folder.
-		string saves = Path.Combine(Path.GetTempPath(), "game-tests-saves");
+		string saves = Path.Combine(Path.GetTempPath(), "game-tests-saves-" + System.Environment.ProcessId);
 		if (Directory.Exists(saves)) Directory.Delete(saves, true);
 		CommonSaveLoad.folderPath = saves + "/";
 		var log = new StringWriter();

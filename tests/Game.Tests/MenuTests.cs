@@ -25,7 +25,7 @@ public class MenuTests
 	}
 
 	// From the title, as the player does: new game, the mode, a hero, the star, the weapon, and yes.
-	static void NewGame()
+	internal static void NewGame()
 	{
 		GameBoot.Ensure();
 		// Start from a settled title whatever another test left.
@@ -51,7 +51,7 @@ public class MenuTests
 	}
 
 	// The game's own soft reset, back to the title that StartTests expects.
-	static void BackToTitle()
+	internal static void BackToTitle()
 	{
 		GameCore.m_isSoftWareReset = true;
 		Program.Frames(120, new Dictionary<int, List<string>>(), TextWriter.Null);

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -331,6 +332,70 @@ public class MassCombatTests
 			Array.Copy(units, GameCore.m_partyWork._combat_unitflag, units.Length);
 			GameCore.SetBank7EValue(64217, 0);
 			GameCore.SetBank7EValue(64218, 0);
+		}
+	}
+}
+
+public class ContinueTests
+{
+	static MMenu.MENU_ID Open()
+	{
+		MenuBase menu = MenuManager.Instance.GetCurrentMenu();
+		return menu == null ? MMenu.MENU_ID.NONE : menu.GetMenuType();
+	}
+
+	static void Press(string action, int frames = 40)
+	{
+		Program.Frames(frames, new Dictionary<int, List<string>> { { 1, new List<string> { action } } }, TextWriter.Null);
+	}
+
+	[Fact]
+	public void AGameSavedOnTheFieldContinuesFromTheTitleOnTheSavedMapWithTheSavedParty()
+	{
+		SaveData.SaveDataOne[] summaries = (SaveData.SaveDataOne[])SaveData.m_SaveData.Clone();
+		int slot = SaveData.m_CurrentSaveLoadSlot, count = SaveData.m_saveDataNum;
+		string folder = CommonSaveLoad.folderPath;
+		CommonSaveLoad.folderPath = Path.Combine(Path.GetTempPath(), "continue-test-" + Guid.NewGuid().ToString("N")) + "/";
+		var thrown = new List<Exception>();
+		Action<Exception> old = PlayerLoop.exceptionHandler;
+		try
+		{
+			MenuTests.NewGame();
+			BgMap.FloorInfo map = GameCore.m_field.m_floor_info;
+			int x = GameCore.m_field.m_player.m_cell_x, y = GameCore.m_field.m_player.m_cell_y;
+			GameCore.m_partyWork._party_money = 2468;
+			// As the save check does: the field is stored into the party, then the slot is written.
+			GameCore.Store();
+			SaveData.Save(3);
+			SystemFrames.Until(() => !SaveData.IsCurrentSaveLoad() && !CommonSaveLoad.IsCurrentWriteRead(), 10);
+			GameCore.m_partyWork._party_money = 1;
+			MenuTests.BackToTitle();
+			PlayerLoop.exceptionHandler = thrown.Add;
+			// The title's cursor starts on continue once a slot is saved, the load list on the slot saved last.
+			Press("KeyButton0");
+			Assert.Equal(MMenu.MENU_ID.LOAD_SELECT, Open());
+			Press("KeyButton0");
+			Assert.Equal(MMenu.MENU_ID.LOAD_CHECK, Open());
+			Press("KeyUp", 2);
+			Press("KeyButton0", 120);
+			Assert.Equal(GameCore.State.FIELD, GameCore.m_state);
+			Assert.Equal(MMenu.MENU_ID.NONE, Open());
+			Assert.Equal(2468, GameCore.m_partyWork._party_money);
+			Assert.Equal(map.data_name, GameCore.m_field.m_floor_info.data_name);
+			Assert.Equal((x, y), (GameCore.m_field.m_player.m_cell_x, GameCore.m_field.m_player.m_cell_y));
+			Assert.Contains(GameCore.m_field.m_player, GameCore.m_field.m_npc);
+			Program.Frames(30, new Dictionary<int, List<string>>(), TextWriter.Null);
+			Assert.Empty(thrown);
+		}
+		finally
+		{
+			PlayerLoop.exceptionHandler = old;
+			MenuTests.BackToTitle();
+			if (Directory.Exists(CommonSaveLoad.folderPath)) Directory.Delete(CommonSaveLoad.folderPath, true);
+			CommonSaveLoad.folderPath = folder;
+			SaveData.m_SaveData = summaries;
+			SaveData.m_CurrentSaveLoadSlot = slot;
+			SaveData.m_saveDataNum = count;
 		}
 	}
 }
