@@ -48,6 +48,7 @@ public static class Program
 		Start(FindAssets(), Console.Out);
 		Frames(frames, pressed, Console.Out);
 		PlayerLoop.Quit();
+		Directory.Delete(Application.persistentDataPath, true);
 		return 0;
 	}
 
@@ -73,8 +74,14 @@ public static class Program
 		Application.dataPath = assets;
 		Application.streamingAssetsPath = Path.Combine(assets, "StreamingAssets");
 		Resources.root = Path.Combine(assets, "Resources");
-		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-persistent");
-		Directory.CreateDirectory(Application.persistentDataPath);
+		// The writable folder is new for each run, so an input file replays the same way every time:
+		// it holds Application.persistentDataPath and the saves, which the game would put in the
+		// user's documents folder.
+		string writable = Path.Combine(Path.GetTempPath(), "game-player-" + Environment.ProcessId);
+		if (Directory.Exists(writable)) Directory.Delete(writable, true);
+		Directory.CreateDirectory(writable);
+		Application.persistentDataPath = writable;
+		CommonSaveLoad.folderPath = writable + "/";
 		SceneManager.sceneBuilder = name =>
 		{
 			if (name != "Game") return;

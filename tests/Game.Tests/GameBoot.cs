@@ -24,10 +24,6 @@ public static class GameBoot
 	public static void Ensure()
 	{
 		if (m_log != null) return;
-		// The game saves under the user's documents folder; the tests save under a fresh temp folder.
-		string saves = Path.Combine(Path.GetTempPath(), "game-tests-saves-" + System.Environment.ProcessId);
-		if (Directory.Exists(saves)) Directory.Delete(saves, true);
-		CommonSaveLoad.folderPath = saves + "/";
 		var log = new StringWriter();
 		Program.Start(Assets(), log);
 		Program.Frames(450, new Dictionary<int, List<string>>(), log);

@@ -20,7 +20,8 @@ public class TournamentTests : IDisposable
 	const int Player = 15;
 
 	// A tournament event as the game's scripts hold one: the bracket, a round fought (the battle command does
-	// not wait, the next line does), the bracket again and the end; forfeiting jumps to __1182.
+	// not wait, the next line does), the bracket again and the end; forfeiting jumps to the game's own __1182
+	// (r3script), which ends the tournament.
 	const string Script =
 		"tourney|||\n" +
 		"|tournamentInitialize||\n" +
@@ -31,10 +32,6 @@ public class TournamentTests : IDisposable
 		"|tournamentTable||\n" +
 		"|tournamentEnd||\n" +
 		"|set1Byte $E1$01||\n" +
-		"|end||\n" +
-		"__1182|||\n" +
-		"|tournamentEnd||\n" +
-		"|set1Byte $E2$01||\n" +
 		"|end||\n";
 
 	readonly List<Exception> m_thrown = new List<Exception>();
@@ -167,7 +164,7 @@ public class TournamentTests : IDisposable
 		Run(2, "KeyDown");
 		Run(60, "KeyButton0");
 		Assert.Equal(GameCore.State.FIELD, GameCore.m_state);
-		Assert.Equal((1, 0, 1), (drive.data.workMem[0xE0], drive.data.workMem[0xE1], drive.data.workMem[0xE2]));
+		Assert.Equal((1, 0), (drive.data.workMem[0xE0], drive.data.workMem[0xE1]));
 		Assert.Equal(new[] { 0, 255, 255, 255, 255, 255 }, GameCore.m_partyWork._narabi);
 		Assert.Empty(m_thrown);
 	}

@@ -1,0 +1,71 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using MMenu;
+using Xunit;
+
+/// <summary>
+/// The jobs that event scripts start are reached by walking: on m03out, the map entered from the area map,
+/// an NPC for each job (the shop, trade, mass combat, the tournament) says a line and, at a key, starts it.
+/// The test leaves the game on the title again by the soft reset that the game itself uses.
+/// </summary>
+public class JobsFromTheFieldTests : IDisposable
+{
+	static void Run(int frames, string action = null)
+	{
+		var pressed = new Dictionary<int, List<string>>();
+		for (int f = 1; action != null && f <= frames; f++) pressed[f] = new List<string> { action };
+		Program.Frames(frames, pressed, TextWriter.Null);
+	}
+
+	static MENU_ID Open()
+	{
+		MenuBase menu = MenuManager.Instance.GetCurrentMenu();
+		return menu == null ? MENU_ID.NONE : menu.GetMenuType();
+	}
+
+	public void Dispose()
+	{
+		GameCore.m_isSoftWareReset = true;
+		Run(150);
+	}
+
+	[Fact]
+	public void TheShopkeeperOnTheSecondMapSaysALineAndOpensTheShop()
+	{
+		// A new game as the title starts it when no character is picked (Title.Decision, default branch).
+		GameBoot.Ensure();
+		MenuManager.Instance.MenuExit(GameCore.State.FIELD, true, false);
+		GameCore.m_partyWork._tsuikajun[0] = byte.MaxValue;
+		GameCore.m_partyWork._narabi[0] = byte.MaxValue;
+		GameCore.m_partyWork._party_number = 0;
+		GameCore.ScenarioStart();
+		Run(60);
+
+		// Out by the start map's exit, the area map's second place enters m03out at (10,8).
+		Run(8, "KeyLeft");
+		Run(40, "KeyDown");
+		Run(60);
+		Run(2, "KeyRight");
+		Run(2, "KeyButton0");
+		Run(90);
+		Character hero = GameCore.m_field.m_player;
+		Assert.Equal(BgMap.GetFloorIndex("m03out"), GameCore.m_partyWork._hero_map_id);
+
+		// One step down faces the shopkeeper, two cells below the arrival.
+		Run(8, "KeyDown");
+		Run(10);
+		Assert.Equal((10, 9), (hero.m_cell_x, hero.m_cell_y));
+		Run(2, "KeyButton0");
+		Run(60);
+		Assert.True(GameCore.IsEvent());
+		Assert.Equal("Welcome! Have a look at my wares.", GameCore.m_scriptDrive.messageWindow[0].line[0]);
+		Assert.Equal(MENU_ID.NONE, Open());
+
+		Run(2, "KeyButton0");
+		Run(40);
+		Assert.Equal(GameCore.State.MENU, GameCore.m_state);
+		Assert.Equal(MENU_ID.SHOP_ITEM_TOP, Open());
+		Assert.Equal(1, typeof(MenuManager).Assembly.GetType("ShopData").GetProperty("selectShopId").GetValue(null));
+	}
+}
