@@ -3,13 +3,6 @@
 /// leaves the colour as it is.
 /// </summary>
 public enum FONT_COLOR {
-	BLACK,
-	WHITE,
-	GRAY,
-	RED,
-	GREEN,
-	BLUE,
-	YELLOW,
-	LIGHT_BLUE,
-	TRANS_BLACK,
+	WHITE = MenuObjectFont.WHITE,
+	TRANS_BLACK = 8,
 }

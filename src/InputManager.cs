@@ -1094,7 +1094,7 @@ public enum KeyInputType
 	public const int MENU_BC = 32;	// キャンセル
 	public const int MENU_SPECIAL_INPUT_0 = 512;	// LB
 	public const int MENU_SPECIAL_INPUT_1 = 256;	// RB
-	public static class Key { public const int UP = 1, DOWN = 2, LEFT = 4, RIGHT = 8, DECIDE = 16, CANCEL = 32, CLOSE = 64, R3 = 256, L3 = 512; }
+	public static class Key { public const int LEFT = 4, RIGHT = 8, DECIDE = 16, CANCEL = 32, CLOSE = 64, R3 = 256, L3 = 512; }
 	public static class BUTTONFLAG { public const int OK = 16, CANCEL = 32, CLOSE = 64; }
 	public static class ButtonID { public const int Up = 1, Down = 2, Action = 16, Cancel = 32; }
 	public static class MenuInputDef { public const int KETTEI = 16, KYANSERU = 32, ZL = 64, ZR = 128, RB = 256, LB = 512, START = 1024, SELECT = 2048; }

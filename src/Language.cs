@@ -3,5 +3,5 @@
 /// </summary>
 public static class Language
 {
-	public const int ENGLISH = (int)LanguageID.English;
+	public const int ENGLISH = UserProfile.English;
 }

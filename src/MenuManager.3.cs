@@ -252,6 +252,11 @@ public partial class MenuManager
 		}
 	}
 
+	private static void Swap(int[] a, int i, int j)
+	{
+		(a[i], a[j]) = (a[j], a[i]);
+	}
+
 	private static void AddSkill(int[] equip, int id)
 	{
 		int idx = Array.IndexOf(equip, -1);
@@ -302,10 +307,7 @@ public partial class MenuManager
 
 	public static void PartyArtsChange(int partyNum, int idx0, int idx1)
 	{
-		int[] arts = PartyArts(partyNum);
-		int t = arts[idx0];
-		arts[idx0] = arts[idx1];
-		arts[idx1] = t;
+		Swap(PartyArts(partyNum), idx0, idx1);
 	}
 
 	public static void PartyTolearnArts(int partyNum, int artsId)
@@ -336,10 +338,7 @@ public partial class MenuManager
 
 	public static void GetPartyCharaTecChange(int partyNum, int idx0, int idx1)
 	{
-		int[] tec = PartyTec(partyNum);
-		int t = tec[idx0];
-		tec[idx0] = tec[idx1];
-		tec[idx1] = t;
+		Swap(PartyTec(partyNum), idx0, idx1);
 	}
 
 	public static void PartyCharaSealTec(int partyNum, int idx)

@@ -170,13 +170,8 @@ public partial class MenuManager
 
 	public static void ChangeItem(int idx0, int idx1)
 	{
-		PartyWork pw = GameCore.m_partyWork;
-		int s = pw._party_item_syurui[idx0];
-		int k = pw._party_item_kazu[idx0];
-		pw._party_item_syurui[idx0] = pw._party_item_syurui[idx1];
-		pw._party_item_kazu[idx0] = pw._party_item_kazu[idx1];
-		pw._party_item_syurui[idx1] = s;
-		pw._party_item_kazu[idx1] = k;
+		Swap(GameCore.m_partyWork._party_item_syurui, idx0, idx1);
+		Swap(GameCore.m_partyWork._party_item_kazu, idx0, idx1);
 	}
 
 	// 入りきらない分は倉庫へ
@@ -233,11 +228,10 @@ public partial class MenuManager
 	public static bool WarehousePull(int itemId)
 	{
 		PartyWork pw = GameCore.m_partyWork;
-		if (pw._stock_item[itemId] <= 0 || pw.can_add_item_to_backpack(itemId) != 0)
+		if (pw._stock_item[itemId] <= 0 || pw.add_item_to_backpack(itemId) != 0)
 		{
 			return false;
 		}
-		pw.add_item_to_backpack(itemId);
 		pw._stock_item[itemId]--;
 		return true;
 	}

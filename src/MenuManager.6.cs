@@ -310,8 +310,9 @@ public partial class MenuManager
 
 	public static int[] GetAllTradeItemTable(out int[] produce, out int[] num)
 	{
-		int[] items = CollectTradeItem(MyTradeProperty(false), out produce, out int[] no);
-		num = items.Select(item => GetMyPropertyIdTable().Count(p => CheckPropertyInItem(new int[] { p }, item))).ToArray();
+		int[] mine = GetMyPropertyIdTable();
+		int[] items = CollectTradeItem(mine, out produce, out int[] no);
+		num = items.Select(item => mine.Count(p => CheckPropertyInItem(new int[] { p }, item))).ToArray();
 		return items;
 	}
 

@@ -300,8 +300,7 @@ public partial class MenuManager
 	// カーソル等の共通オブジェクトを初期状態へ
 	private void ResetCommonObject()
 	{
-		m_cursor.AllClear();
-		m_flashText.AllClear();
+		ResetCursor();
 		m_menuGuide.GuideRemoveAll();
 		InputManager.SetTouchLayer(0);
 		for (int i = 0; i < (int)MenuButton.BUTTON_ID.MAX; i++)

@@ -4,5 +4,5 @@
 public static class SystemConfig
 {
 	public enum BattleTrigger { On, Auto, AlwaysWin }	// 通常, 自動戦闘, 即勝利
-	public enum EventTrigger { On = UserProfile.EventOn, Off = UserProfile.EventOff }
+	public enum EventTrigger { Off = UserProfile.EventOff }
 }

@@ -46,6 +46,10 @@ namespace BattleLogic
 			Action heal = () => { e.add_damage_hp_heal(); };
 			Action suction = () => { spell(); e.add_badstatus_calc_hp_suction(); e.add_damage_suction(); };
 			Action shield_set = () => { e.add_exec_22_magic_shield_set(); };
+			Action spell_damage = () => { spell(); e.add_additional_effect_calc(); e.add_damage_spell_basic(); };
+			Action badstatus = () => { spell(); e.add_badstatus_calc_basic(); e.add_exec_14_badstatus(); };
+			Action param_up = () => { e.add_exec_17_param_up(); };
+			Action support_set = () => { e.add_exec_21_support_skill_set(); };
 			Action none = () => { };
 			_exec_list = new Action[]
 			{
@@ -61,16 +65,16 @@ namespace BattleLogic
 				() => { attack(); e.add_hit_calc_weapon_slash_club_spear(); e.add_additional_effect_calc(); e.add_damage_endure_skill(); },	// 9 切り札
 				heal,																													// 10 HP回復
 				() => { attack(); e.add_hit_calc_weapon_slash_club_spear(); e.add_damage_weapon_strength(); },						// 11 無刀取り
-				() => { spell(); e.add_additional_effect_calc(); e.add_damage_spell_basic(); },										// 12 ダメージ魔法
+				spell_damage,																											// 12 ダメージ魔法
 				() => { spell(); e.add_damage_windaato(); },																		// 13 マジックミサイル
-				() => { spell(); e.add_badstatus_calc_basic(); e.add_exec_14_badstatus(); },										// 14 ステータス変化
+				badstatus,																												// 14 ステータス変化
 				() => { spell(); e.add_badstatus_calc_basic(); e.add_exec_15_param_down(); },										// 15 能力値低下
 				() => { attack(); e.add_hit_calc_weapon_slash_club_spear(); e.add_additional_effect_calc(); e.add_damage_twin_spike(); },	// 16 連続攻撃
-				() => { e.add_exec_17_param_up(); },																				// 17 能力値上昇
-				() => { spell(); e.add_additional_effect_calc(); e.add_damage_spell_basic(); },										// 18 大津波
+				param_up,																												// 17 能力値上昇
+				spell_damage,																											// 18 大津波
 				() => { e.add_exec_19_miracle(); },																					// 19 ミラクル
-				() => { e.add_exec_21_support_skill_set(); },																		// 20 武器変身
-				() => { e.add_exec_21_support_skill_set(); },																		// 21 特殊変身
+				support_set,																											// 20 武器変身
+				support_set,																											// 21 特殊変身
 				shield_set,																												// 22 魔法盾セット
 				none,																													// 23 魔法盾発動
 				() => { spell(); e.add_badstatus_calc_hp_percentage_damage(); e.add_damage_hp_percentage_damage(); },				// 24 HP倍率攻撃
@@ -92,13 +96,13 @@ namespace BattleLogic
 				() => { attack(); e.add_hit_calc_throw_skill(); e.add_damage_throw_skill(); },										// 40 ジャイアントスィング
 				() => { spell(); e.add_damage_item(); },																			// 41 マジックアイテム
 				strength,																												// 42 グウェインアタック
-				() => { e.add_exec_17_param_up(); },																				// 43 エンジン全開
+				param_up,																												// 43 エンジン全開
 				strength,																												// 44 連続攻撃その2
 				() => { spell(); e.add_badstatus_calc_stone_death_ashibarai(); e.add_exec_14_badstatus(); },						// 45 即死攻撃
 				() => { spell(); e.add_badstatus_calc_stone_death_ashibarai(); e.add_exec_34_fatal_slayer_skill(); },				// 46 種族支配
 				none,																													// 47 闇の翼 / 光の翼
 				none,																													// 48 獣魔の翼
-				() => { spell(); e.add_badstatus_calc_basic(); e.add_exec_14_badstatus(); },										// 49 ハウリング
+				badstatus,																												// 49 ハウリング
 				none,																													// 50 エクリプス
 				() => { attack(); e.add_hit_calc_weapon_rapier_shoot(); e.add_damage_weapon_dexterity(); },							// 51 陣形弓技
 			};

@@ -11,7 +11,6 @@ namespace MassCombat
 		public Vector2 m_shakeOffset;
 		public bool m_visible;
 
-		bool m_usePostEffect;
 		bool m_shake;
 		float m_scroll;			// スクロール量（ドット）
 		float m_scrollSpeed;
@@ -25,7 +24,6 @@ namespace MassCombat
 
 		public void Initialize(int bg_no, bool usePostEffect)
 		{
-			m_usePostEffect = usePostEffect;
 			m_bg = new BgMap();
 			m_bg.Load(string.Format("map/cmb_{0:00}a", bg_no));
 			m_shakeOffset = Vector2.zero;
@@ -102,9 +100,9 @@ namespace MassCombat
 			}
 		}
 
+		// ポストエフェクトは掛けない
 		public void SetUsePostEffect(bool sw)
 		{
-			m_usePostEffect = sw;
 		}
 
 		public void StartMapShake()

@@ -27,7 +27,6 @@ namespace MassCombat
 		public enum Language
 		{
 			Japanese,
-			English,
 		}
 	}
 }

@@ -14,7 +14,7 @@ namespace UnityEngine
 		private static string m_streamingAssetsPath;
 		public static string streamingAssetsPath { get => m_streamingAssetsPath ?? Path.Combine(dataPath, "StreamingAssets"); set => m_streamingAssetsPath = value; }
 		public static string persistentDataPath { get; set; } = Path.Combine(Path.GetTempPath(), "persistent");
-		public static string productName { get; set; } = "Game";
+		public static string productName { get; } = "Game";
 		public static RuntimePlatform platform => RuntimePlatform.WindowsPlayer;
 		public static int targetFrameRate = -1;
 		public static ThreadPriority backgroundLoadingPriority = ThreadPriority.Normal;

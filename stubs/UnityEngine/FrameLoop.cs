@@ -1,5 +1,5 @@
 // Stand-in for Unity's player loop: the host calls PlayerLoop.RunFrame() once a frame. Also Time, coroutines
-// and their yield instructions (YieldInstruction, Coroutine, WaitForSeconds, WaitForEndOfFrame, AsyncOperation).
+// and their yield instructions (YieldInstruction, Coroutine, WaitForEndOfFrame, AsyncOperation).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -191,7 +191,6 @@ namespace UnityEngine
 		{
 			switch (c.m_wait)
 			{
-				case WaitForSeconds w: return Time.time >= c.m_resumeTime;
 				case AsyncOperation op: return op.isDone;
 				case Coroutine other: return other.m_done;
 				case WaitForEndOfFrame _: return true;
@@ -219,7 +218,6 @@ namespace UnityEngine
 					}
 					c.m_wait = top.Current;
 					c.m_frame = Time.frameCount;
-					c.m_resumeTime = Time.time + (c.m_wait is WaitForSeconds ws ? ws.m_seconds : 0f);
 					return;
 				}
 			}
@@ -240,7 +238,6 @@ namespace UnityEngine
 		public static int frameCount { get; private set; }
 		public static float time { get; private set; }
 		public static float deltaTime => Step * timeScale;
-		public static float realtimeSinceStartup => Math.Max(frameCount - 1, 0) * Step;
 
 		// The first frame runs at time 0; each later frame is one fixed step on.
 		internal static void BeginFrame()
@@ -260,14 +257,7 @@ namespace UnityEngine
 		internal readonly Stack<IEnumerator> m_stack = new Stack<IEnumerator>();
 		internal object m_wait;
 		internal int m_frame;
-		internal float m_resumeTime;
 		internal bool m_done;
-	}
-
-	public sealed class WaitForSeconds : YieldInstruction
-	{
-		internal readonly float m_seconds;
-		public WaitForSeconds(float seconds) { m_seconds = seconds; }
 	}
 
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
@@ -277,6 +267,5 @@ namespace UnityEngine
 	{
 		public bool isDone => true;
 		public float progress => 1f;
-		public bool allowSceneActivation = true;
 	}
 }

@@ -80,7 +80,6 @@ namespace UnityEngine
 
 		public Transform transform => m_transform;
 		public GameObject gameObject => this;
-		public bool activeSelf => m_active;
 		public bool active { get => m_active; set => SetActive(value); }
 		public bool activeInHierarchy => m_active && (m_transform.parent == null || m_transform.parent.gameObject.activeInHierarchy);
 
@@ -213,7 +212,6 @@ namespace UnityEngine
 
 		public T GetComponent<T>() => m_go.GetComponent<T>();
 		public T GetComponentInChildren<T>(bool includeInactive = false) => m_go.GetComponentInChildren<T>(includeInactive);
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => m_go.GetComponentsInChildren<T>(includeInactive);
 
 		internal override Object CloneAsset()
 		{
@@ -290,7 +288,6 @@ namespace UnityEngine
 
 		public Vector3 forward => rotation * Vector3.forward;
 		public Vector3 up => rotation * Vector3.up;
-		public Vector3 right => rotation * Vector3.right;
 
 		private Vector3 TransformPoint(Vector3 p) => position + rotation * Vector3.Scale(lossyScale, p);
 

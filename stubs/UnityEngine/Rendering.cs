@@ -359,7 +359,6 @@ namespace UnityEngine
 	public static class Graphics
 	{
 		public static void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int layer, Camera camera = null, int submeshIndex = 0) { }
-		public static void Blit(Texture source, RenderTexture dest) { }
 		public static void Blit(Texture source, RenderTexture dest, Material mat, int pass = -1) { }
 	}
 
@@ -374,8 +373,6 @@ namespace UnityEngine
 	{
 		public int fontSize = 16;
 		public Material material;
-
-		public Font() : this("Font") { }
 
 		public Font(string name)
 		{

@@ -152,7 +152,6 @@ namespace UnityEngine
 		private readonly byte[] m_bytes;
 
 		public TextAsset(byte[] bytes) { m_bytes = bytes; }
-		public TextAsset(string text) : this(Encoding.UTF8.GetBytes(text)) { }
 
 		public byte[] bytes => m_bytes;
 		public string text => new UTF8Encoding(false).GetString(m_bytes).TrimStart('\uFEFF');

@@ -31,7 +31,7 @@ typedef struct Obj
 	uint64_t parent;      /* sound: its bank; effect: its bus */
 	int number;           /* sound number, category/bus number, effect slot */
 	int state;
-	float volume, pitch, pan, frpan, udpan, switchValue, lowpassValue, distance, elapsed;
+	float volume, pitch, pan, switchValue, lowpassValue, elapsed;
 	float zeroone[ZEROONE_SLOTS];
 	int panSmoothing, volumeSmoothing, lowpass;
 	float x, y, z;
@@ -104,7 +104,6 @@ static void stopSounds(uint64_t bank)
 #define SETF2(name, field) int name(uint64_t h, float v, float fade) { SOUND(h); s->field = v; return OK; }
 #define SETB(name, field) int name(uint64_t h, int v) { SOUND(h); s->field = v != 0; return OK; }
 #define GETF(name, field) int name(uint64_t h, float *v) { SOUND(h); *v = s->field; return OK; }
-#define GETB(name, field) int name(uint64_t h, int *v) { SOUND(h); *v = s->field; return OK; }
 #define MUSIC_I(name, field) int name(uint64_t h) { Obj *s = get(h, K_SOUND); return s ? s->field : 0; }
 
 /* ---- engine ---- */
@@ -123,8 +122,6 @@ int seadRelease(void)
 	effectPreset = -1;
 	return OK;
 }
-void seadDebugHostInitialize(int port) {}
-void seadDebugHostRelease(void) {}
 int seadIsActive(void) { return active; }
 int seadIsSuspended(void) { return suspended; }
 void seadSuspend(void) { suspended = 1; }
@@ -139,7 +136,6 @@ int seadCreateStreamBank(uint64_t *dest, const char *filepath, int streamBufferS
 int seadGetCategoryHandle(uint64_t *dest, int number) { return out(dest, lookup(K_CATEGORY, 0, number)); }
 int seadGetBusHandle(uint64_t *dest, int number) { return out(dest, lookup(K_BUS, 0, number)); }
 int seadSetEffectPreset(int number, float fadeTime) { effectPreset = number; return OK; }
-int seadCallEvent(const char *name) { return OK; }
 int seadBankCreateSound(uint64_t h, uint64_t *dest, int number, int port)
 {
 	if (!get(h, K_BANK)) return NG;
@@ -156,21 +152,6 @@ int seadBankDestroy(uint64_t h, int async)
 	b->h = 0;
 	return OK;
 }
-int seadBankIsValid(uint64_t h) { return get(h, K_BANK) != NULL; }
-int seadBankStopSounds(uint64_t h, float fadeOutTime)
-{
-	if (!get(h, K_BANK)) return NG;
-	stopSounds(h);
-	return OK;
-}
-int seadBankGetRefSoundCount(uint64_t h)
-{
-	int n = 0;
-	for (int i = 0; i < numObjs; i++)
-		if (objs[i].h && objs[i].kind == K_SOUND && objs[i].parent == h) n++;
-	return n;
-}
-int seadBankGetNumSounds(uint64_t h) { return 0; }
 
 /* ---- sounds ---- */
 int seadSoundPlay(uint64_t h, float fadeInTime, float seekTime)
@@ -187,7 +168,6 @@ SETF2(seadSoundSetVolume, volume)
 SETF2(seadSoundSetPitch, pitch)
 SETF2(seadSoundSetLowpassValue, lowpassValue)
 SETF(seadSoundSetSwitchValue, switchValue)
-SETF(seadSoundSetDistance, distance)
 SETB(seadSoundSetEnableLowpass, lowpass)
 SETB(seadSoundSetPanSmoothing, panSmoothing)
 SETB(seadSoundSetVolumeSmoothing, volumeSmoothing)
@@ -200,32 +180,12 @@ int seadSoundSetZeroOne(uint64_t h, int slot, float zeroone, float fadeTime)
 	return OK;
 }
 int seadSoundSetPosition(uint64_t h, float x, float y, float z, int isMove) { SOUND(h); s->x = x; s->y = y; s->z = z; return OK; }
-int seadSoundAddPosition(uint64_t h, float x, float y, float z, int isMove) { SOUND(h); s->x += x; s->y += y; s->z += z; return OK; }
 int seadSoundGetState(uint64_t h) { Obj *s = get(h, K_SOUND); return s ? s->state : ST_INVALID; }
-uint64_t seadSoundGetParentBankHandle(uint64_t h) { Obj *s = get(h, K_SOUND); return s ? s->parent : 0; }
 GETF(seadSoundGetElapsedTime, elapsed)
 int seadSoundGetPlayLength(uint64_t h, float *dest) { SOUND(h); *dest = 0.0f; return OK; }
 GETF(seadSoundGetVolume, volume)
 GETF(seadSoundGetPitch, pitch)
 GETF(seadSoundGetSwitchValue, switchValue)
-GETF(seadSoundGetLowpassValue, lowpassValue)
-GETF(seadSoundGetDistance, distance)
-GETB(seadSoundGetPanSmoothing, panSmoothing)
-GETB(seadSoundGetVolumeSmoothing, volumeSmoothing)
-GETB(seadSoundGetEnableLowpass, lowpass)
-int seadSoundGetPanning(uint64_t h, float *pan, float *frpan, float *udpan)
-{
-	SOUND(h);
-	*pan = s->pan; *frpan = s->frpan; *udpan = s->udpan;
-	return OK;
-}
-int seadSoundGetZeroOne(uint64_t h, int slot, float *zeroone)
-{
-	SOUND(h);
-	if (slot < 0 || slot >= ZEROONE_SLOTS) return NG;
-	*zeroone = s->zeroone[slot];
-	return OK;
-}
 
 /* ---- categories ---- */
 int seadGetCategoryInfo(void *pInfos, int *numInfos) { *numInfos = 0; return OK; }
