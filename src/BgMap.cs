@@ -140,7 +140,6 @@ public class BgMap
 	private class Mark
 	{
 		public int m_x, m_y, m_dir, m_time;
-		public bool m_open;
 		public GS.Sprite m_sprite;
 	}
 
@@ -192,7 +191,7 @@ public class BgMap
 	/// Reads the statements of a text data file; the handler gets the words of each line and the
 	/// reader, to take following lines. A missing file is logged and read as empty.
 	/// </summary>
-	private static void read_text(string fname, Action<string[], StreamReader> handler)
+	public static void read_text(string fname, Action<string[], StreamReader> handler)
 	{
 		Stream stream = Util.fopen(fname);
 		if (stream == null)
@@ -742,8 +741,6 @@ public class BgMap
 			box.m_y = y;
 			m_tbox.Add(box);
 		}
-		box.m_dir = gid;
-		box.m_open = open;
 		if (box.m_sprite != null)
 		{
 			box.m_sprite.Term();

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
 using UnityEngine;
 using UnityEngine.Rendering;
 
@@ -110,28 +109,7 @@ public class Character
 	static int[] LoadPicData(string fname)
 	{
 		List<int> list = new List<int>();
-		Stream stream = Util.fopen(fname);
-		if (stream == null)
-		{
-			Debug.LogError(fname + " not found");
-			return list.ToArray();
-		}
-		using (StreamReader reader = new StreamReader(stream))
-		{
-			string line;
-			while ((line = reader.ReadLine()) != null)
-			{
-				int c = line.IndexOf('#');
-				if (c >= 0)
-				{
-					line = line.Substring(0, c);
-				}
-				foreach (string s in line.Split(new char[] { ' ', '\t', ',' }, System.StringSplitOptions.RemoveEmptyEntries))
-				{
-					list.Add(BgMap.ParseInt(s));
-				}
-			}
-		}
+		BgMap.read_text(fname, (w, r) => list.AddRange(System.Array.ConvertAll(w, BgMap.ParseInt)));
 		return list.ToArray();
 	}
 
@@ -166,14 +144,7 @@ public class Character
 	public void Chage(int no)
 	{
 		int pri = (m_ch != null) ? m_ch.m_mtl.renderQueue : 2650;
-		if (m_ch != null)
-		{
-			m_ch.Term();
-		}
-		if (m_img != null)
-		{
-			m_img.Term();
-		}
+		Term();
 		LoadPic(no);
 		SetPriority(pri);
 	}

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
 using UnityEngine;
 
 /// <summary>
@@ -81,10 +80,8 @@ public static class EffectData
 		List<string[]> mon = new List<string[]>();
 		raster_data.Clear();
 		m_offset.Clear();
-		foreach (string line in File.ReadAllLines(Application.streamingAssetsPath + "/effect_data.txt"))
+		BgMap.read_text("effect_data.txt", (w, r) =>
 		{
-			string[] w = line.Split(new char[] { ' ', '\t' }, System.StringSplitOptions.RemoveEmptyEntries);
-			if (w.Length == 0 || w[0].StartsWith("#")) continue;
 			switch (w[0])
 			{
 				case "sso": sso.Add(w); break;
@@ -97,7 +94,7 @@ public static class EffectData
 					break;
 				case "offset": m_offset[w[1] + w[2]] = new Vector2(float.Parse(w[3]), float.Parse(w[4])); break;
 			}
-		}
+		});
 		sso_tbl = Table(sso);
 		equal_magni_sso_tbl = Table(em);
 		mons_eff_tbl = Table(mon);

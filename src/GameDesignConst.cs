@@ -7,6 +7,5 @@ public static class GameDesignConst
 	public enum lang_type
 	{
 		LANG_jp = 0,
-		LANG_en = 1,
 	}
 }

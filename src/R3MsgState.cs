@@ -3,9 +3,6 @@
 /// </summary>
 public enum R3MsgState
 {
-	NONE = 0,
-	WAIT = 1,
-	MESSAGE = 2,
 	PAUSE = 3,
 	SELECT = 4,
 	KEYWAIT = 5,

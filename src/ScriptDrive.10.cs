@@ -44,7 +44,7 @@ public partial class ScriptDrive
 	/// <summary>名前（または数字の NPCインデックス）からフィールドの NPCインデックス。いなければ -1。</summary>
 	public int NameToNPCIndex(string name)
 	{
-		if (name.Length > 0 && (char.IsDigit(name[0]) || name[0] == '$'))
+		if (IsNumberParam(name))
 		{
 			return GetNPCIndex(name);
 		}
@@ -63,10 +63,11 @@ public partial class ScriptDrive
 		return Array.FindIndex(GameCore.m_playerWork, p => p._name == name);
 	}
 
-	/// <summary>パラメータ（名前・番号・$16進）から仲間の番号</summary>
-	private int ParamToMemberNo(string param)
+	/// <summary>最初のパラメータ（名前・番号・$16進）から仲間の番号</summary>
+	private int ParamToMemberNo()
 	{
-		if (param.Length > 0 && (char.IsDigit(param[0]) || param[0] == '$'))
+		string param = Params()[0];
+		if (IsNumberParam(param))
 		{
 			return Util.IntParse(param);
 		}
@@ -78,6 +79,12 @@ public partial class ScriptDrive
 	/// 対象 NPC を s_move と同じ書式で取る。"npc n,..." / "member n,..." / "名前,..."（me:話しかけた相手、$xx:スクリプトID）。
 	/// p には対象の後ろのパラメータも含めて返す。
 	/// </summary>
+	/// <summary>パラメータ（番号・$16進・名前）から絵の番号</summary>
+	private int ParamToPicNumber(string s)
+	{
+		return IsNumberParam(s) ? Util.IntParse(s) : NpcNameToPicNumber(s);
+	}
+
 	private int ParamToNPCIndex(out string[] p)
 	{
 		switch (currentParameter[0])
@@ -90,7 +97,7 @@ public partial class ScriptDrive
 			int pic = NpcNumberToPicNumber(GameCore.m_partyWork._tsuikajun[Util.IntParse(p[0])]);
 			return GameCore.m_field.m_npc.FindLastIndex(c => c.m_pic_no == pic);
 		}
-		p = currentParameter[0].Split(';')[0].Split(',');
+		p = Params();
 		if (p[0] == "me")
 		{
 			return triggerNpc;
@@ -209,13 +216,9 @@ public partial class ScriptDrive
 		Character ch = new Character();
 		ch.Init(pic);
 		ch.m_npc_id = GameCore.m_field.m_npc.Count - 1;
-		ch.m_cell_x = x;
-		ch.m_cell_y = y;
-		ch.m_x = x * 8;
-		ch.m_y = y * 8;
+		ch.SetCellPos(x, y);
 		ch.SetDir(dir);
 		ch.m_event_label = eventLabel;
-		ch.m_flag_ok = true;
 		ch.m_hide = hide;
 		GameCore.m_field.m_npc.Add(ch);
 	}
@@ -292,9 +295,8 @@ public partial class ScriptDrive
 	/// <summary>putNPC 絵(番号か名前),x,y[,向き[,話しかけイベントラベル]] 新しい NPC を置く</summary>
 	private void s_putNPC()
 	{
-		string[] p = currentParameter[0].Split(';')[0].Split(',');
-		int pic = char.IsDigit(p[0][0]) || p[0][0] == '$' ? Util.IntParse(p[0]) : NpcNameToPicNumber(p[0]);
-		AddNPC(pic, p.Length > 3 ? DirOf(p[3]) : 0, Util.IntParse(p[1]), Util.IntParse(p[2]), p.Length > 4 ? p[4] : string.Empty, false);
+		string[] p = Params();
+		AddNPC(ParamToPicNumber(p[0]), p.Length > 3 ? DirOf(p[3]) : 0, Util.IntParse(p[1]), Util.IntParse(p[2]), p.Length > 4 ? p[4] : string.Empty, false);
 		proceed = true;
 	}
 
@@ -363,15 +365,14 @@ public partial class ScriptDrive
 	/// <summary>主人公を NPC番号（名前）のキャラに変える</summary>
 	private void s_change()
 	{
-		SetMainCharacterNPC(ParamToMemberNo(currentParameter[0].Split(';')[0].Split(',')[0]));
+		SetMainCharacterNPC(ParamToMemberNo());
 		proceed = true;
 	}
 
 	/// <summary>主人公の絵を変える（絵の番号か名前）</summary>
 	private void s_changeShape()
 	{
-		string s = currentParameter[0].Split(';')[0].Split(',')[0];
-		SetMainCharacter(char.IsDigit(s[0]) || s[0] == '$' ? Util.IntParse(s) : NpcNameToPicNumber(s));
+		SetMainCharacter(ParamToPicNumber(Params()[0]));
 		proceed = true;
 	}
 
@@ -415,7 +416,7 @@ public partial class ScriptDrive
 	/// <summary>join 名前 仲間にする</summary>
 	private void s_join()
 	{
-		int no = ParamToMemberNo(currentParameter[0].Split(';')[0].Split(',')[0]);
+		int no = ParamToMemberNo();
 		if (no >= 0 && no < GameCore.PLAYER_WORK_NUM && GameCore.m_partyWork._party_number < 6)
 		{
 			GameCore.m_partyWork.add_player_at_player_id(no);
@@ -440,7 +441,7 @@ public partial class ScriptDrive
 	/// <summary>delMember 名前 パーティから外す</summary>
 	private void s_delMember()
 	{
-		GameCore.m_partyWork.player_byebye_at_player_id(ParamToMemberNo(currentParameter[0].Split(';')[0].Split(',')[0]));
+		GameCore.m_partyWork.player_byebye_at_player_id(ParamToMemberNo());
 		proceed = true;
 	}
 
@@ -460,7 +461,7 @@ public partial class ScriptDrive
 	/// <summary>delMemberComplete 名前 外して二度と戻らない（死亡と同じ仲間フラグ 15）</summary>
 	private void s_delMemberComplete()
 	{
-		int no = ParamToMemberNo(currentParameter[0].Split(';')[0].Split(',')[0]);
+		int no = ParamToMemberNo();
 		GameCore.m_partyWork.player_byebye_at_player_id(no);
 		SetJoinFlag(no, 15);
 		proceed = true;
@@ -469,7 +470,7 @@ public partial class ScriptDrive
 	/// <summary>bye 名前 別れる（仲間フラグを戻すので再加入できる）</summary>
 	private void s_bye()
 	{
-		int no = ParamToMemberNo(currentParameter[0].Split(';')[0].Split(',')[0]);
+		int no = ParamToMemberNo();
 		SetJoinFlag(no, 0);
 		GameCore.m_partyWork.player_byebye_at_player_id(no);
 		proceed = true;
@@ -478,7 +479,7 @@ public partial class ScriptDrive
 	/// <summary>主人公が指定のキャラなら次のラベル、違えば1行飛ばす</summary>
 	private void s_checkPlayer()
 	{
-		if (GameCore.m_partyWork._tsuikajun[0] != ParamToMemberNo(currentParameter[0].Split(';')[0].Split(',')[0]))
+		if (GameCore.m_partyWork._tsuikajun[0] != ParamToMemberNo())
 		{
 			programCounter++;
 		}
@@ -496,7 +497,7 @@ public partial class ScriptDrive
 	/// <summary>setHeroPos x,y[,向き]</summary>
 	private void s_setHeroPos()
 	{
-		string[] p = currentParameter[0].Split(';')[0].Split(',');
+		string[] p = Params();
 		GameCore.m_field.SetPlayerPos(Util.IntParse(p[0]), Util.IntParse(p[1]), p.Length > 2 ? DirOf(p[2]) : GameCore.m_field.m_player.m_dir);
 		proceed = true;
 	}

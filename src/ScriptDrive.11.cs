@@ -29,10 +29,22 @@ public partial class ScriptDrive
 		}
 	}
 
+	/// <summary>最初のパラメータ（; より前）のカンマ区切り</summary>
+	private string[] Params()
+	{
+		return currentParameter[0].Split(';')[0].Split(',');
+	}
+
+	/// <summary>数字か $16進 のパラメータか（でなければ名前）</summary>
+	private static bool IsNumberParam(string s)
+	{
+		return s.Length > 0 && (char.IsDigit(s[0]) || s[0] == '$');
+	}
+
 	/// <summary>カンマ区切りのパラメータ。n 番目がなければ def。</summary>
 	private int ParamInt(int n, int def)
 	{
-		string[] p = currentParameter[0].Split(';')[0].Split(',');
+		string[] p = Params();
 		return (n < p.Length && p[n] != string.Empty) ? Util.IntParse(p[n]) : def;
 	}
 
@@ -236,7 +248,7 @@ public partial class ScriptDrive
 	/// <summary>背景レイヤー（番号か名前、なければ全体）</summary>
 	private int ParamBgLayer(int n)
 	{
-		string[] p = currentParameter[0].Split(';')[0].Split(',');
+		string[] p = Params();
 		if (n >= p.Length || p[n] == string.Empty)
 		{
 			return -1;
@@ -263,9 +275,10 @@ public partial class ScriptDrive
 	/// <summary>door x,y[,open|close] か door 配置物番号[,open|close]</summary>
 	private void s_door()
 	{
-		string[] p = currentParameter[0].Split(';')[0].Split(',');
-		bool open = p[p.Length - 1].ToLower() != "close";
-		int n = (p[p.Length - 1].ToLower() == "close" || p[p.Length - 1].ToLower() == "open") ? p.Length - 1 : p.Length;
+		string[] p = Params();
+		string last = p[p.Length - 1].ToLower();
+		bool open = last != "close";
+		int n = (last == "close" || last == "open") ? p.Length - 1 : p.Length;
 		if (n >= 2)
 		{
 			GameCore.DoorOpen(Util.IntParse(p[0]), Util.IntParse(p[1]), open);
@@ -309,7 +322,7 @@ public partial class ScriptDrive
 	/// <summary>fieldSpecial 効果番号,p1,p2,p3[,文字列] 終わるまで待つ</summary>
 	private void s_fieldSpecial()
 	{
-		string[] p = currentParameter[0].Split(';')[0].Split(',');
+		string[] p = Params();
 		StartAndWait(() => GameCore.FieldSpecial(ParamInt(0, 0), ParamInt(1, 0), ParamInt(2, 0), ParamInt(3, 0), p.Length > 4 ? p[4] : string.Empty), () => GameCore.m_fieldSpecialEnd);
 	}
 

@@ -195,19 +195,7 @@ public partial class ScriptDrive
 		MessageWindow w = messageWindow[currentWinIndex];
 		if (waitCounter < 0)
 		{
-			if (w.IsClosed() || resize)
-			{
-				OpenMessageWindow(currentWinIndex);
-			}
-			else if (m_selectDone)
-			{
-				w.Clear();
-			}
-			else if (m_selectOpen && w.line[w.cursorLine] != string.Empty)
-			{
-				w.NewLine();
-			}
-			m_selectDone = false;
+			ReadyMessageWindow(currentWinIndex, m_selectOpen && w.line[w.cursorLine] != string.Empty);
 			w.AddMessage(message);
 			waitCounter = 0;
 		}
@@ -217,6 +205,25 @@ public partial class ScriptDrive
 		}
 		waitCounter = -1;
 		return true;
+	}
+
+	/// <summary>書き始め：閉じていれば開き、選択が決まった後なら消し、でなければ newLine のとき改行する</summary>
+	private void ReadyMessageWindow(int winIndex, bool newLine)
+	{
+		MessageWindow w = messageWindow[winIndex];
+		if (w.IsClosed() || resize)
+		{
+			OpenMessageWindow(winIndex);
+		}
+		else if (m_selectDone)
+		{
+			w.Clear();
+		}
+		else if (newLine)
+		{
+			w.NewLine();
+		}
+		m_selectDone = false;
 	}
 
 	/// <summary>選択肢の行を書いている間は true（option の1つ1つを別の行に書く）</summary>
@@ -292,19 +299,8 @@ public partial class ScriptDrive
 	private void BeginMessageWindowSelect(int winIndex)
 	{
 		MessageWindow w = messageWindow[winIndex];
-		if (w.IsClosed() || resize)
-		{
-			OpenMessageWindow(winIndex);
-		}
-		else if (m_selectDone)
-		{
-			w.Clear();
-		}
-		else
-		{
-			NewlineMessageWindow(winIndex);
-		}
-		m_selectDone = false;
+		// 何も書いていなければ改行しない
+		ReadyMessageWindow(winIndex, w.lastWrittenLine >= 0);
 		w.selectBegin = w.cursorLine;
 		m_selectOpen = true;
 	}
