@@ -13,7 +13,14 @@ public class Data
 	public static UInt16[]	objtype = null;
 	public static UInt16[]	glb_jump = null;
 	// glb_jump の並び (1件 END 語)
-	public enum GLB_JUMP { MAP, DIR, X, Y, END }
+	public enum GLB_JUMP
+	{
+		MAP,
+		DIR,
+		X,
+		Y,
+		END
+	}
 	public static UInt16[]	area_data = null;
 	
 	public static Texture2D	mon_shadow1 = null;

@@ -1094,14 +1094,62 @@ public enum KeyInputType
 	public const int MENU_BC = 32;	// キャンセル
 	public const int MENU_SPECIAL_INPUT_0 = 512;	// LB
 	public const int MENU_SPECIAL_INPUT_1 = 256;	// RB
-	public static class Key { public const int LEFT = 4, RIGHT = 8, DECIDE = 16, CANCEL = 32, CLOSE = 64, R3 = 256, L3 = 512; }
-	public static class BUTTONFLAG { public const int OK = 16, CANCEL = 32, CLOSE = 64; }
-	public static class ButtonID { public const int Up = 1, Down = 2, Action = 16, Cancel = 32; }
-	public static class MenuInputDef { public const int KETTEI = 16, KYANSERU = 32, ZL = 64, ZR = 128, RB = 256, LB = 512, START = 1024, SELECT = 2048; }
-	public static class kind_btn { public const int CC_CMD_VIEWSW = 2048; }
-	public static class kind_btn_msg { public const int CC_CMD_NEXT = 16, CC_CMD_CANCEL = 32, CC_CMD_BACK = 64; }
-	public enum KeyInput { BTN_A = 16, BTN_B = 32, LEFT_SHOULDER = 64 }
-	public enum JoyKeyIndex { _NONE = 0, _LEFT = 4, _RIGHT = 8, _DECIDE = 16, _CANCEL = 32, _DECIDE_TEC = 64, _INFO = 128, _PAGE_DOWN = 256, _PAGE_UP = 512 }
+	public static class Key {
+		public const int LEFT = 4;
+		public const int RIGHT = 8;
+		public const int DECIDE = 16;
+		public const int CANCEL = 32;
+		public const int CLOSE = 64;
+		public const int R3 = 256;
+		public const int L3 = 512;
+	}
+	public static class BUTTONFLAG {
+		public const int OK = 16;
+		public const int CANCEL = 32;
+		public const int CLOSE = 64;
+	}
+	public static class ButtonID {
+		public const int Up = 1;
+		public const int Down = 2;
+		public const int Action = 16;
+		public const int Cancel = 32;
+	}
+	public static class MenuInputDef {
+		public const int KETTEI = 16;
+		public const int KYANSERU = 32;
+		public const int ZL = 64;
+		public const int ZR = 128;
+		public const int RB = 256;
+		public const int LB = 512;
+		public const int START = 1024;
+		public const int SELECT = 2048;
+	}
+	public static class kind_btn {
+		public const int CC_CMD_VIEWSW = 2048;
+	}
+	public static class kind_btn_msg {
+		public const int CC_CMD_NEXT = 16;
+		public const int CC_CMD_CANCEL = 32;
+		public const int CC_CMD_BACK = 64;
+	}
+	public enum KeyInput
+	{
+		BTN_A = 16,
+		BTN_B = 32,
+		LEFT_SHOULDER = 64
+	}
+	public enum JoyKeyIndex
+	{
+		_NONE = 0,
+		_LEFT = 4,
+		_RIGHT = 8,
+		_DECIDE = 16,
+		_CANCEL = 32,
+		_DECIDE_TEC = 64,
+		_INFO = 128,
+		_PAGE_DOWN = 256,
+		_PAGE_UP = 512
+	}
 
 	private static ScreenCtrl.WindowSizeChanged m_callbackMonitorScreenChanged = null;
 }

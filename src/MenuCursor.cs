@@ -11,8 +11,12 @@ public class MenuCursor : MenuWindow {
 	private const float CURSOR_SPACE = 5f;
 	private const int CURSOR_PRIORITY = 10;
 	// カーソル番号
-	public static class CURSOR_ID { public const int MAIN = 0; }
-	public static class MODE { public const int MENU = 0; }
+	public static class CURSOR_ID {
+		public const int MAIN = 0;
+	}
+	public static class MODE {
+		public const int MENU = 0;
+	}
 	public const int SPACE_X = 0;
 	private Texture m_cursorTexture1;
 	private Texture m_cursorTexture2;

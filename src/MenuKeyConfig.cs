@@ -17,7 +17,11 @@ class MenuKeyConfig : MenuBase
 
     int m_select;
     int m_proc = 0;
-    enum Proc { Normal, Change }
+    enum Proc
+    {
+        Normal,
+        Change
+    }
     MenuObjectTexture m_flashIcon;
     float m_alpha;
     float m_addition;

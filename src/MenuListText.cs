@@ -9,8 +9,18 @@ using UnityEngine;
 public class MenuListText
 {
     /// <summary>シート番号（MenuSheetType の値）</summary>
-    public static class Category { public const int FormName = 25, TacticsName = 27, CommanderTitle = 29; }
-    public enum Elements { MAGIC = 8, MAGIC_ENEMY = 9, KIND_FORMATION = 11 }
+    public static class Category
+    {
+        public const int FormName = 25;
+        public const int TacticsName = 27;
+        public const int CommanderTitle = 29;
+    }
+    public enum Elements
+    {
+        MAGIC = 8,
+        MAGIC_ENEMY = 9,
+        KIND_FORMATION = 11
+    }
     /// <summary> インデックスリスト名 日本語版 </summary>
     const string MENU_LIST_NAME_JAPAN = "menu_list_japan.bin";
     /// <summary> テキスト名 日本語版 </summary>

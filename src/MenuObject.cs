@@ -102,7 +102,10 @@ public class MenuObjectBase
 public class MenuObject : MenuObjectBase
 {
 	// SetCharaIconAndName に渡す向き
-	public static class COLOR_NAME { public const int LEVEL = 1; }
+	public static class COLOR_NAME
+	{
+		public const int LEVEL = 1;
+	}
 
 	protected Rect m_rect;
 

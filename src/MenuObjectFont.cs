@@ -21,8 +21,14 @@ public class MenuObjectFont : MenuObject
 	public const int YELLOW = 6;
 	public const int LIGHT_BLUE = 7;
 	// SetColor(int) の色番号（ORANGE は SetColor が知らない番号）
-	public enum COLOR { ORANGE = 8 }
-	public static class TextColorType { public const int GRAY = MenuObjectFont.GRAY; }
+	public enum COLOR
+	{
+		ORANGE = 8
+	}
+	public static class TextColorType
+	{
+		public const int GRAY = MenuObjectFont.GRAY;
+	}
 
 	public const MENU_OBJECT_TYPE TYPE = MENU_OBJECT_TYPE.FONT;
 

@@ -13,19 +13,63 @@ public class Sound
     }
 
     // 効果音の種別 (getSeName の type: 0 = B_, 1 = E_, 2 = A_)
-    public static class SE_TYPE { public const int SYSTEM = 1; }
-    public enum sename_system { sename_system = 2 }
-    public enum EFFECT_ID { SE_SYSTEM = 1, SE_MAP = 1, SE_DOORS = 1, SE_TRAP = 1 }
-    public enum Se_Id { VOLCANO = 1 }
+    public static class SE_TYPE
+    {
+        public const int SYSTEM = 1;
+    }
+    public enum sename_system
+    {
+        sename_system = 2
+    }
+    public enum EFFECT_ID
+    {
+        SE_SYSTEM = 1,
+        SE_MAP = 1,
+        SE_DOORS = 1,
+        SE_TRAP = 1
+    }
+    public enum Se_Id
+    {
+        VOLCANO = 1
+    }
 
     // 種別ごとの効果音番号
-    public enum system_se { ERROR = 2, SEL_CLOSE = 3, SEL_CANCEL = 4, SEL_OK = 5, SHOP = 6, SEL_MOVE = 17 }
-    public enum SE_SYSTEM { SE_CANCEL = 3, SE_SELECT = 17 }
-    public enum SE { MENU_FADE = 10 }
-    public enum SE_MAP { MAP_FALL = 20, MAP_SCENE_TRANSITION_APPEARANCE = 21, MAP_BOSS_APPEARANCE = 22 }
-    public enum SE_DOORS { SE_GATE_METAL = 30 }
-    public enum SE_TRAP { SE_MAGIC_SILLY_MAMEINU = 40 }
-    public enum Id_volcano { VOLUME = 50 }
+    public enum system_se
+    {
+        ERROR = 2,
+        SEL_CLOSE = 3,
+        SEL_CANCEL = 4,
+        SEL_OK = 5,
+        SHOP = 6,
+        SEL_MOVE = 17
+    }
+    public enum SE_SYSTEM
+    {
+        SE_CANCEL = 3,
+        SE_SELECT = 17
+    }
+    public enum SE
+    {
+        MENU_FADE = 10
+    }
+    public enum SE_MAP
+    {
+        MAP_FALL = 20,
+        MAP_SCENE_TRANSITION_APPEARANCE = 21,
+        MAP_BOSS_APPEARANCE = 22
+    }
+    public enum SE_DOORS
+    {
+        SE_GATE_METAL = 30
+    }
+    public enum SE_TRAP
+    {
+        SE_MAGIC_SILLY_MAMEINU = 40
+    }
+    public enum Id_volcano
+    {
+        VOLUME = 50
+    }
 
 
     public static Sound.Truck[]				truck = null;

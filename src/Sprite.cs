@@ -3107,7 +3107,10 @@ public static partial class GS
 
 	public class	Sprite
 	{
-		public static class FlipMode { public const int FLIP_Y = FLIP_VERTICAL; }	// SetFlip の値
+		public static class FlipMode	// SetFlip の値
+		{
+			public const int FLIP_Y = FLIP_VERTICAL;
+		}
 		public	Material		m_mtl;
 		public	Vector4			m_xywh;
 		public	Vector4			m_uvwh;

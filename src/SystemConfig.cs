@@ -3,6 +3,14 @@
 /// </summary>
 public static class SystemConfig
 {
-	public enum BattleTrigger { On, Auto, AlwaysWin }	// 通常, 自動戦闘, 即勝利
-	public enum EventTrigger { Off = UserProfile.EventOff }
+	public enum BattleTrigger
+	{
+		On,			// 通常
+		Auto,		// 自動戦闘
+		AlwaysWin	// 即勝利
+	}
+	public enum EventTrigger
+	{
+		Off = UserProfile.EventOff
+	}
 }

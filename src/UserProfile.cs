@@ -21,8 +21,15 @@ public class UserProfile{
     public int eventTrigger;
 
     // language / eventTrigger の値
-    public enum LANGUAGE_ID { JAPANESE = Japanese, ENGLISH = English }
-    public enum TRIGGER { ON = EventOn, OFF = EventOff, PAD = EventDebug }
+    public enum LANGUAGE_ID{
+        JAPANESE = Japanese,
+        ENGLISH = English
+    }
+    public enum TRIGGER{
+        ON = EventOn,
+        OFF = EventOff,
+        PAD = EventDebug
+    }
 
     // コンストラクタ
     public UserProfile(){
