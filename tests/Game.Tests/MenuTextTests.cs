@@ -1,0 +1,255 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using MMenu;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The menu text index gives each (sheet, id) its own text, and the screens on the jobs' paths show theirs:
+/// the title's quit dialog, hand-over question, new game+ page and licence pages; the field menu's place,
+/// formation, techniques, save slots and synopsis; the shopkeeper's shop.
+/// </summary>
+public class MenuTextTests
+{
+	static MENU_ID Open()
+	{
+		MenuBase menu = MenuManager.Instance.GetCurrentMenu();
+		return menu == null ? MENU_ID.NONE : menu.GetMenuType();
+	}
+
+	static void Run(int frames, string action = null)
+	{
+		var pressed = new Dictionary<int, List<string>>();
+		for (int f = 1; action != null && f <= frames; f++) pressed[f] = new List<string> { action };
+		Program.Frames(frames, pressed, TextWriter.Null);
+	}
+
+	// Holds the action for one frame, then lets the menus settle.
+	static void Press(string action, int frames = 40)
+	{
+		Program.Frames(frames, new Dictionary<int, List<string>> { { 1, new List<string> { action } } }, TextWriter.Null);
+	}
+
+	static T Field<T>(object owner, string name)
+	{
+		return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+	}
+
+	// The text an object of the open menu's window shows.
+	static string Shown(string name)
+	{
+		MenuWindow window = Field<MenuWindow>(MenuManager.Instance.GetCurrentMenu(), "m_menuWindow");
+		MenuObjectFont font = window.GetMenuObject<MenuObjectFont>(name);
+		Assert.True(font.isVisible, name + " is hidden");
+		return font.GetText();
+	}
+
+	static MenuObjectTexture[] Pictures()
+	{
+		return Field<MenuWindow>(MenuManager.Instance.GetCurrentMenu(), "m_menuWindow").GetMenuObjects<MenuObjectTexture>();
+	}
+
+	[Fact]
+	public void EachIdOfEverySheetReadsItsOwnTextInBothLanguages()
+	{
+		GameBoot.Ensure();
+		// The first sheet, and the first id of a later sheet: its own text, not the sheets before it run together.
+		Assert.Equal("Julian", MenuListText.GetText((int)MenuSheetType.PLAYER, 1, 1));
+		Assert.Equal("Medicine", MenuListText.GetText((int)MenuSheetType.ITEM, 1, 1));
+		Assert.Equal("きずぐすり", MenuListText.GetText((int)MenuSheetType.ITEM, 1, 0));
+		Assert.Equal("Short Sword", MenuListText.GetText((int)MenuSheetType.ITEM, 9, 1));
+		Assert.Equal("No", MenuListText.GetText((int)MenuSheetType.CMD, 21, 1));
+		Assert.Equal("いいえ", MenuListText.GetText((int)MenuSheetType.CMD, 21, 0));
+		Assert.Equal("Open Ranks 5", MenuListText.GetText((int)MenuSheetType.FRM, 1, 1));
+		// An id left out between two texts, id 0 and an id past the sheet's last are empty.
+		Assert.Equal(string.Empty, MenuListText.GetText((int)MenuSheetType.ITEM, 2, 1));
+		Assert.Equal(string.Empty, MenuListText.GetText((int)MenuSheetType.ITEM, 0, 1));
+		Assert.Equal(string.Empty, MenuListText.GetText((int)MenuSheetType.ITEM, 10000, 1));
+	}
+
+	[Fact]
+	public void TheTitleShowsTheQuitDialogTheHandoverQuestionTheNewGamePlusPageAndTheLicencePages()
+	{
+		try
+		{
+			GameBoot.Ensure();
+			MenuTests.BackToTitle();
+			Run(30);
+
+			// KeyBack asks whether to quit, under it the choice that quits and the one that stays; back stays.
+			Press("KeyBack", 10);
+			FieldInfo dialogField = typeof(GameCore).GetField("m_resetDialog", BindingFlags.NonPublic | BindingFlags.Static);
+			object dialog = dialogField.GetValue(null);
+			Assert.NotNull(dialog);
+			Assert.Equal("Quit the game?", Field<MenuObjectFont>(dialog, "m_mtxt_cmd_n_001").GetText());
+			Assert.Equal("Yes", Field<MenuObjectFont>(dialog, "m_mtxt_cmd_n_002").GetText());
+			Assert.Equal("No", Field<MenuObjectFont>(dialog, "m_mtxt_cmd_n_003").GetText());
+			Press("KeyButton1");
+			Assert.Null(dialogField.GetValue(null));
+			Assert.False(Application.quitRequested);
+
+			// New game asks whether to carry over a finished game.
+			MenuBase title = MenuManager.Instance.GetCurrentMenu();
+			for (int i = 0; i < 5 && Field<int>(title, "m_select") != 0; i++) Press("KeyUp", 2);
+			Press("KeyButton0");
+			Assert.Equal(MENU_ID.TITLE_HANDOVER_TOP, Open());
+			Assert.Equal("Carry over a finished game?", Shown("mtxt_cmd_n_001"));
+			Assert.Equal("Yes", Shown("mtxt_cmd_n_002"));
+			Assert.Equal("No", Shown("mtxt_cmd_n_003"));
+			Press("KeyButton1");
+			Assert.Equal(MENU_ID.TITLE, Open());
+
+			// The fourth entry is the new game+ page: its heading and its text.
+			for (int i = 0; i < 3; i++) Press("KeyDown", 2);
+			Press("KeyButton0");
+			Assert.Equal(MENU_ID.TITLE_NEW_GAME_PLUS, Open());
+			Assert.Equal("New Game+", Shown("mtxt_rcdti_n"));
+			Assert.StartsWith("Start a new game with what a finished game left you:\n", Shown("sttxt_n_n"));
+			Press("KeyButton1");
+			Assert.Equal(MENU_ID.TITLE, Open());
+
+			// The fifth shows the four licence pages, one under the other, and scrolls them.
+			Press("KeyDown", 2);
+			Press("KeyButton0");
+			Assert.Equal(MENU_ID.LICENCE, Open());
+			MenuObjectTexture[] pages = Pictures();
+			Assert.Equal(4, pages.Length);
+			foreach (MenuObjectTexture page in pages) Assert.Equal((960f, 540f), (page.width, page.height));
+			Assert.Equal(pages[0].position.y - 540f, pages[1].position.y);
+			float top = pages[0].position.y;
+			Run(30, "KeyDown");
+			Assert.True(pages[0].position.y > top);
+			Press("KeyButton1");
+			Assert.Equal(MENU_ID.TITLE, Open());
+		}
+		finally
+		{
+			if (Open() != MENU_ID.TITLE) MenuTests.BackToTitle();
+		}
+	}
+
+	[Fact]
+	public void TheFieldMenuShowsThePlaceTheFormationTheTechniquesTheSavedPlaceAndTheSynopsis()
+	{
+		SaveData.SaveDataOne[] summaries = (SaveData.SaveDataOne[])SaveData.m_SaveData.Clone();
+		int slot = SaveData.m_CurrentSaveLoadSlot;
+		uint count = SaveData.m_saveCount;
+		try
+		{
+			MenuTests.NewGame();
+			Run(20);
+			// The menu key on the start map opens MAIN with the party's formation and the place.
+			Press("KeyButton2", 60);
+			Assert.Equal(MENU_ID.MAIN, Open());
+			Assert.Equal("Open Ranks 5", Shown("mtxt_frm_n"));
+			Assert.Equal("Ashford", Shown("mtxt_placem_n"));
+
+			// Techniques, learn, sword: the learnt sword technique with its cost caption and explanation.
+			Press("KeyDown", 2);
+			Press("KeyButton0");
+			Press("KeyButton0");
+			Assert.Equal(MENU_ID.TEC, Open());
+			Press("KeyButton3");
+			Assert.Equal(MENU_ID.TEC_SELECT_TYPE, Open());
+			Press("KeyButton0");
+			Assert.Equal(MENU_ID.TEC_SELECT, Open());
+			Assert.Equal("Slash", Shown("mtxt_mgcp_001"));
+			Assert.Equal(("Cost", "WP"), (Shown("mtxt_cmd_532_R"), Shown("mtxt_cmd_493_R")));
+			Assert.Equal("Cuts with a sword.", Shown("mtxt_n_001"));
+			for (int i = 0; i < 4 && Open() != MENU_ID.MAIN; i++) Press("KeyButton1");
+			Assert.Equal(MENU_ID.MAIN, Open());
+
+			// Saving in the first slot; the slot then shows the place the hero saved in.
+			for (int i = 0; i < 7 && Field<int>(MenuManager.Instance.GetCurrentMenu(), "m_select") != 6; i++) Press("KeyDown", 2);
+			Press("KeyButton0");
+			Assert.Equal(MENU_ID.SAVE_SELECT, Open());
+			Press("KeyButton0");
+			Assert.Equal(MENU_ID.SAVE_CHECK, Open());
+			Press("KeyUp", 2);
+			Press("KeyButton0", 120);
+			Assert.Equal(MENU_ID.MAIN, Open());
+			Assert.Equal("Ashford", SaveData.m_SaveData[1].m_partyWork._hero_map_name);
+			Press("KeyButton0");
+			Assert.Equal(MENU_ID.SAVE_SELECT, Open());
+			Assert.Equal("Ashford", Shown("mtxt_placem_n"));
+			Press("KeyButton1");
+			Assert.Equal(MENU_ID.MAIN, Open());
+
+			// The synopsis key, the first list: the record open since the new game, then its two pages.
+			Press("KeyButton3");
+			Assert.Equal(MENU_ID.SCENARIO_TOP, Open());
+			Press("KeyButton0");
+			Assert.Equal(MENU_ID.SCENARIO_SELECT, Open());
+			Assert.Equal("A Journey Begins", Shown("mtxt_rcdti_n_001"));
+			Assert.Equal("Ashford", Shown("mtxt_placem_n"));
+			Press("KeyButton0");
+			Assert.Equal(MENU_ID.SCENARIO, Open());
+			Assert.Equal("A Journey Begins", Shown("mtxt_rcdti_n"));
+			string name = GameCore.m_partyWork._hero_name;
+			Assert.Equal(name + " set out from a quiet house in Ashford\nwith little more than a weapon and a few coins.", Shown("sttxt_n_n"));
+			Assert.Equal("2", Shown("sttxt_pagex_R"));
+			Press("KeyRight", 2);
+			Assert.StartsWith("Rumours of monsters", Shown("sttxt_n_n"));
+		}
+		finally
+		{
+			MenuTests.BackToTitle();
+			SaveData.m_SaveData = summaries;
+			SaveData.m_CurrentSaveLoadSlot = slot;
+			SaveData.m_saveCount = count;
+		}
+	}
+
+	[Fact]
+	public void TheShopkeepersShopShowsItsCaptionsAndOneTextForEachItemAndChoice()
+	{
+		try
+		{
+			MenuTests.NewGame();
+			Run(60);
+			// Out by the start map's exit to the area map's second place, m03out; one step down faces the shopkeeper.
+			Run(8, "KeyLeft");
+			Run(40, "KeyDown");
+			Run(60);
+			Run(2, "KeyRight");
+			Run(2, "KeyButton0");
+			Run(90);
+			Assert.Equal(BgMap.GetFloorIndex("m03out"), GameCore.m_partyWork._hero_map_id);
+			Run(8, "KeyDown");
+			Run(10);
+			Run(2, "KeyButton0");
+			Run(60);
+			Run(2, "KeyButton0");
+			Run(40);
+			Assert.Equal(MENU_ID.SHOP_ITEM_TOP, Open());
+			Assert.Equal(("What will it be?", "Buy", "Sell"), (Shown("mtxt_cmd_n_001"), Shown("mtxt_cmd_n_002"), Shown("mtxt_cmd_n_003")));
+
+			// The stock: each row is its item's own name, the chosen one explained below.
+			Press("KeyButton0");
+			Assert.Equal(MENU_ID.SHOP_ITEM_BUY_LIST, Open());
+			int item = ((MenuShopItemList)MenuManager.Instance.GetCurrentMenu()).GetSelectItemId();
+			string name = MenuListText.GetText((int)MenuSheetType.ITEM, item + 1, 1);
+			Assert.NotEmpty(name);
+			Assert.Equal(name, Shown("mtxt_itm_n_001"));
+			Assert.NotEmpty(Shown("mtxt_n_001"));
+			Assert.Equal(MenuListText.GetText((int)MenuSheetType.ITEM_EX, item + 1, 1).Split('\n')[0], Shown("mtxt_n_001"));
+
+			// With money enough, buying asks with yes and no, each its own word, beside the counts owned and worn.
+			GameCore.m_partyWork._party_money = 10000;
+			Press("KeyButton0");
+			Assert.Equal(MENU_ID.SHOP_ITEM_BUY_CHECK, Open());
+			Assert.Equal(name, Shown("mtxt_itm_n_001"));
+			Assert.Equal(("Owned", "Worn"), (Shown("mtxt_cmd_793"), Shown("mtxt_cmd_810")));
+			Assert.Equal("Is that all right?", Shown("mtxt_cmd_n_003"));
+			Assert.Equal(("Yes", "No"), (Shown("mtxt_cmd_022"), Shown("mtxt_cmd_170")));
+			Press("KeyLeft", 2);
+			Press("KeyButton0", 5);
+			Assert.Equal("Thank you!", Shown("mtxt_cmd_n_003"));
+		}
+		finally
+		{
+			MenuTests.BackToTitle();
+		}
+	}
+}
