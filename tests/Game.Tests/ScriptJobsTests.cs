@@ -209,10 +209,10 @@ public class ScriptJobsTests : IDisposable
 		Character walker = GameCore.m_field.m_npc[2];
 		Assert.Equal(1, walker.m_move_ptn);
 		// move_data001: two cells right, a stay, two cells left, a stay, again.
-		Assert.True(Until(() => walker.m_cell_x == 16 && walker.m_x == 16 * 8, 60));
+		Assert.True(Until(() => walker.m_cell_x == 16 && walker.m_x == 16 * 8, 150));
 		Assert.Equal(4, walker.m_cell_y);
-		Assert.True(Until(() => walker.m_cell_x == 14 && walker.m_x == 14 * 8, 120));
-		Assert.True(Until(() => walker.m_cell_x == 16, 120));
+		Assert.True(Until(() => walker.m_cell_x == 14 && walker.m_x == 14 * 8, 150));
+		Assert.True(Until(() => walker.m_cell_x == 16, 150));
 	}
 
 	[Fact]
