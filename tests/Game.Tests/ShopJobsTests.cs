@@ -32,9 +32,11 @@ public class ShopJobsTests : IDisposable
 	// The item shop's rows: the short sword, the buckler, the leather armour, the salve, the herb.
 	const int Salve = 0;
 	const int Herb = 224;
-	// The salve's battle command (its item skill), the spell shop's spell, the sword's first technique.
+	// The salve's battle command (its item skill), the spell shop's spell, the master's, the sword's first
+	// technique.
 	const int SalveCommand = 8;
 	const int Spell = 170;
+	const int StrongSpell = 176;
 	const int Technique = 16;
 
 	static void Run(int frames, string action = null)
@@ -129,14 +131,27 @@ public class ShopJobsTests : IDisposable
 		Run(60);
 	}
 
+	// Buys the first spell of a spell seller's first school for the first member, from what his script
+	// opens: the top, the school, the member, the spell, then yes (the check starts on no). The menus are the
+	// ones each decide key opens.
+	static void Learn(params MENU_ID[] menus)
+	{
+		foreach (MENU_ID menu in menus)
+		{
+			Press("KeyButton0");
+			Assert.Equal(menu, Open());
+		}
+		Press("KeyLeft", 4);
+		Press("KeyButton0");
+	}
+
+	static readonly MENU_ID[] SpellShop = { MENU_ID.SHOP_ART_TOP, MENU_ID.SHOP_ART_SELECT, MENU_ID.SHOP_ART_BUY_CHARA, MENU_ID.SHOP_ART_BUY_LIST, MENU_ID.SHOP_ART_BUY_CHECK };
+
 	// The spell shop's Wind Dart, for 60 of the new game's 100 crowns.
 	static void BuySpell()
 	{
 		TalkTo(4, 12);
-		Press("KeyButton0");
-		for (int i = 0; i < 4; i++) Press("KeyButton0");
-		Press("KeyLeft", 4);
-		Press("KeyButton0");
+		Learn(SpellShop);
 		Assert.Equal(Spell, HeroWork._jyutu_equip[0]);
 		Leave();
 	}
@@ -163,6 +178,16 @@ public class ShopJobsTests : IDisposable
 		Press("KeyLeft", 4);
 		Press("KeyButton0", 60);
 		Leave();
+	}
+
+	// The field menu (its key on the field), then its fourth row, the items.
+	static void OpenItems()
+	{
+		Press("KeyButton2");
+		Assert.Equal(MENU_ID.MAIN, Open());
+		for (int i = 0; i < 3; i++) Press("KeyDown", 4);
+		Press("KeyButton0");
+		Assert.Equal(MENU_ID.ITEM, Open());
 	}
 
 	// Answers the message window's choice: the cursor down to the row, then the key that takes it.
@@ -215,19 +240,7 @@ public class ShopJobsTests : IDisposable
 		int money = Party._party_money;
 		TalkTo(4, 12);
 		Assert.Equal("Spells for sale. I also seal the ones you no longer want.", GameCore.m_scriptDrive.messageWindow[0].line[0]);
-		Press("KeyButton0");
-		Assert.Equal(MENU_ID.SHOP_ART_TOP, Open());
-
-		// Buy: the school, the member, the spell, then yes (the check starts on no).
-		Press("KeyButton0");
-		Assert.Equal(MENU_ID.SHOP_ART_SELECT, Open());
-		Press("KeyButton0");
-		Press("KeyButton0");
-		Assert.Equal(MENU_ID.SHOP_ART_BUY_LIST, Open());
-		Press("KeyButton0");
-		Assert.Equal(MENU_ID.SHOP_ART_BUY_CHECK, Open());
-		Press("KeyLeft", 4);
-		Press("KeyButton0");
+		Learn(SpellShop);
 		Assert.Equal(money - 60, Party._party_money);
 		Assert.Equal(Spell, HeroWork._jyutu_equip[0]);
 
@@ -246,10 +259,7 @@ public class ShopJobsTests : IDisposable
 		// Sealed, the spell is on sale again, but 40 crowns do not buy it.
 		for (int i = 0; i < 4 && Open() != MENU_ID.SHOP_ART_TOP; i++) Press("KeyButton1");
 		Press("KeyUp", 4);
-		for (int i = 0; i < 4; i++) Press("KeyButton0");
-		Assert.Equal(MENU_ID.SHOP_ART_BUY_CHECK, Open());
-		Press("KeyLeft", 4);
-		Press("KeyButton0");
+		Learn(SpellShop[1..]);
 		Assert.Equal(-1, HeroWork._jyutu_equip[0]);
 		Assert.Equal(money - 60, Party._party_money);
 		Leave();
@@ -257,18 +267,8 @@ public class ShopJobsTests : IDisposable
 		// The master, beside: the school his word opens, the member, the spell, yes; he asks no fee.
 		TalkTo(7, 12);
 		Assert.Equal("I teach the great spell of the azure dragon.", GameCore.m_scriptDrive.messageWindow[0].line[0]);
-		Press("KeyButton0");
-		Assert.Equal(MENU_ID.STRONG_ART_TOP, Open());
-		Press("KeyButton0");
-		Assert.Equal(MENU_ID.STRONG_ART_SELECT, Open());
-		Press("KeyButton0");
-		Press("KeyButton0");
-		Assert.Equal(MENU_ID.STRONG_ART_BUY_LIST, Open());
-		Press("KeyButton0");
-		Assert.Equal(MENU_ID.STRONG_ART_BUY_CHECK, Open());
-		Press("KeyLeft", 4);
-		Press("KeyButton0");
-		Assert.Equal(176, HeroWork._jyutu_equip[0]);
+		Learn(MENU_ID.STRONG_ART_TOP, MENU_ID.STRONG_ART_SELECT, MENU_ID.STRONG_ART_BUY_CHARA, MENU_ID.STRONG_ART_BUY_LIST, MENU_ID.STRONG_ART_BUY_CHECK);
+		Assert.Equal(StrongSpell, HeroWork._jyutu_equip[0]);
 		Assert.Equal(money - 60, Party._party_money);
 		Assert.Empty(m_thrown);
 	}
@@ -337,11 +337,7 @@ public class ShopJobsTests : IDisposable
 
 		// The field menu's items: the herb, the member. It heals 5 up to the maximum; a second one on a member
 		// at full health is refused and kept.
-		Press("KeyButton2");
-		Assert.Equal(MENU_ID.MAIN, Open());
-		for (int i = 0; i < 3; i++) Press("KeyDown", 4);
-		Press("KeyButton0");
-		Assert.Equal(MENU_ID.ITEM, Open());
+		OpenItems();
 		Press("KeyButton0");
 		object member = Get(MenuManager.Instance.GetCurrentMenu(), "m_proc");
 		Press("KeyButton0");
@@ -377,9 +373,7 @@ public class ShopJobsTests : IDisposable
 
 		// From the field menu's items the salve goes to a free weapon slot (the magic favourite's second
 		// slot already holds one).
-		Press("KeyButton2");
-		for (int i = 0; i < 3; i++) Press("KeyDown", 4);
-		Press("KeyButton0");
+		OpenItems();
 		Press("KeyButton0");
 		Press("KeyButton0");
 		Leave();
