@@ -1,29 +1,41 @@
-// The host: plays Unity's part for the Game scene. It points Application's folders at Assets/,
-// builds what the Game scene holds (the main camera carrying GameMain and ScreenCtrl), runs frames, presses the
-// Rewired actions that an input file lists, and prints a line whenever GameCore's state or the
-// open menu changes.
+// The host: plays Unity's part. It points Application's folders at Assets/, builds what the Boot scene holds
+// (the Boot behaviour, its texts and its two buttons) and, when Boot changes to it, what the Game scene holds
+// (the main camera carrying GameMain and ScreenCtrl), runs frames, presses the Rewired actions, keyboard keys
+// and GUI buttons that an input file lists, and prints a line whenever GameCore's state or the open menu
+// changes. The saves and settings stay where the game puts them (CommonSaveLoad.folderPath and
+// Application.persistentDataPath), so they last from one run to the next, unless --data names a folder.
 //
-//   dotnet run --project player -- [input file] [--frames N]
+//   dotnet run --project player -- [input file] [--frames N] [--data DIR] [--scene NAME]
 //
-// Input file: one line a frame or a range of frames, "<frame> <action> ..." or
-// "<from>-<to> <action> ...": the actions (KeyConfig.KeyActionNameTable names, such as KeyUp or
-// KeyButton0) are held during those frames. '#' starts a comment.
+// Input file: one line a frame or a range of frames, "<frame> <input> ..." or "<from>-<to> <input> ...": the
+// inputs are held during those frames. An input is an action (KeyConfig.KeyActionNameTable names, such as
+// KeyUp or KeyButton0), a keyboard key (a UnityEngine.KeyCode name, such as Z or Return), or a GUI button's
+// label in double quotes, clicked on that frame. '#' starts a comment.
+//
+// --scene NAME starts with a test scene instead of Boot: a scene holding the game's behaviour of that name
+// (SoundTest, test_sound, SeadSoundGUIController, SeadMusicGUIController), as Unity loads a test scene.
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
+using System.Runtime.InteropServices;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 
 public static class Program
 {
 	public static int Main(string[] args)
 	{
-		string input = null;
+		string input = null, data = null, scene = "Boot";
 		int frames = -1;
 		for (int i = 0; i < args.Length; i++)
 		{
 			if (args[i] == "--frames") frames = int.Parse(args[++i]);
+			else if (args[i] == "--data") data = args[++i];
+			else if (args[i] == "--scene") scene = args[++i];
 			else input = args[i];
 		}
 		var pressed = new Dictionary<int, List<string>>();
@@ -32,7 +44,7 @@ public static class Program
 		{
 			foreach (string raw in File.ReadAllLines(input))
 			{
-				string[] w = raw.Split('#')[0].Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+				string[] w = Regex.Matches(raw.Split('#')[0], "\"[^\"]*\"|\\S+").Select(m => m.Value).ToArray();
 				if (w.Length < 2) continue;
 				string[] range = w[0].Split('-');
 				int from = int.Parse(range[0]), to = int.Parse(range[range.Length - 1]);
@@ -45,10 +57,11 @@ public static class Program
 			}
 		}
 		if (frames < 0) frames = Math.Max(last + 300, 1800);
-		Start(FindAssets(), Console.Out);
+		// The game saves under the user's documents folder, which Windows always has: made here if missing.
+		Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments, Environment.SpecialFolderOption.Create);
+		Start(FindAssets(), Console.Out, data, scene);
 		Frames(frames, pressed, Console.Out);
 		PlayerLoop.Quit();
-		Directory.Delete(Application.persistentDataPath, true);
 		return 0;
 	}
 
@@ -68,41 +81,96 @@ public static class Program
 	static int m_frame;
 	static string m_shown;
 
-	/// <summary>Points Application's folders at the assets and loads the Game scene.</summary>
-	public static void Start(string assets, TextWriter log)
+	/// <summary>
+	/// Points Application's folders at the assets (and the saves and settings at data, when given) and loads
+	/// the first scene.
+	/// </summary>
+	public static void Start(string assets, TextWriter log, string data = null, string scene = "Boot")
 	{
 		Application.dataPath = assets;
 		Application.streamingAssetsPath = Path.Combine(assets, "StreamingAssets");
 		Resources.root = Path.Combine(assets, "Resources");
-		// The writable folder is new for each run, so an input file replays the same way every time:
-		// it holds Application.persistentDataPath and the saves, which the game would put in the
-		// user's documents folder.
-		string writable = Path.Combine(Path.GetTempPath(), "game-player-" + Environment.ProcessId);
-		if (Directory.Exists(writable)) Directory.Delete(writable, true);
-		Directory.CreateDirectory(writable);
-		Application.persistentDataPath = writable;
-		CommonSaveLoad.folderPath = writable + "/";
-		SceneManager.sceneBuilder = name =>
+		if (data != null)
 		{
-			if (name != "Game") return;
+			Application.persistentDataPath = Path.GetFullPath(data);
+			CommonSaveLoad.folderPath = Application.persistentDataPath + "/";
+		}
+		Directory.CreateDirectory(Application.persistentDataPath);
+		SceneManager.sceneBuilder = Build;
+		SceneManager.LoadScene(scene);
+		m_shown = GameCore.m_state + " -";
+		log.WriteLine(m_frame + " " + m_shown);
+	}
+
+	// What each scene holds.
+	static void Build(string scene)
+	{
+		if (scene == "Boot")
+		{
+			var canvas = new GameObject("Canvas");
+			Boot boot = canvas.AddComponent<Boot>();
+			boot.text = Child(canvas, "Text").AddComponent<Text>();
+			boot.end_btntext = Child(Child(canvas, "EndButton"), "Text").AddComponent<Text>();
+			boot.detail_btntext = Child(Child(canvas, "DetailButton"), "Text").AddComponent<Text>();
+		}
+		else if (scene == "Game")
+		{
 			var camera = new GameObject("Main Camera");
 			camera.tag = "MainCamera";
 			camera.AddComponent<Camera>();
 			camera.AddComponent<GameMain>();
 			camera.AddComponent<ScreenCtrl>().m_mainCamera = camera.GetComponent<Camera>();
-		};
-		SceneManager.LoadScene("Game");
-		m_shown = GameCore.m_state + " -";
-		log.WriteLine(m_frame + " " + m_shown);
+		}
+		else
+		{
+			// A test scene: its behaviour on one object; a SeadSound panel also holds the engine's initializer
+			// and the sound (an effect's bank, or a BGM's for music) that it plays.
+			Type type = typeof(GameMain).Assembly.GetType(scene);
+			if (type == null || !type.IsSubclassOf(typeof(MonoBehaviour))) throw new ArgumentException("no scene " + scene);
+			var go = new GameObject(scene);
+			go.SetActive(false);
+			if (typeof(SeadSoundGUIController).IsAssignableFrom(type))
+			{
+				var engine = new GameObject("SeadInitializer");
+				engine.SetActive(false);
+				engine.AddComponent<SeadInitializer>().seadConfigFile = Resources.Load<TextAsset>("Sound/sead.config");
+				engine.SetActive(true);
+				bool music = type == typeof(SeadMusicGUIController);
+				SeadSound sound = music ? go.AddComponent<SeadMusic>() : go.AddComponent<SeadSound>();
+				sound.seadSoundFile = Resources.Load<TextAsset>(music ? "Sound/BGM/BGM_044.sab" : "Sound/SE/E_005.sab");
+			}
+			go.AddComponent(type);
+			go.SetActive(true);
+		}
 	}
 
-	/// <summary>Runs frames, holding the actions listed for each frame (counted from 1, the first frame of this call).</summary>
+	static GameObject Child(GameObject parent, string name)
+	{
+		var go = new GameObject(name);
+		go.transform.SetParent(parent.transform, false);
+		return go;
+	}
+
+	// Not part of the sound engine's API: the stand-in's own frame (stubs/sead/sead.c).
+	[DllImport("sead")]
+	static extern void seadStandInFrame();
+
+	static readonly HashSet<string> s_keyNames = new HashSet<string>(Enum.GetNames(typeof(KeyCode)));
+
+	/// <summary>
+	/// Runs frames, holding the inputs listed for each frame (counted from 1, the first frame of this call):
+	/// actions, KeyCode names, and button labels in double quotes.
+	/// </summary>
 	public static void Frames(int count, Dictionary<int, List<string>> pressed, TextWriter log)
 	{
 		for (int begin = m_frame; m_frame < begin + count && !Application.quitRequested; )
 		{
 			m_frame++;
-			Rewired.ReInput.SetPressed(pressed.TryGetValue(m_frame - begin, out var actions) ? actions : new List<string>());
+			List<string> held = pressed.TryGetValue(m_frame - begin, out var inputs) ? inputs : new List<string>();
+			seadStandInFrame();
+			Rewired.ReInput.SetPressed(held);
+			Input.SetKeys(held.Where(s_keyNames.Contains).Select(Enum.Parse<KeyCode>));
+			GUI.SetClicks(held.Where(h => h.Length > 1 && h[0] == '"').Select(h => h.Trim('"')));
 			PlayerLoop.RunFrame();
 			string now = GameCore.m_state + " " + OpenMenu();
 			if (now != m_shown)

@@ -1,6 +1,6 @@
 // Stand-in for Unity's player environment: Application (folders set by the host, Quit raises a flag the host
-// reads), SceneManager/Scene, QualitySettings, SystemInfo, Screen (960x540), Input (nothing pressed) and
-// AndroidJavaClass (does nothing).
+// reads), SceneManager/Scene, QualitySettings, SystemInfo, Screen (960x540), Input (the keyboard keys the host
+// holds; no mouse or touch) and AndroidJavaClass (does nothing).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -13,8 +13,9 @@ namespace UnityEngine
 		public static string dataPath { get; set; } = Path.Combine(Directory.GetCurrentDirectory(), "Assets");
 		private static string m_streamingAssetsPath;
 		public static string streamingAssetsPath { get => m_streamingAssetsPath ?? Path.Combine(dataPath, "StreamingAssets"); set => m_streamingAssetsPath = value; }
-		public static string persistentDataPath { get; set; } = Path.Combine(Path.GetTempPath(), "persistent");
 		public static string productName { get; } = "Game";
+		// Where Unity keeps a Linux player's data, ~/.config/unity3d/<company>/<product>: kept between runs.
+		public static string persistentDataPath { get; set; } = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.DoNotVerify), "unity3d", "DefaultCompany", productName);
 		public static RuntimePlatform platform => RuntimePlatform.WindowsPlayer;
 		public static int targetFrameRate = -1;
 		public static ThreadPriority backgroundLoadingPriority = ThreadPriority.Normal;
@@ -55,12 +56,22 @@ namespace UnityEngine
 		}
 	}
 
-	// No keyboard, mouse or touch: the host presses Rewired actions instead.
+	// The keyboard answers from the keys the host holds each frame; no mouse or touch.
 	public static class Input
 	{
-		public static bool GetKey(KeyCode key) => false;
-		public static bool GetKeyDown(KeyCode key) => false;
-		public static bool GetKeyUp(KeyCode key) => false;
+		private static HashSet<KeyCode> s_now = new HashSet<KeyCode>(), s_last = new HashSet<KeyCode>();
+
+		// Host: call once per frame, before the frame runs, with the keys held down in it; what was held in the
+		// previous call becomes last frame's state.
+		public static void SetKeys(IEnumerable<KeyCode> keys)
+		{
+			s_last = s_now;
+			s_now = new HashSet<KeyCode>(keys);
+		}
+
+		public static bool GetKey(KeyCode key) => s_now.Contains(key);
+		public static bool GetKeyDown(KeyCode key) => s_now.Contains(key) && !s_last.Contains(key);
+		public static bool GetKeyUp(KeyCode key) => !s_now.Contains(key) && s_last.Contains(key);
 		public static bool GetButton(string buttonName) => false;
 		public static float GetAxis(string axisName) => 0f;
 		public static bool GetMouseButton(int button) => false;

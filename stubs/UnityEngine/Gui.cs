@@ -1,6 +1,7 @@
 // Stand-in for Unity's immediate-mode GUI (GUI, GUILayout, GUIStyle, GUIStyleState, GUIContent,
-// GUILayoutOption, GUISkin) and UnityEngine.UI.Text. Nothing is drawn and nothing is clicked: buttons return
-// false, sliders and scroll views return the value given; the styles keep what is set on them.
+// GUILayoutOption, GUISkin) and UnityEngine.UI.Text. Nothing is drawn. A button is clicked when the host names
+// its label for this frame (the first button drawn with that label takes the click); sliders and scroll views
+// return the value given; the styles keep what is set on them.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -11,8 +12,17 @@ namespace UnityEngine
 		public static bool changed;
 		public static GUISkin skin = new GUISkin();
 
-		public static bool Button(Rect position, string text) => false;
-		public static bool Button(Rect position, string text, GUIStyle style) => false;
+		private static readonly List<string> s_clicks = new List<string>();
+
+		// Host: call once per frame, before the frame runs, with the labels of the buttons clicked in it.
+		public static void SetClicks(IEnumerable<string> labels)
+		{
+			s_clicks.Clear();
+			s_clicks.AddRange(labels);
+		}
+
+		public static bool Button(Rect position, string text) => s_clicks.Remove(text);
+		public static bool Button(Rect position, string text, GUIStyle style) => s_clicks.Remove(text);
 		public static void Label(Rect position, string text) { }
 		public static void Box(Rect position, string text) { }
 		public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue) => value;

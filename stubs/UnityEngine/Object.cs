@@ -90,6 +90,10 @@ namespace UnityEngine
 				return;
 			}
 			m_active = value;
+			if (activeInHierarchy)
+			{
+				Wake();
+			}
 			foreach (Behaviour b in m_components.OfType<Behaviour>().ToList())
 			{
 				if (b.enabled)
@@ -99,9 +103,27 @@ namespace UnityEngine
 			}
 		}
 
+		// Sends Awake to the behaviours of this object and its active children that have not had it yet.
+		private void Wake()
+		{
+			foreach (Behaviour b in m_components.OfType<Behaviour>().Where(b => !b.m_awake).ToList())
+			{
+				b.m_awake = true;
+				PlayerLoop.SendMessage(b, "Awake");
+			}
+			foreach (Transform child in m_transform.m_children.ToList())
+			{
+				if (child.gameObject.m_active)
+				{
+					child.gameObject.Wake();
+				}
+			}
+		}
+
 		public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
-		// Awake and OnEnable run at once, before AddComponent returns.
+		// On an active object Awake and OnEnable run at once, before AddComponent returns; on an inactive one
+		// Awake waits until the object is activated, as in Unity (so a scene builder can set fields first).
 		public Component AddComponent(Type type)
 		{
 			var c = (Component)Activator.CreateInstance(type, true);
@@ -110,10 +132,14 @@ namespace UnityEngine
 			if (c is Behaviour b)
 			{
 				PlayerLoop.Register(b);
-				PlayerLoop.SendMessage(b, "Awake");
-				if (activeInHierarchy && b.enabled)
+				if (activeInHierarchy)
 				{
-					PlayerLoop.SendMessage(b, "OnEnable");
+					b.m_awake = true;
+					PlayerLoop.SendMessage(b, "Awake");
+					if (b.enabled)
+					{
+						PlayerLoop.SendMessage(b, "OnEnable");
+					}
 				}
 			}
 			return c;
@@ -190,6 +216,7 @@ namespace UnityEngine
 				if (cc is Behaviour b)
 				{
 					b.m_started = false;
+					b.m_awake = true;
 					PlayerLoop.Register(b);
 					PlayerLoop.SendMessage(b, "Awake");
 				}
@@ -333,7 +360,7 @@ namespace UnityEngine
 
 	public class Behaviour : Component
 	{
-		internal bool m_enabled = true, m_started;
+		internal bool m_enabled = true, m_started, m_awake;
 
 		public bool enabled
 		{

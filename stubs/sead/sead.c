@@ -6,10 +6,16 @@
  * bank) ends it, after which its handle reads INVALID. Elapsed time is the seek time given to
  * Play and does not advance; play lengths are 0. No sound archive is read, so banks report no
  * sounds, and there are no categories, presets, sections or modes to list.
+ * A placeholder bank holds one word in place of a sound archive: "loop" for music, which plays
+ * until it is stopped; anything else ("once") for a one-shot sound, which ends once it has
+ * played. The engine runs beside the game: seadStandInFrame, which is not part of the engine's
+ * API, is called by the host once a frame before the frame runs, and ends the one-shot sounds
+ * that were playing, so a one-shot plays for the rest of the frame it starts in.
  * Marshaling follows API.cs: handles are UInt64, C# bool is a 4-byte int, strings are char*,
  * enums are int, results are 0 for success and -1 for failure.
  */
 #include <stdint.h>
+#include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
 
@@ -31,6 +37,7 @@ typedef struct Obj
 	uint64_t parent;      /* sound: its bank; effect: its bus */
 	int number;           /* sound number, category/bus number, effect slot */
 	int state;
+	int loop;             /* bank: its sound is music; sound: it plays until stopped */
 	float volume, pitch, pan, switchValue, lowpassValue, elapsed;
 	float zeroone[ZEROONE_SLOTS];
 	int panSmoothing, volumeSmoothing, lowpass;
@@ -128,21 +135,45 @@ void seadSuspend(void) { suspended = 1; }
 void seadResume(void) { suspended = 0; }
 
 /* ---- banks ---- */
-int seadCreateBank(uint64_t *dest, void *sab) { return out(dest, create(K_BANK, 0, 0)); }
+static Obj *bank(const char *word)
+{
+	Obj *b = create(K_BANK, 0, 0);
+	if (b) b->loop = word && memcmp(word, "loop", 4) == 0;
+	return b;
+}
+int seadCreateBank(uint64_t *dest, void *sab) { return out(dest, bank(sab)); }
 int seadCreateStreamBank(uint64_t *dest, const char *filepath, int streamBufferSize, int streamCount, int isExternalStorage)
 {
-	return out(dest, create(K_BANK, 0, 0));
+	char word[4] = { 0 };
+	FILE *f = fopen(filepath, "rb");
+	if (f)
+	{
+		if (fread(word, 1, sizeof word, f) != sizeof word) word[0] = 0;
+		fclose(f);
+	}
+	return out(dest, bank(word));
 }
 int seadGetCategoryHandle(uint64_t *dest, int number) { return out(dest, lookup(K_CATEGORY, 0, number)); }
 int seadGetBusHandle(uint64_t *dest, int number) { return out(dest, lookup(K_BUS, 0, number)); }
 int seadSetEffectPreset(int number, float fadeTime) { effectPreset = number; return OK; }
 int seadBankCreateSound(uint64_t h, uint64_t *dest, int number, int port)
 {
-	if (!get(h, K_BANK)) return NG;
+	Obj *b = get(h, K_BANK);
+	if (!b) return NG;
+	int loop = b->loop;
 	Obj *s = create(K_SOUND, h, number);
 	if (!s) return NG;
 	s->state = ST_READY;
+	s->loop = loop;
 	return out(dest, s);
+}
+
+/* The host, once a frame: the one-shot sounds that were playing have played and end (not while suspended). */
+void seadStandInFrame(void)
+{
+	if (!active || suspended) return;
+	for (int i = 0; i < numObjs; i++)
+		if (objs[i].h && objs[i].kind == K_SOUND && objs[i].state == ST_PLAYING && !objs[i].loop) objs[i].h = 0;
 }
 int seadBankDestroy(uint64_t h, int async)
 {

@@ -18,9 +18,17 @@ public class StartTests
 	}
 
 	[Fact]
-	public void BootsThroughTheLogosAndTheOpeningToTheTitleWhereKeysMoveTheCursor()
+	public void BootsFromTheBootSceneThroughTheLogosAndTheOpeningToTheTitleWhereKeysMoveTheCursor()
 	{
 		string[] lines = GameBoot.Log.Split('\n', System.StringSplitOptions.RemoveEmptyEntries);
+		// The Boot scene named its buttons in the profile's language, hid them and changed to the Game scene.
+		Boot boot = GameBoot.Boot;
+		Assert.Equal("Quit", boot.end_btntext.text);
+		Assert.Equal("Information", boot.detail_btntext.text);
+		Assert.False(boot.end_btntext.transform.parent.gameObject.active);
+		Assert.False(boot.detail_btntext.transform.parent.gameObject.active);
+		Assert.True(boot == null);
+		Assert.Equal("Game", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
 		var states = new List<string>();
 		foreach (string line in lines) states.Add(line.Split(' ')[1]);
 		Assert.Equal("BOOT", states[0]);

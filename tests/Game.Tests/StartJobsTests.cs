@@ -1,0 +1,127 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Reflection;
+using MMenu;
+using Xunit;
+
+/// <summary>
+/// The start and the stand-ins under it, as a player meets them: saves kept from one run of the start command
+/// to the next, keyboard keys in the key config.
+/// </summary>
+public class StartJobsTests
+{
+	// The start command in a process of its own, in a home folder of the test's (the user's documents and
+	// settings folders are under it); gives what it prints.
+	static string[] Run(string home, string inputs, params string[] args)
+	{
+		string input = Path.Combine(home, "input.txt");
+		File.WriteAllText(input, inputs);
+		var start = new ProcessStartInfo(Environment.GetEnvironmentVariable("DOTNET_HOST_PATH") ?? "dotnet")
+		{
+			WorkingDirectory = Path.GetDirectoryName(GameBoot.Assets()),
+			RedirectStandardOutput = true,
+			RedirectStandardError = true,
+		};
+		start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Player.dll"));
+		start.ArgumentList.Add(input);
+		foreach (string arg in args) start.ArgumentList.Add(arg);
+		start.Environment["HOME"] = home;
+		start.Environment.Remove("XDG_CONFIG_HOME");
+		using Process player = Process.Start(start);
+		player.ErrorDataReceived += (s, e) => { };
+		player.BeginErrorReadLine();
+		string output = player.StandardOutput.ReadToEnd();
+		player.WaitForExit();
+		return output.Split('\n', StringSplitOptions.RemoveEmptyEntries);
+	}
+
+	// From the title (the README's example): new game, the second handover choice, the mode, a hero, the star,
+	// the weapon, yes; on the field the menu, the save, its first slot, yes; back to the field.
+	const string SaveInputs = "420 KeyButton0\n460 KeyDown\n462 KeyButton0\n502 KeyButton0\n542 KeyButton0\n582 KeyButton0\n"
+		+ "622 KeyButton0\n662 KeyButton0\n702 KeyLeft\n704 KeyButton0\n780 KeyButton2\n840-841 KeyDown\n844-845 KeyDown\n"
+		+ "848-849 KeyDown\n852-853 KeyDown\n856-857 KeyDown\n860-861 KeyDown\n864 KeyButton0\n904 KeyButton0\n944 KeyUp\n"
+		+ "948 KeyButton0\n1068 KeyButton1\n";
+
+	// The title's cursor starts on continue once a game is saved: the load list, its slot, yes.
+	const string ContinueInputs = "420 KeyButton0\n460 KeyButton0\n500 KeyUp\n504 KeyButton0\n";
+
+	[Fact]
+	public void AGameSavedInOneRunOfTheStartCommandContinuesInTheNext()
+	{
+		string home = Path.Combine(Path.GetTempPath(), "start-test-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(home);
+		try
+		{
+			string[] first = Run(home, SaveInputs, "--frames", "1100");
+			Assert.Contains(first, l => l.EndsWith("MENU SAVE_CHECK"));
+			Assert.EndsWith("FIELD -", first[first.Length - 1]);
+
+			string[] next = Run(home, ContinueInputs, "--frames", "560");
+			Assert.Contains(next, l => l.EndsWith("TITLE LOAD_SELECT"));
+			Assert.Contains(next, l => l.EndsWith("TITLE LOAD_CHECK"));
+			Assert.DoesNotContain(next, l => l.EndsWith("TITLE_HANDOVER_TOP"));
+			Assert.EndsWith("FIELD -", next[next.Length - 1]);
+		}
+		finally
+		{
+			Directory.Delete(home, true);
+		}
+	}
+
+	static MENU_ID Open()
+	{
+		MenuBase menu = MenuManager.Instance.GetCurrentMenu();
+		return menu == null ? MENU_ID.NONE : menu.GetMenuType();
+	}
+
+	static int Select()
+	{
+		MenuBase menu = MenuManager.Instance.GetCurrentMenu();
+		return (int)menu.GetType().GetField("m_select", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(menu);
+	}
+
+	// Holds the inputs (actions or keyboard keys) for one frame, then lets the game run on.
+	static void Press(string input, int frames = 40)
+	{
+		Program.Frames(frames, new Dictionary<int, List<string>> { { 1, new List<string> { input } } }, TextWriter.Null);
+	}
+
+	[Fact]
+	public void TwoKeyboardBindingsAreChangedInTheKeyConfigByKeys()
+	{
+		GameBoot.Ensure();
+		CommonWork work = GameCore.m_commonWork;
+		byte[] key = (byte[])work._key.Clone();
+		try
+		{
+			MenuTests.BackToTitle();
+			Program.Frames(30, new Dictionary<int, List<string>>(), TextWriter.Null);
+			// The title's third command, the settings; their first, the key config.
+			while (Select() != 2) Press("KeyDown", 2);
+			Press("KeyButton0");
+			Assert.Equal(MENU_ID.CONFIG_COMMON, Open());
+			Press("KeyButton0");
+			Assert.Equal(MENU_ID.KEY_CONFIG, Open());
+
+			// The keyboard column: the first row (up) gets W, the second (down) gets S.
+			Press("KeyRight", 2);
+			Assert.Equal(11, Select());
+			Press("KeyButton0", 10);
+			Press("W", 10);
+			Press("KeyDown", 2);
+			Press("KeyButton0", 10);
+			Press("S", 10);
+			Assert.Equal(KeyConfig.KEY.W, (KeyConfig.KEY)work._key[0]);
+			Assert.Equal(KeyConfig.KEY.S, (KeyConfig.KEY)work._key[1]);
+			Assert.Equal(UnityEngine.KeyCode.S, Rewired.ReInput.players.GetPlayer(0).controllers.maps.GetMap(Rewired.ControllerType.Keyboard, 0, 0).GetButtonMap(1).keyCode);
+		}
+		finally
+		{
+			work._key = key;
+			KeyConfig.InitKeyBoardConfig();
+			MenuTests.BackToTitle();
+		}
+	}
+}
