@@ -2,7 +2,7 @@
 // (the Boot behaviour, its texts and its two buttons) and, when Boot changes to it, what the Game scene holds
 // (the main camera carrying GameMain and ScreenCtrl), runs frames, presses the Rewired actions, keyboard keys
 // and GUI buttons that an input file lists, and prints a line whenever GameCore's state or the open menu
-// changes. The saves and settings stay where the game puts them (CommonSaveLoad.folderPath and
+// changes (in a test scene, whenever the sounds playing change). The saves and settings stay where the game puts them (CommonSaveLoad.folderPath and
 // Application.persistentDataPath), so they last from one run to the next, unless --data names a folder.
 //
 //   dotnet run --project player -- [input file] [--frames N] [--data DIR] [--scene NAME]
@@ -80,6 +80,9 @@ public static class Program
 
 	static int m_frame;
 	static string m_shown;
+	// The test scene's sound (a SeadSound panel's); m_test is set in a test scene.
+	static SeadSound m_sound;
+	static bool m_test;
 
 	/// <summary>
 	/// Points Application's folders at the assets (and the saves and settings at data, when given) and loads
@@ -97,8 +100,9 @@ public static class Program
 		}
 		Directory.CreateDirectory(Application.persistentDataPath);
 		SceneManager.sceneBuilder = Build;
+		m_test = scene != "Boot" && scene != "Game";
 		SceneManager.LoadScene(scene);
-		m_shown = GameCore.m_state + " -";
+		m_shown = m_test ? Playing() : GameCore.m_state + " -";
 		log.WriteLine(m_frame + " " + m_shown);
 	}
 
@@ -136,8 +140,8 @@ public static class Program
 				engine.AddComponent<SeadInitializer>().seadConfigFile = Resources.Load<TextAsset>("Sound/sead.config");
 				engine.SetActive(true);
 				bool music = type == typeof(SeadMusicGUIController);
-				SeadSound sound = music ? go.AddComponent<SeadMusic>() : go.AddComponent<SeadSound>();
-				sound.seadSoundFile = Resources.Load<TextAsset>(music ? "Sound/BGM/BGM_044.sab" : "Sound/SE/E_005.sab");
+				m_sound = music ? go.AddComponent<SeadMusic>() : go.AddComponent<SeadSound>();
+				m_sound.seadSoundFile = Resources.Load<TextAsset>(music ? "Sound/BGM/BGM_044.sab" : "Sound/SE/E_005.sab");
 			}
 			go.AddComponent(type);
 			go.SetActive(true);
@@ -172,13 +176,28 @@ public static class Program
 			Input.SetKeys(held.Where(s_keyNames.Contains).Select(Enum.Parse<KeyCode>));
 			GUI.SetClicks(held.Where(h => h.Length > 1 && h[0] == '"').Select(h => h.Trim('"')));
 			PlayerLoop.RunFrame();
-			string now = GameCore.m_state + " " + OpenMenu();
+			string now = m_test ? Playing() : GameCore.m_state + " " + OpenMenu();
 			if (now != m_shown)
 			{
 				log.WriteLine(m_frame + " " + now);
 				m_shown = now;
 			}
 		}
+	}
+
+	// The sounds playing: SoundManager's BGM and effects, and the test scene's own sound; "-" when none.
+	static string Playing()
+	{
+		var names = new List<string>();
+		foreach (CSoundList list in new[] { SoundManager.m_SoundList_BGM, SoundManager.m_SoundList_SE })
+		{
+			names.AddRange(list?.m_SoundList.Where(s => s.GetState() == (int)SEAD.SEAD_SOUND_STATE.PLAYING).Select(s => s.GetFileName().Replace("Sound/", "")) ?? new string[0]);
+		}
+		if (m_sound != null && m_sound.State == SEAD.SEAD_SOUND_STATE.PLAYING)
+		{
+			names.Add(m_sound.seadSoundFile.name);
+		}
+		return names.Count == 0 ? "-" : string.Join(" ", names);
 	}
 
 	// The open menu, read without creating the MenuManager (the game creates it when it needs it).

@@ -8,7 +8,7 @@ using Xunit;
 
 /// <summary>
 /// The start and the stand-ins under it, as a player meets them: saves kept from one run of the start command
-/// to the next, keyboard keys in the key config.
+/// to the next, keyboard keys in the key config, a test scene's buttons, and sound through a long run.
 /// </summary>
 public class StartJobsTests
 {
@@ -121,6 +121,125 @@ public class StartJobsTests
 		{
 			work._key = key;
 			KeyConfig.InitKeyBoardConfig();
+			MenuTests.BackToTitle();
+		}
+	}
+
+	[Fact]
+	public void SoundTestsButtonsPlayAnEffectThatEndsOnceItHasPlayedAndABgmUntilItIsStopped()
+	{
+		string home = Path.Combine(Path.GetTempPath(), "start-test-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(home);
+		try
+		{
+			// player/soundtest.txt: the effect number up to 17, "SE Play" at 30; "BGM Play" at 40, "BGM Stop" at 50;
+			// "SE Play" at 60 and "SE Stop" at 61, which stops it before a frame of it has played out.
+			string[] lines = Run(home, File.ReadAllText(Path.Combine(Path.GetDirectoryName(GameBoot.Assets()), "player", "soundtest.txt")), "--scene", "SoundTest", "--frames", "80");
+			Assert.Equal(new[] { "0 -", "31 SE/B_017.sab", "32 -", "41 BGM/BGM_044.sab", "50 -" }, lines);
+		}
+		finally
+		{
+			Directory.Delete(home, true);
+		}
+	}
+
+	static void Hold(int frames, string input = null)
+	{
+		var pressed = new Dictionary<int, List<string>>();
+		for (int f = 1; input != null && f <= frames; f++) pressed[f] = new List<string> { input };
+		Program.Frames(frames, pressed, TextWriter.Null);
+	}
+
+	static CSound Playing(CSoundList list, string file)
+	{
+		return list.m_SoundList.Find(s => s.GetFileName() == file && s.GetState() == (int)SEAD.SEAD_SOUND_STATE.PLAYING);
+	}
+
+	// As the README example: a new game, the hero walks right into the monster; the battle's music plays and the
+	// battle is won with the decide key.
+	static void BattleTheStartMapsMonster()
+	{
+		MenuTests.NewGame();
+		Hold(60);
+		for (int i = 0; i < 30 && GameCore.m_state == GameCore.State.FIELD; i++) Hold(4, "KeyRight");
+		Hold(60);
+		Assert.Equal(GameCore.State.BATTLE, GameCore.m_state);
+		Assert.NotNull(Playing(SoundManager.m_SoundList_BGM, "Sound/BGM/BGM_078.sab"));
+		for (int i = 0; i < 400 && GameCore.m_state == GameCore.State.BATTLE; i++) Hold(8, "KeyButton0");
+		Assert.Equal(GameCore.State.FIELD, GameCore.m_state);
+	}
+
+	// Faces the NPC below the hero's next cells (dx cells along row 9) and talks: its line, then its job.
+	static void Visit(int dx)
+	{
+		for (int i = 0; i < System.Math.Abs(dx); i++) Hold(8, dx < 0 ? "KeyLeft" : "KeyRight");
+		Hold(10);
+		Hold(2, "KeyDown");
+		Hold(10);
+		Hold(2, "KeyButton0");
+		Hold(60);
+		Assert.True(GameCore.IsEvent());
+		Hold(2, "KeyButton0");
+		Hold(60);
+	}
+
+	[Fact]
+	public void AfterTheReadmeExampleAndAVisitToEachNpcEffectsStillPlayAndTheBattleMusicPlays()
+	{
+		GameBoot.Ensure();
+		int effects = 0;
+		Action<string> count = null;
+		try
+		{
+			BattleTheStartMapsMonster();
+			// Out by the start map's exit to the area map, whose second place is m03out.
+			Hold(24, "KeyLeft");
+			Hold(40, "KeyDown");
+			Hold(60);
+			Hold(2, "KeyRight");
+			Hold(2, "KeyButton0");
+			Hold(90);
+			Assert.Equal(BgMap.GetFloorIndex("m03out"), GameCore.m_partyWork._hero_map_id);
+
+			// The shop (10,10) and the trade (7,10), each left with the cancel key.
+			Hold(8, "KeyDown");
+			Visit(0);
+			Assert.Equal(MENU_ID.SHOP_ITEM_TOP, Open());
+			for (int i = 0; i < 6 && GameCore.m_state != GameCore.State.FIELD; i++) Press("KeyButton1");
+			Visit(-3);
+			Assert.Equal(MENU_ID.TRADE_TOP, Open());
+			for (int i = 0; i < 6 && GameCore.m_state != GameCore.State.FIELD; i++) Press("KeyButton1");
+			// The tournament (16,10): the bracket, then the preparation menu's third command, forfeit.
+			Visit(9);
+			Assert.Equal(MENU_ID.TOURNAMENT, Open());
+			Hold(120, "KeyButton0");
+			Assert.Equal(MENU_ID.TOURNAMENT_PREPARE, Open());
+			Hold(30);
+			Press("KeyDown", 4);
+			Press("KeyDown", 4);
+			Press("KeyButton0", 60);
+			Assert.Equal(GameCore.State.FIELD, GameCore.m_state);
+			// The mass combat (13,10) and its music; the game's soft reset leaves it for the title.
+			Visit(-3);
+			Assert.Equal(GameCore.State.MASSCOMBAT, GameCore.m_state);
+			Assert.NotNull(Playing(SoundManager.m_SoundList_BGM, "Sound/BGM/BGM_051.sab"));
+			Hold(400, "KeyButton0");
+			MenuTests.BackToTitle();
+
+			// Many more effects have played than the sixteen the effect list holds at once; a cursor move still
+			// plays its effect, which ends, and the list lets it go.
+			Hold(30);
+			Press("KeyDown", 2);
+			Assert.NotNull(Playing(SoundManager.m_SoundList_SE, "Sound/SE/E_017.sab"));
+			Hold(3);
+			Assert.Empty(SoundManager.m_SoundList_SE.m_SoundList);
+			Press("KeyUp", 2);
+
+			// And a second battle has its music again.
+			BattleTheStartMapsMonster();
+		}
+		finally
+		{
 			MenuTests.BackToTitle();
 		}
 	}
