@@ -1,9 +1,10 @@
 // The host: plays Unity's part. It points Application's folders at Assets/, builds what the Boot scene holds
-// (the Boot behaviour, its texts and its two buttons) and, when Boot changes to it, what the Game scene holds
+// (the Boot behaviour, its texts and its two buttons) and, when Boot changes to the Game scene, what that holds
 // (the main camera carrying GameMain and ScreenCtrl), runs frames, presses the Rewired actions, keyboard keys
 // and GUI buttons that an input file lists, and prints a line whenever GameCore's state or the open menu
-// changes (in a test scene, whenever the sounds playing change). The saves and settings stay where the game puts them (CommonSaveLoad.folderPath and
-// Application.persistentDataPath), so they last from one run to the next, unless --data names a folder.
+// changes (in a test scene, whenever the sounds playing change). The saves and settings stay where the game
+// keeps them (CommonSaveLoad.folderPath, Application.persistentDataPath), so they last from one run to the
+// next, unless --data names a folder for them.
 //
 //   dotnet run --project player -- [input file] [--frames N] [--data DIR] [--scene NAME]
 //
@@ -58,7 +59,7 @@ public static class Program
 		}
 		if (frames < 0) frames = Math.Max(last + 300, 1800);
 		// The game saves under the user's documents folder, which Windows always has: made here if missing.
-		Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments, Environment.SpecialFolderOption.Create);
+		if (data == null) Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments, Environment.SpecialFolderOption.Create);
 		Start(FindAssets(), Console.Out, data, scene);
 		Frames(frames, pressed, Console.Out);
 		PlayerLoop.Quit();
