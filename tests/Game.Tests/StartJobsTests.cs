@@ -82,10 +82,24 @@ public class StartJobsTests
 		return (int)menu.GetType().GetField("m_select", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(menu);
 	}
 
-	// Holds the inputs (actions or keyboard keys) for one frame, then lets the game run on.
+	// The effects started while holding inputs (each stays in the effect list for a few frames).
+	static readonly HashSet<CSound> m_effects = new HashSet<CSound>();
+
+	// Holds the input for the frames, noting the effects that start.
+	static void Hold(int frames, string input = null)
+	{
+		for (int f = 0; f < frames; f++)
+		{
+			Program.Frames(1, new Dictionary<int, List<string>> { { 1, input == null ? new List<string>() : new List<string> { input } } }, TextWriter.Null);
+			m_effects.UnionWith(SoundManager.m_SoundList_SE.m_SoundList);
+		}
+	}
+
+	// Holds the input (an action or a keyboard key) for one frame, then lets the game run on.
 	static void Press(string input, int frames = 40)
 	{
-		Program.Frames(frames, new Dictionary<int, List<string>> { { 1, new List<string> { input } } }, TextWriter.Null);
+		Hold(1, input);
+		Hold(frames - 1);
 	}
 
 	[Fact]
@@ -99,7 +113,7 @@ public class StartJobsTests
 			MenuTests.BackToTitle();
 			Program.Frames(30, new Dictionary<int, List<string>>(), TextWriter.Null);
 			// The title's third command, the settings; their first, the key config.
-			while (Select() != 2) Press("KeyDown", 2);
+			for (int i = 0; i < 5 && Select() != 2; i++) Press("KeyDown", 2);
 			Press("KeyButton0");
 			Assert.Equal(MENU_ID.CONFIG_COMMON, Open());
 			Press("KeyButton0");
@@ -143,13 +157,6 @@ public class StartJobsTests
 		}
 	}
 
-	static void Hold(int frames, string input = null)
-	{
-		var pressed = new Dictionary<int, List<string>>();
-		for (int f = 1; input != null && f <= frames; f++) pressed[f] = new List<string> { input };
-		Program.Frames(frames, pressed, TextWriter.Null);
-	}
-
 	static CSound Playing(CSoundList list, string file)
 	{
 		return list.m_SoundList.Find(s => s.GetFileName() == file && s.GetState() == (int)SEAD.SEAD_SOUND_STATE.PLAYING);
@@ -187,8 +194,7 @@ public class StartJobsTests
 	public void AfterTheReadmeExampleAndAVisitToEachNpcEffectsStillPlayAndTheBattleMusicPlays()
 	{
 		GameBoot.Ensure();
-		int effects = 0;
-		Action<string> count = null;
+		m_effects.Clear();
 		try
 		{
 			BattleTheStartMapsMonster();
@@ -228,6 +234,7 @@ public class StartJobsTests
 
 			// Many more effects have played than the sixteen the effect list holds at once; a cursor move still
 			// plays its effect, which ends, and the list lets it go.
+			Assert.True(m_effects.Count > 16);
 			Hold(30);
 			Press("KeyDown", 2);
 			Assert.NotNull(Playing(SoundManager.m_SoundList_SE, "Sound/SE/E_017.sab"));
@@ -240,6 +247,13 @@ public class StartJobsTests
 		}
 		finally
 		{
+			// A battle that failed half way cannot end itself: it is left for a fresh one (as BattleTests does).
+			if (GameCore.m_state == GameCore.State.BATTLE)
+			{
+				GameCore.m_battle = new BattleLogic.BattleScene();
+				GameCore.m_battle.setup();
+				GameCore.m_state = GameCore.State.FIELD;
+			}
 			MenuTests.BackToTitle();
 		}
 	}

@@ -352,6 +352,8 @@ public class ContinueTests
 	[Fact]
 	public void AGameSavedOnTheFieldContinuesFromTheTitleOnTheSavedMapWithTheSavedParty()
 	{
+		// The boot first: it points the saves at the test run's folder, which is what is put back after.
+		GameBoot.Ensure();
 		SaveData.SaveDataOne[] summaries = (SaveData.SaveDataOne[])SaveData.m_SaveData.Clone();
 		int slot = SaveData.m_CurrentSaveLoadSlot, count = SaveData.m_saveDataNum;
 		string folder = CommonSaveLoad.folderPath;
