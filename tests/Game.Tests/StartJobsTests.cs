@@ -1,0 +1,260 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Reflection;
+using MMenu;
+using Xunit;
+
+/// <summary>
+/// The start and the stand-ins under it, as a player meets them: saves kept from one run of the start command
+/// to the next, keyboard keys in the key config, a test scene's buttons, and sound through a long run.
+/// </summary>
+public class StartJobsTests
+{
+	// The start command in a process of its own, in a home folder of the test's (the user's documents and
+	// settings folders are under it); gives what it prints.
+	static string[] Run(string home, string inputs, params string[] args)
+	{
+		string input = Path.Combine(home, "input.txt");
+		File.WriteAllText(input, inputs);
+		var start = new ProcessStartInfo(Environment.GetEnvironmentVariable("DOTNET_HOST_PATH") ?? "dotnet")
+		{
+			WorkingDirectory = Path.GetDirectoryName(GameBoot.Assets()),
+			RedirectStandardOutput = true,
+			RedirectStandardError = true,
+		};
+		start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Player.dll"));
+		start.ArgumentList.Add(input);
+		foreach (string arg in args) start.ArgumentList.Add(arg);
+		start.Environment["HOME"] = home;
+		start.Environment.Remove("XDG_CONFIG_HOME");
+		using Process player = Process.Start(start);
+		player.ErrorDataReceived += (s, e) => { };
+		player.BeginErrorReadLine();
+		string output = player.StandardOutput.ReadToEnd();
+		player.WaitForExit();
+		return output.Split('\n', StringSplitOptions.RemoveEmptyEntries);
+	}
+
+	// From the title (the README's example): new game, the second handover choice, the mode, a hero, the star,
+	// the weapon, yes; on the field the menu, the save, its first slot, yes; back to the field.
+	const string SaveInputs = "420 KeyButton0\n460 KeyDown\n462 KeyButton0\n502 KeyButton0\n542 KeyButton0\n582 KeyButton0\n"
+		+ "622 KeyButton0\n662 KeyButton0\n702 KeyLeft\n704 KeyButton0\n780 KeyButton2\n840-841 KeyDown\n844-845 KeyDown\n"
+		+ "848-849 KeyDown\n852-853 KeyDown\n856-857 KeyDown\n860-861 KeyDown\n864 KeyButton0\n904 KeyButton0\n944 KeyUp\n"
+		+ "948 KeyButton0\n1068 KeyButton1\n";
+
+	// The title's cursor starts on continue once a game is saved: the load list, its slot, yes.
+	const string ContinueInputs = "420 KeyButton0\n460 KeyButton0\n500 KeyUp\n504 KeyButton0\n";
+
+	[Fact]
+	public void AGameSavedInOneRunOfTheStartCommandContinuesInTheNext()
+	{
+		string home = Path.Combine(Path.GetTempPath(), "start-test-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(home);
+		try
+		{
+			string[] first = Run(home, SaveInputs, "--frames", "1100");
+			Assert.Contains(first, l => l.EndsWith("MENU SAVE_CHECK"));
+			Assert.EndsWith("FIELD -", first[first.Length - 1]);
+
+			string[] next = Run(home, ContinueInputs, "--frames", "560");
+			Assert.Contains(next, l => l.EndsWith("TITLE LOAD_SELECT"));
+			Assert.Contains(next, l => l.EndsWith("TITLE LOAD_CHECK"));
+			Assert.DoesNotContain(next, l => l.EndsWith("TITLE_HANDOVER_TOP"));
+			Assert.EndsWith("FIELD -", next[next.Length - 1]);
+		}
+		finally
+		{
+			Directory.Delete(home, true);
+		}
+	}
+
+	static MENU_ID Open()
+	{
+		MenuBase menu = MenuManager.Instance.GetCurrentMenu();
+		return menu == null ? MENU_ID.NONE : menu.GetMenuType();
+	}
+
+	static int Select()
+	{
+		MenuBase menu = MenuManager.Instance.GetCurrentMenu();
+		return (int)menu.GetType().GetField("m_select", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(menu);
+	}
+
+	// The effects started while holding inputs (each stays in the effect list for a few frames).
+	static readonly HashSet<CSound> m_effects = new HashSet<CSound>();
+
+	// Holds the input for the frames, noting the effects that start.
+	static void Hold(int frames, string input = null)
+	{
+		for (int f = 0; f < frames; f++)
+		{
+			Program.Frames(1, new Dictionary<int, List<string>> { { 1, input == null ? new List<string>() : new List<string> { input } } }, TextWriter.Null);
+			m_effects.UnionWith(SoundManager.m_SoundList_SE.m_SoundList);
+		}
+	}
+
+	// Holds the input (an action or a keyboard key) for one frame, then lets the game run on.
+	static void Press(string input, int frames = 40)
+	{
+		Hold(1, input);
+		Hold(frames - 1);
+	}
+
+	[Fact]
+	public void TwoKeyboardBindingsAreChangedInTheKeyConfigByKeys()
+	{
+		GameBoot.Ensure();
+		CommonWork work = GameCore.m_commonWork;
+		byte[] key = (byte[])work._key.Clone();
+		try
+		{
+			MenuTests.BackToTitle();
+			Program.Frames(30, new Dictionary<int, List<string>>(), TextWriter.Null);
+			// The title's third command, the settings; their first, the key config.
+			for (int i = 0; i < 5 && Select() != 2; i++) Press("KeyDown", 2);
+			Press("KeyButton0");
+			Assert.Equal(MENU_ID.CONFIG_COMMON, Open());
+			Press("KeyButton0");
+			Assert.Equal(MENU_ID.KEY_CONFIG, Open());
+
+			// The keyboard column: the first row (up) gets W, the second (down) gets S.
+			Press("KeyRight", 2);
+			Assert.Equal(11, Select());
+			Press("KeyButton0", 10);
+			Press("W", 10);
+			Press("KeyDown", 2);
+			Press("KeyButton0", 10);
+			Press("S", 10);
+			Assert.Equal(KeyConfig.KEY.W, (KeyConfig.KEY)work._key[0]);
+			Assert.Equal(KeyConfig.KEY.S, (KeyConfig.KEY)work._key[1]);
+			Assert.Equal(UnityEngine.KeyCode.S, Rewired.ReInput.players.GetPlayer(0).controllers.maps.GetMap(Rewired.ControllerType.Keyboard, 0, 0).GetButtonMap(1).keyCode);
+		}
+		finally
+		{
+			work._key = key;
+			KeyConfig.InitKeyBoardConfig();
+			MenuTests.BackToTitle();
+		}
+	}
+
+	[Fact]
+	public void SoundTestsButtonsPlayAnEffectThatEndsOnceItHasPlayedAndABgmUntilItIsStopped()
+	{
+		string home = Path.Combine(Path.GetTempPath(), "start-test-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(home);
+		try
+		{
+			// player/soundtest.txt: the effect number up to 17, "SE Play" at 30; "BGM Play" at 40, "BGM Stop" at 50;
+			// "SE Play" at 60 and "SE Stop" at 61, which stops it before a frame of it has played out.
+			string[] lines = Run(home, File.ReadAllText(Path.Combine(Path.GetDirectoryName(GameBoot.Assets()), "player", "soundtest.txt")), "--scene", "SoundTest", "--frames", "80");
+			Assert.Equal(new[] { "0 -", "31 SE/B_017.sab", "32 -", "41 BGM/BGM_044.sab", "50 -" }, lines);
+		}
+		finally
+		{
+			Directory.Delete(home, true);
+		}
+	}
+
+	static CSound Playing(CSoundList list, string file)
+	{
+		return list.m_SoundList.Find(s => s.GetFileName() == file && s.GetState() == (int)SEAD.SEAD_SOUND_STATE.PLAYING);
+	}
+
+	// As the README example: a new game, the hero walks right into the monster; the battle's music plays and the
+	// battle is won with the decide key.
+	static void BattleTheStartMapsMonster()
+	{
+		MenuTests.NewGame();
+		Hold(60);
+		for (int i = 0; i < 30 && GameCore.m_state == GameCore.State.FIELD; i++) Hold(4, "KeyRight");
+		Hold(60);
+		Assert.Equal(GameCore.State.BATTLE, GameCore.m_state);
+		Assert.NotNull(Playing(SoundManager.m_SoundList_BGM, "Sound/BGM/BGM_078.sab"));
+		for (int i = 0; i < 400 && GameCore.m_state == GameCore.State.BATTLE; i++) Hold(8, "KeyButton0");
+		Assert.Equal(GameCore.State.FIELD, GameCore.m_state);
+	}
+
+	// Faces the NPC below the hero's next cells (dx cells along row 9) and talks: its line, then its job.
+	static void Visit(int dx)
+	{
+		for (int i = 0; i < System.Math.Abs(dx); i++) Hold(8, dx < 0 ? "KeyLeft" : "KeyRight");
+		Hold(10);
+		Hold(2, "KeyDown");
+		Hold(10);
+		Hold(2, "KeyButton0");
+		Hold(60);
+		Assert.True(GameCore.IsEvent());
+		Hold(2, "KeyButton0");
+		Hold(60);
+	}
+
+	[Fact]
+	public void AfterTheReadmeExampleAndAVisitToEachNpcEffectsStillPlayAndTheBattleMusicPlays()
+	{
+		GameBoot.Ensure();
+		m_effects.Clear();
+		try
+		{
+			BattleTheStartMapsMonster();
+			// Out by the start map's exit to the area map, whose second place is m03out.
+			Hold(24, "KeyLeft");
+			Hold(40, "KeyDown");
+			Hold(60);
+			Hold(2, "KeyRight");
+			Hold(2, "KeyButton0");
+			Hold(90);
+			Assert.Equal(BgMap.GetFloorIndex("m03out"), GameCore.m_partyWork._hero_map_id);
+
+			// The shop (10,10) and the trade (7,10), each left with the cancel key.
+			Hold(8, "KeyDown");
+			Visit(0);
+			Assert.Equal(MENU_ID.SHOP_ITEM_TOP, Open());
+			for (int i = 0; i < 6 && GameCore.m_state != GameCore.State.FIELD; i++) Press("KeyButton1");
+			Visit(-3);
+			Assert.Equal(MENU_ID.TRADE_TOP, Open());
+			for (int i = 0; i < 6 && GameCore.m_state != GameCore.State.FIELD; i++) Press("KeyButton1");
+			// The tournament (16,10): the bracket, then the preparation menu's third command, forfeit.
+			Visit(9);
+			Assert.Equal(MENU_ID.TOURNAMENT, Open());
+			Hold(120, "KeyButton0");
+			Assert.Equal(MENU_ID.TOURNAMENT_PREPARE, Open());
+			Hold(30);
+			Press("KeyDown", 4);
+			Press("KeyDown", 4);
+			Press("KeyButton0", 60);
+			Assert.Equal(GameCore.State.FIELD, GameCore.m_state);
+			// The mass combat (13,10) and its music; the game's soft reset leaves it for the title.
+			Visit(-3);
+			Assert.Equal(GameCore.State.MASSCOMBAT, GameCore.m_state);
+			Assert.NotNull(Playing(SoundManager.m_SoundList_BGM, "Sound/BGM/BGM_051.sab"));
+			Hold(400, "KeyButton0");
+			MenuTests.BackToTitle();
+
+			// Many more effects have played than the sixteen the effect list holds at once; a cursor move still
+			// plays its effect, which ends, and the list lets it go.
+			Assert.True(m_effects.Count > 16);
+			Hold(30);
+			Press("KeyDown", 2);
+			Assert.NotNull(Playing(SoundManager.m_SoundList_SE, "Sound/SE/E_017.sab"));
+			Hold(3);
+			Assert.Empty(SoundManager.m_SoundList_SE.m_SoundList);
+			Press("KeyUp", 2);
+
+			// And a second battle has its music again.
+			BattleTheStartMapsMonster();
+		}
+		finally
+		{
+			// A battle that failed half way cannot end itself: it is left for a fresh one (as BattleTests does).
+			if (GameCore.m_state == GameCore.State.BATTLE)
+			{
+				GameCore.m_battle = new BattleLogic.BattleScene();
+				GameCore.m_battle.setup();
+				GameCore.m_state = GameCore.State.FIELD;
+			}
+			MenuTests.BackToTitle();
+		}
+	}
+}
