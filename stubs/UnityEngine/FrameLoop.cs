@@ -249,7 +249,9 @@ namespace UnityEngine
 		}
 	}
 
-	public class YieldInstruction { }
+	public class YieldInstruction
+	{
+	}
 
 	public sealed class Coroutine : YieldInstruction
 	{
@@ -260,7 +262,9 @@ namespace UnityEngine
 		internal bool m_done;
 	}
 
-	public sealed class WaitForEndOfFrame : YieldInstruction { }
+	public sealed class WaitForEndOfFrame : YieldInstruction
+	{
+	}
 
 	// Loads here finish at once, so an operation is done when it is handed out.
 	public class AsyncOperation : YieldInstruction

@@ -37,7 +37,9 @@ namespace UnityEngine
 		public static void Label(string text, params GUILayoutOption[] options) { }
 	}
 
-	public sealed class GUILayoutOption { }
+	public sealed class GUILayoutOption
+	{
+	}
 
 	public class GUIContent
 	{

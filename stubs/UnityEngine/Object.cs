@@ -387,11 +387,21 @@ namespace UnityEngine
 		public Coroutine StartCoroutine(string methodName) => StartCoroutine((IEnumerator)PlayerLoop.FindMessage(GetType(), methodName).Invoke(this, null));
 	}
 
-	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
-	[AttributeUsage(AttributeTargets.Field)] public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
+	[AttributeUsage(AttributeTargets.Field)]
+	public sealed class SerializeField : Attribute
+	{
+	}
+	[AttributeUsage(AttributeTargets.Field)]
+	public sealed class TooltipAttribute : Attribute
+	{
+		public TooltipAttribute(string tooltip) { }
+	}
 
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-	public sealed class RequireComponent : Attribute { public RequireComponent(Type type) { } }
+	public sealed class RequireComponent : Attribute
+	{
+		public RequireComponent(Type type) { }
+	}
 
 	// UnityEngine.Debug, for the files that name it; silent, as the game turns Unity's logger off (GameMain.Awake).
 	public static class Debug

@@ -317,7 +317,9 @@ namespace UnityEngine
 		}
 	}
 
-	public class MeshRenderer : Renderer { }
+	public class MeshRenderer : Renderer
+	{
+	}
 
 	public class MeshFilter : Component
 	{
