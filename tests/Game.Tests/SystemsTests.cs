@@ -301,13 +301,6 @@ public class MassCombatTests
 	}
 
 	[Fact]
-	public void ABattleRunsToAWinOrALossAndReturnsToTheField()
-	{
-		int result = Battle(1);
-		Assert.True(result == 9 || result == 2, result.ToString());
-	}
-
-	[Fact]
 	public void TheUnitBytesAreCopiedHighBitFirstAndKeptForTheStoryBattles()
 	{
 		GameBoot.Ensure();

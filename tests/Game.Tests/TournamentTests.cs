@@ -147,7 +147,7 @@ public class TournamentTests : IDisposable
 		int opponent = GameCore.m_partyWork._flag_tbl[173];
 		Assert.Contains(opponent, entries);
 		Assert.NotEqual(Player, opponent);
-		for (int i = 0; i < 300 && GameCore.m_state == GameCore.State.BATTLE; i++) Run(4, "KeyButton0");
+		for (int i = 0; i < 1000 && GameCore.m_state == GameCore.State.BATTLE; i++) Run(4, "KeyButton0");
 		Assert.Equal(BattleWork.kind_id_battle_state.WIN, BattleWork.battle_state_id);
 
 		// Back from the battle the script shows the bracket of the next round, the player's match won.

@@ -1,0 +1,276 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using BattleLogic;
+using MMenu;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The battle jobs, each reached by play from the title: a new game, then walking and pressing keys. The start
+/// map's monster hits the hero; on m03out (the map entered from the area map) NPCs on row 5 start the rest:
+/// recruits who join the party (4,5), a champion whose ogre cannot be beaten (7,5), the last battle (10,5), and
+/// the tournament at (16,10). Each test leaves the game on the title by the soft reset that the game itself uses.
+/// </summary>
+public class BattleJobsTests : IDisposable
+{
+	readonly List<Exception> m_thrown = new List<Exception>();
+
+	// Runs frames holding the action during each of them (none when null), and keeps what the frames threw.
+	void Hold(string action, int frames)
+	{
+		var pressed = new Dictionary<int, List<string>>();
+		for (int f = 1; action != null && f <= frames; f++) pressed[f] = new List<string> { action };
+		Frames(frames, pressed);
+	}
+
+	// Holds the action for one frame, then lets the game settle.
+	void Press(string action, int frames = 40)
+	{
+		Frames(frames, new Dictionary<int, List<string>> { { 1, new List<string> { action } } });
+	}
+
+	void Frames(int frames, Dictionary<int, List<string>> pressed)
+	{
+		Action<Exception> old = PlayerLoop.exceptionHandler;
+		PlayerLoop.exceptionHandler = m_thrown.Add;
+		try
+		{
+			Program.Frames(frames, pressed, TextWriter.Null);
+		}
+		finally
+		{
+			PlayerLoop.exceptionHandler = old;
+		}
+	}
+
+	// Presses the decide key every eighth frame, as a player who fights on, until done or the limit.
+	void Fight(Func<bool> done, int limit = 600)
+	{
+		for (int i = 0; i < limit && !done(); i++) Press("KeyButton0", 8);
+	}
+
+	static MENU_ID Open()
+	{
+		MenuBase menu = MenuManager.Instance.GetCurrentMenu();
+		return menu == null ? MENU_ID.NONE : menu.GetMenuType();
+	}
+
+	public void Dispose()
+	{
+		// A battle that failed half way cannot term itself: it is left for a fresh one (as BattleTests does).
+		if (GameCore.m_state == GameCore.State.BATTLE)
+		{
+			GameCore.m_battle = new BattleScene();
+			GameCore.m_battle.setup();
+			GameCore.m_state = GameCore.State.FIELD;
+		}
+		GameCore.m_isSoftWareReset = true;
+		Program.Frames(150, new Dictionary<int, List<string>>(), TextWriter.Null);
+	}
+
+	// From the title, as the player does: new game, the second handover choice, the mode, a hero (the first
+	// one, or Sarah, the first of the second row), the star, the weapon (Sarah: the sword, the first one), yes.
+	void NewGame(bool sarah = false)
+	{
+		GameBoot.Ensure();
+		GameCore.m_isSoftWareReset = true;
+		Hold(null, 150);
+		Assert.Equal(MENU_ID.TITLE, Open());
+		// With a save the title's cursor starts on continue.
+		MenuBase title = MenuManager.Instance.GetCurrentMenu();
+		FieldInfo select = title.GetType().GetField("m_select", BindingFlags.NonPublic | BindingFlags.Instance);
+		for (int i = 0; i < 5 && (int)select.GetValue(title) != 0; i++) Press("KeyUp", 2);
+		Press("KeyButton0");
+		Press("KeyDown", 2);
+		Press("KeyButton0");
+		Press("KeyButton0");
+		Assert.Equal(MENU_ID.TITLE_CHARA, Open());
+		if (sarah) Press("KeyRight", 4);
+		Press("KeyButton0");
+		Press("KeyButton0");
+		Press("KeyButton0");
+		Assert.Equal(MENU_ID.TITLE_WEAPON, Open());
+		for (int i = 0; sarah && i < 3; i++) Press("KeyUp", 6);
+		Press("KeyButton0");
+		Assert.Equal(MENU_ID.TITLE_CHECKSTATUS, Open());
+		Press("KeyLeft", 2);
+		Press("KeyButton0", 100);
+		Assert.Equal(GameCore.State.FIELD, GameCore.m_state);
+		Assert.False(GameCore.IsEvent());
+	}
+
+	// Out by the start map's exit, the area map's second place enters m03out at (10,8).
+	void ToSecondMap()
+	{
+		Hold("KeyLeft", 8);
+		Hold("KeyDown", 40);
+		Hold(null, 60);
+		Hold("KeyRight", 2);
+		Hold("KeyButton0", 2);
+		Hold(null, 90);
+		Assert.Equal(BgMap.GetFloorIndex("m03out"), GameCore.m_partyWork._hero_map_id);
+		Assert.Equal((10, 8), Cell());
+	}
+
+	static (int, int) Cell()
+	{
+		return (GameCore.m_field.m_player.m_cell_x, GameCore.m_field.m_player.m_cell_y);
+	}
+
+	// A step is eight frames. Walks to the cell below the NPC at (x,5), faces it, talks, and answers its line.
+	void TalkToRowFive(int x)
+	{
+		(int cx, int cy) = Cell();
+		if (x != cx) Hold(x < cx ? "KeyLeft" : "KeyRight", 8 * Math.Abs(x - cx));
+		Hold("KeyUp", 8 * (cy - 6) + 2);
+		Assert.Equal((x, 6), Cell());
+		Press("KeyButton0");
+		Assert.True(GameCore.IsEvent());
+		Press("KeyButton0");
+	}
+
+	[Fact]
+	public void TheStartMapsMonsterHitsTheHeroWithoutAnExceptionAndTheBattleIsWon()
+	{
+		NewGame();
+		// The start map's monster (map_info.bin) stands two cells right of the hero: walking right touches it.
+		for (int i = 0; i < 30 && GameCore.m_field.m_state == Field.State.NORMAL; i++) Hold("KeyRight", 1);
+		Assert.Equal(Field.State.ENCOUNT, GameCore.m_field.m_state);
+		bool fought = false, hit = false;
+		Fight(() =>
+		{
+			bool battle = GameCore.m_state == GameCore.State.BATTLE && GameCore.m_battle._unit_players != null;
+			fought |= battle;
+			hit |= battle && GameCore.m_battle._unit_players[0].hp < GameCore.m_battle._unit_players[0].max_hp;
+			return fought && GameCore.m_state == GameCore.State.FIELD;
+		});
+		Assert.True(hit);
+		Assert.Equal(BattleWork.kind_id_battle_state.WIN, BattleWork.battle_state_id);
+		Assert.Empty(m_thrown);
+	}
+
+	[Fact]
+	public void TheChampionsOgreDownsTheHeroAndTheLostBattleSendsTheGameBackToTheTitle()
+	{
+		NewGame();
+		ToSecondMap();
+		TalkToRowFive(7);
+		Assert.Equal(GameCore.State.BATTLE, GameCore.m_state);
+		Assert.Equal(250, BattleWork.event_battle_id);
+		bool lost = false;
+		Fight(() =>
+		{
+			lost |= BattleWork.battle_state_id == BattleWork.kind_id_battle_state.LOSE;
+			return GameCore.m_state == GameCore.State.TITLE;
+		});
+		Assert.True(lost);
+		Assert.Equal(GameCore.State.TITLE, GameCore.m_state);
+		Assert.Empty(m_thrown);
+	}
+
+	[Fact]
+	public void TwoRecruitsJoinAndTheHeroAtTheRearCommandsAFormationSkill()
+	{
+		NewGame();
+		int hero = GameCore.m_partyWork._tsuikajun[0];
+		ToSecondMap();
+		TalkToRowFive(4);
+		Hold(null, 20);
+		Assert.Equal(3, GameCore.m_partyWork._party_number);
+
+		// The field menu's formation: the two-member formations, then the hero swapped to the rear.
+		Press("KeyButton2");
+		Assert.Equal(MENU_ID.MAIN, Open());
+		for (int i = 0; i < 4; i++) Press("KeyDown", 6);
+		Press("KeyButton0", 80);
+		Assert.Equal(MENU_ID.FORMATION, Open());
+		Press("KeyRight", 20);
+		Press("KeyButton0", 100);
+		Press("KeyButton0", 10);
+		Press("KeyDown", 6);
+		Press("KeyDown", 6);
+		Press("KeyButton0", 80);
+		for (int i = 0; i < 3; i++) Press("KeyButton1");
+		Assert.Equal(GameCore.State.FIELD, GameCore.m_state);
+		Assert.Equal(hero, GameCore.m_partyWork._narabi[2]);
+		Assert.Equal((int)kind_id_formation_name.FREE_FIGHT_2, GameCore.m_partyWork._formation);
+
+		TalkToRowFive(7);
+		Assert.Equal(GameCore.State.BATTLE, GameCore.m_state);
+		Assert.True(BattleWork.commander_flag);
+		// The commander's first command is the formation's basic formation skill.
+		Fight(() => BattleWork.basic_commander_skill_flag && GameCore.m_battle._unit_all_mng[10].hp < GameCore.m_battle._unit_all_mng[10].max_hp);
+		Assert.True(BattleWork.basic_commander_skill_flag);
+		Assert.Equal(DataTable.formation_base_data_table[GameCore.m_partyWork._formation]._base_formation_skill_id - 1, BattleWork.selected_commander_skill_id);
+		Assert.True(GameCore.m_battle._unit_all_mng[10].hp < GameCore.m_battle._unit_all_mng[10].max_hp);
+		Fight(() => GameCore.m_state == GameCore.State.TITLE);
+		Assert.Equal(GameCore.State.TITLE, GameCore.m_state);
+		Assert.Empty(m_thrown);
+	}
+
+	[Fact]
+	public void SarahWithRecruitsCommandsTheLastBattleFromTheRearAndLosingItKeepsTheGame()
+	{
+		NewGame(true);
+		Assert.Equal((int)kind_id_charactor_name.SARAH, GameCore.m_partyWork._tsuikajun[0]);
+		ToSecondMap();
+		TalkToRowFive(4);
+		Hold(null, 20);
+		TalkToRowFive(10);
+		Assert.Equal(GameCore.State.BATTLE, GameCore.m_state);
+		Assert.Equal(255, BattleWork.event_battle_id);
+		Assert.True(BattleWork.sarah_commander_flag);
+		// A turn: the commander's basic formation skill, and the last foe strikes back at the two fighters.
+		Fight(() => BattleWork.basic_commander_skill_flag);
+		Assert.True(BattleWork.basic_commander_skill_flag);
+		BattleUnit[] fighters = GameCore.m_battle._unit_players;
+		Assert.True(fighters[0].hp < fighters[0].max_hp || fighters[1].hp < fighters[1].max_hp);
+		// The last battle is lost, but with more than one member the game goes on, with Sarah in the lead again.
+		Fight(() => GameCore.m_state == GameCore.State.FIELD);
+		Assert.Equal(GameCore.State.FIELD, GameCore.m_state);
+		Assert.Equal(BattleWork.kind_id_battle_state.LOSE, BattleWork.battle_state_id);
+		Assert.Equal(new[] { 2, 1, 3 }, GameCore.m_partyWork._narabi.Take(3));
+		Assert.Empty(m_thrown);
+	}
+
+	[Fact]
+	public void EachTournamentRoundFightsTheTeamThatTheBracketNames()
+	{
+		NewGame();
+		ToSecondMap();
+		// The tournament's NPC stands at (16,10).
+		Hold("KeyRight", 48);
+		Hold("KeyDown", 10);
+		Assert.Equal((16, 9), Cell());
+		Press("KeyButton0");
+		Press("KeyButton0");
+		Assert.Equal(MENU_ID.TOURNAMENT, Open());
+		var rounds = new List<(int battle, int team)>();
+		var results = new List<BattleWork.kind_id_battle_state>();
+		bool battle = false;
+		Fight(() =>
+		{
+			bool now = GameCore.m_state == GameCore.State.BATTLE;
+			if (now && !battle) rounds.Add((BattleWork.event_battle_id, GameCore.m_partyWork._flag_tbl[173]));
+			if (!now && battle) results.Add(BattleWork.battle_state_id);
+			battle = now;
+			return results.Count == 4;
+		}, 2000);
+		Assert.Equal(4, rounds.Count);
+		// The last bracket shows the winner; closing it ends the tournament's script.
+		for (int i = 0; i < 100 && (GameCore.IsEvent() || GameCore.m_state != GameCore.State.FIELD); i++)
+		{
+			if (Open() == MENU_ID.NONE) Hold(null, 8);
+			else Press("KeyButton0", 8);
+		}
+		Assert.Equal(GameCore.State.FIELD, GameCore.m_state);
+		Assert.False(GameCore.IsEvent());
+		Assert.All(rounds, r => Assert.Equal(225 + r.team, r.battle));
+		Assert.Equal(4, rounds.Select(r => r.team).Distinct().Count());
+		Assert.All(results, r => Assert.Equal(BattleWork.kind_id_battle_state.WIN, r));
+		Assert.Empty(m_thrown);
+	}
+}
