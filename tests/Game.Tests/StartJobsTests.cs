@@ -234,8 +234,13 @@ public class StartJobsTests
 
 			// Many more effects have played than the sixteen the effect list holds at once; a cursor move still
 			// plays its effect, which ends, and the list lets it go.
-			Assert.True(m_effects.Count > 16);
 			Hold(30);
+			for (int i = 0; i < 4; i++)
+			{
+				Press("KeyDown", 2);
+				Press("KeyUp", 2);
+			}
+			Assert.True(m_effects.Count > 16);
 			Press("KeyDown", 2);
 			Assert.NotNull(Playing(SoundManager.m_SoundList_SE, "Sound/SE/E_017.sab"));
 			Hold(3);
