@@ -72,8 +72,9 @@ public class BattleJobsTests : IDisposable
 	}
 
 	// From the title, as the player does: new game, the second handover choice, the mode, a hero (the first
-	// one, or Sarah, the first of the second row), the star, the weapon (Sarah: the sword, the first one), yes.
-	void NewGame(bool sarah = false)
+	// one, or Sarah, the first of the second row), the star, the weapon (Sarah: the sword, the first one, or her
+	// own), yes.
+	void NewGame(bool sarah = false, bool sword = true)
 	{
 		GameBoot.Ensure();
 		GameCore.m_isSoftWareReset = true;
@@ -93,7 +94,7 @@ public class BattleJobsTests : IDisposable
 		Press("KeyButton0");
 		Press("KeyButton0");
 		Assert.Equal(MENU_ID.TITLE_WEAPON, Open());
-		for (int i = 0; sarah && i < 3; i++) Press("KeyUp", 6);
+		for (int i = 0; sarah && sword && i < 3; i++) Press("KeyUp", 6);
 		Press("KeyButton0");
 		Assert.Equal(MENU_ID.TITLE_CHECKSTATUS, Open());
 		Press("KeyLeft", 2);
@@ -155,6 +156,24 @@ public class BattleJobsTests : IDisposable
 		Assert.NotEmpty(name);
 		Assert.Equal(DataTable.enemy_name_eng_table[id], name);
 		Assert.Equal(BattleWork.kind_id_battle_state.WIN, BattleWork.battle_state_id);
+		Assert.Empty(m_thrown);
+	}
+
+	[Fact]
+	public void SarahWithHerOwnBowFightsTheStartMapsMonsterToItsEnd()
+	{
+		// Each favourite starts with its own weapon (PlayerCleate.syoki_buki), which the battle must know.
+		NewGame(true, false);
+		Assert.Equal(68, GameCore.m_playerWork[GameCore.m_partyWork._tsuikajun[0]]._weapon1);
+		for (int i = 0; i < 30 && GameCore.m_field.m_state == Field.State.NORMAL; i++) Hold("KeyRight", 1);
+		bool fought = false;
+		Fight(() =>
+		{
+			fought |= GameCore.m_state == GameCore.State.BATTLE;
+			return fought && GameCore.m_state != GameCore.State.BATTLE;
+		});
+		Assert.True(fought);
+		Assert.NotEqual(GameCore.State.BATTLE, GameCore.m_state);
 		Assert.Empty(m_thrown);
 	}
 
