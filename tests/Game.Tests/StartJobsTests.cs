@@ -225,8 +225,11 @@ public class StartJobsTests
 			Press("KeyDown", 4);
 			Press("KeyButton0", 60);
 			Assert.Equal(GameCore.State.FIELD, GameCore.m_state);
-			// The mass combat (13,10) and its music; the game's soft reset leaves it for the title.
+			// The mass combat (13,10), after its preparation menu, and its music; the game's soft reset leaves it
+			// for the title.
 			Visit(-3);
+			Assert.Equal(MENU_ID.COMBAT_READY, Open());
+			Press("KeyButton1", 120);
 			Assert.Equal(GameCore.State.MASSCOMBAT, GameCore.m_state);
 			Assert.NotNull(Playing(SoundManager.m_SoundList_BGM, "Sound/BGM/BGM_051.sab"));
 			Hold(400, "KeyButton0");
