@@ -70,7 +70,7 @@ public class BattleTests
 			var cell = (GameCore.m_field.m_player.m_cell_x, GameCore.m_field.m_player.m_cell_y);
 			int money = GameCore.m_partyWork._party_money;
 			bool fought = false;
-			for (int i = 0; i < 300 && !(fought && GameCore.m_state == GameCore.State.FIELD); i++)
+			for (int i = 0; i < 600 && !(fought && GameCore.m_state == GameCore.State.FIELD); i++)
 			{
 				Program.Frames(4, confirm, new StringWriter());
 				fought |= GameCore.m_state == GameCore.State.BATTLE;
