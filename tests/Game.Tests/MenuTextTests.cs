@@ -8,7 +8,7 @@ using Xunit;
 /// <summary>
 /// The menu text index gives each (sheet, id) its own text, and the screens on the jobs' paths show theirs:
 /// the title's quit dialog, hand-over question, new game+ page and licence pages; the field menu's place,
-/// formation, techniques, save slots and synopsis; the shopkeeper's shop.
+/// formation, techniques, save slots and synopsis; the shopkeeper's shop; the mass combat's preparation menu.
 /// </summary>
 public class MenuTextTests
 {
@@ -246,6 +246,49 @@ public class MenuTextTests
 			Press("KeyLeft", 2);
 			Press("KeyButton0", 5);
 			Assert.Equal("Thank you!", Shown("mtxt_cmd_n_003"));
+		}
+		finally
+		{
+			MenuTests.BackToTitle();
+		}
+	}
+
+	[Fact]
+	public void TheMassCombatPreparationMenuShowsItsFormationAndTacticNames()
+	{
+		try
+		{
+			MenuTests.NewGame();
+			Run(60);
+			// Out by the start map's exit to m03out, three cells right and one down: the mass combat's NPC.
+			Run(8, "KeyLeft");
+			Run(40, "KeyDown");
+			Run(60);
+			Run(2, "KeyRight");
+			Run(2, "KeyButton0");
+			Run(90);
+			Assert.Equal(BgMap.GetFloorIndex("m03out"), GameCore.m_partyWork._hero_map_id);
+			Run(24, "KeyRight");
+			Run(10);
+			Run(8, "KeyDown");
+			Run(10);
+			Run(2, "KeyButton0");
+			Run(60);
+			Run(2, "KeyButton0");
+			Run(40);
+			Assert.Equal(MENU_ID.COMBAT_READY, Open());
+
+			// The two formations and the five tactics the party starts with, each by its own name.
+			PartyWork party = GameCore.m_partyWork;
+			Assert.Equal(("Line", "Square"), (Shown("mtxt_comfo_001"), Shown("mtxt_comfo_002")));
+			Assert.Equal(MenuListText.GetText((int)MenuSheetType.COM_FO, party._combat_form1 + 1), Shown("mtxt_comfo_001"));
+			string[] tactics = new string[5];
+			for (int i = 0; i < 5; i++)
+			{
+				tactics[i] = Shown(string.Format("mtxt_comta_{0:000}", i + 1));
+				Assert.Equal(MenuListText.GetText((int)MenuSheetType.COM_TA, party._combat_ope1[i] + 1), tactics[i]);
+			}
+			Assert.Equal(new[] { "Advance", "Fall Back", "Hold Fast", "All-Out Attack", "Retreat" }, tactics);
 		}
 		finally
 		{
