@@ -1,8 +1,9 @@
 /// <summary>
-/// Row ids of the command sheet (MenuListText sheet 13) that the storehouse menu shows.
+/// Row ids of the command sheet (MenuListText sheet 13) that the storehouse menu shows for its three
+/// categories (MenuWarehousList.menu_type: weapons and shields, armour, items) in place of its layout's texts.
 /// </summary>
 public enum CommandMessageID {
-	CMNMSG_STORAGE_1 = 455,
-	CMNMSG_STORAGE_2 = 163,
-	CMNMSG_STORAGE_3 = 164,
+	CMNMSG_STORAGE_1 = 874,
+	CMNMSG_STORAGE_2 = 875,
+	CMNMSG_STORAGE_3 = 876,
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using MMenu;
 using Xunit;
@@ -296,6 +297,11 @@ public class ShopJobsTests : IDisposable
 		Press("KeyDown", 4);
 		Press("KeyButton0");
 		Assert.Equal(MENU_ID.WAREHOUSE_WITHDRAW_SELECT, Open());
+		// Its three kinds are named for what they list, in place of the layout's texts.
+		MenuBase select = MenuManager.Instance.GetCurrentMenu();
+		var window = (MenuWindow)select.GetType().GetField("m_menuWindow", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(select);
+		Assert.Equal(new[] { "Weapons & shields", "Armour", "Items" },
+			new[] { "mtxt_cmd_455", "mtxt_cmd_163", "mtxt_cmd_164" }.Select(n => window.GetMenuObject<MenuObjectFont>(n).GetText()));
 		Press("KeyButton0");
 		Assert.Equal(MENU_ID.WAREHOUSE_WITHDRAW, Open());
 		Press("KeyButton0");
