@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using Xunit;
+using static GameBoot;
 
 /// <summary>
 /// The field and its event scripts: a new game from the title puts the hero on the start map, held keys walk him
@@ -21,13 +22,6 @@ public class FieldTests : IDisposable
 		GameCore.m_partyWork._party_number = 0;
 		GameCore.ScenarioStart();
 		Run(60);
-	}
-
-	static void Run(int frames, string action = null)
-	{
-		var pressed = new Dictionary<int, List<string>>();
-		for (int f = 1; action != null && f <= frames; f++) pressed[f] = new List<string> { action };
-		Program.Frames(frames, pressed, new StringWriter());
 	}
 
 	public void Dispose()

@@ -38,6 +38,28 @@ public static class GameBoot
 		m_log = log.ToString();
 	}
 
+	/// <summary>Runs frames, holding the action during each of them (none when null).</summary>
+	public static void Run(int frames, string action = null)
+	{
+		var pressed = new Dictionary<int, List<string>>();
+		for (int f = 1; action != null && f <= frames; f++) pressed[f] = new List<string> { action };
+		Program.Frames(frames, pressed, TextWriter.Null);
+	}
+
+	/// <summary>
+	/// From a new game on the start map: out by its exit, the area map's second place enters m03out at (10,8).
+	/// </summary>
+	public static void ToTheSecondMap()
+	{
+		Run(8, "KeyLeft");
+		Run(40, "KeyDown");
+		Run(60);
+		Run(2, "KeyRight");
+		Run(2, "KeyButton0");
+		Run(90);
+		Assert.Equal(BgMap.GetFloorIndex("m03out"), GameCore.m_partyWork._hero_map_id);
+	}
+
 	public static string Assets()
 	{
 		for (string dir = Directory.GetCurrentDirectory(); dir != null; dir = Path.GetDirectoryName(dir))

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using MMenu;
 using Xunit;
+using static GameBoot;
 
 /// <summary>
 /// The jobs that event scripts start are reached by walking: on m03out, the map entered from the area map,
@@ -11,13 +12,6 @@ using Xunit;
 /// </summary>
 public class JobsFromTheFieldTests : IDisposable
 {
-	static void Run(int frames, string action = null)
-	{
-		var pressed = new Dictionary<int, List<string>>();
-		for (int f = 1; action != null && f <= frames; f++) pressed[f] = new List<string> { action };
-		Program.Frames(frames, pressed, TextWriter.Null);
-	}
-
 	static MENU_ID Open()
 	{
 		MenuBase menu = MenuManager.Instance.GetCurrentMenu();
@@ -33,24 +27,8 @@ public class JobsFromTheFieldTests : IDisposable
 	[Fact]
 	public void TheShopkeeperOnTheSecondMapSaysALineAndOpensTheShop()
 	{
-		// A new game as the title starts it when no character is picked (Title.Decision, default branch).
-		GameBoot.Ensure();
-		MenuManager.Instance.MenuExit(GameCore.State.FIELD, true, false);
-		GameCore.m_partyWork._tsuikajun[0] = byte.MaxValue;
-		GameCore.m_partyWork._narabi[0] = byte.MaxValue;
-		GameCore.m_partyWork._party_number = 0;
-		GameCore.ScenarioStart();
-		Run(60);
-
-		// Out by the start map's exit, the area map's second place enters m03out at (10,8).
-		Run(8, "KeyLeft");
-		Run(40, "KeyDown");
-		Run(60);
-		Run(2, "KeyRight");
-		Run(2, "KeyButton0");
-		Run(90);
+		ScriptJobsTests.NewGameToTheSecondMap();
 		Character hero = GameCore.m_field.m_player;
-		Assert.Equal(BgMap.GetFloorIndex("m03out"), GameCore.m_partyWork._hero_map_id);
 
 		// One step down faces the shopkeeper, two cells below the arrival.
 		Run(8, "KeyDown");

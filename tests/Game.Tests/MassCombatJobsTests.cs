@@ -4,6 +4,7 @@ using System.IO;
 using System.Reflection;
 using MMenu;
 using Xunit;
+using static GameBoot;
 
 /// <summary>
 /// The mass combat as a player reaches it: a new game from the title, the NPC at (13,10) on m03out, the
@@ -28,13 +29,6 @@ public class MassCombatJobsTests : IDisposable
 		SteamAchievement.Instance.ClearAchievement((int)SteamAchievement.Achievement.MONARCHY_OVER_ANARCHY);
 		GameCore.m_isSoftWareReset = true;
 		Run(150);
-	}
-
-	static void Run(int frames, string action = null)
-	{
-		var pressed = new Dictionary<int, List<string>>();
-		for (int f = 1; action != null && f <= frames; f++) pressed[f] = new List<string> { action };
-		Program.Frames(frames, pressed, TextWriter.Null);
 	}
 
 	static MENU_ID Open()
@@ -116,13 +110,7 @@ public class MassCombatJobsTests : IDisposable
 		Assert.False(Achieved());
 
 		// Out by the start map's exit to m03out, then three cells right and one down, facing the NPC at (13,10).
-		Run(8, "KeyLeft");
-		Run(40, "KeyDown");
-		Run(60);
-		Run(2, "KeyRight");
-		Run(2, "KeyButton0");
-		Run(90);
-		Assert.Equal(BgMap.GetFloorIndex("m03out"), GameCore.m_partyWork._hero_map_id);
+		ToTheSecondMap();
 		Run(24, "KeyRight");
 		Run(10);
 		Run(8, "KeyDown");

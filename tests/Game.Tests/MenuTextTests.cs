@@ -4,6 +4,7 @@ using System.Reflection;
 using MMenu;
 using UnityEngine;
 using Xunit;
+using static GameBoot;
 
 /// <summary>
 /// The menu text index gives each (sheet, id) its own text, and the screens on the jobs' paths show theirs:
@@ -16,13 +17,6 @@ public class MenuTextTests
 	{
 		MenuBase menu = MenuManager.Instance.GetCurrentMenu();
 		return menu == null ? MENU_ID.NONE : menu.GetMenuType();
-	}
-
-	static void Run(int frames, string action = null)
-	{
-		var pressed = new Dictionary<int, List<string>>();
-		for (int f = 1; action != null && f <= frames; f++) pressed[f] = new List<string> { action };
-		Program.Frames(frames, pressed, TextWriter.Null);
 	}
 
 	// Holds the action for one frame, then lets the menus settle.
@@ -209,13 +203,7 @@ public class MenuTextTests
 			MenuTests.NewGame();
 			Run(60);
 			// Out by the start map's exit to the area map's second place, m03out; one step down faces the shopkeeper.
-			Run(8, "KeyLeft");
-			Run(40, "KeyDown");
-			Run(60);
-			Run(2, "KeyRight");
-			Run(2, "KeyButton0");
-			Run(90);
-			Assert.Equal(BgMap.GetFloorIndex("m03out"), GameCore.m_partyWork._hero_map_id);
+			ToTheSecondMap();
 			Run(8, "KeyDown");
 			Run(10);
 			Run(2, "KeyButton0");
@@ -261,13 +249,7 @@ public class MenuTextTests
 			MenuTests.NewGame();
 			Run(60);
 			// Out by the start map's exit to m03out, three cells right and one down: the mass combat's NPC.
-			Run(8, "KeyLeft");
-			Run(40, "KeyDown");
-			Run(60);
-			Run(2, "KeyRight");
-			Run(2, "KeyButton0");
-			Run(90);
-			Assert.Equal(BgMap.GetFloorIndex("m03out"), GameCore.m_partyWork._hero_map_id);
+			ToTheSecondMap();
 			Run(24, "KeyRight");
 			Run(10);
 			Run(8, "KeyDown");

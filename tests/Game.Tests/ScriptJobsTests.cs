@@ -4,6 +4,7 @@ using System.IO;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static GameBoot;
 
 /// <summary>
 /// The script jobs of the field, reached by walking from a new game: m03out's exit in its bottom wall leads back
@@ -16,13 +17,6 @@ using Xunit;
 public class ScriptJobsTests : IDisposable
 {
 	const BindingFlags Own = BindingFlags.NonPublic | BindingFlags.Instance;
-
-	static void Run(int frames, string action = null)
-	{
-		var pressed = new Dictionary<int, List<string>>();
-		for (int f = 1; action != null && f <= frames; f++) pressed[f] = new List<string> { action };
-		Program.Frames(frames, pressed, TextWriter.Null);
-	}
 
 	// Runs frame by frame until the condition holds, at most max frames.
 	static bool Until(Func<bool> condition, int max)
@@ -49,7 +43,7 @@ public class ScriptJobsTests : IDisposable
 
 	// A new game as the title starts it when no character is picked (Title.Decision, default branch); out by
 	// the start map's exit, the area map's second place enters m03out at (10,8).
-	static void ToTheSecondMap()
+	public static void NewGameToTheSecondMap()
 	{
 		GameBoot.Ensure();
 		MenuManager.Instance.MenuExit(GameCore.State.FIELD, true, false);
@@ -58,13 +52,7 @@ public class ScriptJobsTests : IDisposable
 		GameCore.m_partyWork._party_number = 0;
 		GameCore.ScenarioStart();
 		Run(60);
-		Run(8, "KeyLeft");
-		Run(40, "KeyDown");
-		Run(60);
-		Run(2, "KeyRight");
-		Run(2, "KeyButton0");
-		Run(90);
-		Assert.Equal(BgMap.GetFloorIndex("m03out"), GameCore.m_partyWork._hero_map_id);
+		GameBoot.ToTheSecondMap();
 	}
 
 	// From the arrival on m03out to column 18 and down through the gap in the bottom wall.
@@ -80,7 +68,7 @@ public class ScriptJobsTests : IDisposable
 	// whose area's first place enters m04out at (10,8).
 	static void ToTheSecondTown()
 	{
-		ToTheSecondMap();
+		NewGameToTheSecondMap();
 		OutOfTheSecondMap();
 		Run(2, "KeyButton3");
 		Run(60);
@@ -98,7 +86,7 @@ public class ScriptJobsTests : IDisposable
 	[Fact]
 	public void TheSecondMapsExitOpensTheAreaMapAndTheSecondWorldRegionItsOwnArea()
 	{
-		ToTheSecondMap();
+		NewGameToTheSecondMap();
 		// Map info 0 ends its event list: no events read on from the next map info.
 		Assert.Empty(GameCore.m_field.m_map_info.m_events);
 

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using MMenu;
 using Xunit;
+using static GameBoot;
 
 /// <summary>
 /// The shop jobs, reached by walking from a new game to m03out: the spell shop (buy, seal), the spell master
@@ -39,13 +40,6 @@ public class ShopJobsTests : IDisposable
 	const int Spell = 170;
 	const int StrongSpell = 176;
 	const int Technique = 16;
-
-	static void Run(int frames, string action = null)
-	{
-		var pressed = new Dictionary<int, List<string>>();
-		for (int f = 1; action != null && f <= frames; f++) pressed[f] = new List<string> { action };
-		Program.Frames(frames, pressed, TextWriter.Null);
-	}
 
 	// Holds the action for two frames, then lets the game settle.
 	static void Press(string action, int wait = 40)
@@ -90,13 +84,7 @@ public class ShopJobsTests : IDisposable
 		Assert.Equal(GameCore.State.FIELD, GameCore.m_state);
 
 		// Out by the start map's exit, the area map's second place enters m03out at (10,8).
-		Run(8, "KeyLeft");
-		Run(40, "KeyDown");
-		Run(60);
-		Run(2, "KeyRight");
-		Run(2, "KeyButton0");
-		Run(90);
-		Assert.Equal(BgMap.GetFloorIndex("m03out"), Party._hero_map_id);
+		ToTheSecondMap();
 	}
 
 	// One cell in the held direction.
