@@ -1,7 +1,8 @@
 // The host: plays Unity's part. It points Application's folders at Assets/, builds what the Boot scene holds
 // (the Boot behaviour, its texts and its two buttons) and, when Boot changes to the Game scene, what that holds
-// (the main camera carrying GameMain and ScreenCtrl), runs frames, presses the Rewired actions, keyboard keys
-// and GUI buttons that an input file lists, and prints a line whenever GameCore's state or the open menu
+// (the main camera carrying GameMain and ScreenCtrl), sets up Rewired's keyboard map as its input manager does
+// (element i stands for KeyConfig.KeyActionNameTable[i]), runs frames, presses the Rewired actions, keyboard
+// keys and GUI buttons that an input file lists, and prints a line whenever GameCore's state or the open menu
 // changes (in a test scene, whenever the sounds playing change). The saves and settings stay where the game
 // keeps them (CommonSaveLoad.folderPath, Application.persistentDataPath), so they last from one run to the
 // next, unless --data names a folder for them.
@@ -100,6 +101,9 @@ public static class Program
 			CommonSaveLoad.folderPath = Application.persistentDataPath + "/";
 		}
 		Directory.CreateDirectory(Application.persistentDataPath);
+		// Rewired's input manager holds the keyboard map: its element i stands for the game's action i, the
+		// element that KeyConfig.InitKeyBoardConfig gives the key bound to that action.
+		Rewired.ReInput.SetKeyboardActions(KeyConfig.KeyActionNameTable);
 		SceneManager.sceneBuilder = Build;
 		m_test = scene != "Boot" && scene != "Game";
 		SceneManager.LoadScene(scene);

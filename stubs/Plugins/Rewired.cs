@@ -1,6 +1,8 @@
 // Stand-in for the Rewired input plug-in: the members the game calls. There are no devices:
 // the host names the actions held down each frame (ReInput.SetPressed), and player 0 answers
-// GetButton / GetButtonDown / GetButtonUp / GetAxis from them.
+// GetButton / GetButtonDown / GetButtonUp / GetAxis from them. A keyboard map's element also
+// holds its action while its key is held (Input.GetKey): the host names the action each
+// element id stands for (ReInput.SetKeyboardActions), as the scene's input manager does.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -24,8 +26,19 @@ namespace Rewired
 			s_now = new HashSet<string>(actionNames);
 		}
 
+		static IList<string> s_keyboardActions = new string[0];
+
+		/// <summary>
+		/// Host: the action that each element of a keyboard map stands for, by element id.
+		/// </summary>
+		public static void SetKeyboardActions(IList<string> actionNames)
+		{
+			s_keyboardActions = actionNames;
+		}
+
 		internal static bool Now(string action) { return s_now.Contains(action); }
 		internal static bool Last(string action) { return s_last.Contains(action); }
+		internal static string KeyboardAction(int elementId) { return elementId < s_keyboardActions.Count ? s_keyboardActions[elementId] : null; }
 
 		public sealed class PlayerHelper
 		{
@@ -46,9 +59,15 @@ namespace Rewired
 	{
 		public readonly ControllerHelper controllers = new ControllerHelper();
 
-		public bool GetButton(string actionName) { return ReInput.Now(actionName); }
-		public bool GetButtonDown(string actionName) { return ReInput.Now(actionName) && !ReInput.Last(actionName); }
-		public bool GetButtonUp(string actionName) { return !ReInput.Now(actionName) && ReInput.Last(actionName); }
+		public bool GetButton(string actionName) { return Held(actionName, false); }
+		public bool GetButtonDown(string actionName) { return Held(actionName, false) && !Held(actionName, true); }
+		public bool GetButtonUp(string actionName) { return !Held(actionName, false) && Held(actionName, true); }
+
+		// Held this frame (or the last): pressed by the host, or a keyboard element's key held.
+		bool Held(string actionName, bool last)
+		{
+			return (last ? ReInput.Last(actionName) : ReInput.Now(actionName)) || controllers.maps.KeyHeld(actionName, last);
+		}
 
 		public float GetAxis(string actionName)
 		{
@@ -73,6 +92,15 @@ namespace Rewired
 					}
 					return map;
 				}
+
+				internal bool KeyHeld(string actionName, bool last)
+				{
+					foreach (KeyValuePair<(ControllerType, int, int), ControllerMap> map in m_maps)
+					{
+						if (map.Key.Item1 == ControllerType.Keyboard && map.Value.KeyHeld(actionName, last)) return true;
+					}
+					return false;
+				}
 			}
 		}
 	}
@@ -95,6 +123,17 @@ namespace Rewired
 				m_buttonMaps[elementMapId] = map = new ActionElementMap();
 			}
 			return map;
+		}
+
+		// Whether the key of an element standing for the action is held (in the last frame, when last).
+		internal bool KeyHeld(string actionName, bool last)
+		{
+			foreach (KeyValuePair<int, ActionElementMap> element in m_buttonMaps)
+			{
+				KeyCode key = element.Value.keyCode;
+				if (ReInput.KeyboardAction(element.Key) == actionName && (last ? Input.GetKeyUp(key) || Input.GetKey(key) && !Input.GetKeyDown(key) : Input.GetKey(key))) return true;
+			}
+			return false;
 		}
 	}
 
