@@ -138,11 +138,20 @@ public class ScreenSaveWork
 	public static string filename = "SystemData2";
 
 	public static void	Write (bool isFullScreen) {
-
+		string path = (Application.persistentDataPath + "/" + filename);
+		FileSaveLoad.Write(path, new byte[] { (byte)(isFullScreen ? 1 : 0) }, 1);
 	}
 
+	/// <summary>
+	/// Full screen saved by Write is put back as ScreenCtrl switches to it, so the window size at boot is
+	/// kept for going back to a window.
+	/// </summary>
 	public static void	Read () {
-
+		string path = (Application.persistentDataPath + "/" + filename);
+		byte[] buf = new byte[1];
+		if (FileSaveLoad.Read(path, buf, 1) && buf[0] != 0 && !Screen.fullScreen) {
+			ScreenCtrl.ChangeFullScreen();
+		}
 	}
 
 }

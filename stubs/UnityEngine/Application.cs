@@ -1,6 +1,7 @@
 // Stand-in for Unity's player environment: Application (folders set by the host, Quit raises a flag the host
-// reads), SceneManager/Scene, QualitySettings, SystemInfo, Screen (960x540), Input (the keyboard keys the host
-// holds; no mouse or touch) and AndroidJavaClass (does nothing).
+// reads), SceneManager/Scene, QualitySettings, SystemInfo, Screen (a 960x540 window on a 1920x1080 display, which
+// reports three 16:9 sizes), Input (the keyboard keys the host holds; no mouse or touch) and AndroidJavaClass
+// (does nothing).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -46,7 +47,8 @@ namespace UnityEngine
 		public static int height { get; private set; } = 540;
 		public static bool fullScreen;
 		public static Resolution currentResolution => new Resolution { width = width, height = height };
-		public static Resolution[] resolutions => new[] { currentResolution };
+		// The sizes a 1920x1080 display reports.
+		public static Resolution[] resolutions => new[] { new Resolution { width = 1280, height = 720 }, new Resolution { width = 1600, height = 900 }, new Resolution { width = 1920, height = 1080 } };
 
 		public static void SetResolution(int w, int h, bool full)
 		{
