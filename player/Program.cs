@@ -1,22 +1,25 @@
 // The host: plays Unity's part. It points Application's folders at Assets/, builds what the Boot scene holds
 // (the Boot behaviour, its texts and its two buttons) and, when Boot changes to the Game scene, what that holds
-// (the main camera carrying GameMain and ScreenCtrl), runs frames, presses the Rewired actions, keyboard keys
-// and GUI buttons that an input file lists, and prints a line whenever GameCore's state or the open menu
-// changes (in a test scene, whenever the sounds playing change). The saves and settings stay where the game
-// keeps them (CommonSaveLoad.folderPath, Application.persistentDataPath), so they last from one run to the
-// next, unless --data names a folder for them.
+// (the main camera carrying GameMain and ScreenCtrl), runs frames, presses the Rewired actions, keyboard keys,
+// GUI buttons and sliders that an input file lists, and prints a line whenever GameCore's state or the open
+// menu changes (in a test scene, whenever the sounds playing or the volume of the scene's own sound change).
+// The saves and settings stay where the game keeps them (CommonSaveLoad.folderPath,
+// Application.persistentDataPath), so they last from one run to the next, unless --data names a folder for
+// them.
 //
 //   dotnet run --project player -- [input file] [--frames N] [--data DIR] [--scene NAME]
 //
 // Input file: one line a frame or a range of frames, "<frame> <input> ..." or "<from>-<to> <input> ...": the
 // inputs are held during those frames. An input is an action (KeyConfig.KeyActionNameTable names, such as
-// KeyUp or KeyButton0), a keyboard key (a UnityEngine.KeyCode name, such as Z or Return), or a GUI button's
-// label in double quotes, clicked on that frame. '#' starts a comment.
+// KeyUp or KeyButton0), a keyboard key (a UnityEngine.KeyCode name, such as Z or Return), a GUI button's
+// label in double quotes, clicked on that frame ("+1" the first button drawn with that label, "+1":2 the
+// second), or slider:N=V, the N-th GUI slider drawn set to V. '#' starts a comment.
 //
 // --scene NAME starts with a test scene instead of Boot: a scene holding the game's behaviour of that name
 // (SoundTest, test_sound, SeadSoundGUIController, SeadMusicGUIController), as Unity loads a test scene.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -45,7 +48,7 @@ public static class Program
 		{
 			foreach (string raw in File.ReadAllLines(input))
 			{
-				string[] w = Regex.Matches(raw.Split('#')[0], "\"[^\"]*\"|\\S+").Select(m => m.Value).ToArray();
+				string[] w = Regex.Matches(raw.Split('#')[0], "\"[^\"]*\"(:\\d+)?|\\S+").Select(m => m.Value).ToArray();
 				if (w.Length < 2) continue;
 				string[] range = w[0].Split('-');
 				int from = int.Parse(range[0]), to = int.Parse(range[range.Length - 1]);
@@ -164,7 +167,8 @@ public static class Program
 
 	/// <summary>
 	/// Runs frames, holding the inputs listed for each frame (counted from 1, the first frame of this call):
-	/// actions, KeyCode names, and button labels in double quotes.
+	/// actions, KeyCode names, button labels in double quotes (with :n, the n-th button of the label) and
+	/// slider:n=value.
 	/// </summary>
 	public static void Frames(int count, Dictionary<int, List<string>> pressed, TextWriter log)
 	{
@@ -175,7 +179,7 @@ public static class Program
 			seadStandInFrame();
 			Rewired.ReInput.SetPressed(held);
 			Input.SetKeys(held.Where(s_keyNames.Contains).Select(Enum.Parse<KeyCode>));
-			GUI.SetClicks(held.Where(h => h.Length > 1 && h[0] == '"').Select(h => h.Trim('"')));
+			GUI.SetClicks(held.Where(h => h.Length > 1 && h[0] == '"').Select(Button), held.Where(h => h.StartsWith("slider:")).Select(Slider));
 			PlayerLoop.RunFrame();
 			string now = m_test ? Playing() : GameCore.m_state + " " + OpenMenu();
 			if (now != m_shown)
@@ -186,7 +190,22 @@ public static class Program
 		}
 	}
 
-	// The sounds playing: SoundManager's BGM and effects, and the test scene's own sound; "-" when none.
+	// A button: "label" (the first drawn with the label) or "label":n (the n-th).
+	static (string, int) Button(string input)
+	{
+		int end = input.LastIndexOf('"');
+		return (input[1..end], end + 1 < input.Length ? int.Parse(input[(end + 2)..]) : 1);
+	}
+
+	// A slider: slider:n=value, the n-th slider drawn.
+	static (int, float) Slider(string input)
+	{
+		string[] w = input["slider:".Length..].Split('=');
+		return (int.Parse(w[0]), float.Parse(w[1], CultureInfo.InvariantCulture));
+	}
+
+	// The sounds playing: SoundManager's BGM and effects, and the test scene's own sound with its volume; "-" when
+	// none.
 	static string Playing()
 	{
 		var names = new List<string>();
@@ -196,7 +215,7 @@ public static class Program
 		}
 		if (m_sound != null && m_sound.State == SEAD.SEAD_SOUND_STATE.PLAYING)
 		{
-			names.Add(m_sound.seadSoundFile.name);
+			names.Add(m_sound.seadSoundFile.name + " volume " + m_sound.Volume.ToString("F2", CultureInfo.InvariantCulture));
 		}
 		return names.Count == 0 ? "-" : string.Join(" ", names);
 	}

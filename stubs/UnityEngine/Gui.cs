@@ -1,7 +1,9 @@
 // Stand-in for Unity's immediate-mode GUI (GUI, GUILayout, GUIStyle, GUIStyleState, GUIContent,
 // GUILayoutOption, GUISkin) and UnityEngine.UI.Text. Nothing is drawn. A button is clicked when the host names
-// its label for this frame (the first button drawn with that label takes the click); sliders and scroll views
-// return the value given; the styles keep what is set on them.
+// its label and its order among the buttons drawn with that label in this frame (1 for the first; an input
+// file's "+1":2 is the second button labelled +1); a slider takes the value that the host sets for its order
+// among the sliders drawn in this frame (an input file's slider:1=0.5 sets the first to 0.5), within its range,
+// and otherwise returns the value given, as scroll views do; the styles keep what is set on them.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -12,20 +14,37 @@ namespace UnityEngine
 		public static bool changed;
 		public static GUISkin skin = new GUISkin();
 
-		private static readonly List<string> s_clicks = new List<string>();
+		private static readonly List<(string, int)> s_clicks = new List<(string, int)>();
+		private static readonly Dictionary<string, int> s_buttonsDrawn = new Dictionary<string, int>();
+		private static readonly Dictionary<int, float> s_sliders = new Dictionary<int, float>();
+		private static int s_slidersDrawn;
 
-		// Host: call once per frame, before the frame runs, with the labels of the buttons clicked in it.
-		public static void SetClicks(IEnumerable<string> labels)
+		// Host: call once per frame, before the frame runs, with the buttons clicked in it (label and order among
+		// the buttons with that label) and the sliders set in it (order among the sliders, value).
+		public static void SetClicks(IEnumerable<(string, int)> buttons, IEnumerable<(int, float)> sliders)
 		{
 			s_clicks.Clear();
-			s_clicks.AddRange(labels);
+			s_clicks.AddRange(buttons);
+			s_buttonsDrawn.Clear();
+			s_sliders.Clear();
+			foreach (var (order, value) in sliders) s_sliders[order] = value;
+			s_slidersDrawn = 0;
 		}
 
-		public static bool Button(Rect position, string text) => s_clicks.Remove(text);
-		public static bool Button(Rect position, string text, GUIStyle style) => s_clicks.Remove(text);
+		private static bool Click(string text)
+		{
+			s_buttonsDrawn[text] = s_buttonsDrawn.TryGetValue(text, out int drawn) ? drawn + 1 : 1;
+			return s_clicks.Remove((text, s_buttonsDrawn[text]));
+		}
+
+		public static bool Button(Rect position, string text) => Click(text);
+		public static bool Button(Rect position, string text, GUIStyle style) => Click(text);
 		public static void Label(Rect position, string text) { }
 		public static void Box(Rect position, string text) { }
-		public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue) => value;
+		public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue)
+		{
+			return s_sliders.TryGetValue(++s_slidersDrawn, out float set) ? Mathf.Clamp(set, leftValue, rightValue) : value;
+		}
 		public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect) => scrollPosition;
 		public static void EndScrollView() { }
 	}

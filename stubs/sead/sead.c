@@ -5,7 +5,8 @@
  * Play makes it PLAYING, Suspend PAUSED, Resume PLAYING again, Stop (or stopping/destroying its
  * bank) ends it, after which its handle reads INVALID. Elapsed time is the seek time given to
  * Play and does not advance; play lengths are 0. No sound archive is read, so banks report no
- * sounds, and there are no categories, presets, sections or modes to list.
+ * sounds, and there are no categories or presets to list; music has one section, named "loop", and
+ * one mode, named "default" (a one-shot sound has none).
  * A placeholder bank holds one word in place of a sound archive: "loop" for music, which plays
  * until it is stopped; anything else ("once") for a one-shot sound, which ends once it has
  * played. The engine runs beside the game: seadStandInFrame, which is not part of the engine's
@@ -321,11 +322,18 @@ int seadMusicGetUnitPerBeat(uint64_t h) { return 0; }
 int seadMusicGetUnitPerBar(uint64_t h) { return 0; }
 float seadMusicGetTempo(uint64_t h) { return 0.0f; }
 float seadMusicGetMusicalTime(uint64_t h) { return 0.0f; }
-int seadGetNumSections(uint64_t h) { return 0; }
-int seadGetNumModes(uint64_t h) { return 0; }
+/* Music (a sound of a "loop" bank) has one section and one mode; a one-shot sound has none. */
+int seadGetNumSections(uint64_t h) { Obj *s = get(h, K_SOUND); return s && s->loop ? 1 : 0; }
+int seadGetNumModes(uint64_t h) { return seadGetNumSections(h); }
 int seadGetNumLayers(uint64_t h) { return 0; }
-int seadGetSectionName(uint64_t h, char *outName, int index) { return NG; }
-int seadGetModeName(uint64_t h, char *outName, int index) { return NG; }
+static int musicName(uint64_t h, char *outName, int index, const char *name)
+{
+	if (index < 0 || index >= seadGetNumSections(h)) return NG;
+	strcpy(outName, name);
+	return OK;
+}
+int seadGetSectionName(uint64_t h, char *outName, int index) { return musicName(h, outName, index, "loop"); }
+int seadGetModeName(uint64_t h, char *outName, int index) { return musicName(h, outName, index, "default"); }
 
 /* ---- Lay (3D) ---- */
 int seadLayInitialize(void) { layActive = 1; return OK; }
