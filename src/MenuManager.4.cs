@@ -99,21 +99,25 @@ public partial class MenuManager
 
 	/// <summary>
 	/// Fills an item's explanation: names hold three label/value pairs (attack, or defence and
-	/// magic defence) and then three explanation lines; unused pairs are hidden.
+	/// magic defence, each with its CMD caption) and then three explanation lines, which it shows;
+	/// unused pairs are hidden.
 	/// </summary>
 	public static void SetItemExplain(MenuWindow window, int itemId, string[] names)
 	{
 		int[] values = new int[0];
+		int[] captions = new int[0];
 		switch ((EquipSyouhinItem)GetItemTypeItemId(itemId))
 		{
 		case EquipSyouhinItem.ESI_WEAPON:
 			GetWeaponATK(itemId, out int atk);
 			values = new int[] { atk };
+			captions = new int[] { 490 };	//攻撃力
 			break;
 		case EquipSyouhinItem.ESI_SHIELD:
 		case EquipSyouhinItem.ESI_ARMOR:
 			GetArmorDEF(itemId, out int def, out int mdef);
 			values = new int[] { def, mdef };
+			captions = new int[] { 491, 492 };	//防御力、魔法防御力
 			break;
 		}
 		for (int i = 0; i < 3; i++)
@@ -124,13 +128,16 @@ public partial class MenuManager
 			value.SetVisible(i < values.Length);
 			if (i < values.Length)
 			{
+				label.SetMenuListText(MenuSheetType.CMD, captions[i]);
 				value.SetText(values[i].ToString());
 			}
 		}
 		string[] lines = (itemId < 0) ? new string[0] : MenuListText.GetText(MenuSheetType.ITEM_EX, itemId + 1).Split('\n');
 		for (int i = 0; i < 3; i++)
 		{
-			window.GetMenuObject<MenuObjectFont>(names[6 + i]).SetText((i < lines.Length) ? lines[i] : string.Empty);
+			MenuObjectFont line = window.GetMenuObject<MenuObjectFont>(names[6 + i]);
+			line.SetText((i < lines.Length) ? lines[i] : string.Empty);
+			line.SetVisible(true);
 		}
 	}
 
