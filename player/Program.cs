@@ -101,6 +101,8 @@ public static class Program
 		}
 		Directory.CreateDirectory(Application.persistentDataPath);
 		SceneManager.sceneBuilder = Build;
+		// The build's scenes by their own names: Boot loads "Game", which the game's sound code knows as "game".
+		SceneManager.sceneNames = new[] { "Boot", "game" };
 		m_test = scene != "Boot" && scene != "Game";
 		SceneManager.LoadScene(scene);
 		m_shown = m_test ? Playing() : GameCore.m_state + " -";
@@ -118,7 +120,7 @@ public static class Program
 			boot.end_btntext = Child(Child(canvas, "EndButton"), "Text").AddComponent<Text>();
 			boot.detail_btntext = Child(Child(canvas, "DetailButton"), "Text").AddComponent<Text>();
 		}
-		else if (scene == "Game")
+		else if (scene == "game")
 		{
 			var camera = new GameObject("Main Camera");
 			camera.tag = "MainCamera";

@@ -101,16 +101,20 @@ namespace UnityEngine.SceneManagement
 
 	// Scenes are names only: loading one calls sceneBuilder, which the host sets to build that scene's objects.
 	// A level load (Application.LoadLevel) happens at the end of the frame, as in Unity; without "additive" it
-	// first destroys every root object not kept by DontDestroyOnLoad.
+	// first destroys every root object not kept by DontDestroyOnLoad. As in Unity, a scene is loaded and found
+	// by its name in any case and then has its own name, as the host lists the build's scenes in sceneNames.
 	public static class SceneManager
 	{
 		public static Action<string> sceneBuilder;
+		public static string[] sceneNames = new string[0];
 		private static readonly List<string> s_loaded = new List<string>();
 		private static string s_active;
 		private static readonly List<(string name, bool additive)> s_pending = new List<(string, bool)>();
 
 		public static Scene GetActiveScene() => GetSceneByName(s_active);
-		public static Scene GetSceneByName(string name) => new Scene { name = s_loaded.FirstOrDefault(n => n == name), isLoaded = s_loaded.Contains(name) };
+		public static Scene GetSceneByName(string name) => new Scene { name = s_loaded.FirstOrDefault(n => n == Own(name)), isLoaded = s_loaded.Contains(Own(name)) };
+
+		private static string Own(string name) => sceneNames.FirstOrDefault(n => string.Equals(n, name, StringComparison.OrdinalIgnoreCase)) ?? name;
 
 		public static bool SetActiveScene(Scene scene)
 		{
@@ -145,6 +149,7 @@ namespace UnityEngine.SceneManagement
 
 		private static void Load(string name, bool additive)
 		{
+			name = Own(name);
 			if (!additive)
 			{
 				PlayerLoop.DestroyScene();

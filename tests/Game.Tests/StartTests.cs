@@ -28,7 +28,7 @@ public class StartTests
 		Assert.False(boot.end_btntext.transform.parent.gameObject.active);
 		Assert.False(boot.detail_btntext.transform.parent.gameObject.active);
 		Assert.True(boot == null);
-		Assert.Equal("Game", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+		Assert.Equal("game", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
 		var states = new List<string>();
 		foreach (string line in lines) states.Add(line.Split(' ')[1]);
 		Assert.Equal("BOOT", states[0]);
