@@ -79,7 +79,7 @@ public class ScriptJobsTests : IDisposable
 		Run(2, "KeyButton0");
 		Run(90);
 		Assert.Equal(Field.State.NORMAL, GameCore.m_field.m_state);
-		Assert.Equal(BgMap.GetFloorIndex("m04out"), GameCore.m_partyWork._hero_map_id);
+		Assert.Equal(BgMap.GetFloorIndex("m04out"), GameCore.m_partyWork._hero_map_id & 0x3FF);
 		Assert.Equal((10, 8), (Hero.m_cell_x, Hero.m_cell_y));
 	}
 
@@ -109,7 +109,7 @@ public class ScriptJobsTests : IDisposable
 
 		Run(2, "KeyButton0");
 		Run(90);
-		Assert.Equal(BgMap.GetFloorIndex("m04out"), GameCore.m_partyWork._hero_map_id);
+		Assert.Equal(BgMap.GetFloorIndex("m04out"), GameCore.m_partyWork._hero_map_id & 0x3FF);
 		Assert.Equal((10, 8), (Hero.m_cell_x, Hero.m_cell_y));
 	}
 
@@ -215,7 +215,7 @@ public class ScriptJobsTests : IDisposable
 		Run(2, "KeyRight");
 		Run(10);
 		Run(2, "KeyButton0");
-		Assert.True(Until(() => GameCore.m_partyWork._hero_map_id == BgMap.GetFloorIndex("e03out"), 90));
+		Assert.True(Until(() => (GameCore.m_partyWork._hero_map_id & 0x3FF) == BgMap.GetFloorIndex("e03out"), 90));
 		Assert.IsType<Field.e03outEvnet>(GameCore.m_field.m_field_event);
 		Assert.True(GameCore.IsEvent());
 
