@@ -245,4 +245,45 @@ public class MassCombatJobsTests : IDisposable
 		Assert.Equal(GameCore.State.FIELD, GameCore.m_state);
 		Assert.Empty(m_thrown);
 	}
+
+	[Fact]
+	public void TheRetreatTakesTheWholeArmyOffTheFieldAndTheBattleIsLost()
+	{
+		MenuTests.NewGame();
+		Run(60);
+		ToTheSecondMap();
+		Run(24, "KeyRight");
+		Run(10);
+		Run(8, "KeyDown");
+		Run(10);
+		Run(2, "KeyButton0");
+		Run(60);
+		Run(2, "KeyButton0");
+		Run(40);
+		Assert.Equal(MENU_ID.COMBAT_READY, Open());
+		Run(2, "KeyButton1");
+		Assert.True(Until(() => GameCore.m_state == GameCore.State.MASSCOMBAT, 120));
+		Assert.True(Until(() => McInt("key_proc") == 4, 600));
+		Run(1, "KeyButton0");
+		Assert.True(Until(() => Mc("state").ToString() == "UPDATE_BATTLE", 900));
+
+		// The retreat (row 4): every unit that has left the field is counted as escaped, so its row can end.
+		var retreat = Order(4);
+		Assert.Equal(5, (int)Mc("cmno", Mc("my_com")));
+		Assert.Contains("Retreat! The army withdraws.", retreat.shown);
+		int gone = 0;
+		foreach (object unit in (Array)Mc("my_unit")) gone += ((int)Mc("uflg", unit) & 0xA0) == 0x20 ? 1 : 0;
+		Assert.Equal(gone, (int)Mc("uesc_cnt", Mc("my_usts")));
+
+		// The whole army escapes, the battle is lost and the NPC says so, back on the field.
+		Assert.True(Until(() => GameCore.m_state == GameCore.State.FIELD, 3000));
+		Run(60);
+		Assert.Equal(2, GameCore.m_partyWork._flag_tbl[114]);
+		Assert.Equal("The rebels held. Rest, and try again.", GameCore.m_scriptDrive.messageWindow[0].line[0]);
+		Run(2, "KeyButton0");
+		Run(60);
+		Assert.False(GameCore.IsEvent());
+		Assert.Equal(GameCore.State.FIELD, GameCore.m_state);
+		Assert.Empty(m_thrown);
+	}
 }
