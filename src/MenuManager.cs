@@ -118,7 +118,8 @@ public partial class MenuManager
 	}
 
 	/// <summary>
-	/// Closes every menu at once without touching the game state.
+	/// Closes every menu at once without touching the game state. The wall stays, hidden, for the menus
+	/// that show it again (the trade's).
 	/// </summary>
 	public void End()
 	{
@@ -131,10 +132,14 @@ public partial class MenuManager
 		m_prevMenuList.Clear();
 		for (int i = m_objectList.Count - 1; i >= 0; i--)
 		{
-			m_objectList[i].Release();
+			if (m_objectList[i] != m_wall) m_objectList[i].Release();
 		}
 		m_objectList.Clear();
-		m_wall = null;
+		if (m_wall != null)
+		{
+			m_wall.SetVisible(false);
+			m_objectList.Add(m_wall);
+		}
 		ResetCommonObject();
 		m_isNext = m_isPrev = m_isExit = m_isFading = m_isFadeChange = false;
 	}

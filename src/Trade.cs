@@ -217,8 +217,6 @@ public class Trade
 
 		// メニュー初期化
 		m_menuManager = MenuManager.Instance;
-		// Leaving the menus for the trade state dropped every menu object, the wall too; the trade menus show and hide it.
-		m_menuManager.ChangeWall((int)MenuManager.WALL_ID.PARTY);
 		m_menuManager.NextMenu(MENU_ID.ACQUISITION_MAIN, false);
 
 
