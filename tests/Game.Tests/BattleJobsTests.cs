@@ -1,145 +1,63 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Reflection;
 using BattleLogic;
 using MMenu;
 using UnityEngine;
 using Xunit;
+using static GameBoot;
 
 /// <summary>
 /// The battle jobs, each reached by play from the title: a new game, then walking and pressing keys. The start
-/// map's monster hits the hero; on m03out (the map entered from the area map) NPCs on row 5 start the rest:
-/// recruits who join the party (4,5), a champion whose ogre cannot be beaten (7,5), the last battle (10,5), and
-/// the tournament at (16,10). Each test leaves the game on the title by the soft reset that the game itself uses.
+/// map's monster hits the hero and is beaten; on m03out (the map entered from the area map) NPCs on row 5 start
+/// the rest: recruits who join the party (4,5), a champion whose ogre cannot be beaten (7,5), the last battle
+/// (10,5), in which Sarah with her own bow commands, and the tournament at (16,10). Each test leaves the game on
+/// the title by the soft reset that the game itself uses.
 /// </summary>
 public class BattleJobsTests : IDisposable
 {
 	readonly List<Exception> m_thrown = new List<Exception>();
+	readonly Action<Exception> m_handler = PlayerLoop.exceptionHandler;
 
-	// Runs frames holding the action during each of them (none when null), and keeps what the frames threw.
-	void Hold(string action, int frames)
+	public BattleJobsTests()
 	{
-		var pressed = new Dictionary<int, List<string>>();
-		for (int f = 1; action != null && f <= frames; f++) pressed[f] = new List<string> { action };
-		Frames(frames, pressed);
-	}
-
-	// Holds the action for one frame, then lets the game settle.
-	void Press(string action, int frames = 40)
-	{
-		Frames(frames, new Dictionary<int, List<string>> { { 1, new List<string> { action } } });
-	}
-
-	void Frames(int frames, Dictionary<int, List<string>> pressed)
-	{
-		Action<Exception> old = PlayerLoop.exceptionHandler;
+		// What the game throws in a frame lands here.
 		PlayerLoop.exceptionHandler = m_thrown.Add;
-		try
-		{
-			Program.Frames(frames, pressed, TextWriter.Null);
-		}
-		finally
-		{
-			PlayerLoop.exceptionHandler = old;
-		}
-	}
-
-	// Presses the decide key every eighth frame, as a player who fights on, until done or the limit.
-	void Fight(Func<bool> done, int limit = 600)
-	{
-		for (int i = 0; i < limit && !done(); i++) Press("KeyButton0", 8);
-	}
-
-	static MENU_ID Open()
-	{
-		MenuBase menu = MenuManager.Instance.GetCurrentMenu();
-		return menu == null ? MENU_ID.NONE : menu.GetMenuType();
 	}
 
 	public void Dispose()
 	{
-		// A battle that failed half way cannot term itself: it is left for a fresh one (as BattleTests does).
-		if (GameCore.m_state == GameCore.State.BATTLE)
-		{
-			GameCore.m_battle = new BattleScene();
-			GameCore.m_battle.setup();
-			GameCore.m_state = GameCore.State.FIELD;
-		}
-		GameCore.m_isSoftWareReset = true;
-		Program.Frames(150, new Dictionary<int, List<string>>(), TextWriter.Null);
+		PlayerLoop.exceptionHandler = m_handler;
+		BackToTitle();
 	}
 
-	// From the title, as the player does: new game, the second handover choice, the mode, a hero (the first
-	// one, or Sarah, the first of the second row), the star, the weapon (Sarah: the sword, the first one, or her
-	// own), yes.
-	void NewGame(bool sarah = false, bool sword = true)
+	// Presses the decide key every eighth frame, as a player who fights on, until done or the limit.
+	static void Fight(Func<bool> done, int limit = 600)
 	{
-		GameBoot.Ensure();
-		GameCore.m_isSoftWareReset = true;
-		Hold(null, 150);
-		Assert.Equal(MENU_ID.TITLE, Open());
-		// With a save the title's cursor starts on continue.
-		MenuBase title = MenuManager.Instance.GetCurrentMenu();
-		FieldInfo select = title.GetType().GetField("m_select", BindingFlags.NonPublic | BindingFlags.Instance);
-		for (int i = 0; i < 5 && (int)select.GetValue(title) != 0; i++) Press("KeyUp", 2);
-		Press("KeyButton0");
-		Press("KeyDown", 2);
-		Press("KeyButton0");
-		Press("KeyButton0");
-		Assert.Equal(MENU_ID.TITLE_CHARA, Open());
-		if (sarah) Press("KeyRight", 4);
-		Press("KeyButton0");
-		Press("KeyButton0");
-		Press("KeyButton0");
-		Assert.Equal(MENU_ID.TITLE_WEAPON, Open());
-		for (int i = 0; sarah && sword && i < 3; i++) Press("KeyUp", 6);
-		Press("KeyButton0");
-		Assert.Equal(MENU_ID.TITLE_CHECKSTATUS, Open());
-		Press("KeyLeft", 2);
-		Press("KeyButton0", 100);
-		Assert.Equal(GameCore.State.FIELD, GameCore.m_state);
-		Assert.False(GameCore.IsEvent());
-	}
-
-	// Out by the start map's exit, the area map's second place enters m03out at (10,8).
-	void ToSecondMap()
-	{
-		Hold("KeyLeft", 8);
-		Hold("KeyDown", 40);
-		Hold(null, 60);
-		Hold("KeyRight", 2);
-		Hold("KeyButton0", 2);
-		Hold(null, 90);
-		Assert.Equal(BgMap.GetFloorIndex("m03out"), GameCore.m_partyWork._hero_map_id);
-		Assert.Equal((10, 8), Cell());
-	}
-
-	static (int, int) Cell()
-	{
-		return (GameCore.m_field.m_player.m_cell_x, GameCore.m_field.m_player.m_cell_y);
+		for (int i = 0; i < limit && !done(); i++) Press("KeyButton0", 8);
 	}
 
 	// A step is eight frames. Walks to the cell below the NPC at (x,5), faces it, talks, and answers its line.
-	void TalkToRowFive(int x)
+	static void TalkToRowFive(int x)
 	{
-		(int cx, int cy) = Cell();
-		if (x != cx) Hold(x < cx ? "KeyLeft" : "KeyRight", 8 * Math.Abs(x - cx));
-		Hold("KeyUp", 8 * (cy - 6) + 2);
-		Assert.Equal((x, 6), Cell());
+		(int cx, int cy) = Cell;
+		if (x != cx) Run(8 * Math.Abs(x - cx), x < cx ? "KeyLeft" : "KeyRight");
+		Run(8 * (cy - 6) + 2, "KeyUp");
+		Assert.Equal((x, 6), Cell);
 		Press("KeyButton0");
 		Assert.True(GameCore.IsEvent());
 		Press("KeyButton0");
 	}
 
 	[Fact]
-	public void TheStartMapsMonsterHitsTheHeroWithoutAnExceptionAndTheBattleIsWon()
+	public void TheStartMapsMonsterHitsTheHeroAndIsBeatenForItsMoneyBackOnTheField()
 	{
 		NewGame();
 		// The start map's monster (map_info.bin) stands two cells right of the hero: walking right touches it.
-		for (int i = 0; i < 30 && GameCore.m_field.m_state == Field.State.NORMAL; i++) Hold("KeyRight", 1);
+		for (int i = 0; i < 30 && GameCore.m_field.m_state == Field.State.NORMAL; i++) Run(1, "KeyRight");
 		Assert.Equal(Field.State.ENCOUNT, GameCore.m_field.m_state);
+		var cell = Cell;
+		int money = GameCore.m_partyWork._party_money;
 		bool fought = false, hit = false;
 		string name = null;
 		int id = -1;
@@ -155,25 +73,16 @@ public class BattleJobsTests : IDisposable
 		// The enemy is named from the menu text, as the data table names it.
 		Assert.NotEmpty(name);
 		Assert.Equal(DataTable.enemy_name_eng_table[id], name);
+		Assert.Equal(GameCore.State.FIELD, GameCore.m_state);
 		Assert.Equal(BattleWork.kind_id_battle_state.WIN, BattleWork.battle_state_id);
-		Assert.Empty(m_thrown);
-	}
-
-	[Fact]
-	public void SarahWithHerOwnBowFightsTheStartMapsMonsterToItsEnd()
-	{
-		// Each favourite starts with its own weapon (PlayerCleate.syoki_buki), which the battle must know.
-		NewGame(true, false);
-		Assert.Equal(68, GameCore.m_playerWork[GameCore.m_partyWork._tsuikajun[0]]._weapon1);
-		for (int i = 0; i < 30 && GameCore.m_field.m_state == Field.State.NORMAL; i++) Hold("KeyRight", 1);
-		bool fought = false;
-		Fight(() =>
-		{
-			fought |= GameCore.m_state == GameCore.State.BATTLE;
-			return fought && GameCore.m_state != GameCore.State.BATTLE;
-		});
-		Assert.True(fought);
-		Assert.NotEqual(GameCore.State.BATTLE, GameCore.m_state);
+		// Back on the field where the battle started, with the money it won; the monster is gone.
+		Assert.True(BattleWork.result_data_oramu > 0);
+		Assert.Equal(money + BattleWork.result_data_oramu, GameCore.m_partyWork._party_money);
+		Assert.Equal(cell, Cell);
+		Assert.True(GameCore.m_field.m_npc[1].m_hide);
+		// The battle's end script (btlendall) fades the field in and hands it back to the player.
+		Run(60);
+		Assert.False(GameCore.IsEvent());
 		Assert.Empty(m_thrown);
 	}
 
@@ -181,7 +90,7 @@ public class BattleJobsTests : IDisposable
 	public void TheChampionsOgreDownsTheHeroAndTheLostBattleSendsTheGameBackToTheTitle()
 	{
 		NewGame();
-		ToSecondMap();
+		ToTheSecondMap();
 		TalkToRowFive(7);
 		Assert.Equal(GameCore.State.BATTLE, GameCore.m_state);
 		Assert.Equal(250, BattleWork.event_battle_id);
@@ -201,9 +110,9 @@ public class BattleJobsTests : IDisposable
 	{
 		NewGame();
 		int hero = GameCore.m_partyWork._tsuikajun[0];
-		ToSecondMap();
+		ToTheSecondMap();
 		TalkToRowFive(4);
-		Hold(null, 20);
+		Run(20);
 		Assert.Equal(3, GameCore.m_partyWork._party_number);
 
 		// The field menu's formation: the two-member formations, then the hero swapped to the rear.
@@ -239,11 +148,13 @@ public class BattleJobsTests : IDisposable
 	[Fact]
 	public void SarahWithRecruitsCommandsTheLastBattleFromTheRearAndLosingItKeepsTheGame()
 	{
+		// Each favourite starts with its own weapon (PlayerCleate.syoki_buki), which the battle must know: Sarah's bow.
 		NewGame(true);
 		Assert.Equal((int)kind_id_charactor_name.SARAH, GameCore.m_partyWork._tsuikajun[0]);
-		ToSecondMap();
+		Assert.Equal(68, GameCore.m_playerWork[GameCore.m_partyWork._tsuikajun[0]]._weapon1);
+		ToTheSecondMap();
 		TalkToRowFive(4);
-		Hold(null, 20);
+		Run(20);
 		TalkToRowFive(10);
 		Assert.Equal(GameCore.State.BATTLE, GameCore.m_state);
 		Assert.Equal(255, BattleWork.event_battle_id);
@@ -265,21 +176,21 @@ public class BattleJobsTests : IDisposable
 	public void EachTournamentRoundFightsTheTeamThatTheBracketNames()
 	{
 		NewGame();
-		ToSecondMap();
+		ToTheSecondMap();
 		// The tournament's NPC stands at (16,10).
-		Hold("KeyRight", 48);
-		Hold("KeyDown", 10);
-		Assert.Equal((16, 9), Cell());
+		Run(48, "KeyRight");
+		Run(10, "KeyDown");
+		Assert.Equal((16, 9), Cell);
 		Press("KeyButton0");
 		Press("KeyButton0");
 		Assert.Equal(MENU_ID.TOURNAMENT, Open());
-		var rounds = new List<(int battle, int team)>();
+		var rounds = new List<(int battle, int team, bool tournament)>();
 		var results = new List<BattleWork.kind_id_battle_state>();
 		bool battle = false;
 		Fight(() =>
 		{
 			bool now = GameCore.m_state == GameCore.State.BATTLE;
-			if (now && !battle) rounds.Add((BattleWork.event_battle_id, GameCore.m_partyWork._flag_tbl[173]));
+			if (now && !battle) rounds.Add((BattleWork.event_battle_id, GameCore.m_partyWork._flag_tbl[173], BattleWork.tournament_flag));
 			if (!now && battle) results.Add(BattleWork.battle_state_id);
 			battle = now;
 			return results.Count == 4;
@@ -288,14 +199,18 @@ public class BattleJobsTests : IDisposable
 		// The last bracket shows the winner; closing it ends the tournament's script.
 		for (int i = 0; i < 100 && (GameCore.IsEvent() || GameCore.m_state != GameCore.State.FIELD); i++)
 		{
-			if (Open() == MENU_ID.NONE) Hold(null, 8);
+			if (Open() == MENU_ID.NONE) Run(8);
 			else Press("KeyButton0", 8);
 		}
 		Assert.Equal(GameCore.State.FIELD, GameCore.m_state);
 		Assert.False(GameCore.IsEvent());
 		Assert.All(rounds, r => Assert.Equal(225 + r.team, r.battle));
+		// Each a tournament battle against another team than the player's own (15 in the bracket).
+		Assert.All(rounds, r => Assert.True(r.tournament && r.team != 15));
 		Assert.Equal(4, rounds.Select(r => r.team).Distinct().Count());
 		Assert.All(results, r => Assert.Equal(BattleWork.kind_id_battle_state.WIN, r));
+		// The tournament's end gives the party back: the hero alone, as before it.
+		Assert.Equal(new[] { 0, 255, 255, 255, 255, 255 }, GameCore.m_partyWork._narabi);
 		Assert.Empty(m_thrown);
 	}
 }

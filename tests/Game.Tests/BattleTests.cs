@@ -1,5 +1,3 @@
-using System.Collections.Generic;
-using System.IO;
 using Xunit;
 using BattleLogic;
 
@@ -30,7 +28,7 @@ public class BattleTests
 			bool hit = false;
 			for (int i = 0; i < 300 && !hit; i++)
 			{
-				Program.Frames(4, new Dictionary<int, List<string>> { { 1, new List<string> { "KeyButton0" } } }, new StringWriter());
+				GameBoot.Press("KeyButton0", 4);
 				BattleUnitManager all = GameCore.m_battle._unit_all_mng;
 				if (all == null) continue;
 				for (int k = 0; k < 20; k++)
@@ -48,48 +46,6 @@ public class BattleTests
 			GameCore.m_battle = new BattleScene();
 			GameCore.m_battle.setup();
 			GameCore.m_state = state;
-		}
-	}
-
-	[Fact]
-	public void TouchingTheStartMapsMonsterRunsItsBattleByConfirmPressesBackToTheFieldWithTheMoneyItWon()
-	{
-		GameBoot.Ensure();
-		NewGameParty();
-		// As the status menu's yes starts the game (MenuTitleCheckStatus.Decision).
-		MenuManager.Instance.MenuExit(GameCore.State.FIELD, true, false);
-		GameCore.ScenarioStart();
-		var confirm = new Dictionary<int, List<string>> { { 1, new List<string> { "KeyButton0" } } };
-		try
-		{
-			Program.Frames(120, new Dictionary<int, List<string>>(), new StringWriter());
-			// The start map's monster (map_info.bin) stands two cells right of the hero: walking right touches it.
-			var right = new Dictionary<int, List<string>> { { 1, new List<string> { "KeyRight" } } };
-			for (int i = 0; i < 30 && GameCore.m_field.m_state == Field.State.NORMAL; i++) Program.Frames(1, right, new StringWriter());
-			Assert.Equal(Field.State.ENCOUNT, GameCore.m_field.m_state);
-			var cell = (GameCore.m_field.m_player.m_cell_x, GameCore.m_field.m_player.m_cell_y);
-			int money = GameCore.m_partyWork._party_money;
-			bool fought = false;
-			for (int i = 0; i < 600 && !(fought && GameCore.m_state == GameCore.State.FIELD); i++)
-			{
-				Program.Frames(4, confirm, new StringWriter());
-				fought |= GameCore.m_state == GameCore.State.BATTLE;
-			}
-			Assert.True(fought);
-			Assert.Equal(GameCore.State.FIELD, GameCore.m_state);
-			Assert.Equal(BattleWork.kind_id_battle_state.WIN, BattleWork.battle_state_id);
-			Assert.True(BattleWork.result_data_oramu > 0);
-			Assert.Equal(money + BattleWork.result_data_oramu, GameCore.m_partyWork._party_money);
-			Assert.Equal(cell, (GameCore.m_field.m_player.m_cell_x, GameCore.m_field.m_player.m_cell_y));
-			Assert.True(GameCore.m_field.m_npc[1].m_hide);
-			// The battle's end script (btlendall) fades the field in and hands it back to the player.
-			Program.Frames(60, new Dictionary<int, List<string>>(), new StringWriter());
-			Assert.False(GameCore.IsEvent());
-		}
-		finally
-		{
-			GameCore.SoftReset(1);
-			Program.Frames(30, new Dictionary<int, List<string>>(), new StringWriter());
 		}
 	}
 
@@ -115,15 +71,24 @@ public class BattleTests
 		BattleWork.battle_opt = 0;
 		BattleWork.place_id = 15;
 		BattleWork.monster_level = 0;
-		foreach (int kind in new[] { 2, 20 })
+		// The stray kind is put back after: a later battle's monster growth reads the kind.
+		int before = BattleWork.monster_kind_id;
+		try
 		{
-			BattleWork.monster_kind_id = kind;
-			var calc = new MonsterEncountCalc();
-			calc.Init();
-			calc.Execute();
-			int main = DataTable.main_monster_table[kind == 20 ? 0 : kind, 0]._monster_id;
-			Assert.Equal(main, BattleWork.monster_list[0]._id);
-			if (BattleWork.monster_list.Count == 1) Assert.Equal(DataTable.monster_pos_data_table[15, 0]._x, BattleWork.monster_list[0]._x);
+			foreach (int kind in new[] { 2, 20 })
+			{
+				BattleWork.monster_kind_id = kind;
+				var calc = new MonsterEncountCalc();
+				calc.Init();
+				calc.Execute();
+				int main = DataTable.main_monster_table[kind == 20 ? 0 : kind, 0]._monster_id;
+				Assert.Equal(main, BattleWork.monster_list[0]._id);
+				if (BattleWork.monster_list.Count == 1) Assert.Equal(DataTable.monster_pos_data_table[15, 0]._x, BattleWork.monster_list[0]._x);
+			}
+		}
+		finally
+		{
+			BattleWork.monster_kind_id = before;
 		}
 	}
 

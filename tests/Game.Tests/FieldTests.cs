@@ -1,62 +1,25 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using Xunit;
 using static GameBoot;
 
 /// <summary>
-/// The field and its event scripts: a new game from the title puts the hero on the start map, held keys walk him
-/// against the map's attributes and out by its exit to the area and world maps and on to another map, and
-/// ScriptDrive runs a script (its labels, jumps and flags) to its end.
+/// The field and its event scripts, from a new game on the start map: the map's attributes stop the hero, held keys
+/// walk him out by its exit to the area and world maps and on to another map, and ScriptDrive runs a script (its
+/// labels, jumps and flags) to its end.
 /// Each test leaves the game on the title again by the soft reset that the game itself uses.
 /// </summary>
 public class FieldTests : IDisposable
 {
-	// A new game as the title starts it when no character is picked (Title.Decision, default branch).
-	static void NewGame()
-	{
-		GameBoot.Ensure();
-		MenuManager.Instance.MenuExit(GameCore.State.FIELD, true, false);
-		GameCore.m_partyWork._tsuikajun[0] = byte.MaxValue;
-		GameCore.m_partyWork._narabi[0] = byte.MaxValue;
-		GameCore.m_partyWork._party_number = 0;
-		GameCore.ScenarioStart();
-		Run(60);
-	}
-
 	public void Dispose()
 	{
-		if (GameCore.m_state == GameCore.State.TITLE) return;
-		GameCore.SoftReset(1);
-		Run(30);
-	}
-
-	[Fact]
-	public void ANewGamePutsTheHeroOnTheStartMapAndHeldKeysWalkHimUpToAWall()
-	{
-		NewGame();
-		Character hero = GameCore.m_field.m_player;
-		Assert.Equal(GameCore.State.FIELD, GameCore.m_state);
-		Assert.Equal(Field.State.NORMAL, GameCore.m_field.m_state);
-		Assert.Equal(BgMap.GetFloorIndex("m03f1a"), GameCore.m_partyWork._hero_map_id);
-		Assert.Equal((32, 51), (hero.m_cell_x, hero.m_cell_y));
-
-		Run(8, "KeyRight");
-		Run(10);
-		Assert.Equal((33, 51), (hero.m_cell_x, hero.m_cell_y));
-
-		// The room's last row (55) is wall but for the exit at column 31: walking down stops on row 54 however long the key is held.
-		Run(60, "KeyDown");
-		Run(10);
-		Assert.Equal((33, 54), (hero.m_cell_x, hero.m_cell_y));
-		Assert.Equal(54 * 8, hero.m_y);
+		BackToTitle();
 	}
 
 	[Fact]
 	public void TheOpeningScriptShowsItsTextThenEndsWritingItsResultWhileTheHeroWaits()
 	{
 		NewGame();
-		Character hero = GameCore.m_field.m_player;
 		ScriptDrive drive = GameCore.m_scriptDrive;
 		drive.data.workMem[0xFE] = 0;
 		drive.SetEvent("opdemo");
@@ -64,7 +27,7 @@ public class FieldTests : IDisposable
 		Assert.True(GameCore.IsEvent());
 		Assert.Equal("Opening demo.", drive.messageWindow[0].line[0]);
 		Assert.Equal(0, drive.data.workMem[0xFE]);
-		Assert.Equal((32, 51), (hero.m_cell_x, hero.m_cell_y));
+		Assert.Equal((32, 51), Cell);
 
 		Run(120);
 		Assert.False(GameCore.IsEvent());
@@ -72,7 +35,7 @@ public class FieldTests : IDisposable
 		Assert.Equal(2, drive.data.workMem[0xFE]);
 		Run(8, "KeyLeft");
 		Run(10);
-		Assert.Equal((31, 51), (hero.m_cell_x, hero.m_cell_y));
+		Assert.Equal((31, 51), Cell);
 	}
 
 	[Fact]
@@ -80,7 +43,6 @@ public class FieldTests : IDisposable
 	{
 		NewGame();
 		Field field = GameCore.m_field;
-		Character hero = field.m_player;
 		var cases = new (int attr, int dir, bool open)[]
 		{
 			(0, 3, true),
@@ -96,8 +58,8 @@ public class FieldTests : IDisposable
 		foreach (var c in cases)
 		{
 			field.m_bg.SetAttr(33, 51, c.attr);
-			hero.m_dir = c.dir;
-			Assert.True(c.open == field.can_move(hero, 33, 51), "attr " + c.attr.ToString("X") + " dir " + c.dir);
+			Hero.m_dir = c.dir;
+			Assert.True(c.open == field.can_move(Hero, 33, 51), "attr " + c.attr.ToString("X") + " dir " + c.dir);
 		}
 	}
 
@@ -123,10 +85,9 @@ public class FieldTests : IDisposable
 		Run(2, "KeyRight");
 		Run(2, "KeyButton0");
 		Run(90);
-		Character hero = GameCore.m_field.m_player;
 		Assert.Equal(Field.State.NORMAL, GameCore.m_field.m_state);
 		Assert.Equal(BgMap.GetFloorIndex("m03out"), GameCore.m_partyWork._hero_map_id);
-		Assert.Equal((10, 8), (hero.m_cell_x, hero.m_cell_y));
+		Assert.Equal((10, 8), Cell);
 	}
 
 	// A script added beside the game's own (r3script): a failed check skips its goto, a <label> line calls and

@@ -1,12 +1,17 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
+using MMenu;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
 /// Boots the game once per test run as the start does (player/Program), from the Boot scene to the title screen.
-/// Every system that GameMain.Start initialises is then ready for the tests that call the game's code.
+/// Every system that GameMain.Start initialises is then ready for the tests that call the game's code. The helpers
+/// that the test classes share play the game as a player does: frames with an action held, the open menu, the soft
+/// reset to the title, a new game from it, and walks on the field.
 /// </summary>
 public static class GameBoot
 {
@@ -38,12 +43,102 @@ public static class GameBoot
 		m_log = log.ToString();
 	}
 
+	/// <summary>Runs after each frame that Run runs, while a test sets it (one that watches every frame).</summary>
+	public static Action AfterEachFrame;
+
 	/// <summary>Runs frames, holding the action during each of them (none when null).</summary>
 	public static void Run(int frames, string action = null)
 	{
-		var pressed = new Dictionary<int, List<string>>();
-		for (int f = 1; action != null && f <= frames; f++) pressed[f] = new List<string> { action };
-		Program.Frames(frames, pressed, TextWriter.Null);
+		var held = new Dictionary<int, List<string>> { { 1, action == null ? new List<string>() : new List<string> { action } } };
+		for (int f = 0; f < frames; f++)
+		{
+			Program.Frames(1, held, TextWriter.Null);
+			AfterEachFrame?.Invoke();
+		}
+	}
+
+	/// <summary>Holds the action (an action or a keyboard key) for one frame, then lets the game run on.</summary>
+	public static void Press(string action, int frames = 40)
+	{
+		Run(1, action);
+		Run(frames - 1);
+	}
+
+	/// <summary>Runs frame by frame until the condition holds, at most max frames; whether it holds.</summary>
+	public static bool Until(Func<bool> condition, int max)
+	{
+		for (int i = 0; i < max && !condition(); i++) Run(1);
+		return condition();
+	}
+
+	/// <summary>The open menu (NONE when none is).</summary>
+	public static MENU_ID Open()
+	{
+		MenuBase menu = MenuManager.Instance.GetCurrentMenu();
+		return menu == null ? MENU_ID.NONE : menu.GetMenuType();
+	}
+
+	/// <summary>A field of the game's object, public or not (the game keeps most of its state in private fields).</summary>
+	public static T Field<T>(object owner, string name)
+	{
+		return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(owner);
+	}
+
+	/// <summary>The hero on the field.</summary>
+	public static Character Hero => GameCore.m_field.m_player;
+
+	/// <summary>The hero's cell on the field.</summary>
+	public static (int x, int y) Cell => (Hero.m_cell_x, Hero.m_cell_y);
+
+	/// <summary>
+	/// The game's own soft reset, back to a settled title. A battle that failed half way cannot end itself: it is
+	/// left for a fresh one first.
+	/// </summary>
+	public static void BackToTitle()
+	{
+		Ensure();
+		if (GameCore.m_state == GameCore.State.BATTLE)
+		{
+			GameCore.m_battle = new BattleLogic.BattleScene();
+			GameCore.m_battle.setup();
+			GameCore.m_state = GameCore.State.FIELD;
+		}
+		GameCore.m_isSoftWareReset = true;
+		Run(150);
+		Assert.Equal(GameCore.State.TITLE, GameCore.m_state);
+		Assert.Equal(MENU_ID.TITLE, Open());
+	}
+
+	/// <summary>
+	/// From the title, as the player does: new game, the second handover choice, the mode, a hero (the first one, or
+	/// Sarah, the first of the second row), the star, the weapon (the hero's own, or weaponUps rows up: for Sarah 3 is
+	/// the sword, for the first hero 1 is magic), yes. The hero then stands on the start map at (32,51).
+	/// </summary>
+	public static void NewGame(bool sarah = false, int weaponUps = 0)
+	{
+		BackToTitle();
+		// With a save the title's cursor starts on continue.
+		for (int i = 0; i < 5 && Field<int>(MenuManager.Instance.GetCurrentMenu(), "m_select") != 0; i++) Press("KeyUp", 2);
+		Press("KeyButton0");
+		Assert.Equal(MENU_ID.TITLE_HANDOVER_TOP, Open());
+		Press("KeyDown", 2);
+		Press("KeyButton0");
+		Assert.Equal(MENU_ID.TITLE_MODE, Open());
+		Press("KeyButton0");
+		Assert.Equal(MENU_ID.TITLE_CHARA, Open());
+		if (sarah) Press("KeyRight", 4);
+		Press("KeyButton0");
+		Press("KeyButton0");
+		Assert.Equal(MENU_ID.TITLE_NAME, Open());
+		Press("KeyButton0");
+		Assert.Equal(MENU_ID.TITLE_WEAPON, Open());
+		for (int i = 0; i < weaponUps; i++) Press("KeyUp", 6);
+		Press("KeyButton0");
+		Assert.Equal(MENU_ID.TITLE_CHECKSTATUS, Open());
+		Press("KeyLeft", 2);
+		Press("KeyButton0", 100);
+		Assert.Equal(GameCore.State.FIELD, GameCore.m_state);
+		Assert.False(GameCore.IsEvent());
 	}
 
 	/// <summary>
@@ -58,6 +153,24 @@ public static class GameBoot
 		Run(2, "KeyButton0");
 		Run(90);
 		Assert.Equal(BgMap.GetFloorIndex("m03out"), GameCore.m_partyWork._hero_map_id);
+		Assert.Equal((10, 8), Cell);
+	}
+
+	// One cell in the held direction.
+	static void Step(string key)
+	{
+		var from = Cell;
+		for (int i = 0; i < 20 && Cell == from; i++) Run(1, key);
+		for (int i = 0; i < 30 && !(Hero.IsInCell() && Hero.IsMoveEnd()); i++) Run(1);
+		Run(2);
+	}
+
+	/// <summary>Along the row, then along the column; the hero then faces the way of his last step.</summary>
+	public static void WalkTo(int x, int y)
+	{
+		for (int i = 0; i < 40 && Hero.m_cell_x != x; i++) Step(Hero.m_cell_x < x ? "KeyRight" : "KeyLeft");
+		for (int i = 0; i < 40 && Hero.m_cell_y != y; i++) Step(Hero.m_cell_y < y ? "KeyDown" : "KeyUp");
+		Assert.Equal((x, y), Cell);
 	}
 
 	public static string Assets()

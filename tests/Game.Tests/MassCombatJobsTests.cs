@@ -27,21 +27,13 @@ public class MassCombatJobsTests : IDisposable
 	{
 		UnityEngine.PlayerLoop.exceptionHandler = m_oldHandler;
 		SteamAchievement.Instance.ClearAchievement((int)SteamAchievement.Achievement.MONARCHY_OVER_ANARCHY);
-		GameCore.m_isSoftWareReset = true;
-		Run(150);
-	}
-
-	static MENU_ID Open()
-	{
-		MenuBase menu = MenuManager.Instance.GetCurrentMenu();
-		return menu == null ? MENU_ID.NONE : menu.GetMenuType();
+		BackToTitle();
 	}
 
 	// The battle's own state, read from the running MCMain.
 	static object Mc(string name, object from = null)
 	{
-		from = from ?? GameCore.m_masscombat;
-		return from.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(from);
+		return Field<object>(from ?? GameCore.m_masscombat, name);
 	}
 
 	static int McInt(string name)
@@ -55,12 +47,6 @@ public class MassCombatJobsTests : IDisposable
 		string text = string.Empty;
 		foreach (object window in (Array)Mc("windwk")) text += string.Join(" ", (string[])Mc("str", window)) + " ";
 		return text;
-	}
-
-	static bool Until(Func<bool> done, int limit)
-	{
-		for (int i = 0; i < limit && !done(); i++) Run(1);
-		return done();
 	}
 
 	static bool Achieved()
@@ -102,8 +88,7 @@ public class MassCombatJobsTests : IDisposable
 	[Fact]
 	public void TheMassCombatNpcOpensThePreparationMenuAndTheHerosArmyFightsWithWhatWasChosenThereToAWinWithItsRewardAndAchievement()
 	{
-		MenuTests.NewGame();
-		Run(60);
+		NewGame();
 		Assert.Equal(GameCore.State.FIELD, GameCore.m_state);
 		SteamAchievement.Instance.ClearAchievement((int)SteamAchievement.Achievement.MONARCHY_OVER_ANARCHY);
 		Run(2);
@@ -111,12 +96,7 @@ public class MassCombatJobsTests : IDisposable
 
 		// Out by the start map's exit to m03out, then three cells right and one down, facing the NPC at (13,10).
 		ToTheSecondMap();
-		Run(24, "KeyRight");
-		Run(10);
-		Run(8, "KeyDown");
-		Run(10);
-		Character hero = GameCore.m_field.m_player;
-		Assert.Equal((13, 9), (hero.m_cell_x, hero.m_cell_y));
+		WalkTo(13, 9);
 		PartyWork party = GameCore.m_partyWork;
 		bool[] tactics = (bool[])party._combat_opeflag.Clone();
 		bool[] formations = (bool[])party._combat_formflag.Clone();

@@ -1,5 +1,3 @@
-using System.Collections.Generic;
-using System.IO;
 using System.Reflection;
 using MMenu;
 using UnityEngine;
@@ -9,27 +7,11 @@ using static GameBoot;
 /// <summary>
 /// The menu text index gives each (sheet, id) its own text, and the screens on the jobs' paths show theirs:
 /// the title's quit dialog, hand-over question, new game+ page and licence pages; the field menu's place,
-/// formation, techniques, save slots and synopsis; the shopkeeper's shop; the mass combat's preparation menu.
+/// formation, techniques, save slots and synopsis; the shop that the shopkeeper's line opens; the mass combat's
+/// preparation menu.
 /// </summary>
 public class MenuTextTests
 {
-	static MENU_ID Open()
-	{
-		MenuBase menu = MenuManager.Instance.GetCurrentMenu();
-		return menu == null ? MENU_ID.NONE : menu.GetMenuType();
-	}
-
-	// Holds the action for one frame, then lets the menus settle.
-	static void Press(string action, int frames = 40)
-	{
-		Program.Frames(frames, new Dictionary<int, List<string>> { { 1, new List<string> { action } } }, TextWriter.Null);
-	}
-
-	static T Field<T>(object owner, string name)
-	{
-		return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
-	}
-
 	// The text an object of the open menu's window shows.
 	static string Shown(string name)
 	{
@@ -68,7 +50,7 @@ public class MenuTextTests
 		try
 		{
 			GameBoot.Ensure();
-			MenuTests.BackToTitle();
+			BackToTitle();
 			Run(30);
 
 			// KeyBack asks whether to quit, under it the choice that quits and the one that stays; back stays.
@@ -119,7 +101,7 @@ public class MenuTextTests
 		}
 		finally
 		{
-			if (Open() != MENU_ID.TITLE) MenuTests.BackToTitle();
+			if (Open() != MENU_ID.TITLE) BackToTitle();
 		}
 	}
 
@@ -131,8 +113,8 @@ public class MenuTextTests
 		uint count = SaveData.m_saveCount;
 		try
 		{
-			MenuTests.NewGame();
-			Run(20);
+			NewGame();
+			GameCore.m_partyWork._party_money = 4321;
 			// The menu key on the start map opens MAIN with the party's formation and the place.
 			Press("KeyButton2", 60);
 			Assert.Equal(MENU_ID.MAIN, Open());
@@ -154,7 +136,8 @@ public class MenuTextTests
 			for (int i = 0; i < 4 && Open() != MENU_ID.MAIN; i++) Press("KeyButton1");
 			Assert.Equal(MENU_ID.MAIN, Open());
 
-			// Saving in the first slot; the slot then shows the place the hero saved in.
+			// Saving in the first slot (the cursor on yes); the slot then holds the party and shows the place the hero
+			// saved in.
 			for (int i = 0; i < 7 && Field<int>(MenuManager.Instance.GetCurrentMenu(), "m_select") != 6; i++) Press("KeyDown", 2);
 			Press("KeyButton0");
 			Assert.Equal(MENU_ID.SAVE_SELECT, Open());
@@ -163,6 +146,8 @@ public class MenuTextTests
 			Press("KeyUp", 2);
 			Press("KeyButton0", 120);
 			Assert.Equal(MENU_ID.MAIN, Open());
+			Assert.Equal(1, SaveData.m_CurrentSaveLoadSlot);
+			Assert.Equal(4321, SaveData.m_SaveData[1].m_partyWork._party_money);
 			Assert.Equal("Ashford", SaveData.m_SaveData[1].m_partyWork._hero_map_name);
 			Press("KeyButton0");
 			Assert.Equal(MENU_ID.SAVE_SELECT, Open());
@@ -188,7 +173,7 @@ public class MenuTextTests
 		}
 		finally
 		{
-			MenuTests.BackToTitle();
+			BackToTitle();
 			SaveData.m_SaveData = summaries;
 			SaveData.m_CurrentSaveLoadSlot = slot;
 			SaveData.m_saveCount = count;
@@ -200,17 +185,21 @@ public class MenuTextTests
 	{
 		try
 		{
-			MenuTests.NewGame();
-			Run(60);
-			// Out by the start map's exit to the area map's second place, m03out; one step down faces the shopkeeper.
+			NewGame();
+			// Out by the start map's exit to the area map's second place, m03out; one step down faces the shopkeeper,
+			// who says his line and, at a key, opens the item shop his script names.
 			ToTheSecondMap();
-			Run(8, "KeyDown");
-			Run(10);
+			WalkTo(10, 9);
 			Run(2, "KeyButton0");
 			Run(60);
+			Assert.True(GameCore.IsEvent());
+			Assert.Equal("Welcome! Have a look at my wares.", GameCore.m_scriptDrive.messageWindow[0].line[0]);
+			Assert.Equal(MENU_ID.NONE, Open());
 			Run(2, "KeyButton0");
 			Run(40);
+			Assert.Equal(GameCore.State.MENU, GameCore.m_state);
 			Assert.Equal(MENU_ID.SHOP_ITEM_TOP, Open());
+			Assert.Equal(1, typeof(MenuManager).Assembly.GetType("ShopData").GetProperty("selectShopId").GetValue(null));
 			Assert.Equal(("What will it be?", "Buy", "Sell"), (Shown("mtxt_cmd_n_001"), Shown("mtxt_cmd_n_002"), Shown("mtxt_cmd_n_003")));
 
 			// The stock: each row is its item's own name, the chosen one explained below.
@@ -223,8 +212,10 @@ public class MenuTextTests
 			Assert.NotEmpty(Shown("mtxt_n_001"));
 			Assert.Equal(MenuListText.GetText((int)MenuSheetType.ITEM_EX, item + 1, 1).Split('\n')[0], Shown("mtxt_n_001"));
 
-			// With money enough, buying asks with yes and no, each its own word, beside the counts owned and worn.
+			// With money enough, buying asks with yes and no, each its own word, beside the counts owned and worn; yes
+			// pays and puts the item in the bag.
 			GameCore.m_partyWork._party_money = 10000;
+			int held = MenuManager.GetItemNum(item);
 			Press("KeyButton0");
 			Assert.Equal(MENU_ID.SHOP_ITEM_BUY_CHECK, Open());
 			Assert.Equal(name, Shown("mtxt_itm_n_001"));
@@ -234,10 +225,12 @@ public class MenuTextTests
 			Press("KeyLeft", 2);
 			Press("KeyButton0", 5);
 			Assert.Equal("Thank you!", Shown("mtxt_cmd_n_003"));
+			Assert.Equal(10000 - DataTable.item_basic_data_table[item]._price, GameCore.m_partyWork._party_money);
+			Assert.Equal(held + 1, MenuManager.GetItemNum(item));
 		}
 		finally
 		{
-			MenuTests.BackToTitle();
+			BackToTitle();
 		}
 	}
 
@@ -246,14 +239,10 @@ public class MenuTextTests
 	{
 		try
 		{
-			MenuTests.NewGame();
-			Run(60);
+			NewGame();
 			// Out by the start map's exit to m03out, three cells right and one down: the mass combat's NPC.
 			ToTheSecondMap();
-			Run(24, "KeyRight");
-			Run(10);
-			Run(8, "KeyDown");
-			Run(10);
+			WalkTo(13, 9);
 			Run(2, "KeyButton0");
 			Run(60);
 			Run(2, "KeyButton0");
@@ -274,7 +263,7 @@ public class MenuTextTests
 		}
 		finally
 		{
-			MenuTests.BackToTitle();
+			BackToTitle();
 		}
 	}
 }

@@ -1,7 +1,4 @@
 using System;
-using System.Collections.Generic;
-using System.IO;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 using static GameBoot;
@@ -16,43 +13,11 @@ using static GameBoot;
 /// </summary>
 public class ScriptJobsTests : IDisposable
 {
-	const BindingFlags Own = BindingFlags.NonPublic | BindingFlags.Instance;
-
-	// Runs frame by frame until the condition holds, at most max frames.
-	static bool Until(Func<bool> condition, int max)
-	{
-		for (int i = 0; i < max && !condition(); i++) Run(1);
-		return condition();
-	}
-
-	static T Get<T>(object o, string field)
-	{
-		return (T)o.GetType().GetField(field, Own).GetValue(o);
-	}
-
-	static Character Hero => GameCore.m_field.m_player;
-
 	static string Line(int n) => GameCore.m_scriptDrive.messageWindow[0].line[n];
 
 	public void Dispose()
 	{
-		if (GameCore.m_state == GameCore.State.TITLE) return;
-		GameCore.SoftReset(1);
-		Run(30);
-	}
-
-	// A new game as the title starts it when no character is picked (Title.Decision, default branch); out by
-	// the start map's exit, the area map's second place enters m03out at (10,8).
-	public static void NewGameToTheSecondMap()
-	{
-		GameBoot.Ensure();
-		MenuManager.Instance.MenuExit(GameCore.State.FIELD, true, false);
-		GameCore.m_partyWork._tsuikajun[0] = byte.MaxValue;
-		GameCore.m_partyWork._narabi[0] = byte.MaxValue;
-		GameCore.m_partyWork._party_number = 0;
-		GameCore.ScenarioStart();
-		Run(60);
-		GameBoot.ToTheSecondMap();
+		BackToTitle();
 	}
 
 	// From the arrival on m03out to column 18 and down through the gap in the bottom wall.
@@ -68,7 +33,8 @@ public class ScriptJobsTests : IDisposable
 	// whose area's first place enters m04out at (10,8).
 	static void ToTheSecondTown()
 	{
-		NewGameToTheSecondMap();
+		NewGame();
+		ToTheSecondMap();
 		OutOfTheSecondMap();
 		Run(2, "KeyButton3");
 		Run(60);
@@ -80,13 +46,14 @@ public class ScriptJobsTests : IDisposable
 		Run(90);
 		Assert.Equal(Field.State.NORMAL, GameCore.m_field.m_state);
 		Assert.Equal(BgMap.GetFloorIndex("m04out"), GameCore.m_partyWork._hero_map_id);
-		Assert.Equal((10, 8), (Hero.m_cell_x, Hero.m_cell_y));
+		Assert.Equal((10, 8), Cell);
 	}
 
 	[Fact]
 	public void TheSecondMapsExitOpensTheAreaMapAndTheSecondWorldRegionItsOwnArea()
 	{
-		NewGameToTheSecondMap();
+		NewGame();
+		ToTheSecondMap();
 		// Map info 0 ends its event list: no events read on from the next map info.
 		Assert.Empty(GameCore.m_field.m_map_info.m_events);
 
@@ -94,7 +61,7 @@ public class ScriptJobsTests : IDisposable
 		AreaMap area = GameCore.m_areamp;
 		Assert.Equal(Field.State.AREA_MAP, GameCore.m_field.m_state);
 		Assert.Equal("map/wld_01", area.m_bg.m_fname);
-		Assert.Equal(1, Get<int>(area, "m_cursor_idx"));
+		Assert.Equal(1, Field<int>(area, "m_cursor_idx"));
 
 		Run(2, "KeyButton3");
 		Run(60);
@@ -105,12 +72,12 @@ public class ScriptJobsTests : IDisposable
 		Run(60);
 		Assert.Equal("map/wld_04", area.m_bg.m_fname);
 		Assert.Equal(1, area.m_area_no);
-		Assert.Equal(0, Get<int>(area, "m_cursor_idx"));
+		Assert.Equal(0, Field<int>(area, "m_cursor_idx"));
 
 		Run(2, "KeyButton0");
 		Run(90);
 		Assert.Equal(BgMap.GetFloorIndex("m04out"), GameCore.m_partyWork._hero_map_id);
-		Assert.Equal((10, 8), (Hero.m_cell_x, Hero.m_cell_y));
+		Assert.Equal((10, 8), Cell);
 	}
 
 	[Fact]
@@ -164,7 +131,7 @@ public class ScriptJobsTests : IDisposable
 		Run(10);
 		Run(32, "KeyUp");
 		Run(10);
-		Assert.Equal((4, 5), (Hero.m_cell_x, Hero.m_cell_y));
+		Assert.Equal((4, 5), Cell);
 		Run(2, "KeyButton0");
 		Run(60);
 		Assert.Equal("You cannot carry any more.", Line(0));
@@ -235,7 +202,7 @@ public class ScriptJobsTests : IDisposable
 		Assert.Null(GameObject.Find("SpecialEvent"));
 		Run(8, "KeyDown");
 		Run(10);
-		Assert.Equal((10, 9), (Hero.m_cell_x, Hero.m_cell_y));
+		Assert.Equal((10, 9), Cell);
 	}
 
 	[Fact]
@@ -245,23 +212,23 @@ public class ScriptJobsTests : IDisposable
 		ScriptDrive drive = GameCore.m_scriptDrive;
 		Run(48, "KeyRight");
 		Run(10);
-		Assert.Equal((15, 8), (Hero.m_cell_x, Hero.m_cell_y));
+		Assert.Equal((15, 8), Cell);
 		Run(2, "KeyButton0");
 		Run(60);
 		Assert.Equal("Our tale ends here. Farewell!", Line(0));
 
 		Run(2, "KeyButton0");
-		Assert.True(Until(() => Get<bool>(drive, "isEndingStaffTextVisible"), 60));
-		Assert.Equal("Staff", Get<string>(drive, "staffManagerial"));
-		Assert.Equal(new[] { "The Placeholder Team" }, Get<string[]>(drive, "staffName"));
+		Assert.True(Until(() => Field<bool>(drive, "isEndingStaffTextVisible"), 60));
+		Assert.Equal("Staff", Field<string>(drive, "staffManagerial"));
+		Assert.Equal(new[] { "The Placeholder Team" }, Field<string[]>(drive, "staffName"));
 		Assert.True(Until(() => Camera.main.orthographicSize < 270f, 60));
-		Assert.True(Until(() => !Get<bool>(drive, "isEndingStaffTextVisible"), 200));
+		Assert.True(Until(() => !Field<bool>(drive, "isEndingStaffTextVisible"), 200));
 		Assert.Equal(270f, Camera.main.orthographicSize);
-		Assert.Null(Get<string[]>(drive, "staffName"));
+		Assert.Null(Field<string[]>(drive, "staffName"));
 
 		Assert.True(Until(() => !GameCore.IsEvent(), 60));
 		Run(8, "KeyLeft");
 		Run(10);
-		Assert.Equal((14, 8), (Hero.m_cell_x, Hero.m_cell_y));
+		Assert.Equal((14, 8), Cell);
 	}
 }

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Reflection;
 using MMenu;
 using Xunit;
 using static GameBoot;
@@ -27,8 +25,7 @@ public class ShopJobsTests : IDisposable
 	public void Dispose()
 	{
 		UnityEngine.PlayerLoop.exceptionHandler = m_handler;
-		GameCore.m_isSoftWareReset = true;
-		Run(150);
+		BackToTitle();
 	}
 
 	// The item shop's rows: the short sword, the buckler, the leather armour, the salve, the herb.
@@ -41,68 +38,9 @@ public class ShopJobsTests : IDisposable
 	const int StrongSpell = 176;
 	const int Technique = 16;
 
-	// Holds the action for two frames, then lets the game settle.
-	static void Press(string action, int wait = 40)
-	{
-		Run(2, action);
-		Run(wait);
-	}
-
-	static MENU_ID Open()
-	{
-		MenuBase menu = MenuManager.Instance.GetCurrentMenu();
-		return menu == null ? MENU_ID.NONE : menu.GetMenuType();
-	}
-
-	static object Get(object o, string name)
-	{
-		return o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(o);
-	}
-
-	static Character Hero => GameCore.m_field.m_player;
-
 	static PlayerWork HeroWork => GameCore.m_playerWork[GameCore.m_partyWork._tsuikajun[0]];
 
 	static PartyWork Party => GameCore.m_partyWork;
-
-	// From the title: new game, the mode, the first hero, the star, then the favourite (ups from the
-	// first; one up wraps to the last, magic, which gives 5 JP), and yes.
-	static void NewGame(int favouriteUps)
-	{
-		GameBoot.Ensure();
-		GameCore.m_isSoftWareReset = true;
-		Run(150);
-		for (int i = 0; i < 5 && (int)Get(MenuManager.Instance.GetCurrentMenu(), "m_select") != 0; i++) Press("KeyUp", 2);
-		Press("KeyButton0");
-		Press("KeyDown", 2);
-		for (int i = 0; i < 5; i++) Press("KeyButton0");
-		Assert.Equal(MENU_ID.TITLE_WEAPON, Open());
-		for (int i = 0; i < favouriteUps; i++) Press("KeyUp", 4);
-		Press("KeyButton0");
-		Press("KeyLeft", 2);
-		Press("KeyButton0", 100);
-		Assert.Equal(GameCore.State.FIELD, GameCore.m_state);
-
-		// Out by the start map's exit, the area map's second place enters m03out at (10,8).
-		ToTheSecondMap();
-	}
-
-	// One cell in the held direction.
-	static void Step(string key)
-	{
-		var from = (Hero.m_cell_x, Hero.m_cell_y);
-		for (int i = 0; i < 20 && (Hero.m_cell_x, Hero.m_cell_y) == from; i++) Run(1, key);
-		for (int i = 0; i < 30 && !(Hero.IsInCell() && Hero.IsMoveEnd()); i++) Run(1);
-		Run(2);
-	}
-
-	// Along the row, then along the column.
-	static void WalkTo(int x, int y)
-	{
-		for (int i = 0; i < 40 && Hero.m_cell_x != x; i++) Step(Hero.m_cell_x < x ? "KeyRight" : "KeyLeft");
-		for (int i = 0; i < 40 && Hero.m_cell_y != y; i++) Step(Hero.m_cell_y < y ? "KeyDown" : "KeyUp");
-		Assert.Equal((x, y), (Hero.m_cell_x, Hero.m_cell_y));
-	}
 
 	// Stands above the NPC at (x, y), row 10 or 12, faces it and talks. Rows 8, 9 and 11 are free; row 10
 	// has NPCs at 7, 10, 13 and 16, so the way between the rows is the column left of the NPC's (4 for 4).
@@ -205,15 +143,15 @@ public class ShopJobsTests : IDisposable
 				if (a._me.Count > 0 && a._me[0] == 0 && a._animationType == 0 && !used.Contains(a._skill_id)) used.Add(a._skill_id);
 			}
 			CommandMode cmd = GameCore.m_battle._cmd;
-			var pages = cmd == null ? null : (List<List<int>>)Get(cmd, "commandPageList");
-			if (pages == null || pages.Count == 0 || Get(cmd, "state").ToString() != "COMMAND" || Get(cmd, "UIPhase").ToString() != "NORMAL")
+			var pages = cmd == null ? null : Field<List<List<int>>>(cmd, "commandPageList");
+			if (pages == null || pages.Count == 0 || Field<object>(cmd, "state").ToString() != "COMMAND" || Field<object>(cmd, "UIPhase").ToString() != "NORMAL")
 			{
 				Run(2, "KeyButton0");
 				continue;
 			}
 			var (page, line) = turn(n++, pages);
-			for (int k = 0; k < 8 && (int)Get(cmd, "cursorPage") != page; k++) Press("KeyLeft", 4);
-			for (int k = 0; k < 8 && (int)Get(cmd, "cursorLine") != line; k++) Press("KeyDown", 4);
+			for (int k = 0; k < 8 && Field<int>(cmd, "cursorPage") != page; k++) Press("KeyLeft", 4);
+			for (int k = 0; k < 8 && Field<int>(cmd, "cursorLine") != line; k++) Press("KeyDown", 4);
 			Press("KeyButton0", 10);
 			Press("KeyButton0", 10);
 		}
@@ -225,7 +163,8 @@ public class ShopJobsTests : IDisposable
 	[Fact]
 	public void ASpellIsBoughtFromTheSpellShopAndSealedAndTheMasterTeachesTheStrongSpell()
 	{
-		NewGame(0);
+		NewGame();
+		ToTheSecondMap();
 		int money = Party._party_money;
 		TalkTo(4, 12);
 		Assert.Equal("Spells for sale. I also seal the ones you no longer want.", GameCore.m_scriptDrive.messageWindow[0].line[0]);
@@ -265,7 +204,8 @@ public class ShopJobsTests : IDisposable
 	[Fact]
 	public void AHerbGoesIntoTheWarehouseAndComesBack()
 	{
-		NewGame(0);
+		NewGame();
+		ToTheSecondMap();
 		BuyItem(4, 1);
 		Assert.Equal(1, MenuManager.GetItemNum(Herb));
 		TalkTo(10, 12);
@@ -287,7 +227,7 @@ public class ShopJobsTests : IDisposable
 		Assert.Equal(MENU_ID.WAREHOUSE_WITHDRAW_SELECT, Open());
 		// Its three kinds are named for what they list, in place of the layout's texts.
 		MenuBase select = MenuManager.Instance.GetCurrentMenu();
-		var window = (MenuWindow)select.GetType().GetField("m_menuWindow", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(select);
+		var window = Field<MenuWindow>(select, "m_menuWindow");
 		Assert.Equal(new[] { "Weapons & shields", "Armour", "Items" },
 			new[] { "mtxt_cmd_455", "mtxt_cmd_163", "mtxt_cmd_164" }.Select(n => window.GetMenuObject<MenuObjectFont>(n).GetText()));
 		Press("KeyButton0");
@@ -308,8 +248,10 @@ public class ShopJobsTests : IDisposable
 	[Fact]
 	public void TheInnRefusesAnEmptyPurseThenTakesItsFeeAndHealsAndAHerbHealsFromTheFieldMenu()
 	{
-		// The magic favourite gives 5 JP; the spell and two herbs take all 100 crowns.
-		NewGame(1);
+		// The magic favourite (one up from the first weapon wraps to the last) gives 5 JP; the spell and two herbs
+		// take all 100 crowns.
+		NewGame(false, 1);
+		ToTheSecondMap();
 		BuySpell();
 		BuyItem(4, 2);
 		Assert.Equal(0, Party._party_money);
@@ -333,11 +275,11 @@ public class ShopJobsTests : IDisposable
 		// at full health is refused and kept.
 		OpenItems();
 		Press("KeyButton0");
-		object member = Get(MenuManager.Instance.GetCurrentMenu(), "m_proc");
+		object member = Field<object>(MenuManager.Instance.GetCurrentMenu(), "m_proc");
 		Press("KeyButton0");
 		Assert.Equal(HeroWork._jyutu_p_max, HeroWork._jyutu_p);
 		Assert.Equal(1, MenuManager.GetItemNum(Herb));
-		Assert.Equal(member, Get(MenuManager.Instance.GetCurrentMenu(), "m_proc"));
+		Assert.Equal(member, Field<object>(MenuManager.Instance.GetCurrentMenu(), "m_proc"));
 		Press("KeyButton0");
 		Assert.Equal(1, MenuManager.GetItemNum(Herb));
 		Leave();
@@ -360,7 +302,8 @@ public class ShopJobsTests : IDisposable
 	[Fact]
 	public void InBattleTheHeroUsesTheCarriedSalveCastsTheBoughtSpellAndLearnsATechniqueHeThenUses()
 	{
-		NewGame(1);
+		NewGame(false, 1);
+		ToTheSecondMap();
 		BuySpell();
 		BuyItem(3, 1);
 		Assert.Equal(1, MenuManager.GetItemNum(Salve));

@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
-using System.Reflection;
 using MMenu;
 using Xunit;
+using static GameBoot;
 
 /// <summary>
 /// The start and the stand-ins under it, as a player meets them: saves kept from one run of the start command
@@ -14,7 +14,7 @@ public class StartJobsTests
 {
 	// The start command in a process of its own, in a home folder of the test's (the user's documents and
 	// settings folders are under it); gives what it prints.
-	static string[] Run(string home, string inputs, params string[] args)
+	static string[] StartCommand(string home, string inputs, params string[] args)
 	{
 		string input = Path.Combine(home, "input.txt");
 		File.WriteAllText(input, inputs);
@@ -38,14 +38,16 @@ public class StartJobsTests
 	}
 
 	// From the title (the README's example): new game, the second handover choice, the mode, a hero, the star,
-	// the weapon, yes; on the field the menu, the save, its first slot, yes; back to the field.
+	// the weapon, yes; on the field a step right, beside the start map's monster, then the menu, the save, its
+	// first slot, yes; back to the field.
 	const string SaveInputs = "420 KeyButton0\n460 KeyDown\n462 KeyButton0\n502 KeyButton0\n542 KeyButton0\n582 KeyButton0\n"
-		+ "622 KeyButton0\n662 KeyButton0\n702 KeyLeft\n704 KeyButton0\n780 KeyButton2\n840-841 KeyDown\n844-845 KeyDown\n"
+		+ "622 KeyButton0\n662 KeyButton0\n702 KeyLeft\n704 KeyButton0\n760-767 KeyRight\n780 KeyButton2\n840-841 KeyDown\n844-845 KeyDown\n"
 		+ "848-849 KeyDown\n852-853 KeyDown\n856-857 KeyDown\n860-861 KeyDown\n864 KeyButton0\n904 KeyButton0\n944 KeyUp\n"
 		+ "948 KeyButton0\n1068 KeyButton1\n";
 
-	// The title's cursor starts on continue once a game is saved: the load list, its slot, yes.
-	const string ContinueInputs = "420 KeyButton0\n460 KeyButton0\n500 KeyUp\n504 KeyButton0\n";
+	// The title's cursor starts on continue once a game is saved: the load list, its slot, yes; on the saved map
+	// and cell, a short step right touches the monster.
+	const string ContinueInputs = "420 KeyButton0\n460 KeyButton0\n500 KeyUp\n504 KeyButton0\n640-643 KeyRight\n";
 
 	[Fact]
 	public void AGameSavedInOneRunOfTheStartCommandContinuesInTheNext()
@@ -54,15 +56,16 @@ public class StartJobsTests
 		Directory.CreateDirectory(home);
 		try
 		{
-			string[] first = Run(home, SaveInputs, "--frames", "1100");
+			string[] first = StartCommand(home, SaveInputs, "--frames", "1100");
 			Assert.Contains(first, l => l.EndsWith("MENU SAVE_CHECK"));
 			Assert.EndsWith("FIELD -", first[first.Length - 1]);
 
-			string[] next = Run(home, ContinueInputs, "--frames", "560");
+			string[] next = StartCommand(home, ContinueInputs, "--frames", "700");
 			Assert.Contains(next, l => l.EndsWith("TITLE LOAD_SELECT"));
 			Assert.Contains(next, l => l.EndsWith("TITLE LOAD_CHECK"));
 			Assert.DoesNotContain(next, l => l.EndsWith("TITLE_HANDOVER_TOP"));
-			Assert.EndsWith("FIELD -", next[next.Length - 1]);
+			Assert.EndsWith("FIELD -", next[next.Length - 2]);
+			Assert.EndsWith("BATTLE -", next[next.Length - 1]);
 		}
 		finally
 		{
@@ -70,72 +73,41 @@ public class StartJobsTests
 		}
 	}
 
-	static MENU_ID Open()
-	{
-		MenuBase menu = MenuManager.Instance.GetCurrentMenu();
-		return menu == null ? MENU_ID.NONE : menu.GetMenuType();
-	}
-
-	static int Select()
-	{
-		MenuBase menu = MenuManager.Instance.GetCurrentMenu();
-		return (int)menu.GetType().GetField("m_select", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(menu);
-	}
-
-	// The effects started while holding inputs (each stays in the effect list for a few frames).
+	// The effects started while a test watches them (each stays in the effect list for a few frames).
 	static readonly HashSet<CSound> m_effects = new HashSet<CSound>();
 
-	// Holds the input for the frames, noting the effects that start.
-	static void Hold(int frames, string input = null)
-	{
-		for (int f = 0; f < frames; f++)
-		{
-			Program.Frames(1, new Dictionary<int, List<string>> { { 1, input == null ? new List<string>() : new List<string> { input } } }, TextWriter.Null);
-			m_effects.UnionWith(SoundManager.m_SoundList_SE.m_SoundList);
-		}
-	}
-
-	// Holds the input (an action or a keyboard key) for one frame, then lets the game run on.
-	static void Press(string input, int frames = 40)
-	{
-		Hold(1, input);
-		Hold(frames - 1);
-	}
-
 	[Fact]
-	public void TwoKeyboardBindingsAreChangedInTheKeyConfigByKeys()
+	public void AKeyGivenInTheKeyConfigSwapsWithTheBindingThatHeldItAndTakesEffectAtOnce()
 	{
 		GameBoot.Ensure();
 		CommonWork work = GameCore.m_commonWork;
 		byte[] key = (byte[])work._key.Clone();
 		try
 		{
-			MenuTests.BackToTitle();
-			Program.Frames(30, new Dictionary<int, List<string>>(), TextWriter.Null);
+			BackToTitle();
 			// The title's third command, the settings; their first, the key config.
-			for (int i = 0; i < 5 && Select() != 2; i++) Press("KeyDown", 2);
+			for (int i = 0; i < 5 && Field<int>(MenuManager.Instance.GetCurrentMenu(), "m_select") != 2; i++) Press("KeyDown", 2);
 			Press("KeyButton0");
 			Assert.Equal(MENU_ID.CONFIG_COMMON, Open());
 			Press("KeyButton0");
 			Assert.Equal(MENU_ID.KEY_CONFIG, Open());
 
-			// The keyboard column: the first row (up) gets W, the second (down) gets S.
+			// The keyboard column: the first row (up, W) gets S, which the second (down) held; down gets W, so that
+			// no key is bound twice, and the keyboard map has both at once.
+			Assert.Equal((KeyConfig.KEY.W, KeyConfig.KEY.S), ((KeyConfig.KEY)work._key[0], (KeyConfig.KEY)work._key[1]));
 			Press("KeyRight", 2);
-			Assert.Equal(11, Select());
-			Press("KeyButton0", 10);
-			Press("W", 10);
-			Press("KeyDown", 2);
+			Assert.Equal(11, Field<int>(MenuManager.Instance.GetCurrentMenu(), "m_select"));
 			Press("KeyButton0", 10);
 			Press("S", 10);
-			Assert.Equal(KeyConfig.KEY.W, (KeyConfig.KEY)work._key[0]);
-			Assert.Equal(KeyConfig.KEY.S, (KeyConfig.KEY)work._key[1]);
-			Assert.Equal(UnityEngine.KeyCode.S, Rewired.ReInput.players.GetPlayer(0).controllers.maps.GetMap(Rewired.ControllerType.Keyboard, 0, 0).GetButtonMap(1).keyCode);
+			Assert.Equal((KeyConfig.KEY.S, KeyConfig.KEY.W), ((KeyConfig.KEY)work._key[0], (KeyConfig.KEY)work._key[1]));
+			var map = Rewired.ReInput.players.GetPlayer(0).controllers.maps.GetMap(Rewired.ControllerType.Keyboard, 0, 0);
+			Assert.Equal((UnityEngine.KeyCode.S, UnityEngine.KeyCode.W), (map.GetButtonMap(0).keyCode, map.GetButtonMap(1).keyCode));
 		}
 		finally
 		{
 			work._key = key;
 			KeyConfig.InitKeyBoardConfig();
-			MenuTests.BackToTitle();
+			BackToTitle();
 		}
 	}
 
@@ -148,7 +120,7 @@ public class StartJobsTests
 		{
 			// player/soundtest.txt: the effect number up to 17, "SE Play" at 30; "BGM Play" at 40, "BGM Stop" at 50;
 			// "SE Play" at 60 and "SE Stop" at 61, which stops it before a frame of it has played out.
-			string[] lines = Run(home, File.ReadAllText(Path.Combine(Path.GetDirectoryName(GameBoot.Assets()), "player", "soundtest.txt")), "--scene", "SoundTest", "--frames", "80");
+			string[] lines = StartCommand(home, File.ReadAllText(Path.Combine(Path.GetDirectoryName(GameBoot.Assets()), "player", "soundtest.txt")), "--scene", "SoundTest", "--frames", "80");
 			Assert.Equal(new[] { "0 -", "31 SE/B_017.sab", "32 -", "41 BGM/BGM_044.sab", "50 -" }, lines);
 		}
 		finally
@@ -166,28 +138,27 @@ public class StartJobsTests
 	// battle is won with the decide key.
 	static void BattleTheStartMapsMonster()
 	{
-		MenuTests.NewGame();
-		Hold(60);
-		for (int i = 0; i < 30 && GameCore.m_state == GameCore.State.FIELD; i++) Hold(4, "KeyRight");
-		Hold(60);
+		NewGame();
+		for (int i = 0; i < 30 && GameCore.m_state == GameCore.State.FIELD; i++) Run(4, "KeyRight");
+		Run(60);
 		Assert.Equal(GameCore.State.BATTLE, GameCore.m_state);
 		Assert.NotNull(Playing(SoundManager.m_SoundList_BGM, "Sound/BGM/BGM_078.sab"));
-		for (int i = 0; i < 400 && GameCore.m_state == GameCore.State.BATTLE; i++) Hold(8, "KeyButton0");
+		for (int i = 0; i < 400 && GameCore.m_state == GameCore.State.BATTLE; i++) Run(8, "KeyButton0");
 		Assert.Equal(GameCore.State.FIELD, GameCore.m_state);
 	}
 
 	// Faces the NPC below the hero's next cells (dx cells along row 9) and talks: its line, then its job.
 	static void Visit(int dx)
 	{
-		for (int i = 0; i < System.Math.Abs(dx); i++) Hold(8, dx < 0 ? "KeyLeft" : "KeyRight");
-		Hold(10);
-		Hold(2, "KeyDown");
-		Hold(10);
-		Hold(2, "KeyButton0");
-		Hold(60);
+		for (int i = 0; i < System.Math.Abs(dx); i++) Run(8, dx < 0 ? "KeyLeft" : "KeyRight");
+		Run(10);
+		Run(2, "KeyDown");
+		Run(10);
+		Run(2, "KeyButton0");
+		Run(60);
 		Assert.True(GameCore.IsEvent());
-		Hold(2, "KeyButton0");
-		Hold(60);
+		Run(2, "KeyButton0");
+		Run(60);
 	}
 
 	[Fact]
@@ -195,20 +166,21 @@ public class StartJobsTests
 	{
 		GameBoot.Ensure();
 		m_effects.Clear();
+		AfterEachFrame = () => m_effects.UnionWith(SoundManager.m_SoundList_SE.m_SoundList);
 		try
 		{
 			BattleTheStartMapsMonster();
 			// Out by the start map's exit to the area map, whose second place is m03out.
-			Hold(24, "KeyLeft");
-			Hold(40, "KeyDown");
-			Hold(60);
-			Hold(2, "KeyRight");
-			Hold(2, "KeyButton0");
-			Hold(90);
+			Run(24, "KeyLeft");
+			Run(40, "KeyDown");
+			Run(60);
+			Run(2, "KeyRight");
+			Run(2, "KeyButton0");
+			Run(90);
 			Assert.Equal(BgMap.GetFloorIndex("m03out"), GameCore.m_partyWork._hero_map_id);
 
 			// The shop (10,10) and the trade (7,10), each left with the cancel key.
-			Hold(8, "KeyDown");
+			Run(8, "KeyDown");
 			Visit(0);
 			Assert.Equal(MENU_ID.SHOP_ITEM_TOP, Open());
 			for (int i = 0; i < 6 && GameCore.m_state != GameCore.State.FIELD; i++) Press("KeyButton1");
@@ -218,9 +190,9 @@ public class StartJobsTests
 			// The tournament (16,10): the bracket, then the preparation menu's third command, forfeit.
 			Visit(9);
 			Assert.Equal(MENU_ID.TOURNAMENT, Open());
-			Hold(120, "KeyButton0");
+			Run(120, "KeyButton0");
 			Assert.Equal(MENU_ID.TOURNAMENT_PREPARE, Open());
-			Hold(30);
+			Run(30);
 			Press("KeyDown", 4);
 			Press("KeyDown", 4);
 			Press("KeyButton0", 60);
@@ -232,12 +204,12 @@ public class StartJobsTests
 			Press("KeyButton1", 120);
 			Assert.Equal(GameCore.State.MASSCOMBAT, GameCore.m_state);
 			Assert.NotNull(Playing(SoundManager.m_SoundList_BGM, "Sound/BGM/BGM_051.sab"));
-			Hold(400, "KeyButton0");
-			MenuTests.BackToTitle();
+			Run(400, "KeyButton0");
+			BackToTitle();
 
 			// Many more effects have played than the sixteen the effect list holds at once; a cursor move still
 			// plays its effect, which ends, and the list lets it go.
-			Hold(30);
+			Run(30);
 			for (int i = 0; i < 4; i++)
 			{
 				Press("KeyDown", 2);
@@ -246,7 +218,7 @@ public class StartJobsTests
 			Assert.True(m_effects.Count > 16);
 			Press("KeyDown", 2);
 			Assert.NotNull(Playing(SoundManager.m_SoundList_SE, "Sound/SE/E_017.sab"));
-			Hold(3);
+			Run(3);
 			Assert.Empty(SoundManager.m_SoundList_SE.m_SoundList);
 			Press("KeyUp", 2);
 
@@ -255,14 +227,8 @@ public class StartJobsTests
 		}
 		finally
 		{
-			// A battle that failed half way cannot end itself: it is left for a fresh one (as BattleTests does).
-			if (GameCore.m_state == GameCore.State.BATTLE)
-			{
-				GameCore.m_battle = new BattleLogic.BattleScene();
-				GameCore.m_battle.setup();
-				GameCore.m_state = GameCore.State.FIELD;
-			}
-			MenuTests.BackToTitle();
+			AfterEachFrame = null;
+			BackToTitle();
 		}
 	}
 }

@@ -1,20 +1,12 @@
 using System.Collections.Generic;
-using System.IO;
-using System.Reflection;
 using Xunit;
+using static GameBoot;
 
 public class StartTests
 {
 	static int TitleCursor()
 	{
-		var manager = (MenuManager)typeof(MenuManager).GetField("m_instance", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-		MenuBase title = manager.GetCurrentMenu();
-		return (int)title.GetType().GetField("m_select", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(title);
-	}
-
-	static void Press(string action)
-	{
-		Program.Frames(2, new Dictionary<int, List<string>> { { 1, new List<string> { action } } }, new StringWriter());
+		return Field<int>(MenuManager.Instance.GetCurrentMenu(), "m_select");
 	}
 
 	[Fact]
@@ -38,11 +30,11 @@ public class StartTests
 		Assert.EndsWith("TITLE TITLE", lines[lines.Length - 1].Trim());
 
 		// Other tests may have just come back to the title: let its fade-in end before keys count.
-		Program.Frames(30, new Dictionary<int, List<string>>(), new StringWriter());
+		Run(30);
 		int first = TitleCursor();
-		Press("KeyDown");
+		Press("KeyDown", 2);
 		Assert.NotEqual(first, TitleCursor());
-		Press("KeyUp");
+		Press("KeyUp", 2);
 		Assert.Equal(first, TitleCursor());
 	}
 }

@@ -1,35 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
-
-/// <summary>Runs whole frames of the booted game and fails on any exception that a behaviour throws.</summary>
-static class SystemFrames
-{
-	public static void Run(int count)
-	{
-		var thrown = new List<Exception>();
-		Action<Exception> old = PlayerLoop.exceptionHandler;
-		PlayerLoop.exceptionHandler = thrown.Add;
-		try
-		{
-			for (int i = 0; i < count; i++) PlayerLoop.RunFrame();
-		}
-		finally
-		{
-			PlayerLoop.exceptionHandler = old;
-		}
-		Assert.Empty(thrown);
-	}
-
-	public static void Until(Func<bool> done, int limit)
-	{
-		for (int i = 0; i < limit && !done(); i++) Run(1);
-		Assert.True(done());
-	}
-}
 
 public class SaveTests : IDisposable
 {
@@ -42,6 +15,8 @@ public class SaveTests : IDisposable
 	readonly int m_summaryCount = SaveData.m_saveDataNum;
 	readonly int m_slot = SaveData.m_CurrentSaveLoadSlot;
 	readonly uint m_count = SaveData.m_saveCount;
+	readonly List<Exception> m_thrown = new List<Exception>();
+	readonly Action<Exception> m_handler = PlayerLoop.exceptionHandler;
 
 	// Saves go to a temporary folder; the game's work and the load menu's summaries are put back after.
 	public SaveTests()
@@ -53,10 +28,12 @@ public class SaveTests : IDisposable
 		m_playerArray = GameCore.m_playerWork;
 		m_players = (PlayerWork[])m_playerArray.Clone();
 		SaveData.m_SaveData = new SaveData.SaveDataOne[(int)SaveData.Slot.SlotMax];
+		PlayerLoop.exceptionHandler = m_thrown.Add;
 	}
 
 	public void Dispose()
 	{
+		PlayerLoop.exceptionHandler = m_handler;
 		CommonSaveLoad.folderPath = m_oldFolder;
 		GameCore.m_partyWork = m_party;
 		GameCore.m_playerWork = m_playerArray;
@@ -68,13 +45,20 @@ public class SaveTests : IDisposable
 		if (Directory.Exists(m_folder)) Directory.Delete(m_folder, true);
 	}
 
-	// The file object ends a frame after SaveData's own: both must be gone before the next save or load.
-	static void Wait(int limit = 10)
+	// Runs frames until done, at most limit, none of them throwing.
+	void Wait(Func<bool> done, int limit = 10)
 	{
-		SystemFrames.Until(() => !SaveData.IsCurrentSaveLoad() && !CommonSaveLoad.IsCurrentWriteRead(), limit);
+		Assert.True(GameBoot.Until(done, limit));
+		Assert.Empty(m_thrown);
 	}
 
-	static void Save(int slot)
+	// The file object ends a frame after SaveData's own: both must be gone before the next save or load.
+	void Wait(int limit = 10)
+	{
+		Wait(() => !SaveData.IsCurrentSaveLoad() && !CommonSaveLoad.IsCurrentWriteRead(), limit);
+	}
+
+	void Save(int slot)
 	{
 		SaveData.Save(slot);
 		Wait();
@@ -158,12 +142,12 @@ public class SaveTests : IDisposable
 			work._key[3] = before[12 + 4];
 			work._key[4] = before[12 + 3];
 			CommonWorkSaveLoad.Write();
-			SystemFrames.Until(() => !CommonWorkSaveLoad.IsCurrentWriteRead(), 10);
+			Wait(() => !CommonWorkSaveLoad.IsCurrentWriteRead());
 			work._bgm = 100;
 			work._key[3] = before[12 + 3];
 			work._key[4] = before[12 + 4];
 			CommonWorkSaveLoad.Read();
-			SystemFrames.Until(() => !CommonWorkSaveLoad.IsCurrentWriteRead(), 10);
+			Wait(() => !CommonWorkSaveLoad.IsCurrentWriteRead());
 			Assert.Equal(40, work._bgm);
 			Assert.Equal(before[12 + 4], work._key[3]);
 			Assert.Equal(before[12 + 3], work._key[4]);
@@ -242,7 +226,7 @@ public class AchievementTests
 	{
 		GameBoot.Ensure();
 		SteamAchievement steam = SteamAchievement.Instance;
-		SystemFrames.Run(1);
+		GameBoot.Run(1);
 		Assert.True(steam.IsStatsValid());
 		Type names = typeof(SteamAchievement).Assembly.GetType("AchivementManager+eAchievement");
 		int max = (int)Enum.Parse(names, "MAX");
@@ -261,136 +245,43 @@ public class AchievementTests
 
 public class MassCombatTests
 {
-	static readonly List<string> s_confirm = new List<string> { "KeyButton0" };
-
-	// Runs one mass combat from GameCore.MassCombatStart, as the script's battle command does, pressing the
-	// confirm key every eighth frame, until the game is back on the field. The title menu is closed for
-	// the battle (a battle starts from the field, where no menu is open) and opened again after it.
-	// started runs on the first frame of the battle proper.
-	static int Battle(int id, Action started = null)
-	{
-		GameBoot.Ensure();
-		MenuManager menus = MenuManager.Instance;
-		Assert.Equal(GameCore.State.TITLE, GameCore.m_state);
-		int[] flags = (int[])GameCore.m_partyWork._flag_tbl.Clone();
-		menus.MenuExit(GameCore.State.TITLE);
-		menus.Update();
-		try
-		{
-			GameCore.m_partyWork._flag_tbl[114] = 0;
-			GameCore.MassCombatStart(0, id, -1);
-			for (int frame = 0; frame < 20000 && GameCore.m_state != GameCore.State.FIELD; frame++)
-			{
-				Rewired.ReInput.SetPressed(frame % 8 == 0 ? s_confirm : new List<string>());
-				bool init = GameCore.m_state == GameCore.State.MASSCOMBAT_INIT;
-				SystemFrames.Run(1);
-				if (init && GameCore.m_state == GameCore.State.MASSCOMBAT && started != null) started();
-			}
-			Assert.Equal(GameCore.State.FIELD, GameCore.m_state);
-			Assert.Null(GameCore.m_masscombat);
-			return GameCore.m_partyWork._flag_tbl[114];
-		}
-		finally
-		{
-			Rewired.ReInput.SetPressed(new List<string>());
-			GameCore.m_state = GameCore.State.TITLE;
-			Array.Copy(flags, GameCore.m_partyWork._flag_tbl, flags.Length);
-			menus.NextMenu(MMenu.MENU_ID.TITLE, false);
-			SystemFrames.Until(() => menus.GetCurrentMenu()?.GetMenuType() == MMenu.MENU_ID.TITLE, 60);
-		}
-	}
-
+	// A story battle (12) as its script starts one, from the title with its menu closed: the unit bytes at 0xFAD9
+	// and 0xFADA, copied into the unit flags when the battle begins, stay for the next story battle.
 	[Fact]
 	public void TheUnitBytesAreCopiedHighBitFirstAndKeptForTheStoryBattles()
 	{
-		GameBoot.Ensure();
+		GameBoot.BackToTitle();
 		int[] units = (int[])GameCore.m_partyWork._combat_unitflag.Clone();
+		var thrown = new List<Exception>();
+		Action<Exception> old = PlayerLoop.exceptionHandler;
+		PlayerLoop.exceptionHandler = thrown.Add;
 		try
 		{
 			Array.Clear(GameCore.m_partyWork._combat_unitflag);
 			GameCore.SetBank7EValue(64217, 0x81);
 			GameCore.SetBank7EValue(64218, 0x40);
-			int[] seen = null;
-			int result = Battle(12, () => seen = (int[])GameCore.m_partyWork._combat_unitflag.Clone());
-			Assert.True(result == 9 || result == 2, result.ToString());
+			MenuManager.Instance.MenuExit(GameCore.State.TITLE);
+			MenuManager.Instance.Update();
+			GameCore.MassCombatStart(0, 12, -1);
+			Assert.True(GameBoot.Until(() => GameCore.m_state == GameCore.State.MASSCOMBAT, 300));
+			int[] seen = GameCore.m_partyWork._combat_unitflag;
 			Assert.Equal(1, seen[0] & 1);
 			Assert.Equal(0, seen[1] & 1);
 			Assert.Equal(1, seen[7] & 1);
 			Assert.Equal(0, seen[8] & 1);
 			Assert.Equal(1, seen[9] & 1);
 			Assert.Equal(0x81, GameCore.GetBank7EValue(64217, 0));
-		}
-		finally
-		{
-			Array.Copy(units, GameCore.m_partyWork._combat_unitflag, units.Length);
-			GameCore.SetBank7EValue(64217, 0);
-			GameCore.SetBank7EValue(64218, 0);
-		}
-	}
-}
-
-public class ContinueTests
-{
-	static MMenu.MENU_ID Open()
-	{
-		MenuBase menu = MenuManager.Instance.GetCurrentMenu();
-		return menu == null ? MMenu.MENU_ID.NONE : menu.GetMenuType();
-	}
-
-	static void Press(string action, int frames = 40)
-	{
-		Program.Frames(frames, new Dictionary<int, List<string>> { { 1, new List<string> { action } } }, TextWriter.Null);
-	}
-
-	[Fact]
-	public void AGameSavedOnTheFieldContinuesFromTheTitleOnTheSavedMapWithTheSavedParty()
-	{
-		// The boot first: it points the saves at the test run's folder, which is what is put back after.
-		GameBoot.Ensure();
-		SaveData.SaveDataOne[] summaries = (SaveData.SaveDataOne[])SaveData.m_SaveData.Clone();
-		int slot = SaveData.m_CurrentSaveLoadSlot, count = SaveData.m_saveDataNum;
-		string folder = CommonSaveLoad.folderPath;
-		CommonSaveLoad.folderPath = Path.Combine(Path.GetTempPath(), "continue-test-" + Guid.NewGuid().ToString("N")) + "/";
-		var thrown = new List<Exception>();
-		Action<Exception> old = PlayerLoop.exceptionHandler;
-		try
-		{
-			MenuTests.NewGame();
-			BgMap.FloorInfo map = GameCore.m_field.m_floor_info;
-			int x = GameCore.m_field.m_player.m_cell_x, y = GameCore.m_field.m_player.m_cell_y;
-			GameCore.m_partyWork._party_money = 2468;
-			// As the save check does: the field is stored into the party, then the slot is written.
-			GameCore.Store();
-			SaveData.Save(3);
-			SystemFrames.Until(() => !SaveData.IsCurrentSaveLoad() && !CommonSaveLoad.IsCurrentWriteRead(), 10);
-			GameCore.m_partyWork._party_money = 1;
-			MenuTests.BackToTitle();
-			PlayerLoop.exceptionHandler = thrown.Add;
-			// The title's cursor starts on continue once a slot is saved, the load list on the slot saved last.
-			Press("KeyButton0");
-			Assert.Equal(MMenu.MENU_ID.LOAD_SELECT, Open());
-			Press("KeyButton0");
-			Assert.Equal(MMenu.MENU_ID.LOAD_CHECK, Open());
-			Press("KeyUp", 2);
-			Press("KeyButton0", 120);
-			Assert.Equal(GameCore.State.FIELD, GameCore.m_state);
-			Assert.Equal(MMenu.MENU_ID.NONE, Open());
-			Assert.Equal(2468, GameCore.m_partyWork._party_money);
-			Assert.Equal(map.data_name, GameCore.m_field.m_floor_info.data_name);
-			Assert.Equal((x, y), (GameCore.m_field.m_player.m_cell_x, GameCore.m_field.m_player.m_cell_y));
-			Assert.Contains(GameCore.m_field.m_player, GameCore.m_field.m_npc);
-			Program.Frames(30, new Dictionary<int, List<string>>(), TextWriter.Null);
 			Assert.Empty(thrown);
 		}
 		finally
 		{
 			PlayerLoop.exceptionHandler = old;
-			MenuTests.BackToTitle();
-			if (Directory.Exists(CommonSaveLoad.folderPath)) Directory.Delete(CommonSaveLoad.folderPath, true);
-			CommonSaveLoad.folderPath = folder;
-			SaveData.m_SaveData = summaries;
-			SaveData.m_CurrentSaveLoadSlot = slot;
-			SaveData.m_saveDataNum = count;
+			Array.Copy(units, GameCore.m_partyWork._combat_unitflag, units.Length);
+			GameCore.SetBank7EValue(64217, 0);
+			GameCore.SetBank7EValue(64218, 0);
+			// Once the battle has set itself up, the game's soft reset ends it.
+			GameBoot.Run(10);
+			GameBoot.BackToTitle();
 		}
 	}
 }

@@ -1,14 +1,12 @@
-using System.Collections.Generic;
-using System.IO;
 using System.Reflection;
 using MMenu;
 using Xunit;
+using static GameBoot;
 
 public class TradeTests
 {
 	// TradeManager and TradeData are internal to the game: reached by name.
 	static readonly System.Type Tm = typeof(MenuManager).Assembly.GetType("TradeManager");
-	const BindingFlags Own = BindingFlags.NonPublic | BindingFlags.Instance;
 
 	static object Tr(string name)
 	{
@@ -43,50 +41,11 @@ public class TradeTests
 		return GameCore.m_partyWork;
 	}
 
-	static T Get<T>(object o, string field)
-	{
-		return (T)o.GetType().GetField(field, Own).GetValue(o);
-	}
-
-	static MENU_ID Open()
-	{
-		MenuBase menu = MenuManager.Instance.GetCurrentMenu();
-		return menu == null ? MENU_ID.NONE : menu.GetMenuType();
-	}
-
-	static void Idle(int frames)
-	{
-		Program.Frames(frames, new Dictionary<int, List<string>>(), TextWriter.Null);
-	}
-
-	static void Press(string action, int frames = 40)
-	{
-		Program.Frames(frames, new Dictionary<int, List<string>> { { 1, new List<string> { action } } }, TextWriter.Null);
-	}
-
 	// Moves a menu's cursor (rows of width) onto the wanted entry.
 	static void MoveTo(MenuBase menu, int target, int width)
 	{
-		for (int i = 0; i < 30 && Get<int>(menu, "m_select") != target; i++) Press(Get<int>(menu, "m_select") / width != target / width ? "KeyDown" : "KeyRight", 2);
-		Assert.Equal(target, Get<int>(menu, "m_select"));
-	}
-
-	// From the title, as the player starts a new game (the first hero, name and weapon), to the field.
-	static void NewGame()
-	{
-		GameBoot.Ensure();
-		BackToTitle();
-		for (int i = 0; i < 5 && Get<int>(MenuManager.Instance.GetCurrentMenu(), "m_select") != 0; i++) Press("KeyUp", 2);
-		foreach (string key in new[] { "KeyButton0", "KeyDown", "KeyButton0", "KeyButton0", "KeyButton0", "KeyButton0", "KeyButton0", "KeyButton0", "KeyLeft", "KeyButton0" }) Press(key, key.StartsWith("KeyButton") ? 40 : 2);
-		Assert.Equal(GameCore.State.FIELD, GameCore.m_state);
-	}
-
-	// The game's own soft reset, back to the title that StartTests expects.
-	static void BackToTitle()
-	{
-		GameCore.m_isSoftWareReset = true;
-		Idle(120);
-		Assert.Equal(GameCore.State.TITLE, GameCore.m_state);
+		for (int i = 0; i < 30 && Field<int>(menu, "m_select") != target; i++) Press(Field<int>(menu, "m_select") / width != target / width ? "KeyDown" : "KeyRight", 2);
+		Assert.Equal(target, Field<int>(menu, "m_select"));
 	}
 
 	// As the event script's trade command of a town's agent opens the trade (trade10: Pidna, where a new game stands).
@@ -95,7 +54,7 @@ public class TradeTests
 		Tr("agent", agent);
 		MenuManager.Instance.NextMenu(MENU_ID.TRADE_TOP, false);
 		GameCore.m_state = GameCore.State.MENU;
-		Idle(60);
+		Run(60);
 		Assert.Equal(MENU_ID.TRADE_TOP, Open());
 		Press("KeyRight", 2);
 		Press("KeyButton0");
@@ -125,23 +84,23 @@ public class TradeTests
 			for (int i = 0; i < 400 && GameCore.m_state == GameCore.State.TRADE; i++)
 			{
 				MenuAcquisitionMain main = MenuManager.Instance.GetCurrentMenu() as MenuAcquisitionMain;
-				if (Get<object>(GameCore.m_trade, "m_state").ToString() == "Result")
+				if (Field<object>(GameCore.m_trade, "m_state").ToString() == "Result")
 				{
 					Press("KeyButton0", 2);
 				}
 				else if (main != null && main.IsCommandMode() && (long)Tr("pMoney") > 0)
 				{
-					MoveTo(main, System.Array.IndexOf(Get<int[]>(main, "m_selectList"), 3), 1);
+					MoveTo(main, System.Array.IndexOf(Field<int[]>(main, "m_selectList"), 3), 1);
 					Press("KeyButton0", 20);
 					MenuBase self = MenuManager.Instance.GetCurrentMenu();
 					Assert.Equal(MENU_ID.ACQUISITION_SELF, self.GetMenuType());
-					long[] amounts = Get<long[]>(self, "m_moneyTable");
+					long[] amounts = Field<long[]>(self, "m_moneyTable");
 					MoveTo(self, amounts.Length - 1, 2);
 					long pay = amounts[amounts.Length - 1];
 					bids += pay > 0 ? pay : (long)Tr("pMoney");
 					Press("KeyButton0", 30);
 				}
-				Idle(10);
+				Run(10);
 			}
 			Assert.Equal(MENU_ID.TRADE_RESULT, Open());
 			Assert.True((bool)Tr("isWin"));
