@@ -12,7 +12,7 @@ public class FieldMusicJobsTests : IDisposable
 {
 	public void Dispose()
 	{
-		MenuTests.BackToTitle();
+		GameBoot.BackToTitle();
 	}
 
 	// The BGM playing, read as the start prints the sounds (player/Program.cs, Playing).
@@ -24,7 +24,7 @@ public class FieldMusicJobsTests : IDisposable
 	[Fact]
 	public void TheFieldPlaysItsAreasMusicAndPlaysItAgainAfterABattle()
 	{
-		MenuTests.NewGame();
+		GameBoot.NewGame();
 		Run(60);
 		Assert.Equal("Sound/BGM/BGM_002.sab", Bgm());
 
@@ -37,7 +37,7 @@ public class FieldMusicJobsTests : IDisposable
 		Run(30);
 		Assert.Equal("Sound/BGM/BGM_002.sab", Bgm());
 
-		// m03out (no area of its own) keeps the music; out by its exit and the world map's second region, the
+		// m03out (area 1 too) plays the same music; out by its exit and the world map's second region, the
 		// second area's first place enters m04out.
 		ToTheSecondMap();
 		Assert.Equal("Sound/BGM/BGM_002.sab", Bgm());

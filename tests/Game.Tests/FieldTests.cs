@@ -86,7 +86,7 @@ public class FieldTests : IDisposable
 		Run(2, "KeyButton0");
 		Run(90);
 		Assert.Equal(Field.State.NORMAL, GameCore.m_field.m_state);
-		Assert.Equal(BgMap.GetFloorIndex("m03out"), GameCore.m_partyWork._hero_map_id);
+		Assert.Equal(BgMap.GetFloorIndex("m03out"), GameCore.m_partyWork._hero_map_id & 0x3FF);
 		Assert.Equal((10, 8), Cell);
 	}
 

@@ -152,7 +152,7 @@ public static class GameBoot
 		Run(2, "KeyRight");
 		Run(2, "KeyButton0");
 		Run(90);
-		Assert.Equal(BgMap.GetFloorIndex("m03out"), GameCore.m_partyWork._hero_map_id);
+		Assert.Equal(BgMap.GetFloorIndex("m03out"), GameCore.m_partyWork._hero_map_id & 0x3FF);
 		Assert.Equal((10, 8), Cell);
 	}
 

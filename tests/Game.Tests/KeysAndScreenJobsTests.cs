@@ -88,7 +88,7 @@ public class KeysAndScreenJobsTests
 		GameBoot.Ensure();
 		try
 		{
-			MenuTests.BackToTitle();
+			GameBoot.BackToTitle();
 			GameBoot.Run(30);
 			for (int i = 0; i < 5 && (int)Menu().GetType().GetField("m_select", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Menu()) != 2; i++)
 			{
@@ -113,7 +113,7 @@ public class KeysAndScreenJobsTests
 		finally
 		{
 			UnityEngine.Screen.SetResolution(960, 540, false);
-			MenuTests.BackToTitle();
+			GameBoot.BackToTitle();
 		}
 	}
 }

@@ -229,7 +229,7 @@ public class MassCombatJobsTests : IDisposable
 	[Fact]
 	public void TheRetreatTakesTheWholeArmyOffTheFieldAndTheBattleIsLost()
 	{
-		MenuTests.NewGame();
+		GameBoot.NewGame();
 		Run(60);
 		ToTheSecondMap();
 		Run(24, "KeyRight");

@@ -50,7 +50,7 @@ public class MassCombatRowsTests : IDisposable
 	[Fact]
 	public void AfterAFallBackAndForwardAgainEveryBattleEndsBackOnTheField()
 	{
-		MenuTests.NewGame();
+		GameBoot.NewGame();
 		Run(60);
 		ToTheSecondMap();
 		Run(24, "KeyRight");

@@ -49,7 +49,7 @@ public class MenuLabelJobsTests : IDisposable
 	public void TheShopAndEquipScreensCaptionEachNumberAndThePriceAndTheItemsMenuExplainsTheChosenItem()
 	{
 		const int ShortSword = 8, Buckler = 80, LeatherArmour = 96, Herb = 224;
-		MenuTests.NewGame();
+		GameBoot.NewGame();
 		Run(60);
 		// The shopkeeper, one step down from the arrival on m03out.
 		ToTheSecondMap();
@@ -118,7 +118,7 @@ public class MenuLabelJobsTests : IDisposable
 	[Fact]
 	public void TheDashOptionsOnDashesWithoutTheKeyAndItsOffWalks()
 	{
-		MenuTests.NewGame();
+		GameBoot.NewGame();
 		Run(60);
 		Character hero = GameCore.m_field.m_player;
 		bool dashes = false;

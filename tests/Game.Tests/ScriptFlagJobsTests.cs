@@ -61,7 +61,7 @@ public class ScriptFlagJobsTests : IDisposable
 			GameCore.m_battle.setup();
 			GameCore.m_state = GameCore.State.FIELD;
 		}
-		MenuTests.BackToTitle();
+		GameBoot.BackToTitle();
 	}
 
 	static object Cmd()
@@ -85,7 +85,7 @@ public class ScriptFlagJobsTests : IDisposable
 	[Fact]
 	public void TheShopkeeperOpensTheSecondRecordWhichTheSynopsisMemoriesListAndShow()
 	{
-		MenuTests.NewGame();
+		GameBoot.NewGame();
 		Run(60);
 		ToTheSecondMap();
 		// Record 2 is closed until the shopkeeper is talked to.
@@ -123,7 +123,7 @@ public class ScriptFlagJobsTests : IDisposable
 	[Fact]
 	public void TheStartMapsMonsterCanBeFledButTheChampionsBattleRefusesEscape()
 	{
-		MenuTests.NewGame();
+		GameBoot.NewGame();
 		Run(60);
 		// The start map's monster stands two cells right of the hero: walking right touches it.
 		for (int i = 0; i < 30 && GameCore.m_field.m_state == Field.State.NORMAL; i++) Run(1, "KeyRight");

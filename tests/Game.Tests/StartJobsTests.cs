@@ -177,7 +177,7 @@ public class StartJobsTests
 			Run(2, "KeyRight");
 			Run(2, "KeyButton0");
 			Run(90);
-			Assert.Equal(BgMap.GetFloorIndex("m03out"), GameCore.m_partyWork._hero_map_id);
+			Assert.Equal(BgMap.GetFloorIndex("m03out"), GameCore.m_partyWork._hero_map_id & 0x3FF);
 
 			// The shop (10,10) and the trade (7,10), each left with the cancel key.
 			Run(8, "KeyDown");
