@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using MMenu;
 using Xunit;
@@ -82,6 +84,26 @@ public static class GameBoot
 	public static T Field<T>(object owner, string name)
 	{
 		return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(owner);
+	}
+
+	/// <summary>The text an object of the open menu's window shows (it must be shown).</summary>
+	public static string Shown(string name)
+	{
+		MenuObjectFont font = Field<MenuWindow>(MenuManager.Instance.GetCurrentMenu(), "m_menuWindow").GetMenuObject<MenuObjectFont>(name);
+		Assert.True(font.isVisible, name + " is hidden");
+		return font.GetText();
+	}
+
+	/// <summary>The first line of the item's explanation (the menus show it under their lists).</summary>
+	public static string ItemLine(int item)
+	{
+		return MenuListText.GetText((int)MenuSheetType.ITEM_EX, item + 1).Split('\n')[0];
+	}
+
+	/// <summary>The BGM playing, read as the start prints the sounds (player/Program.cs, Playing).</summary>
+	public static string Bgm()
+	{
+		return string.Join(" ", SoundManager.m_SoundList_BGM.m_SoundList.Where(s => s.GetState() == (int)SEAD.SEAD_SOUND_STATE.PLAYING).Select(s => s.GetFileName()));
 	}
 
 	/// <summary>The hero on the field.</summary>
@@ -171,6 +193,49 @@ public static class GameBoot
 		for (int i = 0; i < 40 && Hero.m_cell_x != x; i++) Step(Hero.m_cell_x < x ? "KeyRight" : "KeyLeft");
 		for (int i = 0; i < 40 && Hero.m_cell_y != y; i++) Step(Hero.m_cell_y < y ? "KeyDown" : "KeyUp");
 		Assert.Equal((x, y), Cell);
+	}
+
+	/// <summary>
+	/// The start command (Player.dll) in a process of its own, with the inputs and the arguments, in a home folder
+	/// (the user's documents and settings folders are under it; null: a new one, deleted afterwards); what it
+	/// prints, and what it writes to the error stream (the exceptions that the frame loop reports).
+	/// </summary>
+	public static (string[] lines, string errors) StartCommand(string home, string inputs, params string[] args)
+	{
+		bool own = home == null;
+		home ??= Path.Combine(Path.GetTempPath(), "start-test-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(home);
+		try
+		{
+			string input = Path.Combine(home, "input.txt");
+			File.WriteAllText(input, inputs);
+			var start = new ProcessStartInfo(System.Environment.GetEnvironmentVariable("DOTNET_HOST_PATH") ?? "dotnet")
+			{
+				WorkingDirectory = Path.GetDirectoryName(Assets()),
+				RedirectStandardOutput = true,
+				RedirectStandardError = true,
+			};
+			start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Player.dll"));
+			start.ArgumentList.Add(input);
+			foreach (string arg in args) start.ArgumentList.Add(arg);
+			start.Environment["HOME"] = home;
+			start.Environment.Remove("XDG_CONFIG_HOME");
+			using Process player = Process.Start(start);
+			var errors = player.StandardError.ReadToEndAsync();
+			string output = player.StandardOutput.ReadToEnd();
+			player.WaitForExit();
+			return (output.Split('\n', StringSplitOptions.RemoveEmptyEntries), errors.Result);
+		}
+		finally
+		{
+			if (own) Directory.Delete(home, true);
+		}
+	}
+
+	/// <summary>The text of an input file of the start's, player/name.</summary>
+	public static string PlayerFile(string name)
+	{
+		return File.ReadAllText(Path.Combine(Path.GetDirectoryName(Assets()), "player", name));
 	}
 
 	public static string Assets()

@@ -1,42 +1,18 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using MMenu;
 using Xunit;
 using static GameBoot;
 
 /// <summary>
-/// The start and the stand-ins under it, as a player meets them: saves kept from one run of the start command
-/// to the next, keyboard keys in the key config, a test scene's buttons, and sound through a long run.
+/// The start and the stand-ins under it, as a player meets them: saves and full screen kept from one run of the
+/// start command to the next, keyboard keys in the key config, the window menu's sizes, the test scenes' buttons and
+/// sliders, and sound through a long run.
 /// </summary>
 public class StartJobsTests
 {
-	// The start command in a process of its own, in a home folder of the test's (the user's documents and
-	// settings folders are under it); gives what it prints.
-	static string[] StartCommand(string home, string inputs, params string[] args)
-	{
-		string input = Path.Combine(home, "input.txt");
-		File.WriteAllText(input, inputs);
-		var start = new ProcessStartInfo(Environment.GetEnvironmentVariable("DOTNET_HOST_PATH") ?? "dotnet")
-		{
-			WorkingDirectory = Path.GetDirectoryName(GameBoot.Assets()),
-			RedirectStandardOutput = true,
-			RedirectStandardError = true,
-		};
-		start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Player.dll"));
-		start.ArgumentList.Add(input);
-		foreach (string arg in args) start.ArgumentList.Add(arg);
-		start.Environment["HOME"] = home;
-		start.Environment.Remove("XDG_CONFIG_HOME");
-		using Process player = Process.Start(start);
-		player.ErrorDataReceived += (s, e) => { };
-		player.BeginErrorReadLine();
-		string output = player.StandardOutput.ReadToEnd();
-		player.WaitForExit();
-		return output.Split('\n', StringSplitOptions.RemoveEmptyEntries);
-	}
-
 	// From the title (the README's example): new game, the second handover choice, the mode, a hero, the star,
 	// the weapon, yes; on the field a step right, beside the start map's monster, then the menu, the save, its
 	// first slot, yes; back to the field.
@@ -56,11 +32,11 @@ public class StartJobsTests
 		Directory.CreateDirectory(home);
 		try
 		{
-			string[] first = StartCommand(home, SaveInputs, "--frames", "1100");
+			string[] first = StartCommand(home, SaveInputs, "--frames", "1100").lines;
 			Assert.Contains(first, l => l.EndsWith("MENU SAVE_CHECK"));
 			Assert.EndsWith("FIELD -", first[first.Length - 1]);
 
-			string[] next = StartCommand(home, ContinueInputs, "--frames", "700");
+			string[] next = StartCommand(home, ContinueInputs, "--frames", "700").lines;
 			Assert.Contains(next, l => l.EndsWith("TITLE LOAD_SELECT"));
 			Assert.Contains(next, l => l.EndsWith("TITLE LOAD_CHECK"));
 			Assert.DoesNotContain(next, l => l.EndsWith("TITLE_HANDOVER_TOP"));
@@ -102,6 +78,17 @@ public class StartJobsTests
 			Assert.Equal((KeyConfig.KEY.S, KeyConfig.KEY.W), ((KeyConfig.KEY)work._key[0], (KeyConfig.KEY)work._key[1]));
 			var map = Rewired.ReInput.players.GetPlayer(0).controllers.maps.GetMap(Rewired.ControllerType.Keyboard, 0, 0);
 			Assert.Equal((UnityEngine.KeyCode.S, UnityEngine.KeyCode.W), (map.GetButtonMap(0).keyCode, map.GetButtonMap(1).keyCode));
+
+			// Back on the title, its cursor still on the settings: S now moves it up, to the new game, and W down.
+			for (int i = 0; i < 3 && Open() != MENU_ID.TITLE; i++) Press("KeyButton1");
+			Assert.Equal(MENU_ID.TITLE, Open());
+			MenuBase title = MenuManager.Instance.GetCurrentMenu();
+			Assert.Equal(2, Field<int>(title, "m_select"));
+			Press("S", 10);
+			Press("S", 10);
+			Assert.Equal(0, Field<int>(title, "m_select"));
+			Press("W", 10);
+			Assert.Equal(1, Field<int>(title, "m_select"));
 		}
 		finally
 		{
@@ -111,22 +98,90 @@ public class StartJobsTests
 		}
 	}
 
+	// From the title: its third command, the settings; their third, the window menu; full screen (its first row's
+	// first column), back.
+	const string FullScreen = "420 KeyDown\n424 KeyDown\n430 KeyButton0\n470 KeyDown\n474 KeyDown\n478 KeyButton0\n"
+		+ "540 KeyButton0\n580 KeyButton1\n";
+
+	// From the title: the settings, the window menu, window mode (the first row's second column), back.
+	const string WindowMode = "420 KeyDown\n424 KeyDown\n430 KeyButton0\n470 KeyDown\n474 KeyDown\n478 KeyButton0\n"
+		+ "540 KeyRight\n560 KeyButton0\n600 KeyButton1\n";
+
 	[Fact]
-	public void SoundTestsButtonsPlayAnEffectThatEndsOnceItHasPlayedAndABgmUntilItIsStopped()
+	public void FullScreenChosenInOneRunOfTheStartCommandIsFullScreenInTheNext()
 	{
-		string home = Path.Combine(Path.GetTempPath(), "start-test-" + Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(home);
+		string data = Path.Combine(Path.GetTempPath(), "keys-screen-test-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(data);
+		string screen = Path.Combine(data, ScreenSaveWork.filename);
 		try
 		{
-			// player/soundtest.txt: the effect number up to 17, "SE Play" at 30; "BGM Play" at 40, "BGM Stop" at 50;
-			// "SE Play" at 60 and "SE Stop" at 61, which stops it before a frame of it has played out.
-			string[] lines = StartCommand(home, File.ReadAllText(Path.Combine(Path.GetDirectoryName(GameBoot.Assets()), "player", "soundtest.txt")), "--scene", "SoundTest", "--frames", "80");
-			Assert.Equal(new[] { "0 -", "31 SE/B_017.sab", "32 -", "41 BGM/BGM_044.sab", "50 -" }, lines);
+			string[] first = StartCommand(data, FullScreen, "--data", data, "--frames", "620").lines;
+			Assert.Contains(first, l => l.EndsWith("TITLE CONFIG_WINDOW"));
+			Assert.Equal(new byte[] { 1 }, File.ReadAllBytes(screen));
+
+			// Window mode switches (and saves the switch) only from full screen, which the boot has put back.
+			string[] next = StartCommand(data, WindowMode, "--data", data, "--frames", "640").lines;
+			Assert.Contains(next, l => l.EndsWith("TITLE CONFIG_WINDOW"));
+			Assert.Equal(new byte[] { 0 }, File.ReadAllBytes(screen));
 		}
 		finally
 		{
-			Directory.Delete(home, true);
+			Directory.Delete(data, true);
 		}
+	}
+
+	[Fact]
+	public void TheWindowMenuOffersTheDisplaysSizesAndSetsTheOneChosen()
+	{
+		GameBoot.Ensure();
+		try
+		{
+			BackToTitle();
+			Run(30);
+			// The title's third command, the settings; their third, the window menu.
+			for (int i = 0; i < 5 && Field<int>(MenuManager.Instance.GetCurrentMenu(), "m_select") != 2; i++) Press("KeyDown", 2);
+			Press("KeyButton0");
+			Press("KeyDown", 2);
+			Press("KeyDown", 2);
+			Press("KeyButton0");
+			Assert.Equal(MENU_ID.CONFIG_WINDOW, Open());
+			MenuWindow window = Field<MenuWindow>(MenuManager.Instance.GetCurrentMenu(), "m_menuWindow");
+			MenuObjectFont[] rows = Enumerable.Range(1, 10).Select(i => window.GetMenuObject<MenuObjectFont>(string.Format("mtxt_cmd_n_{0:000}", i))).ToArray();
+			Assert.Equal(new[] { "960 X 540", "1280 X 720", "1600 X 900", "1920 X 1080" }, rows.Where(r => r.isVisible).Select(r => r.GetText()));
+
+			// The second size (the second row's second column).
+			Press("KeyDown", 2);
+			Press("KeyRight", 2);
+			Press("KeyButton0", 2);
+			Assert.Equal(1280, UnityEngine.Screen.width);
+			Assert.Equal(720, UnityEngine.Screen.height);
+		}
+		finally
+		{
+			UnityEngine.Screen.SetResolution(960, 540, false);
+			BackToTitle();
+		}
+	}
+
+	[Fact]
+	public void SoundTestsButtonsPlayAnEffectThatEndsOnceItHasPlayedAndABgmUntilItIsStopped()
+	{
+		// player/soundtest.txt: the effect number up to 17, "SE Play" at 30; "BGM Play" at 40, "BGM Stop" at 50;
+		// "SE Play" at 60 and "SE Stop" at 61, which stops it before a frame of it has played out. Then the BGM row's
+		// "+1" (the second of that label; the effect row draws the first) steps the BGM number to 45, played at 72.
+		var (lines, errors) = StartCommand(null, PlayerFile("soundtest.txt") + "70 \"+1\":2\n72 \"BGM Play\"\n", "--scene", "SoundTest", "--frames", "80");
+		Assert.Equal(new[] { "0 -", "31 SE/B_017.sab", "32 -", "41 BGM/BGM_044.sab", "50 -", "73 BGM/BGM_045.sab" }, lines);
+		Assert.Equal("", errors);
+	}
+
+	[Fact]
+	public void TheMusicPanelStepsItsSectionAndModeAndItsVolumeSliderSetsTheMusicsVolume()
+	{
+		// player/seadmusic.txt: "Play" at 10; the section's ">" and "<" at 20 and 22, the mode's at 24 and 26 (the
+		// second buttons of those labels); the first slider, the volume, at 0.5 at 30; "Stop" at 40.
+		var (lines, errors) = StartCommand(null, PlayerFile("seadmusic.txt"), "--scene", "SeadMusicGUIController", "--frames", "50");
+		Assert.Equal(new[] { "0 -", "10 BGM_044.sab volume 1.00", "30 BGM_044.sab volume 0.50", "40 -" }, lines);
+		Assert.Equal("", errors);
 	}
 
 	static CSound Playing(CSoundList list, string file)
