@@ -9,8 +9,9 @@ using static GameBoot;
 
 /// <summary>
 /// The battle jobs, each reached by play from the title: a new game, then walking and pressing keys. The start
-/// map's monster hits the hero and is beaten; on m03out (the map entered from the area map) NPCs on row 5 start
-/// the rest: recruits who join the party (4,5), a champion whose ogre cannot be beaten (7,5), the last battle
+/// map's monster hits the hero and is beaten, with the battle's music and the field's again after it, or is fled;
+/// on m03out (the map entered from the area map) NPCs on row 5 start
+/// the rest: recruits who join the party (4,5), a champion whose ogre cannot be beaten nor fled (7,5), the last battle
 /// (10,5), in which Sarah with her own bow commands, and the tournament at (16,10). Each test leaves the game on
 /// the title by the soft reset that the game itself uses.
 /// </summary>
@@ -49,27 +50,50 @@ public class BattleJobsTests : IDisposable
 		Press("KeyButton0");
 	}
 
+	static object Cmd()
+	{
+		return GameCore.m_state == GameCore.State.BATTLE ? GameCore.m_battle._cmd : null;
+	}
+
+	// Waits for the battle's command list, then pages left to the leave page (6) and decides its second row, escape.
+	static void Escape()
+	{
+		for (int i = 0; i < 100 && (Cmd() == null || Field<CommandMode.CommandModeState>(Cmd(), "state") != CommandMode.CommandModeState.COMMAND); i++) Run(8);
+		for (int i = 0; i < 7 && Field<int>(Cmd(), "cursorPage") != 6; i++) Press("KeyLeft", 8);
+		Press("KeyDown", 8);
+		Assert.Equal((6, 1), (Field<int>(Cmd(), "cursorPage"), Field<int>(Cmd(), "cursorLine")));
+		// The row and the explanation the leave page shows (MAGIC_PC and MAGIC_EX 259).
+		Assert.Equal("Escape", Field<string>(Cmd(), "currentDrawString"));
+		Assert.Equal("The party flees the battle.", Field<string>(Field<CommandDescText>(Cmd(), "commandDescWindow"), "descText"));
+		Press("KeyButton0", 8);
+	}
+
 	[Fact]
 	public void TheStartMapsMonsterHitsTheHeroAndIsBeatenForItsMoneyBackOnTheField()
 	{
 		NewGame();
+		// The start map plays its area's music (area 1), the battle its own, and the field its music again after it.
+		Run(60);
+		Assert.Equal("Sound/BGM/BGM_002.sab", Bgm());
 		// The start map's monster (map_info.bin) stands two cells right of the hero: walking right touches it.
 		for (int i = 0; i < 30 && GameCore.m_field.m_state == Field.State.NORMAL; i++) Run(1, "KeyRight");
 		Assert.Equal(Field.State.ENCOUNT, GameCore.m_field.m_state);
 		var cell = Cell;
 		int money = GameCore.m_partyWork._party_money;
 		bool fought = false, hit = false;
-		string name = null;
+		string name = null, music = null;
 		int id = -1;
 		Fight(() =>
 		{
 			bool battle = GameCore.m_state == GameCore.State.BATTLE && GameCore.m_battle._unit_players != null;
+			if (battle && !fought) music = Bgm();
 			fought |= battle;
 			if (battle && name == null) (name, id) = (GameCore.m_battle._unit_all_mng[10].get_own_name(), GameCore.m_battle._unit_all_mng[10]._player_or_enemy_id);
 			hit |= battle && GameCore.m_battle._unit_players[0].hp < GameCore.m_battle._unit_players[0].max_hp;
 			return fought && GameCore.m_state == GameCore.State.FIELD;
 		});
 		Assert.True(hit);
+		Assert.Equal("Sound/BGM/BGM_078.sab", music);
 		// The enemy is named from the menu text, as the data table names it.
 		Assert.NotEmpty(name);
 		Assert.Equal(DataTable.enemy_name_eng_table[id], name);
@@ -83,6 +107,19 @@ public class BattleJobsTests : IDisposable
 		// The battle's end script (btlendall) fades the field in and hands it back to the player.
 		Run(60);
 		Assert.False(GameCore.IsEvent());
+		Assert.Equal("Sound/BGM/BGM_002.sab", Bgm());
+		Assert.Empty(m_thrown);
+	}
+
+	[Fact]
+	public void TheStartMapsMonsterCanBeFled()
+	{
+		NewGame();
+		for (int i = 0; i < 30 && GameCore.m_field.m_state == Field.State.NORMAL; i++) Run(1, "KeyRight");
+		Escape();
+		for (int i = 0; i < 100 && GameCore.m_state == GameCore.State.BATTLE; i++) Run(8);
+		Assert.Equal(GameCore.State.FIELD, GameCore.m_state);
+		Assert.Equal(BattleWork.kind_id_battle_state.ESCAPE, BattleWork.battle_state_id);
 		Assert.Empty(m_thrown);
 	}
 
@@ -94,6 +131,21 @@ public class BattleJobsTests : IDisposable
 		TalkToRowFive(7);
 		Assert.Equal(GameCore.State.BATTLE, GameCore.m_state);
 		Assert.Equal(250, BattleWork.event_battle_id);
+		// His script sets flag 113 before the battle: escape is refused, the window shows, the command list waits,
+		// and a key closes it again.
+		Escape();
+		object window = Field<BattleEscapeWindow>(Cmd(), "escapeWindow");
+		Assert.True(Field<bool>(window, "isVisible"));
+		Assert.Equal("Cannot Flee!", Field<string>(window, "message"));
+		Assert.Equal(CommandMode.CommandModeState.ESCAPE, Field<CommandMode.CommandModeState>(Cmd(), "state"));
+		Press("KeyButton0", 8);
+		Assert.False(Field<bool>(window, "isVisible"));
+		Assert.Equal(CommandMode.CommandModeState.COMMAND, Field<CommandMode.CommandModeState>(Cmd(), "state"));
+		Assert.Equal(GameCore.State.BATTLE, GameCore.m_state);
+		// Back to the first page's first row, the attack, and on to the loss.
+		for (int i = 0; i < 7 && Field<int>(Cmd(), "cursorPage") != 0; i++) Press("KeyRight", 8);
+		for (int i = 0; i < 4 && Field<int>(Cmd(), "cursorLine") != 0; i++) Press("KeyUp", 8);
+		Assert.Equal((0, 0), (Field<int>(Cmd(), "cursorPage"), Field<int>(Cmd(), "cursorLine")));
 		bool lost = false;
 		Fight(() =>
 		{

@@ -6,9 +6,9 @@ using static GameBoot;
 /// <summary>
 /// The script jobs of the field, reached by walking from a new game: m03out's exit in its bottom wall leads back
 /// to the area map, the world map's second region opens the second area, whose first place enters its town
-/// (m04out). There an NPC asks a question and answers by the flag it set, a box gives its item once, an NPC walks
-/// its rounds by its action program and a last townsman runs the staff roll; the area's second place
-/// enters the quiet land (e03out), whose script runs the field specials and brings the hero back.
+/// (m04out), with its area's music. There an NPC asks a question and answers by the flag it set, a box gives its
+/// item once, an NPC walks its rounds by its action program and a last townsman runs the staff roll; the area's
+/// second place enters the quiet land (e03out), whose script runs the field specials and brings the hero back.
 /// Each test leaves the game on the title again by the soft reset that the game itself uses.
 /// </summary>
 public class ScriptJobsTests : IDisposable
@@ -54,8 +54,10 @@ public class ScriptJobsTests : IDisposable
 	{
 		NewGame();
 		ToTheSecondMap();
-		// Map info 0 ends its event list: no events read on from the next map info.
+		// Map info 0 ends its event list: no events read on from the next map info. m03out is area 1, as the start
+		// map, and plays its music.
 		Assert.Empty(GameCore.m_field.m_map_info.m_events);
+		Assert.Equal("Sound/BGM/BGM_002.sab", Bgm());
 
 		OutOfTheSecondMap();
 		AreaMap area = GameCore.m_areamp;
@@ -78,6 +80,8 @@ public class ScriptJobsTests : IDisposable
 		Run(90);
 		Assert.Equal(BgMap.GetFloorIndex("m04out"), GameCore.m_partyWork._hero_map_id & 0x3FF);
 		Assert.Equal((10, 8), Cell);
+		// m04out is area 2: its own music.
+		Assert.Equal("Sound/BGM/BGM_003.sab", Bgm());
 	}
 
 	[Fact]
