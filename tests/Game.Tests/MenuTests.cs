@@ -122,6 +122,8 @@ public class MenuTests
 			Assert.Equal(MENU_ID.CHARA_SELECT_EQU, Open());
 			Press("KeyButton0");
 			Assert.Equal(MENU_ID.EQUIP, Open());
+			// The worn sword's attack under its word.
+			Assert.Equal(("Atk", "8"), (Shown("mtxt_cmd_455"), Shown("sttxt_kogeki_R")));
 			// The first armour slot, then the first armour in the list (row 0 takes off what is worn).
 			Press("KeyRight", 2);
 			Press("KeyButton0");
@@ -133,11 +135,57 @@ public class MenuTests
 			MenuManager.GetCharaArmorTotal(hero, out int worn, out _);
 			Assert.Equal(def + DataTable.search_armor(96)._physic_defense, worn);
 			Assert.Equal(held - 1, MenuManager.GetItemNum(96));
+			// The worn armour's defence and magic defence, each under its word, and its explanation.
+			MenuManager.GetArmorDEF(96, out int adef, out int amdef);
+			Assert.Equal(("Def", adef.ToString(), "M.Def", amdef.ToString()),
+				(Shown("mtxt_cmd_455"), Shown("sttxt_kogeki_R"), Shown("mtxt_cmd_n_002"), Shown("sttxt_n_002")));
+			Assert.Equal(ItemLine(96), Shown("mtxt_n_001"));
 			Assert.Empty(thrown);
 		}
 		finally
 		{
 			UnityEngine.PlayerLoop.exceptionHandler = old;
+			BackToTitle();
+		}
+	}
+
+	[Fact]
+	public void TheDashOptionsOnDashesWithoutTheKeyAndItsOffWalks()
+	{
+		try
+		{
+			NewGame();
+			Run(60);
+			bool dashes = false;
+			foreach (string choice in new[] { "On", "Off" })
+			{
+				// The field menu's options: the dash row, its two choices; left or right takes the other one.
+				Press("KeyButton2");
+				for (int i = 0; i < 5; i++) Press("KeyDown", 4);
+				Press("KeyButton0");
+				Assert.Equal(MENU_ID.CONFIG, Open());
+				Assert.Equal(("Dash", "Off", "On"), (Shown("mtxt_cmd_n_001"), Shown("mtxt_cmd_n_002"), Shown("mtxt_cmd_n_003")));
+				Press("KeyRight", 4);
+				Assert.Equal(choice == "On", GameCore.m_partyWork._dash_flag);
+				for (int i = 0; i < 3 && Open() != MENU_ID.NONE; i++) Press("KeyButton1");
+				Run(30);
+
+				// Walking left and back, the dash key untouched.
+				dashes = false;
+				foreach (string key in new[] { "KeyLeft", "KeyRight" })
+				{
+					for (int f = 0; f < 12; f++)
+					{
+						Run(1, key);
+						dashes |= Hero.m_dash;
+					}
+					Run(20);
+				}
+				Assert.Equal(choice == "On", dashes);
+			}
+		}
+		finally
+		{
 			BackToTitle();
 		}
 	}

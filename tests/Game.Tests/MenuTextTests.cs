@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Reflection;
 using MMenu;
 using UnityEngine;
@@ -7,20 +8,11 @@ using static GameBoot;
 /// <summary>
 /// The menu text index gives each (sheet, id) its own text, and the screens on the jobs' paths show theirs:
 /// the title's quit dialog, hand-over question, new game+ page and licence pages; the field menu's place,
-/// formation, techniques, save slots and synopsis; the shop that the shopkeeper's line opens; the mass combat's
-/// preparation menu.
+/// formation, techniques, save slots and synopsis; the shop that the shopkeeper's line opens, with each number's
+/// and the price's word, and the synopsis record his script opens; the mass combat's preparation menu.
 /// </summary>
 public class MenuTextTests
 {
-	// The text an object of the open menu's window shows.
-	static string Shown(string name)
-	{
-		MenuWindow window = Field<MenuWindow>(MenuManager.Instance.GetCurrentMenu(), "m_menuWindow");
-		MenuObjectFont font = window.GetMenuObject<MenuObjectFont>(name);
-		Assert.True(font.isVisible, name + " is hidden");
-		return font.GetText();
-	}
-
 	static MenuObjectTexture[] Pictures()
 	{
 		return Field<MenuWindow>(MenuManager.Instance.GetCurrentMenu(), "m_menuWindow").GetMenuObjects<MenuObjectTexture>();
@@ -181,14 +173,20 @@ public class MenuTextTests
 	}
 
 	[Fact]
-	public void TheShopkeepersShopShowsItsCaptionsAndOneTextForEachItemAndChoice()
+	public void TheShopkeepersShopShowsItsCaptionsAndOneTextForEachItemAndChoiceAndHeOpensTheSecondRecord()
 	{
+		const int ShortSword = 8, Buckler = 80;
+		var thrown = new List<System.Exception>();
+		System.Action<System.Exception> old = PlayerLoop.exceptionHandler;
 		try
 		{
 			NewGame();
+			// What the game throws in a frame lands here.
+			PlayerLoop.exceptionHandler = thrown.Add;
 			// Out by the start map's exit to the area map's second place, m03out; one step down faces the shopkeeper,
-			// who says his line and, at a key, opens the item shop his script names.
+			// who says his line and, at a key, opens the item shop his script names. Record 2 is closed until then.
 			ToTheSecondMap();
+			Assert.False(GameCore.m_partyWork._record_flag[2]);
 			WalkTo(10, 9);
 			Run(2, "KeyButton0");
 			Run(60);
@@ -202,7 +200,8 @@ public class MenuTextTests
 			Assert.Equal(1, typeof(MenuManager).Assembly.GetType("ShopData").GetProperty("selectShopId").GetValue(null));
 			Assert.Equal(("What will it be?", "Buy", "Sell"), (Shown("mtxt_cmd_n_001"), Shown("mtxt_cmd_n_002"), Shown("mtxt_cmd_n_003")));
 
-			// The stock: each row is its item's own name, the chosen one explained below.
+			// The stock: each row is its item's own name, the chosen one explained below; the short sword's attack
+			// under its word.
 			Press("KeyButton0");
 			Assert.Equal(MENU_ID.SHOP_ITEM_BUY_LIST, Open());
 			int item = ((MenuShopItemList)MenuManager.Instance.GetCurrentMenu()).GetSelectItemId();
@@ -211,14 +210,27 @@ public class MenuTextTests
 			Assert.Equal(name, Shown("mtxt_itm_n_001"));
 			Assert.NotEmpty(Shown("mtxt_n_001"));
 			Assert.Equal(MenuListText.GetText((int)MenuSheetType.ITEM_EX, item + 1, 1).Split('\n')[0], Shown("mtxt_n_001"));
+			Assert.Equal(ShortSword, item);
+			Assert.Equal(("Atk", "8"), (Shown("mtxt_cmd_n_001"), Shown("sttxt_n_001_R")));
+			Assert.Equal(ItemLine(ShortSword), Shown("mtxt_n_001"));
+			// The buckler's defence and magic defence, each under its word.
+			Press("KeyDown", 4);
+			item = ((MenuShopItemList)MenuManager.Instance.GetCurrentMenu()).GetSelectItemId();
+			Assert.Equal(Buckler, item);
+			name = MenuListText.GetText((int)MenuSheetType.ITEM, item + 1, 1);
+			MenuManager.GetArmorDEF(Buckler, out int def, out int mdef);
+			Assert.Equal(("Def", def.ToString(), "M.Def", mdef.ToString()),
+				(Shown("mtxt_cmd_n_001"), Shown("sttxt_n_001_R"), Shown("mtxt_cmd_n_002"), Shown("sttxt_n_002_R")));
 
-			// With money enough, buying asks with yes and no, each its own word, beside the counts owned and worn; yes
-			// pays and puts the item in the bag.
+			// With money enough, buying asks with yes and no, each its own word, beside the same words, the price under
+			// the price's word and the counts owned and worn; yes pays and puts the item in the bag.
 			GameCore.m_partyWork._party_money = 10000;
 			int held = MenuManager.GetItemNum(item);
 			Press("KeyButton0");
 			Assert.Equal(MENU_ID.SHOP_ITEM_BUY_CHECK, Open());
 			Assert.Equal(name, Shown("mtxt_itm_n_001"));
+			Assert.Equal(("Def", "M.Def"), (Shown("mtxt_cmd_n_001"), Shown("mtxt_cmd_n_002")));
+			Assert.Equal(("Price", "150"), (Shown("mtxt_cmd_051_001").Trim(), Shown("sttxt_crown_002_R")));
 			Assert.Equal(("Owned", "Worn"), (Shown("mtxt_cmd_793"), Shown("mtxt_cmd_810")));
 			Assert.Equal("Is that all right?", Shown("mtxt_cmd_n_003"));
 			Assert.Equal(("Yes", "No"), (Shown("mtxt_cmd_022"), Shown("mtxt_cmd_170")));
@@ -227,9 +239,42 @@ public class MenuTextTests
 			Assert.Equal("Thank you!", Shown("mtxt_cmd_n_003"));
 			Assert.Equal(10000 - DataTable.item_basic_data_table[item]._price, GameCore.m_partyWork._party_money);
 			Assert.Equal(held + 1, MenuManager.GetItemNum(item));
+
+			// The sell check labels what an item fetches with the same word.
+			for (int i = 0; i < 3 && Open() != MENU_ID.SHOP_ITEM_TOP; i++) Press("KeyButton1");
+			Press("KeyDown", 4);
+			Press("KeyButton0");
+			Assert.Equal(MENU_ID.SHOP_ITEM_SELL_LIST, Open());
+			Press("KeyButton0");
+			Assert.Equal(MENU_ID.SHOP_ITEM_SELL_CHECK, Open());
+			Assert.Equal("Price", Shown("mtxt_cmd_051_001").Trim());
+			for (int i = 0; i < 6 && (Open() != MENU_ID.NONE || GameCore.IsEvent()); i++) Press("KeyButton1");
+			Assert.Equal(GameCore.State.FIELD, GameCore.m_state);
+
+			// His script has opened record 2: the field menu's synopsis key, its third row (memories), the
+			// progression order: the record, its place and its page.
+			Press("KeyButton2", 60);
+			Assert.Equal(MENU_ID.MAIN, Open());
+			Press("KeyButton3");
+			Assert.Equal(MENU_ID.SCENARIO_TOP, Open());
+			Press("KeyDown", 2);
+			Press("KeyDown", 2);
+			Press("KeyButton0");
+			Assert.Equal(MENU_ID.SCENARIO_MEMORY, Open());
+			Press("KeyButton0");
+			Press("KeyButton0");
+			Assert.Equal(MENU_ID.SCENARIO_SELECT, Open());
+			Assert.Equal("The Market Town", Shown("mtxt_rcdti_n_001"));
+			Assert.Equal("Ashford Market", Shown("mtxt_placem_n"));
+			Press("KeyButton0");
+			Assert.Equal(MENU_ID.SCENARIO, Open());
+			Assert.Equal("The Market Town", Shown("mtxt_rcdti_n"));
+			Assert.Equal("In Ashford Market the shopkeepers were glad of\nany traveller with money to spend.", Shown("sttxt_n_n"));
+			Assert.Empty(thrown);
 		}
 		finally
 		{
+			PlayerLoop.exceptionHandler = old;
 			BackToTitle();
 		}
 	}

@@ -271,9 +271,11 @@ public class ShopJobsTests : IDisposable
 		Assert.False(GameCore.IsEvent());
 		Assert.Equal(3, HeroWork._jyutu_p);
 
-		// The field menu's items: the herb, the member. It heals 5 up to the maximum; a second one on a member
-		// at full health is refused and kept.
+		// The field menu's items: the herb, explained, the member. It heals 5 up to the maximum; a second one on a
+		// member at full health is refused and kept.
 		OpenItems();
+		Assert.NotEmpty(ItemLine(Herb));
+		Assert.Equal(ItemLine(Herb), Shown("mtxt_n_001"));
 		Press("KeyButton0");
 		object member = Field<object>(MenuManager.Instance.GetCurrentMenu(), "m_proc");
 		Press("KeyButton0");
