@@ -8,8 +8,9 @@ using static GameBoot;
 
 /// <summary>
 /// The mass combat as a player reaches it: a new game from the title, the NPC at (13,10) on m03out, the
-/// preparation menu, the battle with the hero in command, and the script's result after it. The test
-/// leaves the game on the title again by the game's own soft reset.
+/// preparation menu, the battle with the hero in command, and the script's result after it; the retreat, and
+/// a fall back and forward again, each ends the battle. Each test leaves the game on the title again by the
+/// game's own soft reset.
 /// </summary>
 public class MassCombatJobsTests : IDisposable
 {
@@ -55,8 +56,9 @@ public class MassCombatJobsTests : IDisposable
 		return achieved;
 	}
 
-	// Opens the battle's tactics list, moves its cursor to row and gives that order. Returns what the
-	// battle showed while the order's effect played: the message text and the effect classes.
+	// Opens the battle's tactics list (its cursor on the order given), moves its cursor to row and gives that
+	// order. Returns what the battle showed while the order's effect played: the message text and the effect
+	// classes.
 	static (string shown, List<string> effects) Order(int row)
 	{
 		for (int i = 0; i < 40 && McInt("key_proc") != 2; i++)
@@ -68,7 +70,7 @@ public class MassCombatJobsTests : IDisposable
 		Assert.Equal(2, McInt("key_proc"));
 		for (int i = 0; i < 8 && McInt("font_now") != row; i++)
 		{
-			Run(1, "KeyDown");
+			Run(1, McInt("font_now") < row ? "KeyDown" : "KeyUp");
 			Run(5);
 		}
 		Assert.Equal(row, McInt("font_now"));
@@ -226,16 +228,10 @@ public class MassCombatJobsTests : IDisposable
 		Assert.Empty(m_thrown);
 	}
 
-	[Fact]
-	public void TheRetreatTakesTheWholeArmyOffTheFieldAndTheBattleIsLost()
+	// Facing the NPC at (13,10): his line, his preparation menu closed as it opens, the battle's first formation
+	// offered; the battle runs.
+	static void StartTheBattle()
 	{
-		GameBoot.NewGame();
-		Run(60);
-		ToTheSecondMap();
-		Run(24, "KeyRight");
-		Run(10);
-		Run(8, "KeyDown");
-		Run(10);
 		Run(2, "KeyButton0");
 		Run(60);
 		Run(2, "KeyButton0");
@@ -246,6 +242,15 @@ public class MassCombatJobsTests : IDisposable
 		Assert.True(Until(() => McInt("key_proc") == 4, 600));
 		Run(1, "KeyButton0");
 		Assert.True(Until(() => Mc("state").ToString() == "UPDATE_BATTLE", 900));
+	}
+
+	[Fact]
+	public void TheRetreatTakesTheWholeArmyOffTheFieldAndTheBattleIsLost()
+	{
+		NewGame();
+		ToTheSecondMap();
+		WalkTo(13, 9);
+		StartTheBattle();
 
 		// The retreat (row 4): every unit that has left the field is counted as escaped, so its row can end.
 		var retreat = Order(4);
@@ -264,6 +269,31 @@ public class MassCombatJobsTests : IDisposable
 		Run(60);
 		Assert.False(GameCore.IsEvent());
 		Assert.Equal(GameCore.State.FIELD, GameCore.m_state);
+		Assert.Empty(m_thrown);
+	}
+
+	[Fact]
+	public void AfterAFallBackAndForwardAgainEveryBattleEndsBackOnTheField()
+	{
+		NewGame();
+		ToTheSecondMap();
+		WalkTo(13, 9);
+		// The battle has chance in it (which units meet where), so it is fought three times.
+		for (int battle = 0; battle < 3; battle++)
+		{
+			StartTheBattle();
+			// Fall back (row 1) as the battle starts, and forward again (row 0): the rows that fell back advance.
+			Order(1);
+			Assert.Equal(6, (int)Mc("cmno", Mc("my_com")));
+			Run(220);
+			Order(0);
+			Assert.Equal(12, (int)Mc("cmno", Mc("my_com")));
+			Assert.True(Until(() => GameCore.m_state == GameCore.State.FIELD, 9000), "battle " + battle + " never ended");
+			Run(60);
+			Assert.NotEqual(0, GameCore.m_partyWork._flag_tbl[114]);
+			Run(2, "KeyButton0");
+			Run(60);
+		}
 		Assert.Empty(m_thrown);
 	}
 }
