@@ -80,6 +80,9 @@ public static class GameBoot
 		return menu == null ? MENU_ID.NONE : menu.GetMenuType();
 	}
 
+	/// <summary>The open menu's cursor, the row it has chosen.</summary>
+	public static int Cursor() => Field<int>(MenuManager.Instance.GetCurrentMenu(), "m_select");
+
 	/// <summary>A field of the game's object, public or not (the game keeps most of its state in private fields).</summary>
 	public static T Field<T>(object owner, string name)
 	{
@@ -140,7 +143,7 @@ public static class GameBoot
 	{
 		BackToTitle();
 		// With a save the title's cursor starts on continue.
-		for (int i = 0; i < 5 && Field<int>(MenuManager.Instance.GetCurrentMenu(), "m_select") != 0; i++) Press("KeyUp", 2);
+		for (int i = 0; i < 5 && Cursor() != 0; i++) Press("KeyUp", 2);
 		Press("KeyButton0");
 		Assert.Equal(MENU_ID.TITLE_HANDOVER_TOP, Open());
 		Press("KeyDown", 2);

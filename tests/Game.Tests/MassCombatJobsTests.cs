@@ -8,9 +8,9 @@ using static GameBoot;
 
 /// <summary>
 /// The mass combat as a player reaches it: a new game from the title, the NPC at (13,10) on m03out, the
-/// preparation menu, the battle with the hero in command, and the script's result after it; the retreat, and
-/// a fall back and forward again, each ends the battle. Each test leaves the game on the title again by the
-/// game's own soft reset.
+/// preparation menu (its formations and tactics by name), the battle with the hero in command, and the script's
+/// result after it; the retreat, and a fall back and forward again, each ends the battle. Each test leaves the
+/// game on the title again by the game's own soft reset.
 /// </summary>
 public class MassCombatJobsTests : IDisposable
 {
@@ -43,7 +43,7 @@ public class MassCombatJobsTests : IDisposable
 	}
 
 	// The text in the battle's two message windows.
-	static string Shown()
+	static string Said()
 	{
 		string text = string.Empty;
 		foreach (object window in (Array)Mc("windwk")) text += string.Join(" ", (string[])Mc("str", window)) + " ";
@@ -80,7 +80,7 @@ public class MassCombatJobsTests : IDisposable
 		for (int i = 0; i < 240; i++)
 		{
 			Run(1);
-			shown += Shown();
+			shown += Said();
 			object effect = Mc("m_currentEffect");
 			if (effect != null && !effects.Contains(effect.GetType().Name)) effects.Add(effect.GetType().Name);
 		}
@@ -119,6 +119,16 @@ public class MassCombatJobsTests : IDisposable
 			{
 				// The script lent formation 1 and tactic 26: formation 1 goes into the first slot, tactic 26 into the empty sixth.
 				Assert.True(party._combat_formflag[1] && party._combat_opeflag[26]);
+				// The two formations and the five tactics the party starts with, each by its own name.
+				Assert.Equal(("Line", "Square"), (Shown("mtxt_comfo_001"), Shown("mtxt_comfo_002")));
+				Assert.Equal(MenuListText.GetText((int)MenuSheetType.COM_FO, party._combat_form1 + 1), Shown("mtxt_comfo_001"));
+				string[] names = new string[5];
+				for (int i = 0; i < 5; i++)
+				{
+					names[i] = Shown(string.Format("mtxt_comta_{0:000}", i + 1));
+					Assert.Equal(MenuListText.GetText((int)MenuSheetType.COM_TA, party._combat_ope1[i] + 1), names[i]);
+				}
+				Assert.Equal(new[] { "Advance", "Fall Back", "Hold Fast", "All-Out Attack", "Retreat" }, names);
 				Run(2, "KeyButton0");
 				Run(40);
 				Assert.Equal(MENU_ID.COMBAT_READY_FORM, Open());

@@ -60,7 +60,7 @@ public class MenuTests
 			Assert.Equal(MENU_ID.ITEM, Open());
 			Press("KeyButton1");
 			Assert.Equal(MENU_ID.MAIN, Open());
-			Assert.Equal(3, Field<int>(MenuManager.Instance.GetCurrentMenu(), "m_select"));
+			Assert.Equal(3, Cursor());
 			Press("KeyButton1");
 			Assert.Equal(MENU_ID.NONE, Open());
 			Assert.Equal(GameCore.State.FIELD, GameCore.m_state);

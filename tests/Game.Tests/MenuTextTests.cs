@@ -9,7 +9,8 @@ using static GameBoot;
 /// The menu text index gives each (sheet, id) its own text, and the screens on the jobs' paths show theirs:
 /// the title's quit dialog, hand-over question, new game+ page and licence pages; the field menu's place,
 /// formation, techniques, save slots and synopsis; the shop that the shopkeeper's line opens, with each number's
-/// and the price's word, and the synopsis record his script opens; the mass combat's preparation menu.
+/// and the price's word, and the synopsis record his script opens (the mass combat's preparation menu is checked
+/// on its battle's path, in MassCombatJobsTests).
 /// </summary>
 public class MenuTextTests
 {
@@ -130,7 +131,7 @@ public class MenuTextTests
 
 			// Saving in the first slot (the cursor on yes); the slot then holds the party and shows the place the hero
 			// saved in.
-			for (int i = 0; i < 7 && Field<int>(MenuManager.Instance.GetCurrentMenu(), "m_select") != 6; i++) Press("KeyDown", 2);
+			for (int i = 0; i < 7 && Cursor() != 6; i++) Press("KeyDown", 2);
 			Press("KeyButton0");
 			Assert.Equal(MENU_ID.SAVE_SELECT, Open());
 			Press("KeyButton0");
@@ -275,39 +276,6 @@ public class MenuTextTests
 		finally
 		{
 			PlayerLoop.exceptionHandler = old;
-			BackToTitle();
-		}
-	}
-
-	[Fact]
-	public void TheMassCombatPreparationMenuShowsItsFormationAndTacticNames()
-	{
-		try
-		{
-			NewGame();
-			// Out by the start map's exit to m03out, three cells right and one down: the mass combat's NPC.
-			ToTheSecondMap();
-			WalkTo(13, 9);
-			Run(2, "KeyButton0");
-			Run(60);
-			Run(2, "KeyButton0");
-			Run(40);
-			Assert.Equal(MENU_ID.COMBAT_READY, Open());
-
-			// The two formations and the five tactics the party starts with, each by its own name.
-			PartyWork party = GameCore.m_partyWork;
-			Assert.Equal(("Line", "Square"), (Shown("mtxt_comfo_001"), Shown("mtxt_comfo_002")));
-			Assert.Equal(MenuListText.GetText((int)MenuSheetType.COM_FO, party._combat_form1 + 1), Shown("mtxt_comfo_001"));
-			string[] tactics = new string[5];
-			for (int i = 0; i < 5; i++)
-			{
-				tactics[i] = Shown(string.Format("mtxt_comta_{0:000}", i + 1));
-				Assert.Equal(MenuListText.GetText((int)MenuSheetType.COM_TA, party._combat_ope1[i] + 1), tactics[i]);
-			}
-			Assert.Equal(new[] { "Advance", "Fall Back", "Hold Fast", "All-Out Attack", "Retreat" }, tactics);
-		}
-		finally
-		{
 			BackToTitle();
 		}
 	}

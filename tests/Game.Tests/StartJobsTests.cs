@@ -52,6 +52,16 @@ public class StartJobsTests
 	// The effects started while a test watches them (each stays in the effect list for a few frames).
 	static readonly HashSet<CSound> m_effects = new HashSet<CSound>();
 
+	// From the title, settled, its third command: the settings.
+	static void ToTheSettings()
+	{
+		BackToTitle();
+		Run(30);
+		for (int i = 0; i < 5 && Cursor() != 2; i++) Press("KeyDown", 2);
+		Press("KeyButton0");
+		Assert.Equal(MENU_ID.CONFIG_COMMON, Open());
+	}
+
 	[Fact]
 	public void AKeyGivenInTheKeyConfigSwapsWithTheBindingThatHeldItAndTakesEffectAtOnce()
 	{
@@ -60,11 +70,8 @@ public class StartJobsTests
 		byte[] key = (byte[])work._key.Clone();
 		try
 		{
-			BackToTitle();
-			// The title's third command, the settings; their first, the key config.
-			for (int i = 0; i < 5 && Field<int>(MenuManager.Instance.GetCurrentMenu(), "m_select") != 2; i++) Press("KeyDown", 2);
-			Press("KeyButton0");
-			Assert.Equal(MENU_ID.CONFIG_COMMON, Open());
+			// The settings' first command, the key config.
+			ToTheSettings();
 			Press("KeyButton0");
 			Assert.Equal(MENU_ID.KEY_CONFIG, Open());
 
@@ -72,7 +79,7 @@ public class StartJobsTests
 			// no key is bound twice, and the keyboard map has both at once.
 			Assert.Equal((KeyConfig.KEY.W, KeyConfig.KEY.S), ((KeyConfig.KEY)work._key[0], (KeyConfig.KEY)work._key[1]));
 			Press("KeyRight", 2);
-			Assert.Equal(11, Field<int>(MenuManager.Instance.GetCurrentMenu(), "m_select"));
+			Assert.Equal(11, Cursor());
 			Press("KeyButton0", 10);
 			Press("S", 10);
 			Assert.Equal((KeyConfig.KEY.S, KeyConfig.KEY.W), ((KeyConfig.KEY)work._key[0], (KeyConfig.KEY)work._key[1]));
@@ -82,13 +89,12 @@ public class StartJobsTests
 			// Back on the title, its cursor still on the settings: S now moves it up, to the new game, and W down.
 			for (int i = 0; i < 3 && Open() != MENU_ID.TITLE; i++) Press("KeyButton1");
 			Assert.Equal(MENU_ID.TITLE, Open());
-			MenuBase title = MenuManager.Instance.GetCurrentMenu();
-			Assert.Equal(2, Field<int>(title, "m_select"));
+			Assert.Equal(2, Cursor());
 			Press("S", 10);
 			Press("S", 10);
-			Assert.Equal(0, Field<int>(title, "m_select"));
+			Assert.Equal(0, Cursor());
 			Press("W", 10);
-			Assert.Equal(1, Field<int>(title, "m_select"));
+			Assert.Equal(1, Cursor());
 		}
 		finally
 		{
@@ -136,11 +142,8 @@ public class StartJobsTests
 		GameBoot.Ensure();
 		try
 		{
-			BackToTitle();
-			Run(30);
-			// The title's third command, the settings; their third, the window menu.
-			for (int i = 0; i < 5 && Field<int>(MenuManager.Instance.GetCurrentMenu(), "m_select") != 2; i++) Press("KeyDown", 2);
-			Press("KeyButton0");
+			// The settings' third command, the window menu.
+			ToTheSettings();
 			Press("KeyDown", 2);
 			Press("KeyDown", 2);
 			Press("KeyButton0");
@@ -225,14 +228,9 @@ public class StartJobsTests
 		try
 		{
 			BattleTheStartMapsMonster();
-			// Out by the start map's exit to the area map, whose second place is m03out.
-			Run(24, "KeyLeft");
-			Run(40, "KeyDown");
-			Run(60);
-			Run(2, "KeyRight");
-			Run(2, "KeyButton0");
-			Run(90);
-			Assert.Equal(BgMap.GetFloorIndex("m03out"), GameCore.m_partyWork._hero_map_id & 0x3FF);
+			// Back to the start cell, out by the start map's exit to the area map, whose second place is m03out.
+			WalkTo(32, 51);
+			ToTheSecondMap();
 
 			// The shop (10,10) and the trade (7,10), each left with the cancel key.
 			Run(8, "KeyDown");

@@ -4,11 +4,6 @@ using static GameBoot;
 
 public class StartTests
 {
-	static int TitleCursor()
-	{
-		return Field<int>(MenuManager.Instance.GetCurrentMenu(), "m_select");
-	}
-
 	[Fact]
 	public void BootsFromTheBootSceneThroughTheLogosAndTheOpeningToTheTitleWhereKeysMoveTheCursor()
 	{
@@ -31,10 +26,10 @@ public class StartTests
 
 		// Other tests may have just come back to the title: let its fade-in end before keys count.
 		Run(30);
-		int first = TitleCursor();
+		int first = Cursor();
 		Press("KeyDown", 2);
-		Assert.NotEqual(first, TitleCursor());
+		Assert.NotEqual(first, Cursor());
 		Press("KeyUp", 2);
-		Assert.Equal(first, TitleCursor());
+		Assert.Equal(first, Cursor());
 	}
 }
