@@ -19,6 +19,17 @@ public class MenuTextTests
 		return Field<MenuWindow>(MenuManager.Instance.GetCurrentMenu(), "m_menuWindow").GetMenuObjects<MenuObjectTexture>();
 	}
 
+	// The synopsis's record list: its first row's record and place; decided, the record's page under its title.
+	static void ReadRecord(string title, string place)
+	{
+		Assert.Equal(MENU_ID.SCENARIO_SELECT, Open());
+		Assert.Equal(title, Shown("mtxt_rcdti_n_001"));
+		Assert.Equal(place, Shown("mtxt_placem_n"));
+		Press("KeyButton0");
+		Assert.Equal(MENU_ID.SCENARIO, Open());
+		Assert.Equal(title, Shown("mtxt_rcdti_n"));
+	}
+
 	[Fact]
 	public void EachIdOfEverySheetReadsItsOwnTextInBothLanguages()
 	{
@@ -152,12 +163,7 @@ public class MenuTextTests
 			Press("KeyButton3");
 			Assert.Equal(MENU_ID.SCENARIO_TOP, Open());
 			Press("KeyButton0");
-			Assert.Equal(MENU_ID.SCENARIO_SELECT, Open());
-			Assert.Equal("A Journey Begins", Shown("mtxt_rcdti_n_001"));
-			Assert.Equal("Ashford", Shown("mtxt_placem_n"));
-			Press("KeyButton0");
-			Assert.Equal(MENU_ID.SCENARIO, Open());
-			Assert.Equal("A Journey Begins", Shown("mtxt_rcdti_n"));
+			ReadRecord("A Journey Begins", "Ashford");
 			string name = GameCore.m_partyWork._hero_name;
 			Assert.Equal(name + " set out from a quiet house in Ashford\nwith little more than a weapon and a few coins.", Shown("sttxt_n_n"));
 			Assert.Equal("2", Shown("sttxt_pagex_R"));
@@ -264,12 +270,7 @@ public class MenuTextTests
 			Assert.Equal(MENU_ID.SCENARIO_MEMORY, Open());
 			Press("KeyButton0");
 			Press("KeyButton0");
-			Assert.Equal(MENU_ID.SCENARIO_SELECT, Open());
-			Assert.Equal("The Market Town", Shown("mtxt_rcdti_n_001"));
-			Assert.Equal("Ashford Market", Shown("mtxt_placem_n"));
-			Press("KeyButton0");
-			Assert.Equal(MENU_ID.SCENARIO, Open());
-			Assert.Equal("The Market Town", Shown("mtxt_rcdti_n"));
+			ReadRecord("The Market Town", "Ashford Market");
 			Assert.Equal("In Ashford Market the shopkeepers were glad of\nany traveller with money to spend.", Shown("sttxt_n_n"));
 			Assert.Empty(thrown);
 		}
