@@ -10,10 +10,10 @@ using static GameBoot;
 /// <summary>
 /// The battle jobs, each reached by play from the title: a new game, then walking and pressing keys. The start
 /// map's monster hits the hero and is beaten, with the battle's music and the field's again after it, or is fled;
-/// on m03out (the map entered from the area map) NPCs on row 5 start
-/// the rest: recruits who join the party (4,5), a champion whose ogre cannot be beaten nor fled (7,5), the last battle
-/// (10,5), in which Sarah with her own bow commands, and the tournament at (16,10). Each test leaves the game on
-/// the title by the soft reset that the game itself uses.
+/// on m03out (the map entered from the area map) NPCs on row 5 start the rest: recruits who join the party (4,5),
+/// a champion whose ogre cannot be beaten nor fled (7,5), the last battle (10,5), in which Sarah with her own bow
+/// commands, and the tournament at (16,10). Each test leaves the game on the title by the soft reset that the
+/// game itself uses.
 /// </summary>
 public class BattleJobsTests : IDisposable
 {

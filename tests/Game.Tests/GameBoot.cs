@@ -13,7 +13,8 @@ using Xunit;
 /// Boots the game once per test run as the start does (player/Program), from the Boot scene to the title screen.
 /// Every system that GameMain.Start initialises is then ready for the tests that call the game's code. The helpers
 /// that the test classes share play the game as a player does: frames with an action held, the open menu, the soft
-/// reset to the title, a new game from it, and walks on the field.
+/// reset to the title, a new game from it, and walks on the field; and the start command run in a process of its
+/// own.
 /// </summary>
 public static class GameBoot
 {

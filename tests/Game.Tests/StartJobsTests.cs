@@ -116,7 +116,7 @@ public class StartJobsTests
 	[Fact]
 	public void FullScreenChosenInOneRunOfTheStartCommandIsFullScreenInTheNext()
 	{
-		string data = Path.Combine(Path.GetTempPath(), "keys-screen-test-" + Guid.NewGuid().ToString("N"));
+		string data = Path.Combine(Path.GetTempPath(), "screen-test-" + Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(data);
 		string screen = Path.Combine(data, ScreenSaveWork.filename);
 		try
