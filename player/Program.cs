@@ -110,7 +110,7 @@ public static class Program
 		SceneManager.sceneBuilder = Build;
 		// The build's scenes by their own names: Boot loads "Game", which the game's sound code knows as "game".
 		SceneManager.sceneNames = new[] { "Boot", "game" };
-		m_test = scene != "Boot" && scene != "Game";
+		m_test = !SceneManager.sceneNames.Contains(scene, StringComparer.OrdinalIgnoreCase);
 		SceneManager.LoadScene(scene);
 		m_shown = m_test ? Playing() : GameCore.m_state + " -";
 		log.WriteLine(m_frame + " " + m_shown);
