@@ -165,9 +165,9 @@ public static class Program
 		return go;
 	}
 
-	// Not part of the sound engine's API: the stand-in's own frame (stubs/sead/sead.c).
+	// Not part of the sound engine's API: the stand-in's own frame (stubs/sead/sead.c), given the frame's time.
 	[DllImport("sead")]
-	static extern void seadStandInFrame();
+	static extern void seadStandInFrame(float seconds);
 
 	static readonly HashSet<string> s_keyNames = new HashSet<string>(Enum.GetNames(typeof(KeyCode)));
 
@@ -182,7 +182,7 @@ public static class Program
 		{
 			m_frame++;
 			List<string> held = pressed.TryGetValue(m_frame - begin, out var inputs) ? inputs : new List<string>();
-			seadStandInFrame();
+			seadStandInFrame(Time.deltaTime);
 			Rewired.ReInput.SetPressed(held);
 			Input.SetKeys(held.Where(s_keyNames.Contains).Select(Enum.Parse<KeyCode>));
 			GUI.SetClicks(held.Where(h => h.Length > 1 && h[0] == '"').Select(Button), held.Where(h => h.StartsWith("slider:")).Select(Slider));

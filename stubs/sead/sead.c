@@ -3,15 +3,15 @@
  * It plays nothing. It keeps banks, sounds, categories, buses and bus effects in memory, so
  * that what the game reads back is what it set: a sound created from a bank gets a handle,
  * Play makes it PLAYING, Suspend PAUSED, Resume PLAYING again, Stop (or stopping/destroying its
- * bank) ends it, after which its handle reads INVALID. Elapsed time is the seek time given to
- * Play and does not advance; play lengths are 0. No sound archive is read, so banks report no
- * sounds, and there are no categories or presets to list; music has one section, named "loop", and
- * one mode, named "default" (a one-shot sound has none).
+ * bank) ends it, after which its handle reads INVALID. Elapsed time starts at the seek time given
+ * to Play; a one-shot's grows while it plays, music's does not. No sound archive is read, so banks
+ * report no sounds, and there are no categories or presets to list; music has one section, named
+ * "loop", and one mode, named "default" (a one-shot sound has none).
  * A placeholder bank holds one word in place of a sound archive: "loop" for music, which plays
- * until it is stopped; anything else ("once") for a one-shot sound, which ends once it has
- * played. The engine runs beside the game: seadStandInFrame, which is not part of the engine's
- * API, is called by the host once a frame before the frame runs, and ends the one-shot sounds
- * that were playing, so a one-shot plays for the rest of the frame it starts in.
+ * until it is stopped (play length 0); anything else ("once") for a one-shot sound, which plays for
+ * ONCE_LENGTH seconds and then ends. The engine runs beside the game: seadStandInFrame, which is not
+ * part of the engine's API, is called by the host once a frame before the frame runs, with the
+ * frame's time, which it adds to the elapsed time of the one-shot sounds playing.
  * Marshaling follows API.cs: handles are UInt64, C# bool is a 4-byte int, strings are char*,
  * enums are int, results are 0 for success and -1 for failure.
  */
@@ -25,6 +25,7 @@
 #define ZEROONE_SLOTS 16
 #define LAYERS 16
 #define PARAMS 64
+#define ONCE_LENGTH 0.5f   /* seconds a one-shot sound plays */
 
 enum { K_BANK = 1, K_SOUND, K_CATEGORY, K_BUS, K_EFFECT };
 enum { ST_INVALID, ST_READY, ST_PLAYING, ST_PAUSED };   /* SEAD_SOUND_STATE */
@@ -169,12 +170,14 @@ int seadBankCreateSound(uint64_t h, uint64_t *dest, int number, int port)
 	return out(dest, s);
 }
 
-/* The host, once a frame: the one-shot sounds that were playing have played and end (not while suspended). */
-void seadStandInFrame(void)
+/* The host, once a frame: the one-shot sounds playing play on for the frame's seconds, and end once they have
+   played their length (not while suspended). */
+void seadStandInFrame(float seconds)
 {
 	if (!active || suspended) return;
 	for (int i = 0; i < numObjs; i++)
-		if (objs[i].h && objs[i].kind == K_SOUND && objs[i].state == ST_PLAYING && !objs[i].loop) objs[i].h = 0;
+		if (objs[i].h && objs[i].kind == K_SOUND && objs[i].state == ST_PLAYING && !objs[i].loop
+		    && (objs[i].elapsed += seconds) >= ONCE_LENGTH) objs[i].h = 0;
 }
 int seadBankDestroy(uint64_t h, int async)
 {
@@ -214,7 +217,7 @@ int seadSoundSetZeroOne(uint64_t h, int slot, float zeroone, float fadeTime)
 int seadSoundSetPosition(uint64_t h, float x, float y, float z, int isMove) { SOUND(h); s->x = x; s->y = y; s->z = z; return OK; }
 int seadSoundGetState(uint64_t h) { Obj *s = get(h, K_SOUND); return s ? s->state : ST_INVALID; }
 GETF(seadSoundGetElapsedTime, elapsed)
-int seadSoundGetPlayLength(uint64_t h, float *dest) { SOUND(h); *dest = 0.0f; return OK; }
+int seadSoundGetPlayLength(uint64_t h, float *dest) { SOUND(h); *dest = s->loop ? 0.0f : ONCE_LENGTH; return OK; }
 GETF(seadSoundGetVolume, volume)
 GETF(seadSoundGetPitch, pitch)
 GETF(seadSoundGetSwitchValue, switchValue)

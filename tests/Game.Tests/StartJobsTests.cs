@@ -49,7 +49,7 @@ public class StartJobsTests
 		}
 	}
 
-	// The effects started while a test watches them (each stays in the effect list for a few frames).
+	// The effects started while a test watches them (each stays in the effect list while it plays, half a second).
 	static readonly HashSet<CSound> m_effects = new HashSet<CSound>();
 
 	// From the title, settled, its third command: the settings.
@@ -169,21 +169,30 @@ public class StartJobsTests
 	[Fact]
 	public void SoundTestsButtonsPlayAnEffectThatEndsOnceItHasPlayedAndABgmUntilItIsStopped()
 	{
-		// player/soundtest.txt: the effect number up to 17, "SE Play" at 30; "BGM Play" at 40, "BGM Stop" at 50;
-		// "SE Play" at 60 and "SE Stop" at 61, which stops it before a frame of it has played out. Then the BGM row's
-		// "+1" (the second of that label; the effect row draws the first) steps the BGM number to 45, played at 72.
-		var (lines, errors) = StartCommand(null, PlayerFile("soundtest.txt") + "70 \"+1\":2\n72 \"BGM Play\"\n", "--scene", "SoundTest", "--frames", "80");
-		Assert.Equal(new[] { "0 -", "31 SE/B_017.sab", "32 -", "41 BGM/BGM_044.sab", "50 -", "73 BGM/BGM_045.sab" }, lines);
+		// player/soundtest.txt: the effect number up to 17, "SE Play" at 30 (the effect plays half a second, 30
+		// frames); "BGM Play" at 70, "BGM Stop" at 80; "SE Play" at 90 and "SE Stop" at 91, which stops it before it
+		// plays. Then the BGM row's "+1" (the second of that label; the effect row draws the first) steps the BGM
+		// number to 45, played at 102.
+		var (lines, errors) = StartCommand(null, PlayerFile("soundtest.txt") + "100 \"+1\":2\n102 \"BGM Play\"\n", "--scene", "SoundTest", "--frames", "110");
+		Assert.Equal(new[] { "0 -", "31 SE/B_017.sab", "61 -", "71 BGM/BGM_044.sab", "80 -", "103 BGM/BGM_045.sab" }, lines);
 		Assert.Equal("", errors);
 	}
 
 	[Fact]
-	public void TheMusicPanelStepsItsSectionAndModeAndItsVolumeSliderSetsTheMusicsVolume()
+	public void TheSoundPanelsControlsSetTheirSoundWhileItPlaysAndTheEffectEndsByItself()
 	{
 		// player/seadmusic.txt: "Play" at 10; the section's ">" and "<" at 20 and 22, the mode's at 24 and 26 (the
 		// second buttons of those labels); the first slider, the volume, at 0.5 at 30; "Stop" at 40.
 		var (lines, errors) = StartCommand(null, PlayerFile("seadmusic.txt"), "--scene", "SeadMusicGUIController", "--frames", "50");
 		Assert.Equal(new[] { "0 -", "10 BGM_044.sab volume 1.00", "30 BGM_044.sab volume 0.50", "40 -" }, lines);
+		Assert.Equal("", errors);
+
+		// player/seadsound.txt: "Play" at 10; while the effect plays (30 frames), the volume slider at 0.5 at 14, the
+		// pitch slider at 16, "Suspend" at 20 (no longer playing, nor counting its time), "Resume" at 40, "Stop" at 50;
+		// "Play" at 60, and the effect ends by itself at 90.
+		(lines, errors) = StartCommand(null, PlayerFile("seadsound.txt"), "--scene", "SeadSoundGUIController", "--frames", "100");
+		Assert.Equal(new[] { "0 -", "10 E_005.sab volume 1.00", "14 E_005.sab volume 0.50", "20 -", "40 E_005.sab volume 0.50", "50 -",
+			"60 E_005.sab volume 1.00", "90 -" }, lines);
 		Assert.Equal("", errors);
 	}
 
@@ -261,7 +270,7 @@ public class StartJobsTests
 			BackToTitle();
 
 			// Many more effects have played than the sixteen the effect list holds at once; a cursor move still
-			// plays its effect, which ends, and the list lets it go.
+			// plays its effect, which ends after half a second, and the list lets it go.
 			Run(30);
 			for (int i = 0; i < 4; i++)
 			{
@@ -271,7 +280,7 @@ public class StartJobsTests
 			Assert.True(m_effects.Count > 16);
 			Press("KeyDown", 2);
 			Assert.NotNull(Playing(SoundManager.m_SoundList_SE, "Sound/SE/E_017.sab"));
-			Run(3);
+			Run(32);
 			Assert.Empty(SoundManager.m_SoundList_SE.m_SoundList);
 			Press("KeyUp", 2);
 
