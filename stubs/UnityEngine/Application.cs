@@ -1,7 +1,7 @@
 // Stand-in for Unity's player environment: Application (folders set by the host, Quit raises a flag the host
 // reads), SceneManager/Scene, QualitySettings, SystemInfo, Screen (a 960x540 window on a 1920x1080 display, which
-// reports three 16:9 sizes), Input (the keyboard keys the host holds; no mouse or touch) and AndroidJavaClass
-// (does nothing).
+// reports three 16:9 sizes and its own as currentResolution), Input (the keyboard keys the host holds; no mouse or
+// touch) and AndroidJavaClass (does nothing).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -46,7 +46,8 @@ namespace UnityEngine
 		public static int width { get; private set; } = 960;
 		public static int height { get; private set; } = 540;
 		public static bool fullScreen;
-		public static Resolution currentResolution => new Resolution { width = width, height = height };
+		// The display's size, the largest it reports (listed smallest first, as Unity does), whatever the window's.
+		public static Resolution currentResolution => resolutions[resolutions.Length - 1];
 		// The sizes a 1920x1080 display reports.
 		public static Resolution[] resolutions => new[] { new Resolution { width = 1280, height = 720 }, new Resolution { width = 1600, height = 900 }, new Resolution { width = 1920, height = 1080 } };
 

@@ -129,10 +129,20 @@ public class StartJobsTests
 			string[] next = StartCommand(data, WindowMode, "--data", data, "--frames", "640").lines;
 			Assert.Contains(next, l => l.EndsWith("TITLE CONFIG_WINDOW"));
 			Assert.Equal(new byte[] { 0 }, File.ReadAllBytes(screen));
+
+			// In the game as the start boots it, on the title: F11 takes the display's size, as the boot's switch does;
+			// F11 again gives the window its size back.
+			BackToTitle();
+			Press("F11", 2);
+			Assert.Equal((1920, 1080, true), (UnityEngine.Screen.width, UnityEngine.Screen.height, UnityEngine.Screen.fullScreen));
+			Press("F11", 2);
+			Assert.Equal((960, 540, false), (UnityEngine.Screen.width, UnityEngine.Screen.height, UnityEngine.Screen.fullScreen));
 		}
 		finally
 		{
 			Directory.Delete(data, true);
+			UnityEngine.Screen.SetResolution(960, 540, false);
+			BackToTitle();
 		}
 	}
 
