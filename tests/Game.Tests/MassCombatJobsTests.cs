@@ -209,6 +209,8 @@ public class MassCombatJobsTests : IDisposable
 			Assert.True(Until(() => GameCore.m_state == GameCore.State.FIELD, 12000));
 			Assert.Null(GameCore.m_masscombat);
 			Run(60);
+			// The script brings back the field's music, which the battle's end replaced with track 1.
+			Assert.Equal("Sound/BGM/BGM_002.sab", Bgm());
 			if (party._flag_tbl[114] != 9)
 			{
 				// A loss: the NPC says so, and the hero may talk to him again.
@@ -270,9 +272,10 @@ public class MassCombatJobsTests : IDisposable
 		foreach (object unit in (Array)Mc("my_unit")) gone += ((int)Mc("uflg", unit) & 0xA0) == 0x20 ? 1 : 0;
 		Assert.Equal(gone, (int)Mc("uesc_cnt", Mc("my_usts")));
 
-		// The whole army escapes, the battle is lost and the NPC says so, back on the field.
+		// The whole army escapes, the battle is lost and the NPC says so, back on the field with its own music.
 		Assert.True(Until(() => GameCore.m_state == GameCore.State.FIELD, 3000));
 		Run(60);
+		Assert.Equal("Sound/BGM/BGM_002.sab", Bgm());
 		Assert.Equal(2, GameCore.m_partyWork._flag_tbl[114]);
 		Assert.Equal("The rebels held. Rest, and try again.", GameCore.m_scriptDrive.messageWindow[0].line[0]);
 		Run(2, "KeyButton0");
