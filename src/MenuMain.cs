@@ -104,6 +104,10 @@ public class MenuMain : MenuBase
 		case 128:
 			Scenario();
 			break;
+		case 256:
+			SEkettei2();
+			m_menuManager.NextMenu(MENU_ID.CHARA_SELECT_STE);
+			break;
 		default:
 			// Cursor moves over one column of m_currentTouchList.Length rows.
 			if (CursorInput(ref m_select, num, 1, m_currentTouchList.Length))

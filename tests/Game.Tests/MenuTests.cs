@@ -72,6 +72,51 @@ public class MenuTests
 	}
 
 	[Fact]
+	public void TheFieldMenusRBOpensTheStatusOfTheMemberDecidedOnWhoseShoulderKeysStepThroughTheParty()
+	{
+		var thrown = new List<System.Exception>();
+		System.Action<System.Exception> old = UnityEngine.PlayerLoop.exceptionHandler;
+		try
+		{
+			NewGame();
+			UnityEngine.PlayerLoop.exceptionHandler = thrown.Add;
+			// The recruits at (4,5) of m03out join: from below them, facing up, talk and answer.
+			ToTheSecondMap();
+			WalkTo(4, 6);
+			Run(2, "KeyUp");
+			Press("KeyButton0");
+			Press("KeyButton0");
+			Run(20);
+			Assert.Equal(3, MenuManager.GetPartyMemberNum());
+			OpenFromField(MENU_ID.MAIN);
+			Press("KeyRB");
+			Assert.Equal(MENU_ID.CHARA_SELECT_STE, Open());
+			Press("KeyButton0");
+			Assert.Equal(MENU_ID.STATUS, Open());
+			// The hero's stats, then RB to the next member and LB back past the first to the last.
+			foreach ((int member, string name, string key) in new[] { (0, "Julian", "KeyRB"), (1, "Ellen", "KeyLB"), (0, "Julian", "KeyLB"), (2, "Thomas", null) })
+			{
+				PlayerWork w = GameCore.m_playerWork[MenuManager.GetPartyCharaId(member)];
+				Assert.Equal(name, Shown("mtxt_player_n"));
+				Assert.Equal(($"{w._lp}", $"{w._waza_p}", $"{w._jyutu_p}", $"{w._strength}"),
+					(Shown("sttxt_lp_R"), Shown("sttxt_waza_R"), Shown("sttxt_jutsu_R"), Shown("sttxt_ude_R")));
+				if (key != null) Press(key);
+			}
+			// Cancel hands the member back to the list's cursor, and again to the field menu.
+			Press("KeyButton1");
+			Assert.Equal((MENU_ID.CHARA_SELECT_STE, 2), (Open(), Cursor()));
+			Press("KeyButton1");
+			Assert.Equal(MENU_ID.MAIN, Open());
+			Assert.Empty(thrown);
+		}
+		finally
+		{
+			UnityEngine.PlayerLoop.exceptionHandler = old;
+			BackToTitle();
+		}
+	}
+
+	[Fact]
 	public void BackingOutPopsTheStackedMenusAndCloseReturnsToTheSameTitle()
 	{
 		try
