@@ -49,30 +49,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void TheFieldMenuOpensAnItemListAndClosesBackToTheField()
-	{
-		try
-		{
-			NewGame();
-			OpenFromField(MENU_ID.MAIN);
-			for (int i = 0; i < 3; i++) Press("KeyDown", 2);
-			Press("KeyButton0");
-			Assert.Equal(MENU_ID.ITEM, Open());
-			Press("KeyButton1");
-			Assert.Equal(MENU_ID.MAIN, Open());
-			Assert.Equal(3, Cursor());
-			Press("KeyButton1");
-			Assert.Equal(MENU_ID.NONE, Open());
-			Assert.Equal(GameCore.State.FIELD, GameCore.m_state);
-		}
-		finally
-		{
-			BackToTitle();
-		}
-	}
-
-	[Fact]
-	public void TheFieldMenusRBOpensTheStatusOfTheMemberDecidedOnWhoseShoulderKeysStepThroughTheParty()
+	public void TheFieldMenuOpensAnItemListAndTheStatusOfAMemberAndClosesBackToTheField()
 	{
 		var thrown = new List<System.Exception>();
 		System.Action<System.Exception> old = UnityEngine.PlayerLoop.exceptionHandler;
@@ -89,11 +66,16 @@ public class MenuTests
 			Run(20);
 			Assert.Equal(3, MenuManager.GetPartyMemberNum());
 			OpenFromField(MENU_ID.MAIN);
+			for (int i = 0; i < 3; i++) Press("KeyDown", 2);
+			Press("KeyButton0");
+			Assert.Equal(MENU_ID.ITEM, Open());
+			Press("KeyButton1");
+			Assert.Equal((MENU_ID.MAIN, 3), (Open(), Cursor()));
+			// RB opens the member list; the hero's stats, then RB to the next member and LB back past the first to the last.
 			Press("KeyRB");
 			Assert.Equal(MENU_ID.CHARA_SELECT_STE, Open());
 			Press("KeyButton0");
 			Assert.Equal(MENU_ID.STATUS, Open());
-			// The hero's stats, then RB to the next member and LB back past the first to the last.
 			foreach ((int member, string name, string key) in new[] { (0, "Julian", "KeyRB"), (1, "Ellen", "KeyLB"), (0, "Julian", "KeyLB"), (2, "Thomas", null) })
 			{
 				PlayerWork w = GameCore.m_playerWork[MenuManager.GetPartyCharaId(member)];
@@ -102,11 +84,14 @@ public class MenuTests
 					(Shown("sttxt_lp_R"), Shown("sttxt_waza_R"), Shown("sttxt_jutsu_R"), Shown("sttxt_ude_R")));
 				if (key != null) Press(key);
 			}
-			// Cancel hands the member back to the list's cursor, and again to the field menu.
+			// Cancel hands the member back to the list's cursor, then to the field menu, then to the field.
 			Press("KeyButton1");
 			Assert.Equal((MENU_ID.CHARA_SELECT_STE, 2), (Open(), Cursor()));
 			Press("KeyButton1");
 			Assert.Equal(MENU_ID.MAIN, Open());
+			Press("KeyButton1");
+			Assert.Equal(MENU_ID.NONE, Open());
+			Assert.Equal(GameCore.State.FIELD, GameCore.m_state);
 			Assert.Empty(thrown);
 		}
 		finally
