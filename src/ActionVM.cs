@@ -208,10 +208,11 @@ public class ActionVM
 
         // Returns -1 for an unknown label. In that case nothing is reset and the old action keeps
         // running.
-        currentActionIndex = SearchActionLabel(actionLabel);
+        int labelIndex = SearchActionLabel(actionLabel);
 
-        if (currentActionIndex >= 0)
+        if (labelIndex >= 0)
         {
+            currentActionIndex = labelIndex;
             actionMonitor.Close();
             // Index 0 is the player and gets a fixed title. Other NPCs are named through their
             // picture number, not their NPC index.
@@ -452,7 +453,7 @@ public class ActionVM
     /// </summary>
     public bool Moving()
     {
-        if (actionStart)
+        if (actionStart && currentAction.Length >= 4)
         {
             switch (currentAction.Substring(0, 4).ToLower())
             {
@@ -908,11 +909,12 @@ public class ActionVM
         st1 += (currentActionParameter[0].Substring(4, 1));
         st1 += (currentActionParameter[0].Substring(1, 2).ToLower());
 
+        actionTrigger = false;
         SetActionLabel(st1);
 
-        // SetActionLabel has already reset actionCounter to 0. Proceeding here moves it to 1, so
-        // the new action's first row is skipped on this pass.
-        actionProceed = true;
+        // When the label is found, SetActionLabel has reset actionCounter to 0 and set
+        // actionTrigger, so the new action's first row runs next on this pass.
+        actionProceed = !actionTrigger;
         frameWait = false;
     }
 
@@ -1549,6 +1551,17 @@ public class ActionVM
 
                 // If addSlime found neither a free slot nor a hidden slime to reuse, slime_npc_no
                 // is still -1 here.
+                if (slime_npc_no < 0)
+                {
+                    ch.SetPose(1);
+                    ch.m_flag_ok = true;
+                    ch.m_is_slime_division = false;
+                    isSlimeDivision = false;
+                    waitCounter = -1;
+                    actionProceed = true;
+                    frameWait = false;
+                    break;
+                }
                 Character slime_new = GameCore.GetNpc(slime_npc_no);
                 slime_new.SetPose(4);
 
@@ -1921,7 +1934,10 @@ public class ActionVM
             }
             else
             {
-                waitCounter--;
+                if (waitCounter > 0)
+                {
+                    waitCounter--;
+                }
                 actionProceed = false;
                 frameWait = true;
             }
@@ -4539,7 +4555,7 @@ public class ActionVM
             ch.m_event = 0x2000;
         }
 
-        actionProceed = true;
+        actionProceed = !isHit;
         frameWait = false;
     }
 
