@@ -69,7 +69,7 @@ public class ArcFileStream : FileStream
         if (this.m_position > this.m_length)
         {
             this.m_position = this.m_length;
-            return -1;
+            return 0;
         }
         // Limits the read to the bytes left in the resource. For example, with length 100,
         // position 90 and count 32, at most 10 bytes are read.
@@ -114,7 +114,7 @@ public class ArcFileStream : FileStream
                 break;
 
             case SeekOrigin.End:
-                this.m_position = this.m_length - offset;
+                this.m_position = this.m_length + offset;
                 break;
         }
         return this.m_position;
