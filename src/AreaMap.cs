@@ -667,7 +667,7 @@ public class AreaMap
 				num2 = 1;
 				break;
 			case 16:
-				result = true;
+				result = this.m_cursor_idx != -1;
 				break;
 			default:
 				if (num != -1)
@@ -682,7 +682,7 @@ public class AreaMap
 		{
 			this.m_areas[7].m_tbl[3] = 1;
 		}
-		if (cursor != -1)
+		if (cursor != -1 && this.m_cursor_idx != -1)
 		{
 			int cursor_idx = this.m_cursor_idx;
 			// Follows the neighbour table for at most 8 hops, skipping locked locations, so a loop
