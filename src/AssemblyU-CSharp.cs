@@ -463,6 +463,10 @@ public class MenuTradeGroupTecSelect : MenuBase
 
     private void Decision()
     {
+        if (this.m_wazaMax == 0)
+        {
+            return;
+        }
         SEkettei2();
         // The next menu finds this one through GetFindPrevMenu and reads GetSelect, so m_select
         // must be current before this runs.
