@@ -37,7 +37,7 @@ public class BattleDataList
 		if (_isOK)
 		{
 			AllDataClear();
-			BattleDataList.isMake = false;
+			BattleDataList.isMake = true;
 		}
 	}
 
