@@ -1212,7 +1212,7 @@ public partial class BattleEffect
 			after_calc = false;
 		}
 
-		if(after_calc)
+		if(after_calc && party_num - 1 <= reppuu_zurashi_count)
 		{
 			//レプウケンの初期化
 			reppuu_zurashi_count = 0;
