@@ -379,10 +379,8 @@ public partial class BattleEffect {
 		threatenStart += 2;
 		if(threatenStart <= twinspikemove_frame_count && twinspikemove_frame_count <= threatenStart+7) {
 			float _MAX_X = 40f, _MAX_Y = -160f;
-			// This is fixed at 24 and does not follow threatenStart, so the index only runs 0 to 7
-			// while the window starts at frame 24, which holds when MIGHTYCYCLONE_MOVE_END_FRAME
-			// is 18.
-			int index = twinspikemove_frame_count - 24;
+			// The index is counted from threatenStart, so it runs 0 to 7 across the window.
+			int index = twinspikemove_frame_count - threatenStart;
 			float x = _MAX_X / 8 * (index+1);
 			// Parabola through x = 0 and x = _MAX_X = 40. With _MAX_Y = -160, y = -0.2x² + 4x,
 			// which peaks at 20 when x = 10 and falls to -160 when x = 40. Any positive y is then
