@@ -380,8 +380,8 @@ public partial class BattleEffect
 			}
 		}
 		// Finishes on the frame the last target's shield is queued; e.g. interval 3 with 4 targets
-		// ends on frame 10. With no targets this compares against 1 - interval.
-		if (this.shieldeach_frame_count == 1 + num * (count - 1))
+		// ends on frame 10. With no targets it ends on frame 1.
+		if (count == 0 || this.shieldeach_frame_count == 1 + num * (count - 1))
 		{
 			this.shieldeach_frame_count = 0;
 			return true;
