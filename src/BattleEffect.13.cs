@@ -819,7 +819,7 @@ public partial class BattleEffect {
     
         if ( b_action._shield.Contains(you) && you < 10) {
             //皇帝の指揮の防御
-            m_shape[ id_index ] = (int)ChrPose.SENKOU;
+            m_shape[ you ] = (int)ChrPose.SENKOU;
             return true;
         }
 
