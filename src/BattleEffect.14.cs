@@ -167,9 +167,19 @@ public partial class BattleEffect
 			}
 		}
 
-		// Returns false when no target uses SHADOW_SERVANT, so this command keeps running every
-		// frame.
-		return false;
+		// When no target uses SHADOW_SERVANT the empty decoy array is released and the command ends.
+		for(int i = 0; i < tgt_idx.Count; i++)
+		{
+			if(action._avoid[i] == AvoidType.SHADOW_SERVANT)
+			{
+				return false;
+			}
+		}
+		if( scapegoatChara != null && scapegoatChara.All( a => { return a == null; }) )
+		{
+			scapegoatChara = null;
+		}
+		return true;
 	}
 	
 	/// <summary>
@@ -204,11 +214,19 @@ public partial class BattleEffect
 		// SHADOW_SERVANT.
 		if( target_idx == -1 )
 		{
+			if( scapegoatChara.All( a => { return a == null; }) )
+			{
+				scapegoatChara = null;
+			}
 			return true;
 		}
 
 		if( action._avoid[target_idx] != AvoidType.SHADOW_SERVANT )
 		{
+			if( scapegoatChara.All( a => { return a == null; }) )
+			{
+				scapegoatChara = null;
+			}
 			return true;
 		}
 		
@@ -994,14 +1012,16 @@ public partial class BattleEffect
                 {
                     idx = m_cmds.IndexOf(cmd, idx + 1);
                 }
+                int skip_pos = idx;
 
                 // The loop ends only when IndexOf returns -1 or 0. It stops when no later copy of
-                // cmd remains after _top_index + mulidx + 1.
+                // cmd remains after the last moved or skipped copy.
                 while (idx > 0)
                 {
-                    idx = m_cmds.IndexOf(cmd, _top_index + mulidx + 1);						//	次を探す。　該当しない時は-1なので迂回…
+                    idx = m_cmds.IndexOf(cmd, Math.Max(_top_index + mulidx + 1, skip_pos));						//	次を探す。　該当しない時は-1なので迂回…
                     if (idx > 0)
                     {
+                        skip_pos = idx + 1;
                         arg = m_cmds_arg[idx];
                         args = arg.Split('_');
 
