@@ -463,9 +463,9 @@ public partial class BattleEffect {
             // キャラクターかどうか.
             if (tgt < 10)
             {
-                // For a character target, epos is not assigned in this branch, so the previous end
-                // point stays in effect.
+                // For a character target, the end point sits half the character's width to the left.
                 init_offset.x = -GetCharacterSize(tgt, SizeSpecification.HALF_WIDTH);
+                epos = new Vector2( base_pos.x + init_offset.x, spos.y );
             }
             else
             {
@@ -577,9 +577,8 @@ public partial class BattleEffect {
                     Vector2 pos2 = m_position[me];
                     move_offset = GetSize(tgt, SizeSpecification.HALF_WIDTH, SizeOption.NONE);
                     tgt_epos[tgt_cut] = pos;
-                    // The comparison here is tgt <= 10, which differs from the "10 <= tgt" monster
-                    // test used elsewhere.
-                    if ( tgt <= 10 )
+                    // Only monster targets (index 10 or more) get the size adjustment.
+                    if ( 10 <= tgt )
                     {
                         int sizeData0 = GetSize(tgt, SizeSpecification.HEIGHT, SizeOption.NONE);
                         int sizeData1 = GetMonsterSize2(MONSTER_ID_DOBI, SizeSpecification.HEIGHT);
@@ -922,9 +921,9 @@ public partial class BattleEffect {
         BattleAction task = m_cmd_task[m_act_cnt];
         //相手が石化している場合ダメージモーションは行わない
         if (task._you_bad_status_act[0] == BattleLogic.kind_id_bad_status_0.STONE) {
-            // For a stoned target, the invalid flag on the first slot is cleared before the damage
+            // For a stoned target, the invalid flag on the first slot is set before the damage
             // init runs.
-            task._dmg_motion_invalid_flag[0] = false;
+            task._dmg_motion_invalid_flag[0] = true;
         }
         return cmd_damaged_init( arg, _motion_type );
     }
