@@ -292,8 +292,13 @@ public partial class BattleEffect
 		int num2 = int.Parse(array[1]);
 		int num3 = num2 - num;
 		float num4 = float.Parse(array[4]);
+		bool flag = true;
 		for (int i = 0; i < this.m_cmd_task[this.m_act_cnt]._you.Count; i++)
 		{
+			if (this.multi_sso[i] == null)
+			{
+				continue;
+			}
 			float num5 = (this.all_eff_e[i].x - this.all_eff_s[i].x) / (float)num3;
 			float num6 = (this.all_eff_e[i].y - this.all_eff_s[i].y) / (float)num3;
 			UnityEngine.Vector2 zero_VECTOR = EffectData.ZERO_VECTOR;
@@ -318,11 +323,13 @@ public partial class BattleEffect
 				{
 					this.multi_sso[i].SetVisible(false);
 					this.multi_sso[i].Term();
-					return true;
+					this.multi_sso[i] = null;
+					continue;
 				}
 			}
+			flag = false;
 		}
-		return false;
+		return flag;
 	}
 	/// <summary>
 	/// Field two is the multi_sso slot to use. Only that slot number is passed on to the calc
