@@ -267,6 +267,7 @@ public partial class BattleEffect
 		{
 			this.btlEff[index + 10].SetVisible(false);
 			this.btlEff[index + 10].Term();
+			this.btlEff[index + 10] = null;
 			return true;
 		}
 		return false;
