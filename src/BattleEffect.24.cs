@@ -598,10 +598,12 @@ public partial class BattleEffect {
     //全体が再生終わるまで待つ
     private bool cmd_all_effect(string arg) {
         BattleAction act = m_cmd_task[m_act_cnt];
+        bool any_effect = false;
 
         for (int i = 0; i < act._you.Count; i++) {
             int idx = i + 50;
             if (multi_sso[idx] == null) { continue; }
+            any_effect = true;
             // As soon as any one effect has ended, every effect in the group is released and the
             // command ends.
             if (multi_sso[idx].IsEnd()) {
@@ -613,7 +615,7 @@ public partial class BattleEffect {
                 return true;
             }
         }
-        return false;
+        return !any_effect;
     }
 
     #endregion
