@@ -512,10 +512,10 @@ public partial class BattleEffect
 		{
 			for (int i = 0; i < array2.Length; i++)
 			{
-				// array3 is the same array as palroll, so the shift happens in place. Entries 0, 2
+				// array3 is a copy of palroll, so every entry reads the old palette. Entries 0, 2
 				// and 3 stay fixed, 4 through 15 shift down one, 1 takes the old 4, and 15 takes
-				// the already overwritten 1.
-				Color32[] array3 = this.palroll[array2[i]];
+				// the old 1.
+				Color32[] array3 = (Color32[])this.palroll[array2[i]].Clone();
 				for (int j = 0; j < 16; j++)
 				{
 					if (j == 0 || j == 2 || j == 3)
@@ -600,7 +600,7 @@ public partial class BattleEffect
 		{
 			for (int i = 0; i < array2.Length; i++)
 			{
-				Color32[] array3 = this.palroll[array2[i]];
+				Color32[] array3 = (Color32[])this.palroll[array2[i]].Clone();
 				for (int j = 0; j < 16; j++)
 				{
 					if (j == 0 || j == 2 || j == 3)
