@@ -383,9 +383,9 @@ public partial class BattleEffect {
         int num = int.Parse(array[0]);
         int num2 = int.Parse(array[1]);
         // [0] is the start delay in frames and [1] the arrival frame. The step is path / (arrival
-        // - delay), yet the motion is doubled and runs until num2 * 2. Example: with [0] = 4 and
-        // [1] = 10, the effect waits 4 frames, then moves 1/3 of the path per frame and ends at
-        // 16/3 of the path at frame 20. If [1] equals [0], the step divides by zero.
+        // - delay), and the motion runs until num2. Example: with [0] = 4 and
+        // [1] = 10, the effect waits 4 frames, then moves 1/6 of the path per frame and ends at
+        // the destination at frame 10. If [1] equals [0], the step divides by zero.
         int num3 = num2 - num;
         float num4 = float.Parse(array[4]);
         int num5 = int.Parse(array[5]);
@@ -397,9 +397,9 @@ public partial class BattleEffect {
         if (this.eff_mv_cnt <= num) {
             return false;
         }
-        if (this.eff_mv_cnt <= num2 * 2) {
-            zero.x = num6 * (float)(this.eff_mv_cnt - num) * 2f;
-            zero.y = num7 * (float)(this.eff_mv_cnt - num) * 2f;
+        if (this.eff_mv_cnt <= num2) {
+            zero.x = num6 * (float)(this.eff_mv_cnt - num);
+            zero.y = num7 * (float)(this.eff_mv_cnt - num);
             EffectData.m_sso_eff[num5].SetPos(this.eff_s.x + zero.x, this.eff_s.y + zero.y);
         } else if (EffectData.m_sso_eff[num5].IsEnd()) {
             EffectData.m_sso_eff[num5].SetVisible(false);
