@@ -61,8 +61,8 @@ public partial class BattleEffect
         m_cmds.Add( "dmgmh" );
         m_cmds_arg.Add( "191_0_you" );
 
-        // loop_count 0 gives -1 here. The two checks below handle that case differently: the
-        // shield falls back to the last target, while the damage falls back to index 4.
+        // loop_count 0 gives -1 here. The two checks below handle that case the same way: the
+        // shield and the damage both fall back to the last target.
         int current_target_idx = loop_count - 1;
 
         BattleAction data = GetTask();
@@ -82,7 +82,7 @@ public partial class BattleEffect
 
         if ( current_target_idx == -1 )
         {
-            current_target_idx = 4;
+            current_target_idx = data._you.Count - 1;
         }
 
         if ( 0 <= current_target_idx && current_target_idx < data._you.Count )
