@@ -1047,8 +1047,7 @@ public partial class BattleEffect {
 
             you_num = youList[i];
             // The after-image is stored by list slot i, while the copied palette comes from actor
-            // you_num. DispPhaseGenjituDisp then draws slot i at m_position[i], so the slot number
-            // is also used as a position index.
+            // you_num. DispPhaseGenjituDisp then draws slot i at the position of actor _you[i].
             avoidChara[i] = new Character();
 
             int charaNum = m_party_ch[you_num].m_obj_no;
@@ -1075,13 +1074,14 @@ public partial class BattleEffect {
             {
                 // The after-image is drawn 50 units to the left of the character, in the same
                 // shape.
-                int x = Mathf.RoundToInt(m_position[i].x) - 50;
-                int y = Mathf.RoundToInt(m_position[i].y);
-                avoidChara[i].Draw(x, y, m_shape[i], 0);
+                int you_num = m_cmd_task[m_act_cnt]._you[i];
+                int x = Mathf.RoundToInt(m_position[you_num].x) - 50;
+                int y = Mathf.RoundToInt(m_position[you_num].y);
+                avoidChara[i].Draw(x, y, m_shape[you_num], 0);
 
                 // The end check reads avoidEffect[i], not the character. Once that effect ends,
                 // every after-image is removed.
-                if (avoidEffect[i].IsEnd())
+                if (avoidEffect[i] != null && avoidEffect[i].IsEnd())
                 {
                     //メモリの解放
                     for (int j = 0; j < avoidChara.Length; j++)
