@@ -572,13 +572,13 @@ public partial class BattleEffect
 	}
 	
 	/// <summary>
-	/// Returns true as soon as the first finished effect is released. Any other live whirlwinds are
-	/// left for later.
+	/// Releases each finished effect and returns true once no whirlwind is left alive.
 	/// </summary>
 	bool cmd_reppuu_calc()
 	{
 		////アクションからキャラクターの情報を取得
 		List<int> you = m_cmd_task[m_act_cnt]._you;
+		bool alive = false;
 		
 		for(int i=0; i < you.Count; ++i)
 		{
@@ -590,12 +590,14 @@ public partial class BattleEffect
 					btlEff[i].SetVisible(false);
 					btlEff[i].Term();
 					btlEff[i] = null;
-
-					return true;
+				}
+				else
+				{
+					alive = true;
 				}
 			}
 		}
-		return false;
+		return !alive;
 	}
 	
 	// lifesteel
@@ -742,7 +744,7 @@ public partial class BattleEffect
 		
 		if(pal_roll_cnt < cut_cnt)
 		{
-			Color32[] pal = palroll[max_cnt];
+			Color32[] pal = (Color32[])palroll[max_cnt].Clone();
 			
 			//パレットのローテーション
 			for(int i = 0; i < 16; i++)
@@ -793,7 +795,7 @@ public partial class BattleEffect
 				if (10 <= dfc) { continue; }
 				if(m_is_shadow_draw_flag[dfc]) { continue; }
 				// The original palettes are restored when the counter reaches cut_cnt.
-				m_party_ch[dfc].m_img.SetPalette(copyPal[dfc]);
+				m_party_ch[dfc].m_img.SetPalette(copyPal[i]);
 			}
 			return true;
 		}
