@@ -565,6 +565,8 @@ public partial class BattleEffect
             if (IsFadeEnd())
             {
                 this.bgFaderMode = BgFaderMode.Init;
+                if (this.isBgFade && GameCore.m_battle.bgMap != null)
+                    GameCore.m_battle.bgMap.SetColor(new Color(this.bgNewColor.r, this.bgNewColor.g, this.bgNewColor.b));
                 this.isBgFade = false;
             }
             else
@@ -581,7 +583,8 @@ public partial class BattleEffect
                     }
                 }
                 // Only RGB is blended. The Color constructor used here gives alpha 1.
-                GameCore.m_battle.bgMap.SetColor(new Color(col.r, col.g, col.b));
+                if (GameCore.m_battle.bgMap != null)
+                    GameCore.m_battle.bgMap.SetColor(new Color(col.r, col.g, col.b));
             }
         }
         public bool IsFadeEnd()
@@ -740,12 +743,13 @@ public partial class BattleEffect
             }
 
             Vector2 last_pos = base_pos + base_diff;
+            int me_id = act._me[i];
             // Snaps to the final position and records it, so later phases start from where the
             // spin ended.
             mo.set_frame_act(new FrameAction(MOVE_FRAME, () =>
             {
                 mo._end_pos = last_pos;
-                this.m_position[tmp_id - 1] = last_pos;
+                this.m_position[me_id] = last_pos;
                 this.mul_mv_cnt[tmp_id - 1] = JENTORU_MAX_FRAME;
             }));
         }
