@@ -441,8 +441,8 @@ public partial class BattleEffect {
             }));
             move1.add_move_operate(ope);
             ope.set_frame_act(new FrameAction( 32, delegate() {
-                if(p==3){
-                    m_position[j-10]    = end_pos;
+                if(j==13){
+                    m_position[j]       = end_pos;
                 }else{
                     m_position[j]       = end_pos;
                     // partypos stores the landing point truncated to integers, so it can differ
@@ -475,8 +475,8 @@ public partial class BattleEffect {
             }));
             move1.add_move_operate(ope);
             ope.set_frame_act(new FrameAction( 32, delegate() {
-                if(p==3){
-                    m_position[j-10]    = end_pos;
+                if(j==13){
+                    m_position[j]       = end_pos;
                 }else{
                     m_position[j]       = end_pos;
                     partypos[j]         = new PROV_POSITION((int)end_pos.x,(int)end_pos.y);
