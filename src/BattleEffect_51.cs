@@ -726,9 +726,9 @@ public partial class BattleEffect
 				}
 
 				for (int i = 0; i < my.Count; i ++) {
-						// Index 0 is always skipped. Targets that are missed or invalid are left
+						// Ally targets are skipped. Targets that are missed or invalid are left
 						// out by their own index.
-						if (i == 0)
+						if (my [i] < 10)
 								continue;
 
 						int value = my [i];
