@@ -30,12 +30,13 @@ public partial class BattleEffect
                 scaleVal= GetEffectRatio( value, task._skill_id, task._animationType ) ;
             }
 
-            // The effect is loaded and placed but PlayBattleEff is never called on it.
+            // The effect is loaded, placed and played.
             btlEff[sclEffIdx] = new SSObject();
             btlEff[sclEffIdx].Load( SSEName , true );
             btlEff[sclEffIdx].SetPriority( 5000 );
             btlEff[sclEffIdx].SetPos( vPos );
             btlEff[sclEffIdx].SetScale( scaleVal );
+            btlEff[sclEffIdx].PlayBattleEff( 0 );
 
             this.m_cmds.Add("scleffcalc");
             this.m_cmds_arg.Add(string.Empty);
