@@ -442,7 +442,7 @@ public partial class BattleEffect
 
         // Example: min 0, max 100, param 10, t 0.5 give 100*2^-5, about 3.1. At t 0 the value is
         // min plus (max-min)*2^-param, not exactly min.
-        return maxFrame <= frame ? min: max * Mathf.Pow(2,param * (t - 1)) + min;
+        return maxFrame <= frame ? max + min : max * Mathf.Pow(2,param * (t - 1)) + min;
     }
 
 
@@ -1092,7 +1092,7 @@ public partial class BattleEffect
         {
             return false;
         }
-        else if (mondCounter[targetId] <= totalframe * dmgCalcFrame)
+        else if (mondCounter[targetId] <= wariateFrame + totalframe * dmgCalcFrame)
         {
             // Example: wariate 5 and hit 15 give a total of 10 frames. Counter 6 places a hit at
             // 1/10 of the path, and counter 15 places it at the end.
