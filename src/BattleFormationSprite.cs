@@ -367,9 +367,8 @@ public class BattleFormationSprite
                 for (int i = 0; i < BATTLE_MEMBER_MAX; i++)
                 {
                     speedDownThree[i].SetVisible(true);
-                    // This loop makes speedDownThree visible but moves speedUpThree, so the
-                    // visible icons keep their old positions.
-                    speedUpThree[i].SetPos(posX[i], posY[i]);
+                    // This loop makes speedDownThree visible and moves it onto each member.
+                    speedDownThree[i].SetPos(posX[i], posY[i]);
                 }
                 break;
 
