@@ -101,8 +101,9 @@ public class BattleFormationWindow{
 	/// <param name="px"></param>
 	/// <param name="py"></param>
 	public void SetPosition(int px,int py) {
-		// Only the window frame moves. posX/posY, and so the text and backing rectangle, stay
-		// where they were.
+		// The window frame, text and backing rectangle all move together.
+		this.posX = px;
+		this.posY = py;
 		this.window.SetPos(px,py);
 	}
 
