@@ -235,13 +235,11 @@ namespace BattleLogic
             _all_flag = s._all_flag;
             _two_handed_flag = s._two_handed_flag;
             _remote_flag = s._remote_flag;
-            // From here the enemy table's flags are read one field later: the target gets the
-            // source flag named before it (shieldchange into masic_shield, masic_shield into
-            // dodge, dodge into counter), and _shieldchange_flag is forced false.
-            _shieldchange_flag = false;
-            _masic_shield_can_flag = s._shieldchange_flag;
-            _dodge_can_flag = s._masic_shield_can_flag;
-            _counter_can_flag = s._dodge_can_flag;
+            // Each of the enemy table's flags is copied into the field of the same name.
+            _shieldchange_flag = s._shieldchange_flag;
+            _masic_shield_can_flag = s._masic_shield_can_flag;
+            _dodge_can_flag = s._dodge_can_flag;
+            _counter_can_flag = s._counter_can_flag;
             _shield_dodge_one_flag = s._shield_dodge_one_flag;
             _shield_dodge_half_flag = s._shield_dodge_half_flag;
             _kind_id_attack = s._kind_id_attack;
