@@ -915,12 +915,13 @@ namespace BattleLogic
 			{
 				return list[0];
 			}
-			for (int j = 0; j < list.Count; j++)
+			int[] array = list.ToArray();
+			for (int j = 0; j < array.Length; j++)
 			{
 				// Stored ids are enemy ids starting at 10, so 10 is subtracted to get back to a
 				// slot index. monster_list is indexed by j, not by that slot, so the two line up
 				// only when the candidates were slots 0 upward with no gaps.
-				BattleUnit battleUnit2 = _units[list[j] - 10];
+				BattleUnit battleUnit2 = _units[array[j] - 10];
 				if (!battleUnit2.can_target())
 				{
 					continue;
