@@ -2331,6 +2331,7 @@ namespace BattleLogic
 					_dm_target.write( "    行動テーブルID : " + decide_ai_table_id + " ※ 原作ソースのIDです。" );
 					ai_data = get_enemy_skill_data_id( it, bd );
 					int act_level_3 = bd._base_act_level + mon_counter_t_ + Sys.Rand( 0, seed_fuhu + 1 );
+					act_level_3 = Mathf.Min( Mathf.Max( act_level_3, 0 ), 7 );
 					if( _enemy_cur == 1 ){
 						_dm_target.push_indent();
 						_dm_target.write( "   行動レベル計算" );
@@ -2676,6 +2677,7 @@ namespace BattleLogic
 		private void enemy_form_skill_select( EnemyFormSkillData fsp ){
 			// 選ばれる陣形技の候補一覧.
 			List<int> skill_candidate = new List<int>();
+			List<int> skill_candidate_index = new List<int>();
 			
 			int skill_count = fsp._form_skill.Length;
 			_dm_skill.push_indent();
@@ -2709,6 +2711,7 @@ namespace BattleLogic
 				
 				_dm_skill.write( " " + MenuListText.GetText (11, cur._skill_id + 1) );
 				skill_candidate.Add( cur_skill_id );
+				skill_candidate_index.Add( iNum );
 			}
 			
 			if( skill_candidate.Count == 0 ){
@@ -2716,8 +2719,8 @@ namespace BattleLogic
 			}
 			
 			// 陣形技を抽選.
-			int rand_num_form_id = Sys.Rand( 0, skill_candidate.Count );
-			int decide_skill_id = skill_candidate[ rand_num_form_id ];
+			int rand_num_form_id = skill_candidate_index[ Sys.Rand( 0, skill_candidate.Count ) ];
+			int decide_skill_id = fsp._form_skill[ rand_num_form_id ]._skill_id;
 			
 			EnemyFormSkill ref_skill  = fsp._form_skill[ rand_num_form_id ];
 			
@@ -4349,7 +4352,7 @@ namespace BattleLogic
 		private void last_btl_unknown_heal(){
 			// Heals 100 HP per point the astral value is behind the abyss value, and never lowers
 			// HP. For example, astral 2 and abyss 6 heal 400 HP.
-			_enemy_mng[ 0 ].hp += Mathf.Max( (last_astral_value - last_abyss_value) * 100, 0 );
+			_enemy_mng[ 0 ].hp += Mathf.Max( (last_abyss_value - last_astral_value) * 100, 0 );
 		}
 
 		public void last_btl_hp_check(){
