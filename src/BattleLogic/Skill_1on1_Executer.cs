@@ -1205,6 +1205,9 @@ namespace BattleLogic
                                                                        damege_skill_flag,
                                                                        _skill._hit_num,
                                                                        false);
+            if ( _ref_target._defense_manager._shield._active_num == 0 ) {
+                return;
+            }
             _act_result._shield = _ref_target._unit_id;
             // 盾の種類がガーダーの場合
             if (_ref_target._defense_manager._shield._guarder_flag) {
@@ -3694,6 +3697,7 @@ namespace BattleLogic
                 }
                 _ref_target._temptation_flag = false;
                 _ref_target._berserker_flag = false;
+                _ref_target._confusion_flag = false;
             }
             if ((bit_value & 4) != 0) { // 睡眠を解除
                 _ref_target._sleep_flag = false;
