@@ -24,6 +24,6 @@ namespace BattleLogic {
 		GIANT = 262144,
 		GROUND_SPILIT = 524288,
 		FIRE_SPILIT = 1048576,
-		NUM = 1048576,
+		NUM = 21,
 	}
 }
