@@ -9,6 +9,6 @@ namespace BattleLogic {
 		SONIC = 3,
 		THROW = 4,
 		WATER = 5,
-		NUM = 5,
+		NUM = 6,
 	}
 }
