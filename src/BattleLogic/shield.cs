@@ -527,8 +527,8 @@ namespace BattleLogic
             if (aa._cold && _cold < def_buf) { def_name = "氷"; def_buf = _cold; }
             if (aa._thunder && _thunder < def_buf) { def_name = "雷"; def_buf = _thunder; }
             if (aa._magic && _magic < def_buf) { def_name = "状"; def_buf = _magic; }
-            // 0xff means no attribute applied, so defence becomes 0 rather than 255.
-            _defense = _defense == 0xff ? 0 : _defense;
+            // With no attribute applied, defence becomes 0 rather than 255.
+            _defense = (aa._slash || aa._beat || aa._thrust || aa._shoot || aa._heat || aa._cold || aa._thunder || aa._magic) ? _defense : 0;
             _dm.write("      決定属性 : " + def_name + "    防御力 " + def_buf.ToString("D3"));
 
             //物理か魔法かで補正値を切り替える
