@@ -124,7 +124,7 @@ namespace BattleMenu
     /// </summary>
     public bool CanFormBaseSkill(int formationId)
     {
-      var list = new int[] { 1, 2, 3, 5, 1, 7, 10 };
+      var list = new int[] { 1, 2, 3, 5, 6, 7, 10 };
       // Only these formation IDs have a base formation skill; any other ID returns false before
       // the table is read.
       if (!list.Contains(formationId)) return false;
