@@ -217,23 +217,23 @@ namespace BattleMenu
 				// monster sizes 258 or 282 and the enemy position.
 				if (BattleWork.byuunei_btl_at_sky_flag && i == 1)
 				{
-					// width and height are overwritten here and keep these values for every later
-					// slot in the loop.
-					width = (int)(BattleWork.monsterSize[258].x * Monster.SCALE_X);
-					height = (int)(BattleWork.monsterSize[258].y * Monster.SCALE_Y);
+					// The monster size is held in separate locals, so later slots keep the
+					// character width and height.
+					int skyWidth = (int)(BattleWork.monsterSize[258].x * Monster.SCALE_X);
+					int skyHeight = (int)(BattleWork.monsterSize[258].y * Monster.SCALE_Y);
 					Vector2 enemy_pos = BattleLogic.TinyMethods.get_enemy_pos(i);
 					int x = (int)enemy_pos.x;
 					int y = (int)enemy_pos.y;
-					InputManager.add_touch_rect(x - width / 2, y - height, width, height, array[i], true, true, 0);
+					InputManager.add_touch_rect(x - skyWidth / 2, y - skyHeight, skyWidth, skyHeight, array[i], true, true, 0);
 				}
 				else if (BattleWork.nahato_zyi_ga_battle_flag && i == 3)
 				{
-					width = (int)(BattleWork.monsterSize[282].x * Monster.SCALE_X);
-					height = (int)(BattleWork.monsterSize[282].y * Monster.SCALE_Y);
+					int tankWidth = (int)(BattleWork.monsterSize[282].x * Monster.SCALE_X);
+					int tankHeight = (int)(BattleWork.monsterSize[282].y * Monster.SCALE_Y);
 					Vector2 enemy_pos2 = BattleLogic.TinyMethods.get_enemy_pos(i);
 					int x2 = (int)enemy_pos2.x;
 					int y2 = (int)enemy_pos2.y;
-					InputManager.add_touch_rect(x2 - width / 2, y2 - height, width, height, array[i], true, true, 0);
+					InputManager.add_touch_rect(x2 - tankWidth / 2, y2 - tankHeight, tankWidth, tankHeight, array[i], true, true, 0);
 				}
 				else
 				{
@@ -274,23 +274,23 @@ namespace BattleMenu
 
 				if (BattleWork.byuunei_btl_at_sky_flag && i == 1)
 				{
-					width = (int)(BattleWork.monsterSize[258].x * Monster.SCALE_X);
-					height = (int)(BattleWork.monsterSize[258].y * Monster.SCALE_Y);
+					int skyWidth = (int)(BattleWork.monsterSize[258].x * Monster.SCALE_X);
+					int skyHeight = (int)(BattleWork.monsterSize[258].y * Monster.SCALE_Y);
 
 					Vector2 enemy_pos = BattleLogic.TinyMethods.get_enemy_pos(i);
 					int x = (int)enemy_pos.x;
 					int y = (int)enemy_pos.y;
-					InputManager.add_touch_rect(x - width / 2, y - height, width, height, array[i], true, true, 0);
+					InputManager.add_touch_rect(x - skyWidth / 2, y - skyHeight, skyWidth, skyHeight, array[i], true, true, 0);
 				}
 				else if (BattleWork.nahato_zyi_ga_battle_flag && i == 3)
 				{
-					width = (int)(BattleWork.monsterSize[282].x * Monster.SCALE_X);
-					height = (int)(BattleWork.monsterSize[282].y * Monster.SCALE_Y);
+					int tankWidth = (int)(BattleWork.monsterSize[282].x * Monster.SCALE_X);
+					int tankHeight = (int)(BattleWork.monsterSize[282].y * Monster.SCALE_Y);
 
 					Vector2 enemy_pos2 = BattleLogic.TinyMethods.get_enemy_pos(i);
 					int x2 = (int)enemy_pos2.x;
 					int y2 = (int)enemy_pos2.y;
-					InputManager.add_touch_rect(x2 - width / 2, y2 - height, width, height, array[i], true, true, 0);
+					InputManager.add_touch_rect(x2 - tankWidth / 2, y2 - tankHeight, tankWidth, tankHeight, array[i], true, true, 0);
 				}
 				else
 				{
