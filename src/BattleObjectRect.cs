@@ -14,11 +14,11 @@ public class BattleObjectRect : MenuObjectBase
 	protected MeshRenderer m_meshRenderer;
 
 	/// <summary>
-	/// Objects made here are not flagged as created, so Release leaves the GameObject in place.
+	/// Objects made here are flagged as created, so Release destroys the GameObject.
 	/// </summary>
 	public BattleObjectRect(string _objName)
 	{
-		m_isCreate = false;
+		m_isCreate = true;
 		GameObject obj = new GameObject(_objName);
 		m_obj = obj;
 
@@ -39,7 +39,7 @@ public class BattleObjectRect : MenuObjectBase
 		m_meshRenderer = obj.GetComponent<MeshRenderer>();
 	}
 	/// <summary>
-	/// Only objects built through this constructor are destroyed by Release.
+	/// Objects built through this constructor are destroyed by Release.
 	/// </summary>
 	protected BattleObjectRect()
 	{
