@@ -47,7 +47,7 @@ public class BattleResetWindow {
 
 	string[] descEnglish = {
 		"Return to the title screen.",
-		"You will lose any saved",
+		"You will lose any unsaved",
 		"progress.",
 	};
 	string[] choiceEnglish = {"Yes","No"};
