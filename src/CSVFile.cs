@@ -48,7 +48,7 @@ public class CSVFile
 	public void Dump()
 	{
 		for(int i = 0;i < m_nrow;i++){
-			for(int j = 0;j < m_ncol;j++){
+			for(int j = 0;j < m_cells[i].Length;j++){
 				UnityEngine.Debug.Log(m_cells[i][j]);
 			}
 		}
