@@ -24,6 +24,11 @@ public class CSoundList
 
 	public void Release()
 	{
+		for ( int i=0; i<m_SoundList.Count; i++ )
+		{
+			m_SoundList[i].Stop( 0 );
+			m_SoundList[i].Release();
+		}
 		ReleaseResistSound();
 		m_SoundList.Clear();
 		m_ResistFileName.Clear();
