@@ -905,8 +905,8 @@ public class CommanderMode
                 menuTouch.RemoveTouchCommand(commandTouch);
                 // The touch helper fills targetCursorCount with the number of selectable targets.
                 // Later stick movement is limited by this count.
-                menuTouch.AddTouchMonster(ref targetCursorCount, targetFlag, charaTouch, BattleMenu.BattleMenuTouch.DebugTouchType.FwdMonster);
-                targetIdx = menuCursor.GetResetTargetCursor(targetIdx, true);
+                menuTouch.AddTouchMonster(ref targetCursorCount, targetFlag, charaTouch, targetFlag == 1 ? BattleMenu.BattleMenuTouch.DebugTouchType.AllMonster : BattleMenu.BattleMenuTouch.DebugTouchType.FwdMonster);
+                targetIdx = menuCursor.GetResetTargetCursor(targetIdx, targetFlag != 1);
                 prevTouchObjName = charaTouch[targetIdx];
                 SetState(State.CommanderChoose);
                 SetVisibleAllUI(false);
@@ -1500,6 +1500,7 @@ public class CommanderMode
         menuConfig.SeSelect();
         // The reset prompt starts on line 1 so the default answer is not to reset. Line 0 confirms
         // the reset.
+        resetCursorLine = 1;
         resetWindow.SetCursor(resetTouch, resetTouch[1]);
         resetWindow.AddTouchResetChoices (resetTouch);
         prevTouchResetName = resetTouch [1];
