@@ -168,9 +168,10 @@ public class CommonSaveLoad : MonoBehaviour
 	{
 		string filePath = GetFilePath(ms_slot);
 		Debug.Log("###Load" + filePath + "Load Start");
-		// A missing file leaves the state at READ_START, so this check repeats every frame.
+		// A missing file moves the state to ERROR, so the read ends without a result.
 		if (!File.Exists(filePath))
 		{
+			ms_state = STATE.ERROR;
 			return;
 		}
 		FileStream fileStream = new FileStream(filePath, FileMode.Open, FileAccess.Read);
