@@ -905,6 +905,7 @@ public class DebugMenu
 
         if ( Button( x, bot, 100, 40, "Back" ) )
         {
+            m_listbox = null;
             return true;
         }
 
@@ -919,6 +920,7 @@ public class DebugMenu
             GameCore.SetFlag( 203, 0 );
             m_mc_debug_battle = true;
             GameCore.MassCombatStart( 0, m_listbox.m_selected, -1 );
+            m_listbox = null;
             return true;
         }
 
@@ -933,6 +935,7 @@ public class DebugMenu
             GameCore.SetFlag( 203, 1 );
             m_mc_debug_battle = true;
             GameCore.MassCombatStart( 0, m_listbox.m_selected, -1 );
+            m_listbox = null;
             return true;
         }
 
@@ -950,6 +953,7 @@ public class DebugMenu
             }
             MenuManager.Instance.NextMenu( MENU_ID.COMBAT_READY );
             GameCore.m_state = GameCore.State.MENU;
+            m_listbox = null;
             return true;
         }
         bot += 42;
@@ -970,7 +974,9 @@ public class DebugMenu
 
         if ( Button( x, y, 140, 40, "Back" ) )
         {
+            m_listbox = null;
             isEnd = true;
+            return isEnd;
         }
 
         m_listbox.m_items.Clear();
