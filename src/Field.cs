@@ -1206,7 +1206,7 @@ else
 			}
 			if (m_bg.m_fname == "map/d30f1b")
 			{
-				if (ch.m_cell_x == 15 && ch.m_cell_y == 185)
+				if (ch.m_cell_x == 15 && ch.m_cell_y == 185 && UnityEngine.Object.FindObjectOfType<d30f1bEvent>() == null)
 				{
 					d30f1bEvent.Init();
 				}
@@ -3389,6 +3389,7 @@ if (ch == null)
 							Debug.Log("Tbox syubetsu unknown:0x" + syubetsu.ToString("X2"));
 							break;
 					}
+					return;
 				}
 			}
 		}
@@ -4049,7 +4050,6 @@ Debug.Log("script_id="+m_jump_event);
 	/// </summary>
 	public void UpdateFadeOutBG()
 	{
-		m_bg_fade_frame = Math.Min(m_bg_fade_frame + 2, m_bg_fade_end_frame);
 		if (IsFadeEnd())
 		{
 			m_bg_fade_mode = BgFadeMode.Init;
@@ -4057,6 +4057,7 @@ Debug.Log("script_id="+m_jump_event);
 		}
 		else
 		{
+			m_bg_fade_frame = Math.Min(m_bg_fade_frame + 2, m_bg_fade_end_frame);
 			float t = (float)m_bg_fade_frame / (float)m_bg_fade_end_frame;
 			Color color = Color.Lerp(m_bg_ori_color, m_bg_new_color, t);
 			if (m_target_fade_bg_num == -1)
@@ -4146,7 +4147,6 @@ Debug.Log("script_id="+m_jump_event);
 
 	public void UpdateFadeOutObj()
 	{
-		m_obj_fade_frame = Math.Min(m_obj_fade_frame + 2, m_obj_fade_end_frame);
 		if (IsFadeObjEnd())
 		{
 			m_obj_fade_mode = ObjFadeMode.Init;
@@ -4154,6 +4154,7 @@ Debug.Log("script_id="+m_jump_event);
 		}
 		else
 		{
+			m_obj_fade_frame = Math.Min(m_obj_fade_frame + 2, m_obj_fade_end_frame);
 			float t = (float)m_obj_fade_frame / (float)m_obj_fade_end_frame;
 			Color color = Color.Lerp(m_obj_ori_color, m_obj_new_color, t);
 

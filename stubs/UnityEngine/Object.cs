@@ -53,6 +53,13 @@ namespace UnityEngine
 		}
 
 		internal virtual Object CloneAsset() => (Object)MemberwiseClone();
+
+		// The first active behaviour of type T on any live object.
+		public static T FindObjectOfType<T>() where T : Object
+		{
+			return PlayerLoop.s_objects.Where(go => !go.m_destroyed && go.activeInHierarchy)
+				.SelectMany(go => go.m_components).OfType<T>().FirstOrDefault(c => c != null);
+		}
 	}
 
 	public sealed class GameObject : Object
