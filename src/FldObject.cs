@@ -1120,12 +1120,13 @@ public class FldObject
     {
         // The render queue offset comes from the digits after the last 'p' in a material name.
         // Example: "wall_p3" gives 3. A 'p' at index 0 is ignored, and text after the 'p' that is
-        // not a number throws.
+        // not a number gives 0.
         int i = name.LastIndexOf("p");
         if (i > 0)
         {
             String num_string = name.Substring(i + 1);
-            int num = Int32.Parse(num_string);
+            int num;
+            Int32.TryParse(num_string, out num);
             return num;
         }
         return 0;
@@ -1752,7 +1753,7 @@ public class FldObject
                 model3d.vtx[i] = Vector3.Lerp(shape1.vtx[i], shape2.vtx[i], t);
 		    }
 	    }
-	    if ((obj.flag & FLD_OBJ_FLAG_SEQ_VTX) != 0)
+	    if ((obj.flag & FLD_OBJ_FLAG_SEQ_COLOR) != 0)
 	    {
 		    for (int i = 0; i < vertex; i++)
 		    {
@@ -1775,9 +1776,9 @@ public class FldObject
 
 	    // Sequence keys carry an offset that is added to the object's own placement; scale is
 	    // multiplied per axis.
-	    obj.model.SetPos(obj.pos + Vector3.Lerp(key1.pos, key2.pos, t));
-	    obj.model.SetScl(Vector3.Scale(obj.scl, Vector3.Lerp(key1.scl, key2.scl, t)));
-	    obj.model.SetRot(rotateXZY(obj.rot + Vector3.Lerp(key1.rot, key2.rot, t)));
+	    obj.gs_obj.SetPos(obj.pos + Vector3.Lerp(key1.pos, key2.pos, t));
+	    obj.gs_obj.SetScl(Vector3.Scale(obj.scl, Vector3.Lerp(key1.scl, key2.scl, t)));
+	    obj.gs_obj.SetRot(rotateXZY(obj.rot + Vector3.Lerp(key1.rot, key2.rot, t)));
 	    obj.dirty = 0;
 	    return 0;
     }
@@ -1835,9 +1836,9 @@ public class FldObject
 	    FLD_PMV_KEY key2 = (FLD_PMV_KEY)_key2;
 
         Matrix4x4 mtx = Matrix4x4.TRS(obj.pos, rotateXZY(obj.rot), obj.scl);
-        obj.model.SetPos(mtx.MultiplyPoint(Vector3.Lerp(key1.pos, key2.pos, t)));
-        obj.model.SetScl(Vector3.Scale(obj.scl, Vector3.Lerp(key1.scl, key2.scl, t)));
-        obj.model.SetRot(rotateXZY(obj.rot + Vector3.Lerp(key1.rot, key2.rot, t)));
+        obj.gs_obj.SetPos(mtx.MultiplyPoint(Vector3.Lerp(key1.pos, key2.pos, t)));
+        obj.gs_obj.SetScl(Vector3.Scale(obj.scl, Vector3.Lerp(key1.scl, key2.scl, t)));
+        obj.gs_obj.SetRot(rotateXZY(obj.rot + Vector3.Lerp(key1.rot, key2.rot, t)));
 	    obj.dirty = 0;
 	    return 0;
     }
@@ -2032,14 +2033,17 @@ public class FldObject
         {
 		    if (btst(mot.flag, FLD_MOTION_EX_SEQ))
 		    {
-                // The key is assigned by reference, so writing frame here also changes the key it
-                // was copied from.
-                int loop_frame = mot.key[mot.nkey - 1].frame;
+                // The last key takes the source key's shape and transform; its own frame is kept.
+                FLD_SEQ_KEY_SRT last_key = (FLD_SEQ_KEY_SRT)mot.key[mot.nkey - 1];
+                FLD_SEQ_KEY_SRT src_key;
 			    if (btst(obj.flag, FLD_OBJ_FLAG_LOOP))
-				    mot.key[mot.nkey - 1] = mot.key[0];
+				    src_key = (FLD_SEQ_KEY_SRT)mot.key[0];
 			    else
-				    mot.key[mot.nkey - 1] = mot.key[mot.nkey - 2];
-			    mot.key[mot.nkey - 1].frame = loop_frame;
+				    src_key = (FLD_SEQ_KEY_SRT)mot.key[mot.nkey - 2];
+			    last_key.shape_id = src_key.shape_id;
+			    last_key.pos = src_key.pos;
+			    last_key.rot = src_key.rot;
+			    last_key.scl = src_key.scl;
 		    }
 		    else
 		    {
@@ -2823,7 +2827,7 @@ public class FldObject
 		    obj.fld.Draw();
 		    GsModel.s_parent = null;
 	    }
-	    else if (m_pos_list != null)
+	    else if ((m_pos_list != null) && (obj.model != null))
 	    {
             foreach (Vector3 pos_ptr in m_pos_list)
             {
