@@ -208,15 +208,15 @@ public static partial class GS
 		switch(m_transition_mode)
 		{
 		case TransitionMode.MOSAIC_FADE_IN:
-			// The mosaic grid goes from 20 to 200 while the image goes from full brightness to
-			// black.
+			// The mosaic grid goes from 20 to 200 while the image goes from black to full
+			// brightness.
 			param	=Mathf.Lerp(20, 200, rate);
 			if(TransitionIsEnd())
 			{
 				SaveScreen(-1);
 				m_transition_mode = TransitionMode.NONE;
 			}
-			color.r	=color.g=color.b=reRate;
+			color.r	=color.g=color.b=rate;
 			DrawMosaicTexture(0, 0, GetRenderTexture(1), color, param, GS.PRIORITY_FADE);
 			break;
 
