@@ -477,8 +477,8 @@ public class GsMotion
 
 	public void SetAnimClip(int no)
 	{
-		// A step of 0 here always places the frame at the clip's end frame.
-		GsMotionSetAnimClip(this, no, 0f);
+		// A positive step here always places the frame at the clip's start frame.
+		GsMotionSetAnimClip(this, no, 1f);
 	}
 
 	public void Update(float step)
@@ -554,9 +554,7 @@ public class GsMotion
 		int nmsh = motion.m_nobj_motion;
 		for (int i = 0; i < nmsh; i++) {
 			GsObjMotion om = motion.m_obj_motion[i];
-			// Every slot checked before the match is cleared, while the slots after it are left as
-			// they were.
-			motion.m_dst_mtx[i] = null;
+			// Only the matching slot is set; every other slot is left as it was.
 			if (om.name == name) {
 				motion.m_dst_mtx[i] = matrix;
 				return 0;
