@@ -215,7 +215,7 @@ public class Image {
 		switch ( colors ) {
 		case 1:
 			// パレット
-			m_palette = new Color32[2];
+			m_palette = new Color32[256];
 			for (int i=0; i<2; i++) {
 				byte b = reader.ReadByte();
 				byte g = reader.ReadByte();
@@ -232,6 +232,7 @@ public class Image {
                         m_px[y * m_width + x + bit] = (byte)((tmp >> (7 - bit)) & 0x01);
                     }
                 }
+                reader.ReadBytes((4 - (m_width + 7) / 8 % 4) % 4);
             }
 			break;
 		case 4:
@@ -254,6 +255,7 @@ public class Image {
                         m_px[y * m_width + x + 1] = (byte)((tmp >> 0) & 0x0F);
                     }
                 }
+                reader.ReadBytes((4 - (m_width + 1) / 2 % 4) % 4);
             }
 			break;
 		case 8:
@@ -273,6 +275,7 @@ public class Image {
                     byte tmp = reader.ReadByte();
                     m_px[y * m_width + x] = tmp;
                 }
+                reader.ReadBytes((4 - m_width % 4) % 4);
             }
 			break;
 		default:
@@ -376,7 +379,7 @@ public class Image {
 	}
 	public void dispose() {
 		bool cache_exist = false;
-		if ( m_image_cache.Contains(this.m_name) ) {
+		if ( this.m_name != null && m_image_cache.Contains(this.m_name) ) {
 			ImageCache cache = m_image_cache[this.m_name] as ImageCache;
 			cache.m_ref--;
 			if (cache.m_ref < 0) {
