@@ -782,8 +782,8 @@ public class InputManager {
 	private static void MonitoringChangedScrenn( int width, int height )
 	{
 		// Works on a copy because remove_touch_rect and add_touch_rect change m_data_list during
-		// the loop. Rebuilt rects go back to layer 0 and get new tap times, so earlier layer
-		// changes and tap history are lost.
+		// the loop. Rebuilt rects keep their layer but get new tap times, so tap history is
+		// lost.
 		TouchRect[] wkTouchRect = m_data_list.ToArray();
 		for( int i = 0; i < wkTouchRect.Length; ++i ) {
 			remove_touch_rect( wkTouchRect[i].m_name );
@@ -798,7 +798,7 @@ public class InputManager {
 
 			// add_touch_rect is used so the screen position is computed again from the stored
 			// design values at the new size.
-			add_touch_rect( x, y, w, h, name, is_all_clear, is_enable, 0 );
+			add_touch_rect( x, y, w, h, name, is_all_clear, is_enable, wkTouchRect[i].m_layer );
 			wkTouchRect[i] = null;
 		}
 	}
