@@ -172,9 +172,12 @@ public class LZWDecoder
 					break;
 				}
 				pixel_stack[ pixel_stackIdx++ ] = suffix[ code ];
-				prefix[ available ] = code_size;
-				suffix[ available ] = ( byte ) ci;
-				available++;
+				if( available < MaxStackSize )
+				{
+					prefix[ available ] = code_size;
+					suffix[ available ] = ( byte ) ci;
+					available++;
+				}
 				// The width grows once the next free code passes the current mask, stopping at 12
 				// bits (4096 entries).
 				if( ( available == code_mask + 1 ) && ( available < MaxStackSize ) ) 
