@@ -361,8 +361,8 @@ namespace MassCombat
 			aiwk_cc = get2byte( mc_battle_think , (tadr+3) );		// 処理アドレス
 			tadr = tadr + 5;
 			// Ranks at or beyond my current rank count are skipped with no jump; only the 5-byte
-			// advance happens. bcode09, 0a and 0b check the same bound against my_retu_cnt, even
-			// where they read enemy ranks.
+			// advance happens. bcode09, 0a and 0b check the same bound against my_retu_cnt, and
+			// 0a and 0b, which read enemy ranks, also check it against ene_retu_cnt.
 			if( aiwk_aa < my_retu_cnt )
 			{
 				mwk11 = 0;
@@ -415,7 +415,7 @@ namespace MassCombat
 			aiwk_bb = mc_battle_think[tadr+2];
 			aiwk_cc = get2byte( mc_battle_think , (tadr+3) );		// 処理アドレス
 			tadr = tadr + 5;
-			if( aiwk_aa < my_retu_cnt )
+			if( aiwk_aa < my_retu_cnt && aiwk_aa < ene_retu_cnt )
 			{
 				mwk11 = 1;
 				bcode08_make( aiwk_aa );
@@ -431,7 +431,7 @@ namespace MassCombat
 			aiwk_bb = mc_battle_think[tadr+2];
 			aiwk_cc = get2byte( mc_battle_think , (tadr+3) );		// 処理アドレス
 			tadr = tadr + 5;
-			if( aiwk_aa < my_retu_cnt )
+			if( aiwk_aa < my_retu_cnt && aiwk_aa < ene_retu_cnt )
 			{
 				mwk11 = 1;
 				bcode08_make( aiwk_aa );
