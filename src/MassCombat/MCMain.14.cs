@@ -110,6 +110,7 @@ namespace MassCombat
 
                 effect.prev = org.prev;
                 effect.next = org;
+                org.prev = effect;
             }
 
             public MC_my_work GetUnit(int unitId, bool isPlayer)
@@ -1374,6 +1375,7 @@ namespace MassCombat
             public void Initialize(int woodsIdx, int delay = 0)
             {
                 m_idx = woodsIdx;
+                m_delay = delay;
                 m_proc = 0;
             }
 
