@@ -650,8 +650,8 @@ namespace MassCombat
 
             public void Initialize(int unitId, bool isPlayer, int delay = 0)
             {
-                // Like ObjSmoke, this takes its sprite at Initialize. Unlike ObjSmoke, it does not
-                // check for a missing sprite before updating.
+                // Like ObjSmoke, this takes its sprite at Initialize. If none is free, the update
+                // ends the effect once the delay has passed.
                 m_obj = em.GetNotUseObj(this);
                 if (m_obj != null)
                 {
@@ -679,6 +679,10 @@ namespace MassCombat
                         if (--m_delay >= 0)
                         {
                             break;
+                        }
+                        if (m_obj == null)
+                        {
+                            return false;
                         }
                         m_obj.SetVisible(true);
                         m_proc++;
