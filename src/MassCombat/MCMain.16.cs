@@ -646,15 +646,17 @@ namespace MassCombat
             private CombatObject m_obj;
 
             /// <summary>
-            /// Unlike the other effects, this one does not check for a null pool object, so at
-            /// least one free object is expected when it is created.
+            /// With an empty pool no object is taken, and the effect ends on its first update.
             /// </summary>
             public void Initialize()
             {
                 m_obj = em.GetNotUseObj(this);
-                m_obj.SetVisible(true);
-                m_obj.SetIndex(44);
-                m_obj.SetPaletteIdx(20);
+                if (m_obj != null)
+                {
+                    m_obj.SetVisible(true);
+                    m_obj.SetIndex(44);
+                    m_obj.SetPaletteIdx(20);
+                }
 
                 // The default position is replaced by the caller straight away in normal use, but
                 // it gives a defined place for the first draw.
@@ -667,6 +669,10 @@ namespace MassCombat
                 switch (m_proc)
                 {
                     case 0:
+                        if (m_obj == null)
+                        {
+                            return false;
+                        }
                         // Each of the four frames lasts 3 updates: two indices, each shown normal
                         // and then flipped on both axes.
                         if (++m_flameCount > FLAME_COUNT)
@@ -707,7 +713,10 @@ namespace MassCombat
                     case 1:
                         // The object goes back to the pool on the update after End, not inside End
                         // itself.
-                        em.UseObjReturn(m_obj, this);
+                        if (m_obj != null)
+                        {
+                            em.UseObjReturn(m_obj, this);
+                        }
                         return false;
                 }
 
