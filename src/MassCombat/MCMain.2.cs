@@ -1236,6 +1236,7 @@ namespace MassCombat
             {
                 return true;
             }
+            bool my_started = false;
             if (efect_my_timer >= 1)
             {
                 int wk = efect_my_timer - m_framecount;
@@ -1248,6 +1249,7 @@ namespace MassCombat
                     efect_sts &= unchecked((int)0xFFFFFFFE);    // my
                     efect_sts |= 0x2;
                     efect_adr = efect_my_adr;
+                    my_started = true;
                     int e2_no = mc_efect_data[efect_adr].e2_no;
                     efect_proc_set(e2_no);
                     act_list.Add(new System.Func<bool>(act_efect_proc));
@@ -1273,6 +1275,15 @@ namespace MassCombat
                     efect_ene_timer = 0;
                     ene_count_down = 0;
                     sound_efect0(0);
+                    if (my_started)
+                    {
+                        // The enemy stage is set up only when its queued step runs, after the
+                        // player's stage.
+                        efect_ene_adr2 = efect_ene_adr;
+                        act_list.Add(new System.Func<bool>(act_efect_timer_chk2_ene));
+                        act_sync = 1;
+                        return true;
+                    }
                     efect_sts |= 1; // ene
                     efect_sts |= 0x2;   // 2nd
                     efect_adr = efect_ene_adr;
