@@ -988,7 +988,7 @@ void init_ene_com_43()	{ init_ene_com_14(); }
 void init_my_com_44()
 {
 	_my_com_set();
-	if(ene_siki.ssiki_no >= 255)	return;
+	if(my_siki.ssiki_no >= 255)	return;
 	
 	my_sts_abc_set();
 	mwk1 = my_retu_cnt;
