@@ -75,9 +75,9 @@ namespace MassCombat
                         this.ene_siki.ssiki_no = (int) byte.MaxValue;
                         this.mwk1 = 0;
                         this.ene_siki_data_set();
-                        // If mess_sts bit 8 is set, the sequence goes straight to starting the
+                        // If mess_sts bit 8 is clear, the sequence goes straight to starting the
                         // queued enemy command and does not stop at state 34.
-                        if ((mess_sts & 8) != 0)
+                        if ((mess_sts & 8) == 0)
                         {
                             this.ene_com_chk_state = 105;
                             break;
