@@ -626,11 +626,13 @@ public class MenuBase {
 					if (row >= lastColumnHeight) {
 						row = lastColumnHeight - 1;
 					}
+				} else if (column * height + row >= length) {
+					row = lastColumnHeight - 1;
 				}
 			}
 		} else if (input == 8) {
 			isMoved = true;
-			if (++column >= columnCount) {
+			if (++column >= columnCount || column * height + row >= length) {
 				column = 0;
 			}
 		} else if (input == 2) {
@@ -659,8 +661,8 @@ public class MenuBase {
 			}
 			cursor = column * height + row;
 		}
-		// Unlike CursorInput, this check also runs when nothing moved.
-		if (notSelectTable != null && notSelectTable[cursor]) {
+		// As in CursorInput, this check runs only after a move.
+		if (isMoved && notSelectTable != null && notSelectTable[cursor]) {
 			this.CursorInputVertical(ref cursor, input, height, length, PageSkip, notSelectTable);
 		}
 		return isMoved;
