@@ -211,7 +211,7 @@ internal class MenuCombat : MenuBase {
 		// The window of the current mode is released before switching. It must be called only
 		// after that mode's window exists, since the Release_ call is made on it as stored.
 		switch(m_Mode){
-		case Mode.OpenInfoInitialize:	// 情報ウィンドウオープンの初期化
+		case Mode.OpenInfo:				// 情報ウィンドウオープン
 			m_MenuInfo.Release_();
 			break;
 
