@@ -50,7 +50,7 @@ internal class MenuCombatReadyFormationSelect : MenuBase
 		// The preview exists only if at least one formation is listed.
 		if (this.m_FormationList.Count > 0)
 		{
-			this.m_tex = new MenuObjectTexture(MenuManager.GetCombatFormationTexName(this.m_FormationList[this.m_select]), "formationTex", null);
+			this.m_tex = new MenuObjectTexture(MenuManager.GetCombatFormationTexName(this.m_FormationList[this.m_select + this.m_Page * 5]), "formationTex", null);
 			this.m_tex.SetPosition(145f, -33f);
 			this.m_tex.SetPriority(6000);
 			this.m_menuWindow.AddMenuObject(this.m_tex);
