@@ -106,6 +106,7 @@ internal class MenuCombatTactics : MenuBase
 					if (CursorInput(ref m_Cursor, menuInput, 1, m_tacticsMax, null))
 					{
 						SetSelectObject(m_Tactics[m_Cursor], true, true);
+						SetTacticsText(MenuManager.Instance.GetCombatTactics(m_Cursor));
 					}
 					break;
 				}
