@@ -235,7 +235,7 @@ internal class MenuEquip : MenuBase
 		int num2 = 0;
 		int num3 = 0;
 		// An empty slot (-1) skips the stat lookup and shows 0 for attack and both defences.
-		int num4 = m_equipTable[m_select];
+		int num4 = m_equipTable[(m_proc == 2 && m_select < 4) ? (m_select + 4) : m_select];
 		if (num4 >= 0)
 		{
 			MenuManager.GetWeaponATK(num4, out num);
