@@ -1039,8 +1039,12 @@ internal class MenuFormation : MenuBase
 
     private void SetFormationExplain()
     {
-        string exp = MenuListText.GetText((int)MenuSheetType.FRM,
-            m_formationTable[m_select] + 1);
+        string exp = string.Empty;
+        if (m_select < m_formationTable.Length)
+        {
+            exp = MenuListText.GetText((int)MenuSheetType.FRM,
+                m_formationTable[m_select] + 1);
+        }
         m_scrollMessage.SetMessgae(exp);
         m_scrollMessage.ScrollReset();
         m_scrollMessage.SetVisible(true);
@@ -1704,7 +1708,7 @@ internal class MenuFormation : MenuBase
 
     private void Decision()
     {
-        if (m_proc == PROC.MENU)
+        if (m_proc == PROC.MENU && m_select < m_formationTable.Length)
         {
             if (m_formationTable[m_select] == m_partyWork._formation)
             {
