@@ -50,7 +50,7 @@ public class MenuGuide : MenuWindow
 		MenuGuide.GuideInfo guideInfo = null;
 		// Returning early leaves an existing guide untouched when the same type is asked for
 		// again. A NONE request on an empty slot is also a no-op here.
-		if (this.m_guideTypes[(int)pos] == type)
+		if (pos != MenuGuide.GUIDE_POSITION.NONE && this.m_guideTypes[(int)pos] == type)
 		{
 			return;
 		}
@@ -116,12 +116,11 @@ public class MenuGuide : MenuWindow
 	}
 
 	/// <summary>
-	/// Does nothing when the slot is empty. Passing NONE would index past the arrays, which hold 7
-	/// slots.
+	/// Does nothing when the slot is empty or the position is NONE.
 	/// </summary>
 	public void SetVisibleGuide(MenuGuide.GUIDE_POSITION pos, bool isVisible)
 	{
-		if (this.m_guides[(int)pos] != null)
+		if (pos != MenuGuide.GUIDE_POSITION.NONE && this.m_guides[(int)pos] != null)
 		{
 			this.m_guides[(int)pos].SetVisible(isVisible);
 		}
