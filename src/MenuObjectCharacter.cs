@@ -110,8 +110,9 @@ public class MenuObjectCharacter : MenuObject
 		// never goes negative.
 		if( --m_waitCount < 0 ){ m_waitCount = 0; }else{ return; }
 
-		// The non-looping animations return true when finished; the pose and dash loops always
-		// return false and run until another type is set or AnimeEnd is called.
+		// The non-looping animations return true when finished; the left and down offsets and the
+		// pose and dash loops always return false and run until another type is set or AnimeEnd
+		// is called.
 		if( FuncAnime () )
 		{
 			AnimeEnd ();
@@ -176,7 +177,7 @@ public class MenuObjectCharacter : MenuObject
 		}
 	}
 	//歩きアニメ再生
-	public void SetFrameAnime( bool isAnime ){ m_char.m_anim_stop = !isAnime; }
+	public void SetFrameAnime( bool isAnime ){ if( m_char != null ){ m_char.m_anim_stop = !isAnime; } }
 
 	public bool IsAnime(){ return ( m_animeType != ANIME_TYPE.NONE ); }
 	public void AnimeEnd()
@@ -395,14 +396,14 @@ public class MenuObjectCharacter : MenuObject
 	protected bool FuncGoLeft()
 	{
 		SetCharacterPosLocal ( -20.0f, 0.0f );
-		return true;
+		return false;
 	}
 	//下に移動
 	protected bool FuncGoDown()
 	{
 		SetCharacterPosLocal ( 0.0f, -10.0f );
 		SetDir ( 1 );
-		return true;
+		return false;
 	}
 	//戻る
 	protected bool FuncGoReturn()
