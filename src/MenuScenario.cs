@@ -390,14 +390,14 @@ public class MenuScenarioSelectOther : MenuBase
 	{
 		m_menuManager.SetSign( "pic_n_001", MenuSign.SIGN_ID.SCENARIO, MenuSign.Point.NO_CANGE );
 		
-		// On returning from an area's scenario list, reading an entry there may have cleared its
-		// new flag, so this row's marker is worked out again. This lookup is by area number, so it
-		// only gives a meaningful result for the area list.
+		// On returning from an area's scenario list or the reader, reading an entry there may have
+		// cleared its new flag, so this row's marker is worked out again: by area number for the
+		// area list, by the row's own scenario id for the other lists.
 		if( m_isPrev == true )
 		{
 			// このメニューに戻ってきた時だけ一つ下のメニューの新着情報をチェックする
 			bool isNew = false;
-			int[] searchWorkIdTable = ScenarioManager.GetMenuIdToScenarioId( 3, m_itemTable[m_select] );
+			int[] searchWorkIdTable = ( m_type == MENU_ID.SCENARIO_SELECT_AREA ) ? ScenarioManager.GetMenuIdToScenarioId( 3, m_itemTable[m_select] ) : new int[]{ m_itemTable[m_select] };
 			for( int j=0; j<searchWorkIdTable.Length; j++ )
 			{
 				if( GameCore.m_partyWork._record_new_flag[searchWorkIdTable[j]] == true )
