@@ -268,6 +268,8 @@ public class MonsterEncountCalc
 		// Must run after the per-script overrides; for dungeon scripts it rewrites the order,
 		// which the init step cleared first.
 		add_dungeon_ev_btl_orders();
+
+		_appear_limit		= _sp_data._appear_num;
 	}
 
 	/// <summary>
@@ -464,7 +466,7 @@ public class MonsterEncountCalc
 	}
 	private void ev_monster_decide_add_sub()
 	{
-		if(_sp_data._sub_monster_id < 0)	{ return; }
+		if(_place_id < 0)	{ return; }
 
 		// _sp_data._sub_monster_id = 16 で、同族の選出となる
 		if(_sp_data._sub_monster_id == 16)
@@ -919,10 +921,10 @@ public class MonsterEncountCalc
 
 			if(_place_id == 14 || _place_id == 6)
 			{
-				if(_decide_value >= 184)
+				if(_decide_value >= 184 && _pc_counter - (decide_count * 8) > 0)
 				{
-					// This re-roll skips the 8-failure limit; it ends only because each step
-					// lowers the counter.
+					// This re-roll skips the 8-failure limit; it ends once X falls below 184 or
+					// the lowered counter runs out.
 					i--;
 					decide_count++;
 					continue;
