@@ -318,6 +318,7 @@ public class PartyWork
         {
             case 5:
                 List<kind_id_formation_name> fbl = new List<kind_id_formation_name>();
+                fbl.Add(kind_id_formation_name.FREE_FIGHT_5);
                 fbl.Add(kind_id_formation_name.SPECULATION);
                 fbl.Add(kind_id_formation_name.WHIRL_WIND);
                 fbl.Add(kind_id_formation_name.HOUTENBU_NO_JIN);
