@@ -103,6 +103,7 @@ public class RadixTree<T> {
 	}
 	private class deleteVisitor : Visitor {
 		public deleteVisitor() {
+			result = false;
 		}
 
 		/// <summary>
@@ -191,7 +192,8 @@ public class RadixTree<T> {
 	public T find(string key) {
 		findVisitor findVisitor = new findVisitor();
 		visit(key, findVisitor);
-		return (T)findVisitor.getResult();
+		object result = findVisitor.getResult();
+		return result == null ? default(T) : (T)result;
 	}
 
 	public bool delete(string key) {
@@ -309,7 +311,7 @@ public class RadixTree<T> {
 		foreach (RadixTreeNode<T> item in parent.getChildern()) {
 			queue.Enqueue(item);
 		}
-		while (queue.Count != 0) {
+		while (queue.Count != 0 && (limit <= 0 || keys.Count < limit)) {
 			RadixTreeNode<T> radixTreeNode = queue.Dequeue();
 			if (radixTreeNode.isReal()) {
 				keys.Add(radixTreeNode.getValue());
