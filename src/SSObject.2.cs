@@ -106,9 +106,12 @@ public partial class SSObject
 		/// </summary>
 		public override void main(object arg) {
 			SSPreLoad sp = (SSPreLoad)arg;
-			sp.load();
-			m_sem.Release();
-			End();
+			try {
+				sp.load();
+			} finally {
+				m_sem.Release();
+				End();
+			}
 		}
 		public void WaitRead()
 		{
