@@ -314,8 +314,8 @@ public partial class SSObject {
 			// The bounding rect is measured only on the first draw after a load, then kept for
 			// flipping.
 			if ( !m_ssobj.m_rect_set){
-				rect.min.Set(float.MaxValue,float.MaxValue);
-				rect.max.Set(float.MinValue,float.MinValue);
+				rect.min = new Vector2(float.MaxValue,float.MaxValue);
+				rect.max = new Vector2(float.MinValue,float.MinValue);
 			}
 			for (int i=0; i<mesh.Length; i++) {
 				Poly poly = mesh[i];
