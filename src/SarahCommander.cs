@@ -1547,6 +1547,7 @@ public class SarahCommander
         menuConfig.SeSelect();
 
         // Opens with the cursor on the second choice (index 1), which does not reset the game.
+        resetCursorLine = 1;
         resetWindow.SetCursor(resetTouch, resetTouch[1]);
         resetWindow.AddTouchResetChoices(resetTouch);
         prevTouchResetName = resetTouch[1];
@@ -4107,6 +4108,7 @@ public class SarahCommander
     {
         menuConfig.SeSelect();
 
+        resetCursorLine = 1;
         resetWindow.SetCursor(resetTouch, resetTouch[1]);
         resetWindow.AddTouchResetChoices(resetTouch);
         prevTouchResetName = resetTouch[1];
@@ -5669,8 +5671,8 @@ public class SarahCommander
         {
             cursorTargetType = CursorTargetType.Enemy;
             menuTouch.RemoveTouchCommand(commandTouch);
-            menuTouch.AddTouchMonster(ref targetCursorCount, flag, charaTouch, BattleMenu.BattleMenuTouch.DebugTouchType.FwdMonster);
-            targetIdx = menuCursor.GetResetTargetCursor(targetIdx, true);
+            menuTouch.AddTouchMonster(ref targetCursorCount, flag, charaTouch, flag == 1 ? BattleMenu.BattleMenuTouch.DebugTouchType.AllMonster : BattleMenu.BattleMenuTouch.DebugTouchType.FwdMonster);
+            targetIdx = menuCursor.GetResetTargetCursor(targetIdx, flag != 1);
             prevTouchObjName = charaTouch[targetIdx];
 
             SetState(State.CommanderChoose);
@@ -5678,9 +5680,6 @@ public class SarahCommander
         }
         else
         {
-            GameCore.m_battle.battle_commander.Add(battleCommander);
-            GameCore.m_battle.battle_commander_tactics.Add(battleCommanderTactics);
-
             // Some skills let members choose commands too; the rest end input here.
             if (menuConfig.CanNextMode(n))
             {
@@ -5692,6 +5691,9 @@ public class SarahCommander
             }
             else
             {
+                GameCore.m_battle.battle_commander.Add(battleCommander);
+                GameCore.m_battle.battle_commander_tactics.Add(battleCommanderTactics);
+
                 SetState(State.Default);
                 SetVisibleAllUI(false);
                 commandEnd();
