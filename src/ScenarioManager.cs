@@ -371,7 +371,7 @@ internal class ScenarioManager
 	protected string _GetMessage(int id)
 	{
 		// データがロードされているかチェック
-		if(!m_isLoad)
+		if(!m_isLoad || !m_isTextLoad)
 		{
 			return string.Empty;
 		}
