@@ -18,8 +18,8 @@ public class ScreenCtrl : MonoBehaviour
 	int lastWidth;
 	int lastHeight;
 
-	static int backupWidth;
-	static int backupHeight;
+	static int backupWidth = 960;
+	static int backupHeight = 540;
 
 	public static List<Resolution> m_resolutions;
 
