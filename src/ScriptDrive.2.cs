@@ -326,16 +326,14 @@ public partial class ScriptDrive {
 		GameCore.m_partyWork._hero_map = map_num;
 		if (GameCore.m_userProfile.language == (int)(GameDesignConst.lang_type.LANG_jp))
 		{
-			// mapName is two-dimensional, so Length counts every element, rows times columns. This
-			// check alone does not keep map_num inside the row count.
-			if ( map_num < 0 || map_num >= data.mapName.Length )
+			if ( map_num < 0 || map_num >= data.mapName.GetLength(0) )
 				GameCore.m_partyWork._hero_map_name = "不明";
 			else
 				GameCore.m_partyWork._hero_map_name = data.mapName[map_num, 0];
 		}
 		else
 		{
-			if ( map_num < 0 || map_num >= data.mapName.Length )
+			if ( map_num < 0 || map_num >= data.mapName.GetLength(0) )
 				GameCore.m_partyWork._hero_map_name = "unknown";
 			else
 				GameCore.m_partyWork._hero_map_name = data.mapName[map_num, 1];
@@ -465,8 +463,8 @@ public partial class ScriptDrive {
 
         currentScriptLabel = scriptLabel;
         memoryMonitor.Write("イベント開始:"+currentScriptLabel+"@npc:"+triggerNpc, Color.black, Color.yellow);
-        // triggerNpc holds npcNo+1, so the actor slot being paused is offset by one from the npc
-        // list index used just below.
+        // triggerNpc holds npcNo+1, the m_npc list index (an NPC's m_npc_id is one less than its
+        // index), and r3Actor is indexed the same way as the npc list used just below.
         int triggernpc = triggerNpc;
 		if( triggernpc >= 0 ) {
 			
@@ -763,8 +761,8 @@ public partial class ScriptDrive {
 	}
 	/// <summary>
 	/// Each tick, once faderTimeElapsed passes faderTimeFrame, alpha moves by 0.01, so a full fade
-	/// takes about 100 ticks. Fade-out-in goes up to 1, jumps to 0, then runs the fade-in branch,
-	/// which ends at 0 straight away.
+	/// takes about 100 ticks. Fade-out-in goes up to 1, then runs the fade-in branch back down
+	/// to 0.
 	/// </summary>
 	private void FadeControlPerFrame()
 	{
@@ -774,7 +772,7 @@ public partial class ScriptDrive {
 				if (fadeOut) {
 					faderAlpha += 0.01f;
 					if (faderAlpha > 1) {
-						faderAlpha = 0;
+						faderAlpha = 1;
 						fadeOut = false;
 						fadeIn = true;
 					}
