@@ -19,9 +19,9 @@ public partial class ScriptDrive
 	{
 		string[] t = currentParameter[0].Split(';');
 		t = t[0].Split('$');
-		// Reads exactly six "$xx" groups, so there must be at least six. The first two hex digits
-		// of each group become that party slot's position, and the rest of the group is ignored.
-		for(int i = 0; i < 6; i++) {
+		// Reads up to six "$xx" groups. The first two hex digits of each group become that party
+		// slot's position, and the rest of the group is ignored.
+		for(int i = 0; i < 6 && i + 1 < t.Length; i++) {
 			string hex = t[i + 1].Substring(0, 2);
 			int narabiIndex = HexStringToInt(hex);
 			if(narabiIndex < 0) {
@@ -168,9 +168,8 @@ public partial class ScriptDrive
 
 	private void s_tournamentBattle() // tournamentBattle=24,8
 	{
-		// The id is split on ';' and not on ',', so the example "24,8" would reach int.Parse whole
-		// and fail.
-		string[] t = currentParameter[0].Split(';');
+		// The id is the part before the first ',', so the example "24,8" gives list 24.
+		string[] t = currentParameter[0].Split(',');
 		int battleListId = int.Parse(t[0]);
 		// Tournament entries start at event battle 225, so list 24 becomes battle 249.
 		int eventBattleId = battleListId + 225;
