@@ -1177,8 +1177,8 @@ public partial class ScriptDrive
                 switch (waitCounter)
                 {
                     case -1:
-                        // In this path the already-black screen gets a fade-out call, not a
-                        // fade-in, before waiting on stage 2.
+                        // In this path the already-black screen jumps at once and gets a
+                        // fade-in call before waiting on stage 2.
                         if (GameCore.m_field.m_black_map)
                         {
                             MapJumpPure(maplabel, x, y, dir);
@@ -1186,12 +1186,14 @@ public partial class ScriptDrive
                             // フェードを決定
                             if (fadeColor == 0)
                             {
-                                GS.FadeOut(ScriptLabelButtonMax);
+                                GS.FadeIn(ScriptLabelButtonMax);
                             }
                             else if (fadeColor == 1)
                             {
-                                GS.FadeOut_White(ScriptLabelButtonMax);
+                                GS.FadeIn_White(ScriptLabelButtonMax);
                             }
+                            // ヒロインの表示を決定する
+                            GameCore.m_field.m_npc[0].m_hide = charaHide;
                             waitCounter = 2; // フェードの終了待ち
                             proceed = false;
                         }
