@@ -1231,6 +1231,7 @@ public partial class ScriptDrive {
 						break;
 					}
 				}
+				continue;
 			} else if(names [j] == "male" || names [j] == "男性") {
 				for (int i = 0; i < 6 ; i++) {
 					switch (GameCore.m_partyWork._tsuikajun [i]) {
@@ -1254,6 +1255,7 @@ public partial class ScriptDrive {
 						break;
 					}
 				}
+				continue;
 			} else if(names[j].Length >= 3 && names[j].Substring(0,3) == "npc") {
 				memoryMonitor.Write ("checkAll :" + names [j]);
 				numPosition = names [j].Substring (3);
