@@ -332,9 +332,8 @@ public partial class ScriptDrive
                         bgmNo = Int32.Parse( currentParameter[2]) ; 
                         SoundManager.StopBGM(bgmNo);
                     } else {
-                        // This passes currentParameter[0], which here is "off" or "stop", not a
-                        // track name.
-                        SoundManager.StopBGM(currentParameter[0]);
+                        // This passes currentParameter[1], the name of the track to stop.
+                        SoundManager.StopBGM(currentParameter[1]);
                     }
                     break;
                 case "no":
