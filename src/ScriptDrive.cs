@@ -1037,8 +1037,9 @@ public partial class ScriptDrive
 		{
 			'\n'
 		});
-		// On reload the whole table is replaced, but ParseScript only adds keys that are missing,
-		// so label indices from the previous load stay in m_script_label.
+		// On reload the whole table is replaced, and ParseScript only adds keys that are missing,
+		// so the label indices from the previous load are dropped first.
+		this.m_script_label.Clear();
 		this.maxScriptRow = scriptRowIn.Length;
 		this.r3script = new string[this.maxScriptRow, 4];
 		this.ParseScript(scriptRowIn, ref this.r3script, this.maxScriptRow);
@@ -1073,11 +1074,16 @@ public partial class ScriptDrive
 		{
 			'\n'
 		});
-		// As with script reload, m_action_label keeps entries from the earlier load, and the
-		// existing ActionVM instances were built with the old table reference and row count.
+		// As with script reload, m_action_label is emptied before parsing, and the ActionVM
+		// instances are rebuilt on the new table and row count.
+		this.m_action_label.Clear();
 		this.maxActionRow = actionRow.Length;
 		this.r3action = new string[this.maxActionRow, 6];
 		this.ParseAction(actionRow, ref this.r3action, this.maxActionRow);
+		for (int j = 0; j < MaxR3Actor; j++)
+		{
+			this.r3Actor[j] = new ActionVM(j, ref this.r3action, this.maxActionRow);
+		}
 	}
 
 	/// <summary>
@@ -1124,6 +1130,16 @@ public partial class ScriptDrive
 		this.r3script = new string[this.maxScriptRow + num, 4];
 		this.CopyScript(array2, ref this.r3script, 0, this.maxScriptRow);
 		this.CopyScript(array, ref this.r3script, this.maxScriptRow, num);
+		// Point the labels of the injected file at their rows in the combined table. Walking
+		// backwards keeps the first occurrence within the injected file.
+		for (int i = num - 1; i >= 0; i--)
+		{
+			string label = array[i, 0];
+			if (label.Length > 0 && label != "breath script" && label != "data version")
+			{
+				this.m_script_label[label] = this.maxScriptRow + i;
+			}
+		}
 		// This must come after both copies, because the copy calls use the old row count as the
 		// insert offset.
 		this.maxScriptRow += num;
