@@ -607,7 +607,7 @@ public partial class ScriptDrive
 				npcNo = data.workMem[0];
 			}
 			
-			if(npcNo>=data.npcName.Length)
+			if(npcNo>=data.npcName.GetLength(0))
 			{
 				text = "NPC番号エラー:"+npcNo;
 				memoryMonitor.Write(text, Color.red);
@@ -677,7 +677,7 @@ public partial class ScriptDrive
 			else
 			{
 				int npcNo = GameCore.m_partyWork._tsuikajun[memberIndex];
-				if(npcNo>=data.npcName.Length)
+				if(npcNo>=data.npcName.GetLength(0))
 				{
 					text = "member指定番号エラー:"+memberIndex;
 					memoryMonitor.Write(text, Color.red);
@@ -720,7 +720,7 @@ public partial class ScriptDrive
 			st = st[0].Split('$');
 			string value = st[1];
 			int mapNo = HexStringToInt(value);
-			if(mapNo>=data.mapName.Length)
+			if(mapNo>=data.mapName.GetLength(0))
 			{
 				text = "マップ名番号エラー:"+mapNo;
 				Debug.Log(text);
@@ -844,7 +844,7 @@ public partial class ScriptDrive
 				return ;
 			}
 			itemIndex = data.workMem[workIndex];
-			if(itemIndex>=data.itemName.Length)
+			if(itemIndex>=data.itemName.GetLength(0))
 			{
 				text = "アイテム名番号エラー:"+itemIndex;
 				Debug.Log(text);
@@ -889,7 +889,7 @@ public partial class ScriptDrive
 				return ;
 			}
 			itemIndex = data.workMem[workIndex];
-			if(itemIndex>=data.itemName.Length)
+			if(itemIndex>=data.itemName.GetLength(0))
 			{
 				s = "アイテム名番号エラー:"+itemIndex;
 				Debug.Log(s);
