@@ -457,6 +457,10 @@ public class SeadEffectGUIController : MonoBehaviour
         /// Sead初期化が完了しているか
         if (SEAD.API.seadIsActive())
         {
+            if (effectController_ == null)
+            {
+                effectController_ = new SeadEffectController(busNumber, effectSlot);
+            }
             // Re-reads the value each frame, so changes made by other code show on the slider.
             effectParam_ = effectController_.GetEffectParam(paramType);
         }
@@ -470,6 +474,11 @@ public class SeadEffectGUIController : MonoBehaviour
         /// Sead初期化が完了しているか
         if (SEAD.API.seadIsActive())
         {
+            if (effectController_ == null)
+            {
+                effectController_ = new SeadEffectController(busNumber, effectSlot);
+                effectParam_ = effectController_.GetEffectParam(paramType);
+            }
             /// 現在のこのSEAD_EFFECT_PARAMETER_TYPESを表示
             UnityEngine.GUI.Label(new Rect(UIPosition.x, UIPosition.y, 300, 24), paramType.ToString());
 
@@ -562,8 +571,8 @@ public class SeadEffectPresetGUIController : MonoBehaviour
             // 17 goes to column 1 (x = 364) and row 3 (y = 104).
             if (UnityEngine.GUI.Button(new Rect(32 + ix / xWrapNum * (space + 32), 8 + 32 * ((ix % xWrapNum) + 1), space, 24), "set effet : " + presetList_[ix].Name))
             {
-                // The button index is sent as the preset number, using the index overload.
-                presetList_.SetEffectPreset(ix);
+                // The preset's stored Number is sent as the preset number, using the index overload.
+                presetList_.SetEffectPreset(presetList_[ix].Number);
                 // Recorded so the "▶" marker is drawn beside this button.
                 currentPresetIndex_ = ix;
             }
