@@ -94,7 +94,7 @@ public class SlideInput
 						m_touchCount = TOUXH_MAX_COUNT*24;
 					}
 				
-					Vector2 l_touchPos = InputManager.get_finger_pos( 0 );
+					Vector2 l_touchPos = InputManager.get_finger_pos( m_touchId );
 					float l_dist = InputManager.GetDistance( m_touchStartPos, l_touchPos );
 					float l_rad = InputManager.GetRadian( m_touchStartPos, l_touchPos );
 					// When the finger gets 25 units from the anchor, a direction fires and the
