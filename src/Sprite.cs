@@ -3074,7 +3074,7 @@ public static partial class GS
 
 		//新規作成
 		TextureList	tex=new TextureList();
-		// The pixels are set with SetPixel, but Apply is not called here.
+		// The pixels are set with SetPixel, then uploaded with Apply.
 		tex.m_tex	=new Texture2D(w, h);
 		for(int y=0;y<h;y++)
 		{
@@ -3083,6 +3083,7 @@ public static partial class GS
 				tex.m_tex.SetPixel(x, y, color);
 			}
 		}
+		tex.m_tex.Apply();
 		tex.m_path	=name;
 		tex.m_ref	=1;
 		m_tex_list.Add(tex);
