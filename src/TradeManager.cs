@@ -2333,7 +2333,7 @@ class TradeManager
 			return;
 		}
 		int[] propertys = MenuManager.GetCompanyPossessPropertyTable(m_enemyCompanyId);
-		int headOffice = TradeData.company[m_enemyCompanyId].headProperty;
+		int headOffice = TradeData.company[m_enemyCompanyId].headProperty - 1;
 		List<int> list = new List<int>();
 		m_ePrIdxTable = new int[TRADE_WORK_RATE_MAX];
 		for (int i = 0; i < m_ePrIdxTable.Length; i++)
@@ -2344,8 +2344,8 @@ class TradeManager
 		{
 			int no = propertys[i];
 			// The disputed property and the head office are left out of the enemy's tradable
-			// holdings. The head office value is used as-is here, without the -1 applied to
-			// headProperty elsewhere.
+			// holdings. The head office value has the same -1 applied to headProperty as
+			// elsewhere.
 			if (no == m_selectPropertyId || no == headOffice)
 			{
 				continue;
@@ -2409,6 +2409,7 @@ class TradeManager
 		{
 			list.Add(ids[i] - 1);
 		}
+		m_eTaIdTable = list.ToArray();
 	}
 
 	private void _InitRanking()
@@ -3057,8 +3058,8 @@ class TradeManager
 		}
 		selfRate = selfRateTable[idxTable[propertyId]];
 		// The chance of going independent is selfRate/128 as a percent. For example, 64 gives a
-		// 50% chance (self1 = 50 vs 0..99). On a miss, attributeRateAdd is added with no upper
-		// clamp.
+		// 50% chance (self1 = 50 vs 0..99). On a miss, attributeRateAdd is added and the result
+		// is capped at 127.
 		float self0 = (float)(selfRate) / 128f;
 		int self1 = (int)(self0 * 100f);
 		int rand = UnityEngine.Random.Range(0, 100);
@@ -3070,6 +3071,10 @@ class TradeManager
 		else
 		{
 			selfRate += TradeData.property[propertyId].attributeRateAdd;
+			if (selfRate > 127)
+			{
+				selfRate = 127;
+			}
 		}
 
 		selfRateTable[idxTable[propertyId]] = selfRate;
@@ -4152,7 +4157,7 @@ class TradeManager
 			{
 				if (enemiAli >= 10)
 				{
-					i2 = 3;
+					i2 = 2;
 				}
 			}
 		}
