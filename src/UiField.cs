@@ -454,11 +454,14 @@ public class UiField {
             return;
         }
 		int id = UI_DASH;
-	    // Registers the rect with the old visibility first; set_enable_touch then applies the new
-	    // value.
-	    InputManager.add_touch_rect( (int)m_uiPosTable[id].x, (int)m_uiPosTable[id].y, m_spriteTable[id].m_tex.width / 2,
-	                                 m_spriteTable[id].m_tex.height / 2, DASH_BUTTON,
-	                                 true, m_uiVisiblesTable[id] );
+	    // When touch buttons are on, re-registers the rect with the old visibility first;
+	    // set_enable_touch then applies the new value.
+	    InputManager.remove_touch_rect( DASH_BUTTON );
+	    if( GameCore.m_commonWork._touch_button == 0 ){
+	        InputManager.add_touch_rect( (int)m_uiPosTable[id].x, (int)m_uiPosTable[id].y, m_spriteTable[id].m_tex.width / 2,
+	                                     m_spriteTable[id].m_tex.height / 2, DASH_BUTTON,
+	                                     true, m_uiVisiblesTable[id] );
+	    }
         m_uiVisiblesTable[UI_DASH] = isVisible;
         InputManager.set_enable_touch(DASH_BUTTON, isVisible);
 	}
