@@ -186,7 +186,7 @@ public class Util
 	//-------------------------------
 	public static void WriteFile(string path,byte[] data)
 	{
-		FileStream	fp = new FileStream(path,FileMode.OpenOrCreate, FileAccess.Write);
+		FileStream	fp = new FileStream(path,FileMode.Create, FileAccess.Write);
 		fp.Write(data,0,data.Length);
 		fp.Close();
 	}
@@ -570,7 +570,7 @@ public class Util
 				break;
 			}
 		}
-		return	128;
+		return	ret;
 	}
 	public	static	void p(object msg)
 	{
