@@ -1036,9 +1036,9 @@ public partial class BattleEffect
             int cmdType = ba._animationType;
             bee.nullPosType = GetNullPosType(cmdType, EffectType.SSO, index);
 
-            // Unlike the "me" branch, the side here is chosen from the attacker's id, not the
+            // As in the "me" branch, the side here is chosen from the anchored member's id, the
             // defender's.
-            v2 =   attackMem < 10 ?
+            v2 =   defMem < 10 ?
                  GetNullPos(bee, true, 0) :
                  GetNullPos(bee, false, 0);
 
