@@ -163,9 +163,7 @@ public class FileSaveLoad {
 		
 		try
 		{
-			// OpenOrCreate does not truncate, so bytes past size from a longer earlier file
-			// remain.
-			System.IO.FileStream fs = new System.IO.FileStream(path, System.IO.FileMode.OpenOrCreate, System.IO.FileAccess.Write, System.IO.FileShare.None);
+			System.IO.FileStream fs = new System.IO.FileStream(path, System.IO.FileMode.Create, System.IO.FileAccess.Write, System.IO.FileShare.None);
 			fs.Write(buf, 0, size);
 			fs.Dispose();
 		}
