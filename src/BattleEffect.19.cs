@@ -732,8 +732,8 @@ public partial class BattleEffect
 	}
 
 	/// <summary>
-	/// arg is "palette_frames". array2 is the same array as palroll[num], so the rotation happens
-	/// in place: entries 4..15 shift down one, 15 takes the old 4, and 0, 2 and 3 stay fixed.
+	/// arg is "palette_frames". array2 is a copy of palroll[num], so every entry reads the old
+	/// palette: 4..15 shift down one, 1 takes the old 4, 15 the old 1, and 0, 2 and 3 stay fixed.
 	/// </summary>
 	private bool cmd_pallet_roll(string arg)
 	{
@@ -748,7 +748,7 @@ public partial class BattleEffect
 		this.pal_roll_cnt++;
 		if (this.pal_roll_cnt < num2)
 		{
-			Color32[] array2 = this.palroll[num];
+			Color32[] array2 = (Color32[])this.palroll[num].Clone();
 			for (int i = 0; i < 16; i++)
 			{
 				if (i == 0 || i == 2 || i == 3)
@@ -757,7 +757,6 @@ public partial class BattleEffect
 				}
 				else if (i == 1)
 				{
-					// Entry 1 is overwritten by the old entry 4, so it drops out of the cycle.
 					array2[1] = this.palroll[num][4];
 				}
 				else if (i == 15)
@@ -876,7 +875,7 @@ public partial class BattleEffect
 				}
 				return false;
 			}
-			Color32[] array2 = this.palroll[num];
+			Color32[] array2 = (Color32[])this.palroll[num].Clone();
 			for (int k = 0; k < 16; k++)
 			{
 				if (k == 0 || k == 2 || k == 3)
@@ -996,7 +995,7 @@ public partial class BattleEffect
 				}
 				return false;
 			}
-			Color32[] array2 = this.palroll[num];
+			Color32[] array2 = (Color32[])this.palroll[num].Clone();
 			for (int k = 0; k < 16; k++)
 			{
 				if (k == 0 || k == 2 || k == 3)
