@@ -93,6 +93,41 @@ public class BattleTests
 	}
 
 	[Fact]
+	public void AnEncounterInPlaceSixAtMonsterLevelFifteenEnds()
+	{
+		GameBoot.Ensure();
+		NewGameParty();
+		GameCore.m_battle._dm_encount = BattleWork.dm_encount;
+		BattleWork.battle_opt = 0;
+		int place = BattleWork.place_id, level = BattleWork.monster_level, before = BattleWork.monster_kind_id;
+		BattleWork.place_id = 6;
+		// Level 15 floors X at 240 before the party shift, so every sub pick in place 6 draws 184 or more.
+		BattleWork.monster_level = 15;
+		BattleWork.monster_kind_id = 2;
+		try
+		{
+			var run = new System.Threading.Thread(() =>
+			{
+				for (int i = 0; i < 20; i++)
+				{
+					var calc = new MonsterEncountCalc();
+					calc.Init();
+					calc.Execute();
+				}
+			}) { IsBackground = true };
+			run.Start();
+			Assert.True(run.Join(20000));
+			Assert.NotEmpty(BattleWork.monster_list);
+		}
+		finally
+		{
+			BattleWork.place_id = place;
+			BattleWork.monster_level = level;
+			BattleWork.monster_kind_id = before;
+		}
+	}
+
+	[Fact]
 	public void AHitThatEmptiesHpDownsTheUnitAndCostsOneLp()
 	{
 		BattleScene battle = GameCore.m_battle;
