@@ -317,7 +317,7 @@ namespace MassCombat
 					my_siki.ssiki_no = 255;
 					mwk1 = 0;
 					my_siki_data_set();
-					if ((mess_sts & 4) != 0)
+					if ((mess_sts & 4) == 0)
 					{
 						my_com_chk_state = 105;
 						break;
