@@ -170,6 +170,16 @@ public class MenuTests
 			Assert.Equal(("Def", adef.ToString(), "M.Def", amdef.ToString()),
 				(Shown("mtxt_cmd_455"), Shown("sttxt_kogeki_R"), Shown("mtxt_cmd_n_002"), Shown("sttxt_n_002")));
 			Assert.Equal(ItemLine(96), Shown("mtxt_n_001"));
+			// Change on the armour slot swaps among the armour slots: down and back up, the
+			// cursor is on the worn armour again and its figures, not the sword's, are shown.
+			Press("KeyButton3");
+			Press("KeyDown");
+			Press("KeyUp");
+			Assert.Equal(("Def", adef.ToString(), "M.Def", amdef.ToString()),
+				(Shown("mtxt_cmd_455"), Shown("sttxt_kogeki_R"), Shown("mtxt_cmd_n_002"), Shown("sttxt_n_002")));
+			Assert.Equal(ItemLine(96), Shown("mtxt_n_001"));
+			Press("KeyButton1");
+			Assert.Equal(MENU_ID.EQUIP, Open());
 			Assert.Empty(thrown);
 		}
 		finally
