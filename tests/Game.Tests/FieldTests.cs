@@ -91,7 +91,8 @@ public class FieldTests : IDisposable
 	}
 
 	// A script added beside the game's own (r3script): a failed check skips its goto, a <label> line calls and
-	// returns, a passed check jumps, and a message before the end waits for a key.
+	// returns, a passed check jumps, a background colour fade ends on its colour, and a message before the end waits
+	// for a key.
 	const string Script =
 		"fldcheck|||\n" +
 		"|setFlag $<flag0100>$3||\n" +
@@ -108,6 +109,7 @@ public class FieldTests : IDisposable
 		"|end||\n" +
 		"fldright|||\n" +
 		"|set1Byte $E3$01||\n" +
+		"|fadeOutBG 255,0,0,20||\n" +
 		"||Done.|Done.\n" +
 		"|end||\n" +
 		"fldwrong|||\n" +
@@ -140,6 +142,7 @@ public class FieldTests : IDisposable
 			Assert.Equal(3, GameCore.GetFlag(100));
 			Assert.Equal((1, 1, 0, 1, 0), (mem[0xE0], mem[0xE1], mem[0xE2], mem[0xE3], mem[0xE4]));
 			Assert.Equal("Done.", drive.messageWindow[0].line[0]);
+			Assert.Equal(new UnityEngine.Color(0f, 1f, 1f), GameCore.m_field.m_bg.m_layers[0].m_color);
 			Assert.True(GameCore.IsEvent());
 			Run(2, "KeyButton0");
 			Run(30);
