@@ -129,6 +129,18 @@ public class SaveTests : IDisposable
 	}
 
 	[Fact]
+	public void LoadingASlotWithNoFileEndsAndTheNextSaveIsWritten()
+	{
+		GameCore.m_partyWork._party_money = 4321;
+		SaveData.Load(6);
+		Wait();
+		Assert.Same(m_party, GameCore.m_partyWork);
+		Assert.Equal(4321, GameCore.m_partyWork._party_money);
+		Save(2);
+		Assert.True(File.Exists(m_folder + "save_data2"));
+	}
+
+	[Fact]
 	public void TheSettingsFileKeepsTheVolumesAndKeysAcrossAWriteAndARead()
 	{
 		string oldPath = Application.persistentDataPath;
