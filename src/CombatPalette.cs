@@ -54,9 +54,9 @@ public class CombatPalette
           // Colours are 15-bit words (5 bits each of blue, green and red from high to low), and
           // each channel is shifted left by 3. A full 31 becomes 248, so pure white is never
           // reached.
-          color.b = (float) (int) ((int) (numArray1[index2] & 31744) >> 10 << 3) / (float) byte.MaxValue;
-          color.g = (float) (int) ((int) (numArray1[index2] & 992) >> 5 << 3) / (float) byte.MaxValue;
-          color.r = (float) (int) ((int) (numArray1[index2] & 31) << 3) / (float) byte.MaxValue;
+          color.b = (float) ((numArray1[index2] & 31744) >> 10 << 3) / (float) byte.MaxValue;
+          color.g = (float) ((numArray1[index2] & 992) >> 5 << 3) / (float) byte.MaxValue;
+          color.r = (float) ((numArray1[index2] & 31) << 3) / (float) byte.MaxValue;
           // Entry 0 of each palette is always transparent.
           color.a = index4 == 0 ? 0.0f : 1f;
           ++index2;
@@ -67,9 +67,9 @@ public class CombatPalette
       {
         for (int index4 = 0; index4 < 16; ++index4)
         {
-          color.b = (float) (int) ((int) (numArray2[index3] & 31744) >> 10 << 3) / (float) byte.MaxValue;
-          color.g = (float) (int) ((int) (numArray2[index3] & 992) >> 5 << 3) / (float) byte.MaxValue;
-          color.r = (float) (int) ((int) (numArray2[index3] & 31) << 3) / (float) byte.MaxValue;
+          color.b = (float) ((numArray2[index3] & 31744) >> 10 << 3) / (float) byte.MaxValue;
+          color.g = (float) ((numArray2[index3] & 992) >> 5 << 3) / (float) byte.MaxValue;
+          color.r = (float) ((numArray2[index3] & 31) << 3) / (float) byte.MaxValue;
           color.a = index4 == 0 ? 0.0f : 1f;
           ++index3;
           // In the effect palettes pure black is also transparent. Unit palettes keep black as

@@ -174,7 +174,7 @@ namespace MassCombat
                         float speed = 6;
                         for (int cnt = 0; cnt < m_umas.Length; cnt++)
                         {
-                            m_umaMoveEffectTable[cnt] = (RadomUmaMove)em.CreateEffect<RadomUmaMove>();
+                            m_umaMoveEffectTable[cnt] = em.CreateEffect<RadomUmaMove>();
                             if (cnt == (m_umas.Length - 1))
                             {
                                 // The last object moves only in x, to 208, keeping its own y; the
@@ -212,7 +212,7 @@ namespace MassCombat
                         speed = 18;
                         for (int cnt = 0; cnt < m_umas.Length; cnt++)
                         {
-                            m_umaMoveEffectTable[cnt] = (RadomUmaMove)em.CreateEffect<RadomUmaMove>();
+                            m_umaMoveEffectTable[cnt] = em.CreateEffect<RadomUmaMove>();
                             m_umaMoveEffectTable[cnt].Initialize(m_umas[cnt], cnt == (m_umas.Length - 1), 816, m_umas[cnt].GetPosition().y, speed, tableNum[cnt]);
                         }
 
@@ -226,11 +226,11 @@ namespace MassCombat
                             {
                                 // The smallest ux among the targeted enemy units marks the line
                                 // the runners must cross before the hit effects begin.
-                                m_enemyPosX = (int)m_yourUnit[unitId].ux;
+                                m_enemyPosX = m_yourUnit[unitId].ux;
                             }
                             else if (m_enemyPosX > m_yourUnit[unitId].ux)
                             {
-                                m_enemyPosX = (int)m_yourUnit[unitId].ux;
+                                m_enemyPosX = m_yourUnit[unitId].ux;
                             }
                         }
                         // Converts the found x from battle coordinates to screen coordinates,

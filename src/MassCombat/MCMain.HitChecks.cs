@@ -33,7 +33,7 @@ namespace MassCombat
                             this.ene_com_chk_state = S_BATTLE;
                             break;
                         }
-                        int index1 = (int) this.ene_siki.ssiki_adr;
+                        int index1 = this.ene_siki.ssiki_adr;
                         // The mask 160 is bits 128 and 32. If neither is set on the commander's
                         // unit, there is no commander message to show.
                         if ((this.ene_unit[index1].uflg & 160) == 0)
@@ -53,7 +53,7 @@ namespace MassCombat
                         this.ene_com_chk_state = 30;
                         break;
                     case 20:
-                        mess_no = (int) this.ene_siki.ssiki_dmess;
+                        mess_no = this.ene_siki.ssiki_dmess;
                         // Each display start ends the loop for this frame. The next state runs
                         // only on a later call, after the message has been put up.
                         this.init_make_display(mc_my_ene_mess_disp_tbl);
@@ -136,7 +136,7 @@ namespace MassCombat
                     // is below 255.
                     if (this.my_com.cmno == 44)
                         index2 = this.my_siki.ssiki_adr;
-                    else if (((int) this.my_com.cmflg & 128) != 0)
+                    else if ((this.my_com.cmflg & 128) != 0)
                         index2 = this.my_siki.ssiki_adr;
                 }
                 this.com_proc_tbl(this.my_com.cmno, 0);
@@ -156,7 +156,7 @@ namespace MassCombat
                 {
                     if (this.ene_com.cmno == 44)
                         index2 = this.ene_siki.ssiki_adr;
-                    else if (((int) this.ene_com.cmflg & 128) != 0)
+                    else if ((this.ene_com.cmflg & 128) != 0)
                         index2 = this.ene_siki.ssiki_adr;
                 }
                 this.com_proc_tbl(this.ene_com.cmno, 1);
@@ -210,17 +210,17 @@ namespace MassCombat
             battle_sts |= 4;
             this.my_keep_cnt = 0;
             this.my_keep_x1 = 0;
-            this.mwk1 = (int) this.my_ucnt;
+            this.mwk1 = this.my_ucnt;
             int index1 = 0;
             // The live-unit count mwk1 counts down only on slots without bit 128 (dead). Dead
             // slots are skipped but still stepped over, so the scan stops after the last live unit
             // instead of at the array end.
             while (this.mwk1 > 0)
             {
-                if (((int) this.my_unit[index1].uflg & 128) == 0)
+                if ((this.my_unit[index1].uflg & 128) == 0)
                 {
                     --this.mwk1;
-                    if (((int) this.my_unit[index1].uflg & MC_FUKU_X) == 0)
+                    if ((this.my_unit[index1].uflg & MC_FUKU_X) == 0)
                     {
                         // uacc5 holds the damage dealt this frame and is reset before the new hit
                         // is resolved.
@@ -248,14 +248,14 @@ namespace MassCombat
             battle_sts |= 4;
             this.ene_keep_cnt = 0;
             this.ene_keep_x1 = 0;
-            this.mwk1 = (int) this.ene_ucnt;
+            this.mwk1 = this.ene_ucnt;
             int index1 = 0;
             while (this.mwk1 > 0)
             {
-                if (((int) this.ene_unit[index1].uflg & 128) == 0)
+                if ((this.ene_unit[index1].uflg & 128) == 0)
                 {
                     --this.mwk1;
-                    if (((int) this.ene_unit[index1].uflg & MC_FUKU_X) == 0)
+                    if ((this.ene_unit[index1].uflg & MC_FUKU_X) == 0)
                     {
                         this.ene_unit[index1].uacc5 = 0;
                         this.ene_unit_hit_chk(index1);
@@ -282,14 +282,14 @@ namespace MassCombat
         private void my_unit_hit_chk(int uno)
         {
             int num1 = -1;
-            this.mwk7 = (int) this.ene_ucnt;
+            this.mwk7 = this.ene_ucnt;
             int index1 = 0;
             while (this.mwk7 > 0)
             {
-                if (((int) this.ene_unit[index1].uflg & 128) == 0)
+                if ((this.ene_unit[index1].uflg & 128) == 0)
                 {
                     --this.mwk7;
-                    if (((int) this.ene_unit[index1].uflg & MC_FUKU_X) == 0 && this.hit_chk_bb((int) this.my_unit[uno].ux, (int) this.my_unit[uno].uy, (int) this.my_unit[uno].uosize, (int) this.ene_unit[index1].ux, (int) this.ene_unit[index1].uy, (int) this.ene_unit[index1].uosize, true) > -1)
+                    if ((this.ene_unit[index1].uflg & MC_FUKU_X) == 0 && this.hit_chk_bb(this.my_unit[uno].ux, this.my_unit[uno].uy, this.my_unit[uno].uosize, this.ene_unit[index1].ux, this.ene_unit[index1].uy, this.ene_unit[index1].uosize, true) > -1)
                         num1 = index1;
                 }
                 ++index1;
@@ -305,14 +305,14 @@ namespace MassCombat
         private void ene_unit_hit_chk(int uno)
         {
             int num1 = -1;
-            this.mwk7 = (int) this.my_ucnt;
+            this.mwk7 = this.my_ucnt;
             int index1 = 0;
             while (this.mwk7 > 0)
             {
-                if (((int) this.my_unit[index1].uflg & 128) == 0)
+                if ((this.my_unit[index1].uflg & 128) == 0)
                 {
                     --this.mwk7;
-                    if (((int) this.my_unit[index1].uflg & MC_FUKU_X) == 0 && this.hit_chk_bb((int) this.ene_unit[uno].ux, (int) this.ene_unit[uno].uy, (int) this.ene_unit[uno].uosize, (int) this.my_unit[index1].ux, (int) this.my_unit[index1].uy, (int) this.my_unit[index1].uosize, false) > -1)
+                    if ((this.my_unit[index1].uflg & MC_FUKU_X) == 0 && this.hit_chk_bb(this.ene_unit[uno].ux, this.ene_unit[uno].uy, this.ene_unit[uno].uosize, this.my_unit[index1].ux, this.my_unit[index1].uy, this.my_unit[index1].uosize, false) > -1)
                         num1 = index1;
                 }
                 ++index1;
@@ -363,33 +363,33 @@ namespace MassCombat
         /// </summary>
         private void my_hit_val_set()
         {
-            this.mwk1 = (int) this.my_ucnt;
+            this.mwk1 = this.my_ucnt;
             int index1 = 0;
             while (this.mwk1 > 0)
             {
-                this.mwk2 = (int) this.my_unit[index1].uflg;
+                this.mwk2 = this.my_unit[index1].uflg;
                 if ((this.mwk2 & 128) == 0)
                 {
                     --this.mwk1;
                     if ((this.mwk2 & MC_FUKU_X) == 0)
                     {
-                        this.mwk3 = (int) this.my_unit[index1].uhp;
+                        this.mwk3 = this.my_unit[index1].uhp;
                         // The subtraction is done in int, so damage larger than the remaining HP
                         // gives a value at or below 0 and not a wrapped one.
-                        int data = this.mwk3 - (int) this.my_unit[index1].uacc2;
+                        int data = this.mwk3 - this.my_unit[index1].uacc2;
                         this.my_unit[index1].uhp = data;
                         if (data > 0)
                         {
-                            int ucacc1 = (int) this.my_unit[index1].uacc1;
+                            int ucacc1 = this.my_unit[index1].uacc1;
                             if (ucacc1 > 0)
                             {
                                 this.mwk3 = ucacc1 + 2;
                                 if (this.mwk3 > 16)
                                     this.mwk3 = 16;
                                 this.my_unit[index1].ux += this.mwk3;
-                                if ((int) this.my_unit[index1].ux < this.my_dead_line)
+                                if (this.my_unit[index1].ux < this.my_dead_line)
                                 {
-                                    int index2 = (int) this.my_unit[index1].ufno;
+                                    int index2 = this.my_unit[index1].ufno;
                                     // Only units in the front row, where the row number is 0, add
                                     // to the keep counters that record how far the front line was
                                     // pushed.
@@ -422,31 +422,31 @@ namespace MassCombat
         /// </summary>
         private void ene_hit_val_set()
         {
-            this.mwk1 = (int) this.ene_ucnt;
+            this.mwk1 = this.ene_ucnt;
             int index1 = 0;
             while (this.mwk1 > 0)
             {
-                this.mwk2 = (int) this.ene_unit[index1].uflg;
+                this.mwk2 = this.ene_unit[index1].uflg;
                 if ((this.mwk2 & 128) == 0)
                 {
                     --this.mwk1;
                     if ((this.mwk2 & MC_FUKU_X) == 0)
                     {
-                        this.mwk3 = (int) this.ene_unit[index1].uhp;
-                        int data = this.mwk3 - (int) this.ene_unit[index1].uacc2;
+                        this.mwk3 = this.ene_unit[index1].uhp;
+                        int data = this.mwk3 - this.ene_unit[index1].uacc2;
                         this.ene_unit[index1].uhp = data;
                         if (data > 0)
                         {
-                            int ucacc1 = (int) this.ene_unit[index1].uacc1;
+                            int ucacc1 = this.ene_unit[index1].uacc1;
                             if (ucacc1 > 0)
                             {
                                 this.mwk3 = ucacc1 + 2;
                                 if (this.mwk3 > 16)
                                     this.mwk3 = 16;
                                 this.ene_unit[index1].ux -= this.mwk3;
-                                if (this.ene_dead_line_chk((int) this.ene_unit[index1].ux) == 0)
+                                if (this.ene_dead_line_chk(this.ene_unit[index1].ux) == 0)
                                 {
-                                    int index2 = (int) this.ene_unit[index1].ufno;
+                                    int index2 = this.ene_unit[index1].ufno;
                                     if (this.ene_retu_no_calc(index2) == 0)
                                     {
                                         ++this.ene_keep_cnt;
@@ -518,23 +518,23 @@ namespace MassCombat
             }
             else
             {
-                int udef = (int) this.ene_unit[euno].udef;
+                int udef = this.ene_unit[euno].udef;
                 // Defence: the target's converted def, plus ssiki_def times one step for every 32
                 // wiz when the target is itself defending. It is scaled to 8.8 fixed point by
                 // E_STR and multiplied by a random factor rwk + ssiki_defp1, then shifted back
                 // down by 8.
                 this.mwk2 = this.ene_def_chg(udef);
-                if (((int) this.ene_unit[euno].usts & 1) != 0)
+                if ((this.ene_unit[euno].usts & 1) != 0)
                 {
-                    int war = (int) this.ene_unit[euno].uwiz;
+                    int war = this.ene_unit[euno].uwiz;
                     int num = this.ene_wiz_chk(war) / 32;
-                    this.mwk2 += (int) this.ene_siki.ssiki_def * num;
+                    this.mwk2 += this.ene_siki.ssiki_def * num;
                 }
                 // For example, with def 100, E_STR 100 and a factor of 256, (100<<8)/100 = 256 and
                 // 256*256>>8 = 256. The factor acts in 1/256 steps relative to E_STR.
                 this.acc16_b = (this.mwk2 << 8) / E_STR;
                 this.rnd_calc(this.ene_siki.ssiki_defp);
-                this.acc8_a = this.rwk + (int) this.ene_siki.ssiki_defp1;
+                this.acc8_a = this.rwk + this.ene_siki.ssiki_defp1;
                 this.mwk2 = this.acc8_a * this.acc16_b >> 8;
                 int i = this.battle_wiz_chk(0, this.my_com.cmno);
                 // The wiz left after paying the hit cost drives the attack bonus: one random roll
@@ -542,12 +542,12 @@ namespace MassCombat
                 int war1 = this.my_wiz_dec(i, muno);
                 int war2 = this.my_wiz_chk(war1);
                 int num1 = war2 / 32;
-                this.rnd_calc((int) this.my_siki.ssiki_str);
+                this.rnd_calc(this.my_siki.ssiki_str);
                 int num2 = num1 * this.rwk;
-                int str = this.my_str_chg((int) this.my_unit[muno].ustr) + num2;
+                int str = this.my_str_chg(this.my_unit[muno].ustr) + num2;
                 this.acc16_b = (str << 8) / E_STR;
                 this.rnd_calc(this.my_siki.ssiki_strp);
-                this.acc8_a = this.rwk + (int) this.my_siki.ssiki_strp1;
+                this.acc8_a = this.rwk + this.my_siki.ssiki_strp1;
                 int num3 = this.acc8_a * this.acc16_b >> 8;
                 if (DebugMenu.m_debug_mc_no_damage_ene)
                     num3 = 0;
@@ -589,28 +589,28 @@ namespace MassCombat
             }
             else
             {
-                int udef = (int) this.my_unit[euno].udef;
+                int udef = this.my_unit[euno].udef;
                 this.mwk2 = this.my_def_chg(udef);
-                if (((int) this.my_unit[euno].usts & 1) != 0)
+                if ((this.my_unit[euno].usts & 1) != 0)
                 {
-                    int war = (int) this.my_unit[euno].uwiz;
+                    int war = this.my_unit[euno].uwiz;
                     int num = this.my_wiz_chk(war) / 32;
-                    this.mwk2 += (int) this.my_siki.ssiki_def * num;
+                    this.mwk2 += this.my_siki.ssiki_def * num;
                 }
                 this.acc16_b = (this.mwk2 << 8) / E_STR;
                 this.rnd_calc(this.my_siki.ssiki_defp);
-                this.acc8_a = this.rwk + (int) this.my_siki.ssiki_defp1;
+                this.acc8_a = this.rwk + this.my_siki.ssiki_defp1;
                 this.mwk2 = this.acc8_a * this.acc16_b >> 8;
                 int i = this.battle_wiz_chk(0, this.ene_com.cmno);
                 int war1 = this.ene_wiz_dec(i, muno);
                 int war2 = this.ene_wiz_chk(war1);
                 int num1 = war2 / 32;
-                this.rnd_calc((int) this.ene_siki.ssiki_str);
+                this.rnd_calc(this.ene_siki.ssiki_str);
                 int num2 = num1 * this.rwk;
-                int str = this.ene_str_chg((int) this.ene_unit[muno].ustr) + num2;
+                int str = this.ene_str_chg(this.ene_unit[muno].ustr) + num2;
                 this.acc16_b = (str << 8) / E_STR;
                 this.rnd_calc(this.ene_siki.ssiki_strp);
-                this.acc8_a = this.rwk + (int) this.ene_siki.ssiki_strp1;
+                this.acc8_a = this.rwk + this.ene_siki.ssiki_strp1;
                 int num3 = this.acc8_a * this.acc16_b >> 8;
                 if (DebugMenu.m_debug_mc_no_damage)
                     num3 = 0;
@@ -633,7 +633,7 @@ namespace MassCombat
         /// </summary>
         private void my_keep_inc(int muno, int euno)
         {
-            if (((int) this.ene_unit[euno].usts & 1) != 0 && this.my_safe_line < 3 + (int) this.my_unit[muno].uacc1 + (int) this.my_unit[muno].ux)
+            if ((this.ene_unit[euno].usts & 1) != 0 && this.my_safe_line < 3 + this.my_unit[muno].uacc1 + this.my_unit[muno].ux)
                 return;
             this.my_unit[muno].uacc1 += 3;
         }
@@ -643,7 +643,7 @@ namespace MassCombat
         /// </summary>
         private void ene_keep_inc(int muno, int euno)
         {
-            if (((int) this.my_unit[euno].usts & 1) != 0 && (int) this.ene_unit[muno].ux - (int) this.ene_unit[muno].uacc1 - 3 < this.ene_safe_line)
+            if ((this.my_unit[euno].usts & 1) != 0 && this.ene_unit[muno].ux - this.ene_unit[muno].uacc1 - 3 < this.ene_safe_line)
                 return;
             this.ene_unit[muno].uacc1 += 3;
         }
@@ -672,7 +672,7 @@ namespace MassCombat
             this.mwk2 &= -2;
             this.mwk2 |= 128;
             this.my_unit[uno].uflg = this.mwk2;
-            --this.my_form_adr[(int) this.my_unit[uno].ufno].facnt;
+            --this.my_form_adr[this.my_unit[uno].ufno].facnt;
             --this.my_ucnt;
             ++this.my_usts.udead_cnt;
         }
@@ -684,7 +684,7 @@ namespace MassCombat
             this.mwk2 &= -2;
             this.mwk2 |= 128;
             this.ene_unit[uno].uflg = this.mwk2;
-            --this.ene_form_adr[(int) this.ene_unit[uno].ufno].facnt;
+            --this.ene_form_adr[this.ene_unit[uno].ufno].facnt;
             --this.ene_ucnt;
             ++this.ene_usts.udead_cnt;
         }
@@ -699,7 +699,7 @@ namespace MassCombat
             int num = 0;
             m_form_select = true;
             this.my_com_9();
-            if (((int) this.my_com.cmflg & 1) != 0)
+            if ((this.my_com.cmflg & 1) != 0)
             {
                 this.my_com.cmflg &= -2;
                 this.my_com.cmacc1 = 0;
@@ -713,7 +713,7 @@ namespace MassCombat
         {
             int num = 0;
             this.ene_com_9();
-            if (((int) this.ene_com.cmflg & 1) != 0)
+            if ((this.ene_com.cmflg & 1) != 0)
             {
                 this.ene_com.cmflg &= -2;
                 this.ene_com.cmacc1 = 0;
@@ -751,21 +751,21 @@ namespace MassCombat
         {
             for (int index = retu_no; index < retu_no + retu_cnt; ++index)
             {
-                for (int i1 = 0; i1 < (int) this.my_retu[index].rtcnt; ++i1)
+                for (int i1 = 0; i1 < this.my_retu[index].rtcnt; ++i1)
                 {
-                    int i2 = (int) this.my_retu[index].rtno[i1];
-                    int num1 = (int) this.my_form_adr[i2].facnt;
-                    int num2 = (int) this.my_form_adr[i2].faadr;
+                    int i2 = this.my_retu[index].rtno[i1];
+                    int num1 = this.my_form_adr[i2].facnt;
+                    int num2 = this.my_form_adr[i2].faadr;
                     int num3 = 0;
                     // facnt counts live units only, so dead entries in the formation list are
                     // stepped over without being counted.
                     while (num1 > 0)
                     {
-                        int index1 = (int) this.my_form[num2 + num3];
-                        if (((int) this.my_unit[index1].uflg & 128) == 0)
+                        int index1 = this.my_form[num2 + num3];
+                        if ((this.my_unit[index1].uflg & 128) == 0)
                         {
                             --num1;
-                            if (((int) this.my_unit[index1].uflg & MC_FUKU_X) == 0)
+                            if ((this.my_unit[index1].uflg & MC_FUKU_X) == 0)
                             {
                                 switch (table_no)
                                 {
@@ -804,19 +804,19 @@ namespace MassCombat
         {
             for (int index = retu_no; index < retu_no + retu_cnt; ++index)
             {
-                for (int i1 = 0; i1 < (int) this.ene_retu[index].rtcnt; ++i1)
+                for (int i1 = 0; i1 < this.ene_retu[index].rtcnt; ++i1)
                 {
-                    int i2 = (int) this.ene_retu[index].rtno[i1];
-                    int num1 = (int) this.ene_form_adr[i2].facnt;
-                    int num2 = (int) this.ene_form_adr[i2].faadr;
+                    int i2 = this.ene_retu[index].rtno[i1];
+                    int num1 = this.ene_form_adr[i2].facnt;
+                    int num2 = this.ene_form_adr[i2].faadr;
                     int num3 = 0;
                     while (num1 > 0)
                     {
-                        int index1 = (int) this.ene_form[num2 + num3];
-                        if (((int) this.ene_unit[index1].uflg & 128) == 0)
+                        int index1 = this.ene_form[num2 + num3];
+                        if ((this.ene_unit[index1].uflg & 128) == 0)
                         {
                             --num1;
-                            if (((int) this.ene_unit[index1].uflg & MC_FUKU_X) == 0)
+                            if ((this.ene_unit[index1].uflg & MC_FUKU_X) == 0)
                             {
                                 switch (table_no)
                                 {
@@ -880,7 +880,7 @@ namespace MassCombat
         private void dhohei_chk(int type, int uno)
         {
             ++this.mwk4;
-            int num = type != 0 ? (int) this.ene_unit[uno].ubno : (int) this.my_unit[uno].ubno;
+            int num = type != 0 ? this.ene_unit[uno].ubno : this.my_unit[uno].ubno;
             if (num != 0 && num != 15)
                 return;
             ++this.mwk41;
@@ -903,7 +903,7 @@ namespace MassCombat
         private void dxy_calc(int type, int uno)
         {
             ++value_cnt1;
-            int num = type != 0 ? (int) this.ene_unit[uno].ux : (int) this.my_unit[uno].ux;
+            int num = type != 0 ? this.ene_unit[uno].ux : this.my_unit[uno].ux;
             // x values with COM_INIT_DATA bits set, or below 0, count as 0 so they cannot distort
             // the row average.
             if ((num & COM_INIT_DATA) != 0 || num < 0)
@@ -920,7 +920,7 @@ namespace MassCombat
             {
                 this.my_unit[uno].ustr = this.my_unit[uno].ustr1;
                 this.my_unit[uno].uwiz += data_mwk4;
-                if ((int) this.my_unit[uno].uwiz <= (int) this.my_unit[uno].uwiz1)
+                if (this.my_unit[uno].uwiz <= this.my_unit[uno].uwiz1)
                     return;
                 this.my_unit[uno].uwiz = this.my_unit[uno].uwiz1;
             }
@@ -928,7 +928,7 @@ namespace MassCombat
             {
                 this.ene_unit[uno].ustr = this.ene_unit[uno].ustr1;
                 this.ene_unit[uno].uwiz += data_mwk4;
-                if ((int) this.ene_unit[uno].uwiz <= (int) this.ene_unit[uno].uwiz1)
+                if (this.ene_unit[uno].uwiz <= this.ene_unit[uno].uwiz1)
                     return;
                 this.ene_unit[uno].uwiz = this.ene_unit[uno].uwiz1;
             }
@@ -942,14 +942,14 @@ namespace MassCombat
             if (type == 0)
             {
                 this.my_unit[uno].ustr -= data_mwk4;
-                if ((int) this.my_unit[uno].ustr >= 0)
+                if (this.my_unit[uno].ustr >= 0)
                     return;
                 this.my_unit[uno].ustr = 0;
             }
             else
             {
                 this.ene_unit[uno].ustr -= data_mwk4;
-                if ((int) this.ene_unit[uno].ustr >= 0)
+                if (this.ene_unit[uno].ustr >= 0)
                     return;
                 this.ene_unit[uno].ustr = 0;
             }
@@ -989,14 +989,14 @@ namespace MassCombat
         /// </summary>
         private void my_sts_max(MCMain.MCENUM type)
         {
-            this.mwk2 = (int) this.my_ucnt;
+            this.mwk2 = this.my_ucnt;
             int index = 0;
             while (this.mwk2 > 0)
             {
-                if (((int) this.my_unit[index].uflg & 128) == 0)
+                if ((this.my_unit[index].uflg & 128) == 0)
                 {
                     --this.mwk2;
-                    if (((int) this.my_unit[index].uflg & MC_FUKU_X) == 0)
+                    if ((this.my_unit[index].uflg & MC_FUKU_X) == 0)
                     {
                         switch (type)
                         {
@@ -1024,14 +1024,14 @@ namespace MassCombat
 
         private void ene_sts_max(MCMain.MCENUM type)
         {
-            this.mwk2 = (int) this.ene_ucnt;
+            this.mwk2 = this.ene_ucnt;
             int index = 0;
             while (this.mwk2 > 0)
             {
-                if (((int) this.ene_unit[index].uflg & 128) == 0)
+                if ((this.ene_unit[index].uflg & 128) == 0)
                 {
                     --this.mwk2;
-                    if (((int) this.ene_unit[index].uflg & MC_FUKU_X) == 0)
+                    if ((this.ene_unit[index].uflg & MC_FUKU_X) == 0)
                     {
                         switch (type)
                         {
@@ -1096,15 +1096,15 @@ namespace MassCombat
             switch (no)
             {
                 case 40:
-                    if (((int)this.my_unit[0].uflg & 224) != 0)
+                    if ((this.my_unit[0].uflg & 224) != 0)
                         num = 1;
                     break;
                 case 41:
-                    if (((int) this.my_unit[0].uflg & 224) != 0)
+                    if ((this.my_unit[0].uflg & 224) != 0)
                         num = 1;
                     break;
                 case 44:
-                    if (((int) this.my_unit[0].uflg & 224) != 0)
+                    if ((this.my_unit[0].uflg & 224) != 0)
                         num = 1;
                     break;
             }
@@ -1118,15 +1118,15 @@ namespace MassCombat
             switch (no)
             {
                 case 40:
-                    if (((int)this.ene_unit[0].uflg & 224) != 0)
+                    if ((this.ene_unit[0].uflg & 224) != 0)
                         num = 1;
                     break;
                 case 41:
-                    if (((int) this.ene_unit[0].uflg & 224) != 0)
+                    if ((this.ene_unit[0].uflg & 224) != 0)
                         num = 1;
                     break;
                 case 44:
-                    if (((int) this.ene_unit[0].uflg & 224) != 0)
+                    if ((this.ene_unit[0].uflg & 224) != 0)
                         num = 1;
                     break;
             }
@@ -1142,11 +1142,11 @@ namespace MassCombat
         {
             if ((mess_sts & 4) != 0)
                 return;
-            int index = (int) mc_name_type[cno];
+            int index = mc_name_type[cno];
             if ((index & 128) != 0)
             {
                 int num = index & -129;
-                name_cnt[num] += (int) mc_name_cnt[num];
+                name_cnt[num] += mc_name_cnt[num];
                 if (name_cnt[num] > MESS_NON)
                     name_cnt[num] = MESS_NON;
             }
@@ -1183,7 +1183,7 @@ namespace MassCombat
         {
             if ((efect_sts & 128) != 0)
                 return;
-            int i = (int) this.my_com.cmno;
+            int i = this.my_com.cmno;
             if (i == 5 || i == 6 || i == 33)
                 return;
             act_list.Add(new Func<bool>(this.sound_e_def));

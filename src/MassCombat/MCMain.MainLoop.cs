@@ -615,8 +615,8 @@ namespace MassCombat
 
                 case STATE_make_demo_mess.AUTO_CHK2:
                     {
-                        this.com_adr.no = (int)this.my_siki.ssiki_com[0];
-                        this.my_com.cmno = (int)this.my_siki.ssiki_com[0];
+                        this.com_adr.no = this.my_siki.ssiki_com[0];
+                        this.my_com.cmno = this.my_siki.ssiki_com[0];
                         this.com_adr.adr = 0;
                         // 0xa0 sets bits 0x80 and 0x20, the same value as 160 in COM_CHK. The bits
                         // are set only around my_com_init and are cleared in the next state.
@@ -689,8 +689,8 @@ namespace MassCombat
                         // The first command always comes from slot 0 of my_siki.ssiki_com.
                         this.com_adr.adr = 0;
 
-                        this.com_adr.no = (int)this.my_siki.ssiki_com[this.com_adr.adr];
-                        this.my_com.cmno = (int)this.my_siki.ssiki_com[this.com_adr.adr];
+                        this.com_adr.no = this.my_siki.ssiki_com[this.com_adr.adr];
+                        this.my_com.cmno = this.my_siki.ssiki_com[this.com_adr.adr];
 
                         MCMain.sound_sts |= 128;
                         this.efect_sts |= 160;

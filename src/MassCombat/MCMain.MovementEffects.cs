@@ -467,7 +467,7 @@ namespace MassCombat
                             m_wait = 0;
 
                             const int moveCount = 10;
-                            m_effect = (UnitMove)em.CreateEffect<UnitMove>();
+                            m_effect = em.CreateEffect<UnitMove>();
                             // The player's unit faces one way and walks to x 832. The enemy's
                             // faces the other way and walks to x 128. Both use a speed value of
                             // 10, sound 5 and no direction following.
@@ -796,7 +796,7 @@ namespace MassCombat
                         m_jumpHeight = UnityEngine.Random.Range(180, MY_GRAF_EX);
                         m_count = 0;
 
-                        m_weapon = (SpinCathrus)em.CreateEffect<SpinCathrus>();
+                        m_weapon = em.CreateEffect<SpinCathrus>();
                         m_weapon.Initialize();
                         m_weapon.m_x = m_startX;
                         m_weapon.m_y = m_startY;
@@ -823,7 +823,7 @@ namespace MassCombat
                     case 3:
                         // The unit's jump is only created on the update after landing. Its end is
                         // then awaited before this effect finishes.
-                        m_unitJump = (UnitJump)em.CreateEffect<UnitJump>();
+                        m_unitJump = em.CreateEffect<UnitJump>();
                         m_unitJump.Initialize(m_unitId, m_isPlayer, 2, 5);
                         ++m_proc;
                         break;
@@ -1021,7 +1021,7 @@ namespace MassCombat
                         }
                         goto case 2;
                     case 2:
-                        m_unitMove = (UnitMove)em.CreateEffect<UnitMove>();
+                        m_unitMove = em.CreateEffect<UnitMove>();
                         // The speed is passed as it stands, and the move has no sound and no
                         // direction following.
                         m_unitMove.InitializeSpeed(m_unitId, m_targetX, m_targetY, m_speed, m_isPlayer, 0, false);
@@ -1109,7 +1109,7 @@ namespace MassCombat
                             float y;
                             em.CalcUnitScreenPos(unitId, m_isPlayer, out x, out y);
 
-                            m_unitMove[i] = (UnitMove)em.CreateEffect<UnitMove>();
+                            m_unitMove[i] = em.CreateEffect<UnitMove>();
                             m_unitMove[i].InitializeSpeed(unitId, baseX, y, m_speed, m_isPlayer, 0, true);
                         }
 
@@ -1187,7 +1187,7 @@ namespace MassCombat
                         m_entry = new ObjUnitDisplayEntry[aliveUnit.Count];
                         for (int i = 0; i < m_entry.Length; ++i)
                         {
-                            m_entry[i] = (ObjUnitDisplayEntry)em.CreateEffect<ObjUnitDisplayEntry>();
+                            m_entry[i] = em.CreateEffect<ObjUnitDisplayEntry>();
                             m_entry[i].Initialize(aliveUnit[i], m_isPlayer, m_speed, m_isNotStop);
                         }
 
@@ -1368,7 +1368,7 @@ namespace MassCombat
                         }
                         goto case 1;
                     case 1:
-                        m_objUnit = (ObjNightAttackUnit)em.CreateEffect<ObjNightAttackUnit>();
+                        m_objUnit = em.CreateEffect<ObjNightAttackUnit>();
                         m_objUnit.Initialize();
                         m_objUnit.m_x = m_x;
                         m_objUnit.m_y = m_y;
@@ -1523,7 +1523,7 @@ namespace MassCombat
 
                                 int unitId = m_myUnitIdList[listIndex];
 
-                                ObjDrawOnUnit draw = (ObjDrawOnUnit)em.CreateEffect<ObjDrawOnUnit>();
+                                ObjDrawOnUnit draw = em.CreateEffect<ObjDrawOnUnit>();
                                 // The fifth argument grows by one per column (5 plus x), while the
                                 // sixth stays at 25.
                                 draw.Initialize(unitId, 6, 2, m_isPlayer, jump_x + x, jump_y);
