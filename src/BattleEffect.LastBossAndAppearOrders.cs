@@ -38,7 +38,7 @@ public partial class BattleEffect
 			SoundManager.PlaySE(Sound.getSeName(0, 154));
 		}));
 
-		frame += (int)ONE_RYUUSIN_ACT_FRAME;
+		frame += ONE_RYUUSIN_ACT_FRAME;
 		move_operate.set_frame_act(new FrameAction(frame, delegate () {
 			// The earlier sound is stopped first so the closing sound is not layered on it.
 			SoundManager.StopSE();
@@ -368,7 +368,7 @@ public partial class BattleEffect
 
 		move_operate.set_frame_act(new FrameAction(2, delegate()
 		{
-			GameCore.m_battle._effect.btlEffBgFader.SetFadeOut((int)ONE_RYUUSIN_ACT_FRAME);
+			GameCore.m_battle._effect.btlEffBgFader.SetFadeOut(ONE_RYUUSIN_ACT_FRAME);
 		}));
 
 		move_operate = new MoveOperate(pos2);
@@ -382,7 +382,7 @@ public partial class BattleEffect
 
 		move_operate = new MoveOperate(pos2);
 
-		move_operate.set_wait((int)INOCHI_KAIFUKU_FRAME_LV1);
+		move_operate.set_wait(INOCHI_KAIFUKU_FRAME_LV1);
 		move_manager.add_move_operate(move_operate);
 
 		move_operate.set_frame_act(new FrameAction(1, delegate()
@@ -400,7 +400,7 @@ public partial class BattleEffect
 		move_operate.set_wait(154);
 		move_manager.add_move_operate(move_operate);
 
-		int dissapper_frame = (int)ONE_RYUUSIN_ACT_FRAME;
+		int dissapper_frame = ONE_RYUUSIN_ACT_FRAME;
 		// 1回目
 		_frame_counter = 0;
 		move_operate.set_frame_act(new FrameAction(1, delegate()
@@ -588,7 +588,7 @@ public partial class BattleEffect
 
 		move_operate = new MoveOperate(pos2);
 
-		move_operate.set_wait((int)INOCHI_KAIFUKU_FRAME_LV1);
+		move_operate.set_wait(INOCHI_KAIFUKU_FRAME_LV1);
 		move_manager.add_move_operate(move_operate);
 
 		move_operate.set_frame_act(new FrameAction(1, delegate()
@@ -606,7 +606,7 @@ public partial class BattleEffect
 		move_operate.set_wait(154);
 		move_manager.add_move_operate(move_operate);
 
-		int dissapper_frame = (int)ONE_RYUUSIN_ACT_FRAME;
+		int dissapper_frame = ONE_RYUUSIN_ACT_FRAME;
 		// 1回目
 		_frame_counter = 0;
 		move_operate.set_frame_act(new FrameAction(1, delegate()

@@ -375,7 +375,7 @@ public partial class BattleEffect
             // 0ダメージ、回避、きりさき、よけた人除外
             int id = ba._you[i];
             // -10001 is the sentinel in _value that make_damage_value also skips.
-            if (ba._value[i] == (int)(-10001))
+            if (ba._value[i] == (-10001))
             {
                 continue;
             }

@@ -172,7 +172,7 @@ public partial class BattleEffect {
 			} else {
 				m_ava[i].now_pos = m_ava[i-1].before_pos;
 			}
-			m_ava[i].avatar.Draw( (int)Mathf.RoundToInt(m_ava[i].now_pos.x), (int)Mathf.RoundToInt(m_ava[i].now_pos.y), m_shape[task._me[0]], 0 );
+			m_ava[i].avatar.Draw( Mathf.RoundToInt(m_ava[i].now_pos.x), Mathf.RoundToInt(m_ava[i].now_pos.y), m_shape[task._me[0]], 0 );
 		}
 
 		// The command finishes once the shared move counter passes the end frame.
@@ -228,7 +228,7 @@ public partial class BattleEffect {
 			} else {
 				m_ava[numOfList*7+i].now_pos = m_ava[numOfList*7+i-1].before_pos;
 			}
-			m_ava[numOfList*7+i].avatar.Draw( (int)Mathf.RoundToInt(m_ava[numOfList*7+i].now_pos.x), (int)Mathf.RoundToInt(m_ava[numOfList*7+i].now_pos.y), m_shape[numOfList], 0 );
+			m_ava[numOfList*7+i].avatar.Draw( Mathf.RoundToInt(m_ava[numOfList*7+i].now_pos.x), Mathf.RoundToInt(m_ava[numOfList*7+i].now_pos.y), m_shape[numOfList], 0 );
 		}
 		
 		// This ends on the unit's own move counter, not the shared mv_cnt.

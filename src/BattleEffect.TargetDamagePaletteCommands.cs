@@ -194,7 +194,7 @@ public partial class BattleEffect {
         // Draw order sets layering: clone, then the battle, weapon, hit and light layers, then the
         // rest, with the mesh pass last.
         if( btlChara != null && effectCharaDrawOrd.isVisible ) {
-            btlChara.Draw(effectCharaDrawOrd.posX, effectCharaDrawOrd.posY, (int)effectCharaDrawOrd.shape, effectCharaDrawOrd.invert);
+            btlChara.Draw(effectCharaDrawOrd.posX, effectCharaDrawOrd.posY, effectCharaDrawOrd.shape, effectCharaDrawOrd.invert);
         }
     
 		//エフェクトフレームで出す

@@ -334,7 +334,7 @@ public partial class BattleEffect
 		bee.idx = bea._me[0];
 		bee.offX = 5;
 		bee.offY = 50;
-		int animationType = (int)bea._animationType;
+		int animationType = bea._animationType;
 		int oyaNo = 8;
 		bee.nullPosType = GetNullPosType(animationType, BattleEffect.EffectType.SSO, oyaNo);
 		
@@ -610,7 +610,7 @@ public partial class BattleEffect
 		if (10 <= dfc) { return true; }
 		
 
-		lifeStartPos = new Vector2((int)partypos[dfc].x, (int)partypos[dfc].y);
+		lifeStartPos = new Vector2(partypos[dfc].x, partypos[dfc].y);
 		
 		int obj_no = m_party_ch[dfc].m_obj_no;
 
@@ -622,12 +622,12 @@ public partial class BattleEffect
 		btlChara.Init(obj_no);
 		
 		//位置の調整
-		lifePosX = Mathf.RoundToInt( (int)partypos[dfc].x );
-		lifePosY = Mathf.RoundToInt( (int)partypos[dfc].y );
+		lifePosX = Mathf.RoundToInt( partypos[dfc].x );
+		lifePosY = Mathf.RoundToInt( partypos[dfc].y );
 		btlChara.SetPos( lifePosX, lifePosY );
 		btlChara.SetPriority(4999);
 
-		lifeDistance = new Vector2((int)partypos[atk].x - (int)partypos[dfc].x, (int)partypos[atk].y - (int)partypos[dfc].y);
+		lifeDistance = new Vector2(partypos[atk].x - partypos[dfc].x, partypos[atk].y - partypos[dfc].y);
 		// Each hop covers a quarter of the total distance.
 		oneLifeDistance = lifeDistance / 4f;
 		

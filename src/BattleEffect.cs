@@ -286,11 +286,11 @@ public partial class BattleEffect
     /// Both pause fields start at 65535 rather than 0. A zero start would name the first animation
     /// index and frame 0 as real pause points.
     /// </summary>
-    private int ssoplayseq_pause_anim_index = (int)(65535);
+    private int ssoplayseq_pause_anim_index = (65535);
     /// <summary>
     /// Shares the 65535 starting value with ssoplayseq_pause_anim_index.
     /// </summary>
-    private int ssoplayseq_pause_frame = (int)(65535);
+    private int ssoplayseq_pause_frame = (65535);
 
     /// <summary>
     /// Raster slot 0 is kept for the 地相 effect and slot 1 for general effects, so the two rasters

@@ -124,7 +124,7 @@ public class MonsterEncountCalc
 		_z                = Mathf.Max(_pc_counter - _decide_value, 0) / 16;
 		// Rank is the high nibble of X (0..15), then clamped per kind so it stays inside
 		// main_monster_table's row for that kind.
-		_main_monster_rank= (int)_decide_value / 16;
+		_main_monster_rank= _decide_value / 16;
 
 		// Must run before the table lookup below, since rank is up to 15 but each kind's row is
 		// shorter.
@@ -354,7 +354,7 @@ public class MonsterEncountCalc
 		_dm_encount.write(" 種族 : " + TinyDataTable.monster_syuzoku_name_table[_monster_kind_id]);
 
 		_z					= Mathf.Max(_pc_counter - _decide_value, 0) / 16;
-		_main_monster_rank	= (int)_decide_value / 16;
+		_main_monster_rank	= _decide_value / 16;
 
 		_dm_encount.write(" Z : " + _z);
 		_dm_encount.write(" ランク : " + _main_monster_rank);
@@ -572,7 +572,7 @@ public class MonsterEncountCalc
 
 			// Uses the PC-counter X (event battles), unlike random same-kind fights, which use the
 			// kind counter.
-			_main_monster_rank	= (int)_decide_value / 16;
+			_main_monster_rank	= _decide_value / 16;
 
 			clamp_main_monster();
 
@@ -585,7 +585,7 @@ public class MonsterEncountCalc
 
 			Encount.main_monster_data	mmd	= DataTable.main_monster_table[_monster_kind_id, _main_monster_rank];
 
-			int				id	= (int)mmd._monster_id;
+			int				id	= mmd._monster_id;
 
 			_dm_encount.write(" X : " + _decide_value);
 			_dm_encount.write(" ランク : " + _main_monster_rank);
@@ -1001,7 +1001,7 @@ public class MonsterEncountCalc
 
 			_decide_value		= get_decide_value(_monster_counter[_monster_kind_id]);
 
-			_main_monster_rank	= (int)_decide_value / 16;
+			_main_monster_rank	= _decide_value / 16;
 
 			clamp_main_monster_normal_battle();
 

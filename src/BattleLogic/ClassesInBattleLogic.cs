@@ -87,7 +87,7 @@ namespace BattleLogic {
         return -1;
       }
 
-      int hirameki_level = (int)unit._hirameki_Lv;
+      int hirameki_level = unit._hirameki_Lv;
       dm.set_font_col(UnityEngine.Color.yellow);
       dm.write("     閃きタイプ " + hirameki_level);
       dm.set_font_col(UnityEngine.Color.white);
@@ -189,7 +189,7 @@ namespace BattleLogic {
         return -1;
       }
 
-      int hirameki_level = (int)unit._hirameki_Lv;
+      int hirameki_level = unit._hirameki_Lv;
       dm.set_font_col(UnityEngine.Color.yellow);
       dm.write("     閃きタイプ " + hirameki_level);
       dm.set_font_col(UnityEngine.Color.white);

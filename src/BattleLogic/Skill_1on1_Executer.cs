@@ -2008,7 +2008,7 @@ namespace BattleLogic
             if (_skill._counter_skill_flag) {
                 _dm_skill.write("    カウンターなので防御 0 で計算します。");
                 // Counter skills always compute damage against a defense of 0.
-                _ref_target._defense_manager._defense = (int)0;
+                _ref_target._defense_manager._defense = 0;
             }
             // _atk_per_def uses _weapon_power as it stands, so callers that change the weapon
             // power must do so before this call.
@@ -2473,7 +2473,7 @@ namespace BattleLogic
                                                  _c_value,
                                                  BattleWork.bunshin_reference_value,
                                                  adjust_page,
-                                                 (int)_ref_acter.attack_speed,
+                                                 _ref_acter.attack_speed,
                                                  _ref_target.reduce_persent,
                                                  _ref_target.reduce_value,
                                                  cal);
@@ -2667,7 +2667,7 @@ namespace BattleLogic
                                                      exec_level,
                                                      ref_player.strength,
                                                      adjust_page,
-                                                     (int)ref_player.attack_speed,
+                                                     ref_player.attack_speed,
                                                      _ref_target.reduce_persent,
                                                      _ref_target.reduce_value,
                                                      cal);

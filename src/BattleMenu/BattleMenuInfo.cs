@@ -71,7 +71,7 @@ namespace BattleMenu
       Vector2 enePos;
       for (var i = 0; i < list.Count; ++i)
       {
-        enePos = BattleLogic.TinyMethods.get_enemy_pos((int)i);
+        enePos = BattleLogic.TinyMethods.get_enemy_pos(i);
         monsterIds[i] = list[i]._id;
 
         xs[i] = (int)enePos.x;

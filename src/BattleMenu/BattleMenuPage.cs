@@ -52,7 +52,7 @@ namespace BattleMenu
 		/// <returns>基本指揮</returns>
 		public int PageFuncSetBaseCommander()
 		{
-			int work = ((int)GameCore.m_partyWork._formation);
+			int work = (GameCore.m_partyWork._formation);
 
 			// Offsets the formation value by 64 into the command id range, e.g. formation 3 gives
 			// 64 + 3 = 67.
