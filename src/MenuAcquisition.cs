@@ -306,7 +306,7 @@ public class MenuAcquisitionFund : MenuBase
 		// groupIdCheck means no group and is skipped.
 		for (int i = 0; i < groupIdCheck.Length; i++)
 		{
-			int num3 = (int)(groupIdCheck[i] - 1);
+			int num3 = (groupIdCheck[i] - 1);
 			if (num3 >= 0 && !partyWork._tr_group[num3])
 			{
 				num2 = num3;

@@ -681,7 +681,7 @@ public class MenuAcquisitionMain : MenuBase
 				TextTacticsPrepare();
 				// Unlike TEXT_TACTICS, this id is used as-is without +1, and Convert.ToInt32
 				// throws on values outside int range.
-				str = MenuListText.GetText( 21, ( int )System.Convert.ToInt32( m_textData ) );
+				str = MenuListText.GetText( 21, System.Convert.ToInt32( m_textData ) );
 				bTactics = true;
 			}break;
 		case TEXT_DISABLE_TACTICS:

@@ -237,7 +237,7 @@ internal class MenuFormation : MenuBase
                     digitNum *= 10;
                 }
                 digitNum = digitNum == 0 ? 1 : digitNum;
-                nums[i] = ((int)(num / digitNum)) % 10;
+                nums[i] = ((num / digitNum)) % 10;
             }
 
             bool isExistsNotZero = false;
@@ -644,7 +644,7 @@ internal class MenuFormation : MenuBase
                 "speed_" + i.ToString("00"));
             m_menuWindow.AddMenuObject(m_correctionIcon[i]);
 
-            m_correctionIcon[i].position = (UnityEngine.Vector3)m_charas[i].position +
+            m_correctionIcon[i].position = m_charas[i].position +
                 CORRECTION_ICON_LOCAL_POS;
             m_correctionIcon[i].SetVisible(false);
         }

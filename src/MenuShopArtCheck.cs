@@ -244,9 +244,9 @@ public class MenuShopArtCheck : MenuBase
 			else
 			{
 				var key = InputManager.GetMenuInput( false, 0 );
-			    if ((int)key > 0)
+			    if (key > 0)
 			    {
-					switch ((int)key)
+					switch (key)
 					{
 						//装備変更
 						case (int)E_KEY.L2:

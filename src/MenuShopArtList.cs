@@ -148,9 +148,9 @@ public class MenuShopArtList : MenuBase
 			ArtsProductData artsProductData = ShopData.artsProductData[(int)artsShopData.haveType[select] - 1];
 			for (int i = 0; i < artsProductData.artsId.Length; i++)
 			{
-				if (artsProductData.artsId[i] > 0 && MenuManager.GetCharaArtsId(partyCharaId, (int)(artsProductData.artsId[i] - 1)) < 0)
+				if (artsProductData.artsId[i] > 0 && MenuManager.GetCharaArtsId(partyCharaId, (artsProductData.artsId[i] - 1)) < 0)
 				{
-					list.Add((int)(artsProductData.artsId[i] - 1));
+					list.Add((artsProductData.artsId[i] - 1));
 					list2.Add((int)artsProductData.price[i]);
 				}
 			}
@@ -296,7 +296,7 @@ public class MenuShopArtList : MenuBase
 		// field first, so the two match.
 		int partyCharaId = MenuManager.GetPartyCharaId(this.m_partyIdx);
 		PlayerWork playerWork = GameCore.m_playerWork[partyCharaId];
-		int fixed_spell_id = (int)playerWork._fixed_spell_id;
+		int fixed_spell_id = playerWork._fixed_spell_id;
 		// A fixed spell of 0 can learn any category and 7 can learn none. Types 13 and 14 are open
 		// to everyone else; otherwise the fixed spell plus 8 must equal the type, so 1 matches
 		// type 9.

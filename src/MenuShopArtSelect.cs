@@ -167,7 +167,7 @@ public class MenuShopArtSelect : MenuBase
 			{
 				menuObjectFont.SetVisible(true);
 				menuObjectTexture.SetVisible(true);
-				int num = (int)this.convertTable[(int)this.m_artsTypeTable[i]];
+				int num = this.convertTable[this.m_artsTypeTable[i]];
 				menuObjectFont.SetMenuListMsgId(MenuManager.GetArtsTypeMsgId(num));
 				menuObjectTexture.ChangeTexture(MenuManager.GetTecArtsTypeIconPath(num), false);
 			}
@@ -221,6 +221,6 @@ public class MenuShopArtSelect : MenuBase
 	/// </summary>
 	public int GetSelectArtsType()
 	{
-		return (int)this.convertTable[(int)this.m_artsTypeTable[this.m_select]];
+		return this.convertTable[this.m_artsTypeTable[this.m_select]];
 	}
 }

@@ -105,7 +105,7 @@ public class MenuShopArtsSeal : MenuBase
         }
 		else
 		{
-		    int nMenuInput = (int)InputManager.GetMenuInput(false);
+		    int nMenuInput = InputManager.GetMenuInput(false);
 		    if (nMenuInput > 0)
 		    {
 

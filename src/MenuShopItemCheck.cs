@@ -36,7 +36,7 @@ public class MenuShopItemCheck : MenuBase
 		this.m_buyNeedItemId = this.GetBuyBeedItem();
 		if (this.m_type == MENU_ID.SHOP_ITEM_BUY_CHECK)
 		{
-			int num = (int)DataTable.item_basic_data_table[this.m_selectItemId]._price;
+			int num = DataTable.item_basic_data_table[this.m_selectItemId]._price;
 			int party_money = GameCore.m_partyWork._party_money;
 			if (party_money >= num)
 			{
@@ -49,9 +49,9 @@ public class MenuShopItemCheck : MenuBase
 					this.m_maxBuySellNum = 99;
 				}
 				int itemIdx = MenuManager.GetItemIdx(this.m_selectItemId);
-				if (itemIdx >= 0 && (int)GameCore.m_partyWork._party_item_kazu[itemIdx] + this.m_maxBuySellNum > 99)
+				if (itemIdx >= 0 && GameCore.m_partyWork._party_item_kazu[itemIdx] + this.m_maxBuySellNum > 99)
 				{
-					this.m_maxBuySellNum = 99 - (int)GameCore.m_partyWork._party_item_kazu[itemIdx];
+					this.m_maxBuySellNum = 99 - GameCore.m_partyWork._party_item_kazu[itemIdx];
 				}
 				if (this.m_buyNeedItemId >= 0)
 				{
@@ -82,7 +82,7 @@ public class MenuShopItemCheck : MenuBase
 			int itemIdx2 = MenuManager.GetItemIdx(this.m_selectItemId);
 			// When selling, the maximum is the held count. The index is used without a negative
 			// check, so the selected item must already be in the inventory.
-			this.m_maxBuySellNum = (int)GameCore.m_partyWork._party_item_kazu[itemIdx2];
+			this.m_maxBuySellNum = GameCore.m_partyWork._party_item_kazu[itemIdx2];
 		}
 		this.m_buySellNum = 1;
 		this.m_select = 1;
@@ -345,7 +345,7 @@ public class MenuShopItemCheck : MenuBase
 		int itemIdx = MenuManager.GetItemIdx(this.m_selectItemId);
 		if (itemIdx >= 0)
 		{
-			return (int)GameCore.m_partyWork._party_item_kazu[itemIdx];
+			return GameCore.m_partyWork._party_item_kazu[itemIdx];
 		}
 		return 0;
 	}
@@ -377,12 +377,12 @@ public class MenuShopItemCheck : MenuBase
 		}
 		// Studio data stores item ids one-based, with 0 meaning no material, so subtracting 1
 		// turns 0 into -1.
-		return (int)(ShopData.itemStudioData[itemIdByStudioID].needItemId - 1);
+		return (ShopData.itemStudioData[itemIdByStudioID].needItemId - 1);
 	}
 
 	private int GetItemMoney()
 	{
-		int num = (int)DataTable.item_basic_data_table[this.m_selectItemId]._price;
+		int num = DataTable.item_basic_data_table[this.m_selectItemId]._price;
 		if (this.m_type == MENU_ID.SHOP_ITEM_SELL_CHECK)
 		{
 			// Sell price is half the base price, rounded down before multiplying, so an item

@@ -180,7 +180,7 @@ internal class UiVirtualPad {
 		if( m_fingerId >= 0 ){
 			if( m_fingerIdSelect >= 0 ){
 				if( !InputManager.is_touch_finger( m_fingerIdSelect, true ) ){
-					m_buttonId2 = ( int )KEY_SELECT;
+					m_buttonId2 = KEY_SELECT;
 					m_fingerIdSelect = -1;
 				}
 			}else{
@@ -202,7 +202,7 @@ internal class UiVirtualPad {
 	}
 
 	public bool IsInputSelect(){
-		return m_buttonId2 == ( int )KEY_SELECT;
+		return m_buttonId2 == KEY_SELECT;
 	}
 
     public void PadControl( )
@@ -251,19 +251,19 @@ internal class UiVirtualPad {
 				{// 右
 					m_isVisible[( int )sprite_name.rightOn] = true;
 					m_isVisible[( int )sprite_name.rightOff] = false;
-					m_buttonId = (int)KEY_RIGHT;
+					m_buttonId = KEY_RIGHT;
 				}else if( ( degreeMin + degreeOne*2 ) >= degree ){//下
 					m_isVisible[( int )sprite_name.downOn] = true;
 					m_isVisible[( int )sprite_name.downOff] = false;
-					m_buttonId = (int)KEY_DOWN;
+					m_buttonId = KEY_DOWN;
 				}else if( ( degreeMin + degreeOne*3 ) >= degree ){//左
 					m_isVisible[( int )sprite_name.leftOn] = true;
 					m_isVisible[( int )sprite_name.leftOff] = false;
-					m_buttonId = (int)KEY_LEFT;
+					m_buttonId = KEY_LEFT;
 				}else{//上
 					m_isVisible[( int )sprite_name.upOn] = true;
 					m_isVisible[( int )sprite_name.upOff] = false;
-					m_buttonId = (int)KEY_UP;
+					m_buttonId = KEY_UP;
 				}
 			}
 
@@ -290,7 +290,7 @@ internal class UiVirtualPad {
 			if( !InputManager.is_touch_finger( m_fingerId, buttonTouch ) ){
 				m_fingerId = -1;
 				if( !m_isMove ){
-					m_buttonId = (int)KEY_SELECT;
+					m_buttonId = KEY_SELECT;
 				}
 				for( int i = 0; i < ( int )sprite_name.max; i++ ){
 					m_isVisible[i] = i%2 == 0 ? true : false;
