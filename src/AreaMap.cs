@@ -341,7 +341,7 @@ public class AreaMap
 		// m_flag holds the progress flag index in its upper bits and 3 minus the bit number in its
 		// low two bits. "1 << 3 - x" parses as 1 << (3 - x), so m_flag 21 tests flag 5 against
 		// mask 1 << 2 = 4.
-		int num = (int)(area.m_flag >> 2);
+		int num = (area.m_flag >> 2);
 		int num2 = 1 << 3 - (area.m_flag & 3);
 		// Bit 3 of flag 0 also counts as set while the aurora is showing, so those locations open
 		// only during that sky effect.
@@ -542,7 +542,7 @@ public class AreaMap
 				// The icon's position replaces the stored coordinates.
 				if ((int)areaData.m_cg_id <= this.m_icons.Count)
 				{
-					AreaMap.AreaIcon areaIcon = this.m_icons[(int)(areaData.m_cg_id - 1)];
+					AreaMap.AreaIcon areaIcon = this.m_icons[(areaData.m_cg_id - 1)];
 					areaIcon.m_id = i;
 					areaData.m_x = (ushort)areaIcon.m_obj.m_x;
 					areaData.m_y = (ushort)areaIcon.m_obj.m_y;
@@ -602,7 +602,7 @@ public class AreaMap
 			AreaMap.AreaData areaData = this.m_areas[i];
 			int x = (int)areaData.m_x;
 			int num = (int)areaData.m_y;
-			string text = MenuListText.GetText(2, (int)(areaData.m_name_id + 1), -1);
+			string text = MenuListText.GetText(2, (areaData.m_name_id + 1), -1);
 			if (areaData.m_cg_id > 0)
 			{
 				num -= 48;
@@ -921,7 +921,7 @@ public class AreaMap
 				int num3 = areaData2.m_event >> 8;
 				if (num3 == 17)
 				{
-					this.m_ji = GameCore.m_field.m_map_info.GetGlobalJumpInfo((int)(areaData2.m_event & 255));
+					this.m_ji = GameCore.m_field.m_map_info.GetGlobalJumpInfo((areaData2.m_event & 255));
 					if (this.m_ji != null)
 					{
 						// Jump 193 gets its target map, position and facing overridden here.
@@ -941,7 +941,7 @@ public class AreaMap
 					{
 						if (num3 != 16)
 						{
-							if ((int)areaData2.m_event != ((int)AreaMap.flag_a00_0 << 11))
+							if ((int)areaData2.m_event != (AreaMap.flag_a00_0 << 11))
 							{
 								this.m_next_event = (int)areaData2.m_event;
 								GameCore.CloseAreaMap();
@@ -1180,7 +1180,7 @@ public class AreaMap
 			int num2 = (int)areaData.m_y + 16;
 			if (areaData.m_cg_id > 0)
 			{
-				AreaMap.AreaIcon areaIcon = this.m_icons[(int)(areaData.m_cg_id - 1)];
+				AreaMap.AreaIcon areaIcon = this.m_icons[(areaData.m_cg_id - 1)];
 				// Area-jump arrows sit at the screen edges. These offsets pull the cursor inward,
 				// depending on which edge is near.
 				if (areaData.m_event >> 8 == 22)

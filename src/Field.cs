@@ -1987,7 +1987,7 @@ if (ch == null)
 			!ch.m_hide &&
 			ch.m_flag_ok && ch.m_collision_type != Field.ATTR_OBF)
 		{
-			m_bg.SetAshiato(ch.m_cell_x, ch.m_cell_y, (int)ch.m_dir);
+			m_bg.SetAshiato(ch.m_cell_x, ch.m_cell_y, ch.m_dir);
 		}
 		//x移動
 		if (dx != 0 && ch.m_x % 8 == 0)

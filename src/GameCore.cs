@@ -1304,7 +1304,7 @@ public class GameCore
 	// menu
 	static public string GetPlaceName()
 	{
-		return MenuListText.GetText( MenuSheetType.TOWN, (int)m_field.m_floor_info.name_id );
+		return MenuListText.GetText( MenuSheetType.TOWN, m_field.m_floor_info.name_id );
 	}
 
 	#region Special effect in the Field

@@ -487,11 +487,11 @@ public const int		FLG_MODEL_CLONE			= (1 <<  0);	// is cloned
 					obj_id = chunk_head.ReadInt32();obj.child  = obj_id>0 ? m_obj[obj_id-1] : null;
 					obj_id = chunk_head.ReadInt32();obj.sibling = obj_id>0 ? m_obj[obj_id-1] : null;
 					obj.alpha = chunk_head.ReadSingle();
-					obj.id = (short)chunk_head.ReadInt16();
-					obj.uid = (ushort)chunk_head.ReadUInt16();
+					obj.id = chunk_head.ReadInt16();
+					obj.uid = chunk_head.ReadUInt16();
 
-					obj.meshset_id = (ushort)chunk_head.ReadUInt16();
-					obj.base_mtx_id = (ushort)chunk_head.ReadUInt16();
+					obj.meshset_id = chunk_head.ReadUInt16();
+					obj.base_mtx_id = chunk_head.ReadUInt16();
 					obj.name = get_string(chunk_body , str_pos , (ushort)chunk_head.ReadUInt32());
 				}
 				break;
@@ -503,7 +503,7 @@ public const int		FLG_MODEL_CLONE			= (1 <<  0);	// is cloned
 					GsMeshset	mset = new GsMeshset();
 
 					mset.flag = chunk_head.ReadInt32();
-					mset.nvtx = (uint)chunk_head.ReadUInt32();
+					mset.nvtx = chunk_head.ReadUInt32();
 					mset.nmesh = (ushort)chunk_head.ReadUInt32();
 
 					mset.vtx = new Vector3[mset.nvtx];

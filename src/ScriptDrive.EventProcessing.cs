@@ -100,7 +100,7 @@ public partial class ScriptDrive {
     /// </summary>
     private bool IsKeyCancel() {
         // r3inputが0でないときはそっちからのキーのとり方が正しいので使用。
-        if (m_input == (int)InputManager.ButtonID.Cancel)
+        if (m_input == InputManager.ButtonID.Cancel)
         {
             Debug.Log("ScriptDrive の キャンセル処理");
             return true;

@@ -475,7 +475,7 @@ public partial class ScriptDrive
 			case 0:
 				if (GS.FadeIsEnd())
 				{
-					int bestIndex1 = (int)data.workMem[0];
+					int bestIndex1 = data.workMem[0];
 					// The work byte is formatted as two hex digits, so the area id is always "16"
 					// followed by two digits; for example 10 gives "0a", then "160a".
 					string best = bestIndex1.ToString("x2");
@@ -496,7 +496,7 @@ public partial class ScriptDrive
 				}
 				break;
 			case 60:
-				int parameter = (int)data.workMem[1];
+				int parameter = data.workMem[1];
 				AreaMap am = GameCore.m_areamp;
 				AreaMap.AreaData a = AreaMap.GetAreaData(am.m_area_no, parameter);
 				// The high byte of m_event selects the handling: 17 means a global map jump
@@ -630,8 +630,8 @@ public partial class ScriptDrive
 	{
 		// Read every tick before the switch, so workMem[0] and [1] must stay valid for the whole
 		// sequence.
-		int bestIndex1 = (int)data.workMem[0];
-		int parameter = (int)data.workMem[1];
+		int bestIndex1 = data.workMem[0];
+		int parameter = data.workMem[1];
 		AreaMap am = GameCore.m_areamp;
 		AreaMap.AreaData a = AreaMap.GetAreaData(am.m_area_no, parameter);
 
@@ -1157,10 +1157,10 @@ public partial class ScriptDrive
 		var m = string.Empty;
 		var ret = false;
 
-		int money = (int)data.workMem[1];
+		int money = data.workMem[1];
 		// The amount is two work bytes, low then high; for example workMem[1]=0x10 and
 		// workMem[2]=0x02 give 16 + 2*256 = 528.
-		money += (int)data.workMem[2] * 256;
+		money += data.workMem[2] * 256;
 
 		ret = (GameCore.m_partyWork._party_money >= money);
 		m = "money[" + GameCore.m_partyWork._party_money + "] - " + money + " =  " + ret;
@@ -1504,7 +1504,7 @@ public partial class ScriptDrive
 		}
 		else
 		{
-			var itemIndex = (int)data.workMem[workNum];
+			var itemIndex = data.workMem[workNum];
 
 			switch (GameCore.m_partyWork.add_item_to_backpack(itemIndex))
 			{

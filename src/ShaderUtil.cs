@@ -232,8 +232,8 @@ public static class ShaderUtil
 	public static void SetTexture( Material mtl, Texture tex )
 	{
 		Vector4	st = Vector4.zero;
-        st.x = (int)tex.width;
-        st.y = (int)tex.height;
+        st.x = tex.width;
+        st.y = tex.height;
 		mtl.mainTexture = tex;
 		mtl.SetVector("_TexScale",	st );
 		mtl.SetTexture("_MainTex",	tex );
@@ -242,8 +242,8 @@ public static class ShaderUtil
 	public static void SetAlphaTexture( Material mtl, Texture tex )
 	{
 		Vector4	st = Vector4.zero;
-        st.x = (int)tex.width;
-        st.y = (int)tex.height;
+        st.x = tex.width;
+        st.y = tex.height;
 		mtl.SetVector("_TexScale2",		st );
 		mtl.SetTexture("_AlphaTex",		tex );
 	}
@@ -253,8 +253,8 @@ public static class ShaderUtil
 	public static void SetAlphaTextureAho( Material mtl, Texture tex )
 	{
 		Vector4	st = Vector4.zero;
-        st.x = (int)tex.width-1;
-        st.y = (int)tex.height;
+        st.x = tex.width-1;
+        st.y = tex.height;
 		mtl.SetVector("_TexScale2",		st );
 		mtl.SetTexture("_AlphaTex",		tex );
 	}

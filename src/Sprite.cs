@@ -984,7 +984,7 @@ public static partial class GS
 			}else{
 				float h	= hsv.m_h/60;
 				int hi	= (int)Mathf.Floor(h);
-				float f	= h - (int)hi;
+				float f	= h - hi;
 				float p = v*(1 - s);
 				float q;
 				if(hi%2==0){
@@ -1030,7 +1030,7 @@ public static partial class GS
 				// gives (241)*540/1080 = 120.
 				float scl_w	= (w + 1) * 540 / Screen.height;
 
-				int pri		= (int)(GS.PRIORITY_FADE + 110);
+				int pri		= (GS.PRIORITY_FADE + 110);
 				float		scl = scl_w / s_mask_tex_l.width;
 				float		scl_h = h / s_mask_tex_l.height;
 

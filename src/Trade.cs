@@ -404,7 +404,7 @@ public class Trade
 		// デバッグ用で、何かしたいかけひき技が指定されている場合の行動処理
 		if (    TradeManager.DEBUG_USE_TACTICS >= 0)
 		{
-			AddBehavior(false, BehaviorType.Tactics, (int)TradeManager.DEBUG_USE_TACTICS);
+			AddBehavior(false, BehaviorType.Tactics, TradeManager.DEBUG_USE_TACTICS);
 			return;
 		}
 

@@ -221,19 +221,19 @@ class TradeManager
 			g_pos_y += debug_button_height + debug_button_space_y;
 			if (DebugMenu.Button(g_pos_x, g_pos_y, debug_button_width, debug_button_height, "一億円"))
 			{
-				GameCore.m_scriptDrive.SetNamedFlag("ftrade0", (int)TRADE_STATE_100_MILLION);
+				GameCore.m_scriptDrive.SetNamedFlag("ftrade0", TRADE_STATE_100_MILLION);
 				DEBUG_PROC = TRADE_DEBUG.TOP;
 			}
 			g_pos_y += debug_button_height + debug_button_space_y;
 			if (DebugMenu.Button(g_pos_x, g_pos_y, debug_button_width, debug_button_height, "ドフォーレ"))
 			{
-				GameCore.m_scriptDrive.SetNamedFlag("ftrade0", (int)TRADE_STATE_DOPHORE);
+				GameCore.m_scriptDrive.SetNamedFlag("ftrade0", TRADE_STATE_DOPHORE);
 				DEBUG_PROC = TRADE_DEBUG.TOP;
 			}
 			g_pos_y += debug_button_height + debug_button_space_y;
 			if (DebugMenu.Button(g_pos_x, g_pos_y, debug_button_width, debug_button_height, "アビス"))
 			{
-				GameCore.m_scriptDrive.SetNamedFlag("ftrade0", (int)TRADE_STATE_ABYSS);
+				GameCore.m_scriptDrive.SetNamedFlag("ftrade0", TRADE_STATE_ABYSS);
 				DEBUG_PROC = TRADE_DEBUG.TOP;
 			}
 			break;
