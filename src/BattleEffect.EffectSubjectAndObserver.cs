@@ -529,7 +529,7 @@ public partial class BattleEffect {
 			for(int i = 0; i < 14; ++i) {
 				a = ()=>{
 					_deque_flag = true;
-					BattleEffect.m_party_ch[ _own_idx].SetAlpha( (float)(1/14f)*(14-_ref_effect._frame_counter));
+					BattleEffect.m_party_ch[ _own_idx].SetAlpha( (1/14f)*(14-_ref_effect._frame_counter));
 				};
 				_methods.Enqueue( new MethodTimer( 1u, a));
 			}

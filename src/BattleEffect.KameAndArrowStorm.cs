@@ -30,9 +30,9 @@ public partial class BattleEffect
 						// Indices of 10 and above are treated as enemies throughout this file, and
 						// indices below 10 as party members.
 						if (10 <= this.m_cmd_task [m_act_cnt]._you [0]) {
-								float targetSizeY = (float)BattleWork.monsterSize [MONSTER_ID_DOBI].y;
+								float targetSizeY = BattleWork.monsterSize [MONSTER_ID_DOBI].y;
 								int mIdx = GameCore.m_battle._unit_all [m_cmd_task [m_act_cnt]._you [0]]._player_or_enemy_id;
-								float calcParam = (float)BattleWork.monsterSize [mIdx].y;
+								float calcParam = BattleWork.monsterSize [mIdx].y;
 
 								if (BattleWork.nahato_zyi_ga_battle_flag) {
 										if (task._you [0] == 10) {
@@ -149,7 +149,7 @@ public partial class BattleEffect
 				position = GetNullPos (evanInfo, false);
 
 				if (10 <= task._you [0]) {
-						float targetSizeY = (float)BattleWork.monsterSize [MONSTER_ID_DOBI].y;
+						float targetSizeY = BattleWork.monsterSize [MONSTER_ID_DOBI].y;
 						int mIdx = GameCore.m_battle._unit_all [target]._player_or_enemy_id;
 
 						int calcParam = GetMonsterSize (task._you [0], SizeSpecification.HALF_HEIGHT);
@@ -485,7 +485,7 @@ public partial class BattleEffect
 						// Fills a depth-only band each frame for as long as the effect plays.
 						// Party members use a band starting at x = 270 that ends a quarter of the
 						// target's height above its current y.
-						GS.FillRectZ (270, (int)((float)this.m_position [target].y - calcY), 4999, 960, 270, 1f); 
+						GS.FillRectZ (270, (int)(this.m_position [target].y - calcY), 4999, 960, 270, 1f); 
 				} else {
 						effInfo.idx = target;
 						effInfo.nullPosType = NullPosType.B;
@@ -546,7 +546,7 @@ public partial class BattleEffect
 				int calcY = 0;
 				if (target < 10) {
 						calcY = GetCharacterSize (target, SizeSpecification.HALF_HEIGHT) / 2;
-						GS.FillRectZ (270, (int)((float)this.m_position [target].y - calcY), 4999, 960, 270, 1f); 
+						GS.FillRectZ (270, (int)(this.m_position [target].y - calcY), 4999, 960, 270, 1f); 
 				} else {
 						effInfo.idx = target;
 						effInfo.nullPosType = NullPosType.B;

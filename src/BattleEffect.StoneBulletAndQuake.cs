@@ -517,7 +517,7 @@ public partial class BattleEffect
                     // left untouched.
                     if (float.Epsilon < quake_init_positions[targetId].sqrMagnitude)
                     {
-                        m_position[targetId] = new UnityEngine.Vector2((float)(quake_init_positions[targetId].x + moveX), (float)(quake_init_positions[targetId].y + moveY));
+                        m_position[targetId] = new UnityEngine.Vector2((quake_init_positions[targetId].x + moveX), (quake_init_positions[targetId].y + moveY));
                     }
                 }
             }
@@ -537,7 +537,7 @@ public partial class BattleEffect
                 {
                     if (float.Epsilon < quake_init_positions[targetId].sqrMagnitude)
                     {
-                        m_position[targetId] = new UnityEngine.Vector2((float)(quake_init_positions[targetId].x), (float)(quake_init_positions[targetId].y));
+                        m_position[targetId] = new UnityEngine.Vector2((quake_init_positions[targetId].x), (quake_init_positions[targetId].y));
                     }
                 }
             }

@@ -250,7 +250,7 @@ public class CreateStatusStr
       ef.SetVisible(true);
       // Japanese glyphs draw at 1.1875 times font_scale and English at 1.75 times, matching the
       // spacing ratio above.
-      ef.SetScale((float)font_scale * (GameCore.m_userProfile.language == 0 ? 1.1875f : 1.75f));
+      ef.SetScale(font_scale * (GameCore.m_userProfile.language == 0 ? 1.1875f : 1.75f));
       damageInfo.font.Add(ef);
     }
 

@@ -2901,8 +2901,8 @@ public class FldObject
     public void Expand(int nx, int ny, BgMap bg)
     {
 	    float w = 512 * 18 / 16f;
-	    nx = (int)((bg.m_width / (float)w) + 0.5f) + 2;
-	    ny = (int)((bg.m_height / (float)w) + 0.5f) + 1;
+	    nx = (int)((bg.m_width / w) + 0.5f) + 2;
+	    ny = (int)((bg.m_height / w) + 0.5f) + 1;
 	    float sx = -bg.m_width / 2 - 288;
 	    float sy = -bg.m_height / 2 + 288;
 	    m_pos_list = new List<Vector3>();

@@ -87,13 +87,13 @@ public static partial class GS
 			// constant changes this timing.
 			if(count < FONT_SIZE_J)
 			{
-				rate = (float)count / FONT_SIZE_J;
+				rate = count / FONT_SIZE_J;
 				x = Mathf.Lerp(960, 480, rate);
 				y = Mathf.Lerp(0, 480, rate);
 			}
 			else
 			{
-				rate = Mathf.Min((float)(count - FONT_SIZE_J) / 10, 1);
+				rate = Mathf.Min((count - FONT_SIZE_J) / 10, 1);
 				x = Mathf.Lerp(480, 260, rate);
 				y = Mathf.Lerp(480, 700, rate);
 			}
@@ -114,7 +114,7 @@ public static partial class GS
 			{
 				rate = (count - 50) / 90;
 				scl = Mathf.Lerp(80, 380, rate);
-				rate = Mathf.Min((float)(count - 50) / 40, 1);
+				rate = Mathf.Min((count - 50) / 40, 1);
 				color.a = Mathf.Lerp(1, 0, rate);
 			}
 

@@ -41,8 +41,8 @@ public class MenuTradeAllianceList : MenuBase
 		MenuObjectFont menuObjectFont = GetMenuObjectFont("trtxt_alfu_R");
 		// Moves the coin icon to the label's left edge, then shifts the label right by the icon
 		// width so the two sit side by side.
-		FbxObjSetX(menuObject, menuObjectFont.position.x - (float)menuObjectFont.width * 0.5f + (float)menuObject.width * 0.5f);
-		FbxObjSetX(menuObjectFont, menuObjectFont.position.x + (float)menuObject.width);
+		FbxObjSetX(menuObject, menuObjectFont.position.x - menuObjectFont.width * 0.5f + menuObject.width * 0.5f);
+		FbxObjSetX(menuObjectFont, menuObjectFont.position.x + menuObject.width);
 		menuObjectFont.SetBasePoint(BasePointType.LEFT);
 		MenuManager.TradeMenuBalloon(m_menuWindow);
 		if (GameCore.m_userProfile.language == 0)
@@ -59,8 +59,8 @@ public class MenuTradeAllianceList : MenuBase
 		{
 			MenuObjectFont obj = GetMenuObjectFont("mtxt_cmd_940");
 			MenuObjectFont menuObjectFont2 = GetMenuObjectFont("trtxt_perio_R");
-			FbxObjSetX(obj, menuObjectFont2.position.x - (float)menuObjectFont2.width * 0.5f + (float)obj.width * 0.5f);
-			FbxObjSetX(menuObjectFont2, obj.position.x + (float)obj.width * 0.5f + (float)menuObjectFont2.width * 0.5f);
+			FbxObjSetX(obj, menuObjectFont2.position.x - menuObjectFont2.width * 0.5f + obj.width * 0.5f);
+			FbxObjSetX(menuObjectFont2, obj.position.x + obj.width * 0.5f + menuObjectFont2.width * 0.5f);
 			obj.SetBasePoint(BasePointType.RIGHT);
 			menuObjectFont2.SetBasePoint(BasePointType.LEFT);
 			obj.SetText(obj.GetText() + " ");

@@ -112,8 +112,8 @@ public class SlideInput
 							l_rad2 -= (float)System.Math.PI*2.0f;
 						}
 					
-						m_touchStartPos.x = (float)l_touchPos.x + Mathf.Cos( l_rad2 )*(l_dist+0.1f);
-						m_touchStartPos.y = (float)l_touchPos.y + Mathf.Sin( l_rad2 )*(l_dist+0.1f);
+						m_touchStartPos.x = l_touchPos.x + Mathf.Cos( l_rad2 )*(l_dist+0.1f);
+						m_touchStartPos.y = l_touchPos.y + Mathf.Sin( l_rad2 )*(l_dist+0.1f);
 					
 						// Each direction covers 90 degrees: -45 to 45 gives 8, up to 135 gives 2,
 						// up to 225 gives 4, the rest 1. For example, 100 degrees gives 2.

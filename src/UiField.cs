@@ -298,7 +298,7 @@ public class UiField {
 			m_spriteTable[ UI_MAPNAME ].Draw( m_uiPosTable[ UI_MAPNAME ].x, m_uiPosTable[ UI_MAPNAME ].y);
 			// The alpha set here is applied to the sprite on the next Draw, so the sprite runs one
 			// frame behind the text.
-			m_spriteTable[ UI_MAPNAME ].SetAlpha( (int)( 255f * (float)m_mapNameAlpha ) );
+			m_spriteTable[ UI_MAPNAME ].SetAlpha( (int)( 255f * m_mapNameAlpha ) );
 			StringDrawOnTexture( m_nameMap, m_spriteTable[ UI_MAPNAME ], (int)m_uiPosTable[ UI_MAPNAME ].x, (int)m_uiPosTable[ UI_MAPNAME ].y, 0.7f, m_mapNameAlpha );
 		}
 	}

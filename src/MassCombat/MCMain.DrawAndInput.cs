@@ -150,12 +150,12 @@ namespace MassCombat
 		/// </summary>
 		public static float get_screen_x(float x)
 		{
-			return x * 2.2f + (float)UNIT_DISP_OFSX;
+			return x * 2.2f + UNIT_DISP_OFSX;
 		}
 
 		public static float get_screen_y(float y)
 		{
-			return y * 2.2f + (float)UNIT_DISP_OFSY;
+			return y * 2.2f + UNIT_DISP_OFSY;
 		}
 
 		private int get_unit_palette(int eno)

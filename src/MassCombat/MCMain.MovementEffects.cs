@@ -453,7 +453,7 @@ namespace MassCombat
                     case 1:
                         em.CalcUnitScreenPos(0, m_isPlayer, out m_screenX, out m_screenY);
                         m_batu[0].SetVisible(true);
-                        m_batu[0].SetPosition((float)(m_screenX + ofx), (float)(m_screenY + ofy));
+                        m_batu[0].SetPosition((m_screenX + ofx), (m_screenY + ofy));
                         // The first mark appears with its sound on the first update. The second
                         // follows once `m_wait` passes 3, so 4 updates later.
                         sound_efect1(E_BATU);
@@ -463,7 +463,7 @@ namespace MassCombat
                         if (++m_wait > 3)
                         {
                             m_batu[1].SetVisible(true);
-                            m_batu[1].SetPosition((float)(m_screenX + ofx), (float)(m_screenY + ofy));
+                            m_batu[1].SetPosition((m_screenX + ofx), (m_screenY + ofy));
                             m_wait = 0;
 
                             const int moveCount = 10;
@@ -498,7 +498,7 @@ namespace MassCombat
                         em.CalcUnitScreenPos(0, m_isPlayer, out m_screenX, out m_screenY);
                         for (int i = 0; i < 2; ++i)
                         {
-                            m_batu[i].SetPosition((float)(m_screenX + ofx), (float)(m_screenY + ofy));
+                            m_batu[i].SetPosition((m_screenX + ofx), (m_screenY + ofy));
                         }
 
                         // The marks are released only after the move has ended, and they keep
