@@ -516,8 +516,7 @@ namespace MassCombat
 		/// </summary>
 		private int get2byte(byte[] adr, int ofs)
 		{
-			int result = (adr[ofs + 1] << 8) + adr[ofs];
-			return result;
+			return (adr[ofs + 1] << 8) + adr[ofs];
 		}
 
 		/// <summary>

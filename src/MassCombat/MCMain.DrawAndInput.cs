@@ -450,7 +450,6 @@ namespace MassCombat
 		/// </summary>
 		private void EffectCall(int id, bool my_ene_flg)
 		{
-			bool isPlayer = my_ene_flg;
 			// Ids 0, 8 and 35 return here before any effect or sound starts.
 			if (id == 0 || id == 8 || id == 35)
 			{
@@ -462,7 +461,7 @@ namespace MassCombat
 			}
 			System.Collections.Generic.List<int> list = new System.Collections.Generic.List<int>();
 			System.Collections.Generic.List<int> list2 = new System.Collections.Generic.List<int>();
-			GetEffectUnit(id, isPlayer, list, list2);
+			GetEffectUnit(id, my_ene_flg, list, list2);
 			switch (id)
 			{
 			case 0:
@@ -470,12 +469,12 @@ namespace MassCombat
 			case 1:
 				sound_efect1(E_HORA);
 				m_currentEffect = m_em.CreateEffect<EffectAssault>();
-				((EffectAssault)m_currentEffect).Initialize(isPlayer, list, list2);
+				((EffectAssault)m_currentEffect).Initialize(my_ene_flg, list, list2);
 				break;
 			case 30:
 			case 31:
 				m_currentEffect = m_em.CreateEffect<EffectAssault>();
-				((EffectAssault)m_currentEffect).Initialize(isPlayer, list, list2);
+				((EffectAssault)m_currentEffect).Initialize(my_ene_flg, list, list2);
 				break;
 			case 2:
 				m_currentEffect = m_em.CreateEffect<EffectRadomAssault>();
@@ -495,7 +494,7 @@ namespace MassCombat
 				break;
 			case 6:
 				m_currentEffect = m_em.CreateEffect<EffectConfusion>();
-				((EffectConfusion)m_currentEffect).Initialize(isPlayer, list);
+				((EffectConfusion)m_currentEffect).Initialize(my_ene_flg, list);
 				break;
 			case 9:
 				// The end demo first clears every running effect.
@@ -517,11 +516,11 @@ namespace MassCombat
 				break;
 			case 12:
 				m_currentEffect = m_em.CreateEffect<EffectExplodingUnitSet>();
-				((EffectExplodingUnitSet)m_currentEffect).Initialize(isPlayer, list);
+				((EffectExplodingUnitSet)m_currentEffect).Initialize(my_ene_flg, list);
 				break;
 			case 13:
 				m_currentEffect = m_em.CreateEffect<EffectExplodingUnitExplode>();
-				((EffectExplodingUnitExplode)m_currentEffect).Initialize(isPlayer, list);
+				((EffectExplodingUnitExplode)m_currentEffect).Initialize(my_ene_flg, list);
 				break;
 			case 14:
 				m_currentEffect = m_em.CreateEffect<EffectGateOpenEne>();
@@ -541,39 +540,39 @@ namespace MassCombat
 				break;
 			case 18:
 				m_currentEffect = m_em.CreateEffect<EffectInputInfo>();
-				((EffectInputInfo)m_currentEffect).Initialize(isPlayer, list);
+				((EffectInputInfo)m_currentEffect).Initialize(my_ene_flg, list);
 				break;
 			case 19:
 				m_currentEffect = m_em.CreateEffect<LearShipRecovery>();
-				((LearShipRecovery)m_currentEffect).Initialize(isPlayer, list);
+				((LearShipRecovery)m_currentEffect).Initialize(my_ene_flg, list);
 				break;
 			case 21:
 				m_currentEffect = m_em.CreateEffect<EffectRetreat>();
-				((EffectRetreat)m_currentEffect).Initialize(isPlayer, list);
+				((EffectRetreat)m_currentEffect).Initialize(my_ene_flg, list);
 				break;
 			case 22:
 				m_currentEffect = m_em.CreateEffect<EffectFakeWhiteFlag>();
-				((EffectFakeWhiteFlag)m_currentEffect).Initialize(isPlayer);
+				((EffectFakeWhiteFlag)m_currentEffect).Initialize(my_ene_flg);
 				break;
 			case 23:
 				m_currentEffect = m_em.CreateEffect<EffectDecoyStrategy>();
-				((EffectDecoyStrategy)m_currentEffect).Initialize(isPlayer);
+				((EffectDecoyStrategy)m_currentEffect).Initialize(my_ene_flg);
 				break;
 			case 24:
 				m_currentEffect = m_em.CreateEffect<EffectSmokeAttack>();
-				((EffectSmokeAttack)m_currentEffect).Initialize(isPlayer, list, list2);
+				((EffectSmokeAttack)m_currentEffect).Initialize(my_ene_flg, list, list2);
 				break;
 			case 26:
 				m_currentEffect = m_em.CreateEffect<EffectRains>();
-				((EffectRains)m_currentEffect).Initialize(isPlayer);
+				((EffectRains)m_currentEffect).Initialize(my_ene_flg);
 				break;
 			case 28:
 				m_currentEffect = m_em.CreateEffect<EffectHitBow>();
-				((EffectHitBow)m_currentEffect).Initialize(isPlayer, list);
+				((EffectHitBow)m_currentEffect).Initialize(my_ene_flg, list);
 				break;
 			case 29:
 				m_currentEffect = m_em.CreateEffect<EffectFallStoningTroops>();
-				((EffectFallStoningTroops)m_currentEffect).Initialize(isPlayer);
+				((EffectFallStoningTroops)m_currentEffect).Initialize(my_ene_flg);
 				break;
 			case 32:
 				m_currentEffect = m_em.CreateEffect<EffectGateClose>();
@@ -585,7 +584,7 @@ namespace MassCombat
 				break;
 			case 34:
 				m_currentEffect = m_em.CreateEffect<EffectMoralUp>();
-				((EffectMoralUp)m_currentEffect).Initialize(isPlayer, list);
+				((EffectMoralUp)m_currentEffect).Initialize(my_ene_flg, list);
 				break;
 			case 36:
 				break;
@@ -595,15 +594,15 @@ namespace MassCombat
 				break;
 			case 40:
 				m_currentEffect = m_em.CreateEffect<EffectAmbushLatterHalf>();
-				((EffectAmbushLatterHalf)m_currentEffect).Initialize(isPlayer, list);
+				((EffectAmbushLatterHalf)m_currentEffect).Initialize(my_ene_flg, list);
 				break;
 			case 45:
 				m_currentEffect = m_em.CreateEffect<EffectDivisionStrategyFirstHalf>();
-				((EffectDivisionStrategyFirstHalf)m_currentEffect).Initialize(isPlayer, list);
+				((EffectDivisionStrategyFirstHalf)m_currentEffect).Initialize(my_ene_flg, list);
 				break;
 			case 46:
 				m_currentEffect = m_em.CreateEffect<EffectDivisionStrategyLatterHalf>();
-				((EffectDivisionStrategyLatterHalf)m_currentEffect).Initialize(isPlayer);
+				((EffectDivisionStrategyLatterHalf)m_currentEffect).Initialize(my_ene_flg);
 				break;
 			case 47:
 				GameCore.m_masscombat.StartMessage(MESS_MON2);
@@ -642,22 +641,22 @@ namespace MassCombat
 			// Ids 55 and 56 play only for the player side. For the enemy side, m_currentEffect is
 			// left unchanged.
 			case 55:
-				if (isPlayer)
+				if (my_ene_flg)
 				{
 					m_currentEffect = m_em.CreateEffect<EffectAdvanceAttack>();
-					((EffectAdvanceAttack)m_currentEffect).Initialize(isPlayer, list);
+					((EffectAdvanceAttack)m_currentEffect).Initialize(my_ene_flg, list);
 				}
 				break;
 			case 56:
-				if (isPlayer)
+				if (my_ene_flg)
 				{
 					m_currentEffect = m_em.CreateEffect<AllUnitColorAnime>();
-					((AllUnitColorAnime)m_currentEffect).Initialize(isPlayer, 1, 30);
+					((AllUnitColorAnime)m_currentEffect).Initialize(my_ene_flg, 1, 30);
 				}
 				break;
 			case 90:
 				m_currentEffect = m_em.CreateEffect<AllUnitColorAnime>();
-				((AllUnitColorAnime)m_currentEffect).Initialize(isPlayer, 2, 16);
+				((AllUnitColorAnime)m_currentEffect).Initialize(my_ene_flg, 2, 16);
 				break;
 			case 99:
 				m_currentEffect = m_em.CreateEffect<EffectTest>();

@@ -138,8 +138,7 @@ namespace MassCombat
 
         private int get_eff_no(int cno)
         {
-            int wk3 = mc_com_efect[cno];
-            return wk3;
+            return mc_com_efect[cno];
         }
 
         /// <summary>

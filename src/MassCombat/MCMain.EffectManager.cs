@@ -320,9 +320,8 @@ namespace MassCombat
             /// </summary>
             public List<int> GetAliveUnitIdList(bool playerCheck)
             {
-                bool isPlayer = playerCheck;
                 List<int> alive = new List<int>();
-                var myWork = GetMyUnitWork(isPlayer);
+                var myWork = GetMyUnitWork(playerCheck);
                 for (int i = 0; i < myWork.Length; ++i)
                 {
                     if ((myWork[i].uflg & 224) == 0)

@@ -797,13 +797,12 @@ namespace MassCombat
 		/// </summary>
 		int my_retu_no_calc (int fno)
 		{
-			int no = fno;
 			mwk5 = 0;
 			mwk51 = my_retu_cnt;
 			for (int i = 0; i < mwk51; i++) {
 				int cnt = my_retu [i].rtcnt;
 				for (int j = 0; j < cnt; j++) {
-					if (my_retu [i].rtno [j] == no) {
+					if (my_retu [i].rtno [j] == fno) {
 						return mwk5;
 					}
 				}
@@ -814,13 +813,12 @@ namespace MassCombat
 
 		int ene_retu_no_calc (int fno)
 		{
-			int no = fno;
 			mwk5 = 0;
 			mwk51 = ene_retu_cnt;
 			for (int i = 0; i < mwk51; i++) {
 				int cnt = ene_retu [i].rtcnt;
 				for (int j = 0; j < cnt; j++) {
-					if (ene_retu [i].rtno [j] == no) {
+					if (ene_retu [i].rtno [j] == fno) {
 						return mwk5;
 					}
 				}
