@@ -180,8 +180,7 @@ public class BattleCharaNameWindow
 	}
 	public int DataIntegrity(int actCharaNum) {
 		int actChara = 0;
-		int actMainNum = actCharaNum;
-		BattleLogic.BattleUnit unit = GameCore.m_battle._unit_all[actMainNum];
+		BattleLogic.BattleUnit unit = GameCore.m_battle._unit_all[actCharaNum];
 		actChara = unit._player_or_enemy_id;
 		if(actChara == 41) {
 			actChara = 16;
@@ -191,8 +190,7 @@ public class BattleCharaNameWindow
 
 	public int GetNameIdx(int _actCharaNum) {
 		int actChara = 0;
-		int actMainNum = _actCharaNum;
-		BattleLogic.BattleUnit unit = GameCore.m_battle._unit_all[actMainNum];
+		BattleLogic.BattleUnit unit = GameCore.m_battle._unit_all[_actCharaNum];
 		actChara = unit._player_or_enemy_id;
 		if(actChara == 41) {
 			actChara = 16;

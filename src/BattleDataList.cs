@@ -53,10 +53,9 @@ public class BattleDataList
 
 	public static int StringToInt(string _st)
 	{
-		string s = _st;
 		// Throws FormatException on non-numeric text and OverflowException when outside the int
 		// range.
-		return int.Parse(s);
+		return int.Parse(_st);
 	}
 
 	public static List<WeaponNameMenuData> weaponNameMenuDataList = new List<WeaponNameMenuData>();

@@ -522,14 +522,13 @@ public partial class BattleEffect {
     private bool cmd_all_effect_init(string arg, AllEffOption opt = AllEffOption.NONE) {
         string[] param = arg.Split('_');
         int no = int.Parse(param[0]);
-        int ee_no = no;
         BattleAction act = m_cmd_task[m_act_cnt];
         List<int> you = act._you;
 
         int offX = 0;
         int offY = 0;
 
-        string sso_name = "effect/" + EffectData.equal_magni_sso_tbl[ee_no] + ".ssb";
+        string sso_name = "effect/" + EffectData.equal_magni_sso_tbl[no] + ".ssb";
 
         Vector2 offset = EffectData.ZERO_VECTOR;
 
@@ -562,25 +561,25 @@ public partial class BattleEffect {
             bee[i] = new BattleEffectEvangelion();
             bee[i].idx = act_you;
             int animationType = act._animationType;
-            bee[i].nullPosType = GetNullPosType(animationType, EffectType.EQUAL_MAGNI, ee_no);
+            bee[i].nullPosType = GetNullPosType(animationType, EffectType.EQUAL_MAGNI, no);
 
 
             if (act_you < 10) {
-                offX = (int)EffectData.GetEffectOffset(ee_no, EffectData.EffectTarget.Player, EffectData.EffectType.EqualMagni).x;
-                offY = (int)EffectData.GetEffectOffset(ee_no, EffectData.EffectTarget.Player, EffectData.EffectType.EqualMagni).y;
+                offX = (int)EffectData.GetEffectOffset(no, EffectData.EffectTarget.Player, EffectData.EffectType.EqualMagni).x;
+                offY = (int)EffectData.GetEffectOffset(no, EffectData.EffectTarget.Player, EffectData.EffectType.EqualMagni).y;
 
                 bee[i].offX = offX;
                 bee[i].offY = offY;
 
                 /** 初斗岩 */
-                if (IsPlayerSkill(act._animationType) && act._skill_id == 24 && ee_no == 55) {
+                if (IsPlayerSkill(act._animationType) && act._skill_id == 24 && no == 55) {
                     aos.SetScale(-1f, 1f);
                     bee[i].isReturnOriginalPos = true;
                 }
 
                 offset = GetNullPos(bee[i], true);
                 /** 初斗岩 */
-                if (IsPlayerSkill(act._animationType) && act._skill_id == 24 && ee_no == 55) {
+                if (IsPlayerSkill(act._animationType) && act._skill_id == 24 && no == 55) {
                     offset.x += BUNSHINKEN_KAITEN_TYOUSEI_X;
                     offset.y += 10;
                 }

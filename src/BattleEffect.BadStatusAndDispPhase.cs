@@ -518,23 +518,22 @@ public partial class BattleEffect {
     /// </summary>
     private void CreateBadEffect(int formIdx, BadStatusInfo info)
     {
-        int actor = formIdx;
 
         int infoNum = (int)info;
         // At most one effect object exists per actor and status. A repeat request keeps the
         // running animation instead of restarting it.
-        if (this.ssObjs[actor, infoNum] != null)
+        if (this.ssObjs[formIdx, infoNum] != null)
         {
             return;
         }
 
         BattleEffectBadStatusCreate createClass = new BattleEffectBadStatusCreate();
-        this.ssObjs[actor, infoNum] = createClass.CreateSSObj(info);
+        this.ssObjs[formIdx, infoNum] = createClass.CreateSSObj(info);
 
         // In the sky battle, form 0's status effect is raised to a fixed draw priority.
         if (BattleWork.byuunei_btl_at_sky_flag && formIdx == 0)
         {
-            ssObjs[actor, infoNum].SetPriority(2662);
+            ssObjs[formIdx, infoNum].SetPriority(2662);
         }
     }
 

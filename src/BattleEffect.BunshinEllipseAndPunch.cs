@@ -451,12 +451,11 @@ public partial class BattleEffect
 		int priority = 2650;
 		int priority2 = 3000;
 		int num = UnityEngine.Random.Range(0, 5);
-		BattleEffect.PunchOption punchOption = opt;
 		// RENKIKEN draws in front of everything at 5001. COUNTER picks only variants 0, 2 and 4
 		// and uses priorities that sit near the clone layer.
-		if (punchOption != BattleEffect.PunchOption.RENKIKEN)
+		if (opt != BattleEffect.PunchOption.RENKIKEN)
 		{
-			if (punchOption == BattleEffect.PunchOption.COUNTER)
+			if (opt == BattleEffect.PunchOption.COUNTER)
 			{
 				int[] array = new int[]
 				{
@@ -475,7 +474,6 @@ public partial class BattleEffect
 			priority = 5001;
 			priority2 = 5001;
 		}
-		string text = arg;
 		this.punch_cnt = 0;
 		this.CreateEffect(BattleEffect.EffectType.SSO, 0);
 		// Variants 2 and 3 use the lower priority and draw behind the characters. The other
@@ -489,7 +487,7 @@ public partial class BattleEffect
 			EffectData.m_sso_eff[0].SetPriority(priority2);
 		}
 		EffectData.m_sso_eff[0].SetPos(this.m_position[this.m_cmd_task[this.m_act_cnt]._me[0]].x, this.m_position[this.m_cmd_task[this.m_act_cnt]._me[0]].y - 22f);
-		if (text == "0")
+		if (arg == "0")
 		{
 			EffectData.m_sso_eff[0].SetScale(2.25f, 2.25f);
 		}

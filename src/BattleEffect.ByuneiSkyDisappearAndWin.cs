@@ -65,10 +65,9 @@ public partial class BattleEffect {
         }));
         move1.add_move_operate(ope);
         ope                 = new MoveOperate(start_pos);
-        var end_pos1        = end_pos;
-        ope.set_hermite_move(start_pos, end_pos1, (end_pos1-start_pos).normalized,(end_pos1-start_pos).normalized, 48, time_curve_ptn.NORMAL);
+        ope.set_hermite_move(start_pos, end_pos, (end_pos-start_pos).normalized,(end_pos-start_pos).normalized, 48, time_curve_ptn.NORMAL);
         move1.add_move_operate(ope);
-        start_pos           = end_pos1;
+        start_pos           = end_pos;
     }
 
     //byunei fall off

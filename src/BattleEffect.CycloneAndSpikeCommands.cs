@@ -79,8 +79,7 @@ public partial class BattleEffect {
 		};
 
 		int wait = 22;
-		int inochi_start = wait;
-		int inochi_end = inochi_start + INOCHI_KAIFUKU_FRAME_LV1;
+		int inochi_end = wait + INOCHI_KAIFUKU_FRAME_LV1;
 		int mightycyclone_x = 10;
 		int rebornins_target_pos_y = RYUUSIN_ACT_FRAME - 5 + x;
 		// Shifts every orbit point vertically by the offset taken from the argument. pos is
@@ -151,11 +150,11 @@ public partial class BattleEffect {
 			AddCommand("missandshieldonly_panse", "111_you");
 		}
 
-		bool isInoti = inochi_start <= mightycyclone_frame_count && mightycyclone_frame_count < inochi_end;
+		bool isInoti = wait <= mightycyclone_frame_count && mightycyclone_frame_count < inochi_end;
 		if(isInoti) {
 			// The orbit repeats every 8 frames, taking its index into both 8-entry tables pos and
 			// waypoint.
-			int eff_cnt = (mightycyclone_frame_count - inochi_start)%8;
+			int eff_cnt = (mightycyclone_frame_count - wait)%8;
 			string mv_arg = string.Empty;
 			// On the last orbit frame the mover snaps back to the starting point instead of taking
 			// the next orbit step.

@@ -266,9 +266,8 @@ public partial class BattleEffect
 	private void appear_order_9( int enemy_narabi_id )
 	{
 		Vector2	pos		= m_position[ 10 + enemy_narabi_id ];
-		Vector2	p1		= pos;
 
-		MoveManager mm = new MoveManager( p1 );
+		MoveManager mm = new MoveManager( pos );
 
 		// 既に登録されいるなら終了しもらう
 		if( _enemy_pos_ctrl[ enemy_narabi_id ] != null ){
@@ -395,9 +394,8 @@ public partial class BattleEffect
 	private void appear_order_11( int enemy_narabi_id )
 	{
 		Vector2	pos		= m_position[ 10 + enemy_narabi_id ];
-		Vector2	p1		= pos;
 
-		MoveManager mm = new MoveManager( p1 );
+		MoveManager mm = new MoveManager( pos );
 
 		// 既に登録されいるなら終了しもらう
 		if( _enemy_pos_ctrl[ enemy_narabi_id ] != null ){
@@ -465,10 +463,9 @@ public partial class BattleEffect
 		mm.add_move_operate( mo );
 
 		mo = new MoveOperate( p1 );
-		Vector2	p2		= pos;
-		mo.set_hermite_move( p1, p2, new Vector2(  JIGEN_BG_MAX_PARAM,  0 ), new Vector2(  JIGEN_BG_MAX_PARAM,  0 ), 32, time_curve_ptn.NORMAL );
+		mo.set_hermite_move( p1, pos, new Vector2(  JIGEN_BG_MAX_PARAM,  0 ), new Vector2(  JIGEN_BG_MAX_PARAM,  0 ), 32, time_curve_ptn.NORMAL );
 		mm.add_move_operate( mo );
-		p1	= p2;
+		p1	= pos;
 	}
 	// 110 突撃！天海ねーちゃん
 	private void appear_order_13( int enemy_narabi_id )

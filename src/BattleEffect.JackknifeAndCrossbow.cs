@@ -311,8 +311,7 @@ public partial class BattleEffect
 					{
 						result = 0;
 					}
-					int num5 = result;
-					if (num5 == 0)
+					if (result == 0)
 					{
 						zero_VECTOR.y -= Mathf.Sin(0.19634955f * (float)(this.mul_eff_cnt[k] - 5)) * 200f;
 					}
@@ -359,8 +358,7 @@ public partial class BattleEffect
 					{
 						result2 = 0;
 					}
-					int num8 = result2;
-					if (num8 == 0)
+					if (result2 == 0)
 					{
 						zero_VECTOR.y += Mathf.Sin(0.19634955f * (float)(this.mul_eff_cnt[k] - 21)) * 200f;
 					}

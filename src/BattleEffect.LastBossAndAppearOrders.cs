@@ -330,11 +330,10 @@ public partial class BattleEffect
 	public void disappear_order_lastboss_dark(int enemy_narabi_id)
 	{
 		Vector2 pos = m_position[10+enemy_narabi_id];
-		Vector2 pos2 = pos;
-		MoveManager move_manager = new MoveManager(pos2);
+		MoveManager move_manager = new MoveManager(pos);
 		_enemy_pos_ctrl[enemy_narabi_id] = move_manager;
 
-		MoveOperate move_operate = new MoveOperate(pos2);
+		MoveOperate move_operate = new MoveOperate(pos);
 
 		// Waits out the rest of the boss animation; the extra frame keeps the wait at least 1 even
 		// when the animation is already on its last frame.
@@ -342,7 +341,7 @@ public partial class BattleEffect
 		move_operate.set_wait(frame + 1);
 		move_manager.add_move_operate(move_operate);
 
-		move_operate = new MoveOperate(pos2);
+		move_operate = new MoveOperate(pos);
 
 		move_operate.set_wait(180);
 		move_manager.add_move_operate(move_operate);
@@ -371,7 +370,7 @@ public partial class BattleEffect
 			GameCore.m_battle._effect.btlEffBgFader.SetFadeOut(ONE_RYUUSIN_ACT_FRAME);
 		}));
 
-		move_operate = new MoveOperate(pos2);
+		move_operate = new MoveOperate(pos);
 		move_operate.set_wait(180);
 		move_manager.add_move_operate(move_operate);
 
@@ -380,7 +379,7 @@ public partial class BattleEffect
 			m_monsters[0].PlayBattleEffEaseIn(4, false);
 		}));
 
-		move_operate = new MoveOperate(pos2);
+		move_operate = new MoveOperate(pos);
 
 		move_operate.set_wait(INOCHI_KAIFUKU_FRAME_LV1);
 		move_manager.add_move_operate(move_operate);
@@ -395,7 +394,7 @@ public partial class BattleEffect
 			belbd.SetStart(1, 36);
 		}));
 
-		move_operate = new MoveOperate(pos2);
+		move_operate = new MoveOperate(pos);
 
 		move_operate.set_wait(154);
 		move_manager.add_move_operate(move_operate);
@@ -534,11 +533,10 @@ public partial class BattleEffect
 	public void disappear_order_lastboss_normal(int enemy_narabi_id)
 	{
 		Vector2 pos = m_position[10+enemy_narabi_id];
-		Vector2 pos2 = pos;
-		MoveManager move_manager = new MoveManager(pos2);
+		MoveManager move_manager = new MoveManager(pos);
 		_enemy_pos_ctrl[enemy_narabi_id] = move_manager;
 
-		MoveOperate move_operate = new MoveOperate(pos2);
+		MoveOperate move_operate = new MoveOperate(pos);
 		move_operate.set_wait(90);
 		// Fade out at frame 1 and fade in at frame 27; the background change at frame 16 and the
 		// moon swap fall between them while the screen is covered.
@@ -552,13 +550,13 @@ public partial class BattleEffect
 		move_operate.set_frame_act(new FrameAction(27, delegate(){ m_btl_fader.FadeIn(0xff, INVERT_HANTEN, 0); }));
 		move_manager.add_move_operate(move_operate);
 
-		move_operate = new MoveOperate(pos2);
+		move_operate = new MoveOperate(pos);
 
 		int frame = m_monsters[0].GetEndFrame() - m_monsters[0].GetCurFrame();
 		move_operate.set_wait(frame + 1);
 		move_manager.add_move_operate(move_operate);
 
-		move_operate = new MoveOperate(pos2);
+		move_operate = new MoveOperate(pos);
 
 		move_operate.set_wait(180);
 		move_manager.add_move_operate(move_operate);
@@ -577,7 +575,7 @@ public partial class BattleEffect
 			totalEclipseEffect.SetCurFrame(84);
 		}));
 
-		move_operate = new MoveOperate(pos2);
+		move_operate = new MoveOperate(pos);
 		move_operate.set_wait(180);
 		move_manager.add_move_operate(move_operate);
 
@@ -586,7 +584,7 @@ public partial class BattleEffect
 			m_monsters[0].PlayBattleEffEaseIn(4, false);
 		}));
 
-		move_operate = new MoveOperate(pos2);
+		move_operate = new MoveOperate(pos);
 
 		move_operate.set_wait(INOCHI_KAIFUKU_FRAME_LV1);
 		move_manager.add_move_operate(move_operate);
@@ -601,7 +599,7 @@ public partial class BattleEffect
 			belbd.SetStart(1, 36);
 		}));
 
-		move_operate = new MoveOperate(pos2);
+		move_operate = new MoveOperate(pos);
 
 		move_operate.set_wait(154);
 		move_manager.add_move_operate(move_operate);

@@ -718,10 +718,9 @@ public partial class BattleEffect
         // Start and end are the same point, so Move only produces the 100-pixel arc of a jump in
         // place over 16 frames. Shapes change on the odd counter values in between.
         var vector = new Vector2(partypos[actchar].x, partypos[actchar].y);
-        Vector2 start = vector;
         var frames = 16;
         var curveHeight = 100f;
-        if (Move(start, vector, frames, curveHeight, actchar))
+        if (Move(vector, vector, frames, curveHeight, actchar))
         {
             return true;
         }
@@ -1043,12 +1042,11 @@ public partial class BattleEffect
         {
             var vector = new Vector2(partypos[7].x,
                 partypos[7].y);
-            var start = vector;
             // The end point is 1.5 times the distance from x to 960, measured leftward. For
             // example, x = 760 ends at 460.
             Vector2 end = vector +
                           new Vector2(-(960 - partypos[7].x) * 1.5f, 0f);
-            if (Move(start, end, ONE_RYUUSIN_ACT_FRAME, 0f, 7))
+            if (Move(vector, end, ONE_RYUUSIN_ACT_FRAME, 0f, 7))
             {
                 jump_chr_num = 0;
                 is_next_apmv = false;

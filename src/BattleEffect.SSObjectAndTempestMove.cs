@@ -884,10 +884,9 @@ public partial class BattleEffect
     void turn_end_shape_reset()
     {
         for (int i = 0; i < 10; ++i) {
-            int tmp_i = i;
-            BattleLogic.BattleUnit unit = this._unit_all[tmp_i];
+            BattleLogic.BattleUnit unit = this._unit_all[i];
             if (unit._formation._correction._before_act_damage_half_flag) {
-                this.m_isDefenceForm[tmp_i] = true;
+                this.m_isDefenceForm[i] = true;
                 // 防御形態に変更する条件
                 if (unit.helth == 0) {
                     BattleLogic.kind_id_bad_status_0 bst = unit.check_condition_bst_0();
@@ -900,13 +899,13 @@ public partial class BattleEffect
                         // form was already set above, so only the shape change is skipped.
                         continue;
                     }
-                    this.m_shape[tmp_i] = (int)BELT_SHAPE_PTN.PTN_EVE_JINRYOKU;
+                    this.m_shape[i] = (int)BELT_SHAPE_PTN.PTN_EVE_JINRYOKU;
                 }
             }
 
             // This repeats the same rule for the permanent flag.
             if (unit._formation._correction._always_damage_half_flag) {
-                this.m_isDefenceForm[tmp_i] = true;
+                this.m_isDefenceForm[i] = true;
                 // 防御形態に変更する条件
                 if (unit.helth == 0) {
                     BattleLogic.kind_id_bad_status_0 bst = unit.check_condition_bst_0();
@@ -917,7 +916,7 @@ public partial class BattleEffect
                     if (is_no_change) {
                         continue;
                     }
-                    this.m_shape[tmp_i] = (int)BELT_SHAPE_PTN.PTN_EVE_JINRYOKU;
+                    this.m_shape[i] = (int)BELT_SHAPE_PTN.PTN_EVE_JINRYOKU;
                 }
             }
         }

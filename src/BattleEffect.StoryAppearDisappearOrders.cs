@@ -181,10 +181,9 @@ public partial class BattleEffect
 		moveOperate.set_wait(64);
 		moveManager.add_move_operate(moveOperate);
 		moveOperate = new MoveOperate(vector2);
-		Vector2 end_value = vector;
-		moveOperate.set_hermite_move(vector2, end_value, Vector2.left * 640f, Vector2.left * 640f, 80, time_curve_ptn.NORMAL);
+		moveOperate.set_hermite_move(vector2, vector, Vector2.left * 640f, Vector2.left * 640f, 80, time_curve_ptn.NORMAL);
 		moveManager.add_move_operate(moveOperate);
-		vector2 = end_value;
+		vector2 = vector;
 	}
 
 	/// <summary>
@@ -209,10 +208,9 @@ public partial class BattleEffect
 				moveOperate.set_wait(64);
 				moveManager.add_move_operate(moveOperate);
 				moveOperate = new MoveOperate(vector2);
-				Vector2 end_value = vector;
-				moveOperate.set_hermite_move(vector2, end_value, Vector2.left * 640f, Vector2.left * 640f, 80);
+				moveOperate.set_hermite_move(vector2, vector, Vector2.left * 640f, Vector2.left * 640f, 80);
 				moveManager.add_move_operate(moveOperate);
-				vector2 = end_value;
+				vector2 = vector;
 				num++;
 				continue;
 			}

@@ -901,11 +901,10 @@ public partial class BattleEffect
     /// </summary>
     private Vector2 GetTrishScale(int dimension2)
     {
-        var type = dimension2;
 
         Vector2 outcome = EffectData.ONE_VECTOR;
 
-        switch (type)
+        switch (dimension2)
         {
             case 0:
             case 3:

@@ -124,14 +124,13 @@ public class BattleFormationWindow{
 	private string GetFormString(int _currentFormID) {
 		
 		string retFormString = string.Empty;
-		int index = _currentFormID;
 		 
 		// This compares against a literal 1 rather than ENGLISH. The string is the description
 		// followed directly by the name, with no separator.
 		if(GameCore.m_userProfile.language == 1) {
-			retFormString =  BattleDataList.formNameDataList[index].personDescEng + BattleDataList.formNameDataList[index].nameEng;
+			retFormString =  BattleDataList.formNameDataList[_currentFormID].personDescEng + BattleDataList.formNameDataList[_currentFormID].nameEng;
 		} else {
-			retFormString = BattleDataList.formNameDataList[index].personDescJpn + BattleDataList.formNameDataList[index].nameJpn;
+			retFormString = BattleDataList.formNameDataList[_currentFormID].personDescJpn + BattleDataList.formNameDataList[_currentFormID].nameJpn;
 		}
 		return retFormString;
 	}

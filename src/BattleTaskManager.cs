@@ -373,19 +373,17 @@ public class BattleTaskManager
                         {
                             int targetNum = i + 10;
 
-                            int damage = e;
-
                             int num = targetNum % 10;
 
                             // Dead enemies are skipped without a target entry, so _you, _value and
                             // _helth stay the same length.
                             if (BattleWork.is_enemy_live[num])
                             {
-                                unit_enemy[num].hp_damage(damage);
+                                unit_enemy[num].hp_damage(e);
                                 BattleWork.is_enemy_live[num] = !unit_enemy[num].is_hp_zero();
 
                                 item_action._you.Add(targetNum);
-                                item_action._value.Add(damage);
+                                item_action._value.Add(e);
                                 if (!BattleWork.is_enemy_live[num])
                                 {
                                     item_action._helth.Add(2);
@@ -401,17 +399,15 @@ public class BattleTaskManager
                     {
                         int item_targetNum = battle_commander[0]._you;
 
-                        int damage = e;
-
                         int num = item_targetNum % 10;
 
                         if (BattleWork.is_enemy_live[num])
                         {
-                            unit_enemy[num].hp_damage(damage);
+                            unit_enemy[num].hp_damage(e);
                             BattleWork.is_enemy_live[num] = !unit_enemy[num].is_hp_zero();
 
                             item_action._you.Add(item_targetNum);
-                            item_action._value.Add(damage);
+                            item_action._value.Add(e);
                             if (!BattleWork.is_enemy_live[num])
                             {
                                 item_action._helth.Add(2);

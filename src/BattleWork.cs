@@ -1144,9 +1144,8 @@ public struct BattleWork
 	/// </summary>
 	private static int GetBgmNum(BATTLE_BGM _type)
 	{
-		BATTLE_BGM bATTLE_BGM = _type;
 		int result = 0;
-		switch (bATTLE_BGM)
+		switch (_type)
 		{
 		case BATTLE_BGM.WIN:
 			result = 4;
@@ -2495,8 +2494,7 @@ public struct BattleWork
 	/// </summary>
 	public static int IsContainSpecialMonster(int[] _monsterIdxArray)
 	{
-		int[] array = _monsterIdxArray;
-		foreach (int num in array)
+		foreach (int num in _monsterIdxArray)
 		{
 			if (num == 256)
 			{

@@ -103,13 +103,12 @@ public class CommandCursor
 	public void SetTargetCursor(string[] _array, string _name, int _target = 1)
 	{
 		selectCursor.SetVisible(true);
-		int target = _target;
 		int posX, posY, _spriteSizeX;
 		int _cursorOffsetX;
 		int _cursorOffsetY;
 		int _spriteSizeY = 0;
 		int arrayIndex = Array.IndexOf(_array, _name);
-		if (target == 0)
+		if (_target == 0)
 		{
 			List<MonsterGift> monsterList = BattleWork.monster_list;
 			// An index past the enemy list falls back to the first enemy.
@@ -137,8 +136,8 @@ public class CommandCursor
 			posY = (int)pos.y - _cursorOffsetY;
 			selectCursor.SetPos(posX, posY);
 		}
-		if ((target == 1) ||
-			(target == 2))
+		if ((_target == 1) ||
+			(_target == 2))
 		{
 			List<Character> partyChara = BattleEffect.m_party_ch;
 			BattleUnit[] battleUnits = GameCore.m_battle._unit_players;
@@ -168,7 +167,7 @@ public class CommandCursor
 				{
 					continue;
 				}
-				if (target == 2
+				if (_target == 2
 					&& battleUnits[idx]._reoneed_flag == true)
 				{
 					continue;
@@ -413,20 +412,17 @@ public class CommandCursor
 	/// </summary>
 	public bool CharaCursorInput(ref int _cursor, int _inputKey, int _itemCount, int _cursorStick)
 	{
-		int itemCount = _itemCount;
-		int inputKey = _inputKey;
-		int cursorStick = _cursorStick;
-		int[] touchableMonster = GetTouchableMonster(cursorStick);
-		int[] cursorStickCharacterArray = menuCursor.GetCursorStickCharacter(cursorStick);
-		if (itemCount == 0)
+		int[] touchableMonster = GetTouchableMonster(_cursorStick);
+		int[] cursorStickCharacterArray = menuCursor.GetCursorStickCharacter(_cursorStick);
+		if (_itemCount == 0)
 		{
 			return false;
 		}
 		bool isLoop = true;
 		bool isMove = false;
 		int arrayIndex;
-		if (cursorStick == 3 ||
-			cursorStick == 7)
+		if (_cursorStick == 3 ||
+			_cursorStick == 7)
 		{
 			arrayIndex = Array.IndexOf(cursorStickCharacterArray, _cursor);
 		}
@@ -440,15 +436,15 @@ public class CommandCursor
 		{
 			arrayIndex = 0;
 		}
-		if (inputKey == 1 ||
-			inputKey == 8)
+		if (_inputKey == 1 ||
+			_inputKey == 8)
 		{
 			isMove = true;
 			arrayIndex = arrayIndex - 1;
 			if (arrayIndex < 0 && isLoop == true)
 			{
-				if (cursorStick == 3 ||
-					cursorStick == 7)
+				if (_cursorStick == 3 ||
+					_cursorStick == 7)
 				{
 					arrayIndex = cursorStickCharacterArray.Length - 1;
 				}
@@ -458,13 +454,13 @@ public class CommandCursor
 				}
 			}
 		}
-		else if (inputKey == 2 ||
-			inputKey == 4)
+		else if (_inputKey == 2 ||
+			_inputKey == 4)
 		{
 			isMove = true;
 			arrayIndex = arrayIndex + 1;
-			if (cursorStick == 3 ||
-				cursorStick == 7)
+			if (_cursorStick == 3 ||
+				_cursorStick == 7)
 			{
 				if (arrayIndex >= cursorStickCharacterArray.Length)
 				{
@@ -494,8 +490,8 @@ public class CommandCursor
 		}
 		if (isMove == true)
 		{
-			if (cursorStick == 3 ||
-			cursorStick == 7)
+			if (_cursorStick == 3 ||
+			_cursorStick == 7)
 			{
 				_cursor = cursorStickCharacterArray[arrayIndex];
 			}
@@ -516,8 +512,7 @@ public class CommandCursor
 		List<int> monsterArray = new List<int>();
 		List<MonsterGift> monsterList = BattleWork.monster_list;
 		bool[] isEnemyLive = BattleWork.is_enemy_live;
-		int cursorStick = _cursorStick;
-		if (cursorStick == 0)
+		if (_cursorStick == 0)
 		{
 			int[] ears = GameCore.m_battle._enemy_mng.find_forward_list_enemy();
 			if (IsFrontLiveCheck(ears))

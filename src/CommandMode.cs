@@ -496,24 +496,22 @@ public class CommandMode
         List<CommandSkillData> commandSkillDataList = BattleDataList.commandSkillDataList;
         List<List<int>> list = this.commandPageList;
         BattleLogic.BattleUnit battleUnit = GameCore.m_battle._unit_players[this.actCharNum];
-        int num = _page;
-        int num2 = _line;
         int num3 = 0;
         BattleLogic.BattleUnit[] _unit_players = GameCore.m_battle._unit_players;
-        int num4 = list[num][num2];
+        int num4 = list[_page][_line];
         bool _reoneed_flag = battleUnit._reoneed_flag;
         // This flag is false only for unit id 258. On the material page, that unit pays with jp on
         // rows 1..3 and with wp on rows 0 and 4.
         bool _player_or_enemy_id = battleUnit._player_or_enemy_id != 258;
-        if (this.UIPhase != CommandMode.UI_PHASE.NONE && !this.menuPage.IsBattleItems(list, num, num2))
+        if (this.UIPhase != CommandMode.UI_PHASE.NONE && !this.menuPage.IsBattleItems(list, _page, _line))
         {
             // Battle items skip the cost parse and keep cost 0, which never grays them out.
             num3 = int.Parse(commandSkillDataList[num4].costPoint);
-            if (this.menuPage.IsFinalStrike(list, num, num2))
+            if (this.menuPage.IsFinalStrike(list, _page, _line))
             {
                 num3 = battleUnit.wp;
             }
-            else if (this.menuPage.IsQuickTime(list, num, num2))
+            else if (this.menuPage.IsQuickTime(list, _page, _line))
             {
                 num3 = battleUnit.jp;
             }
@@ -528,7 +526,7 @@ public class CommandMode
                     num3 = battleUnit.use_wp_calc(num4);
                 }
             }
-            else if (!_reoneed_flag && num == 5)
+            else if (!_reoneed_flag && _page == 5)
             {
                 num3 = battleUnit.use_jp_calc(num4);
             }
@@ -541,7 +539,6 @@ public class CommandMode
         int num5 = 0;
         this.StrFlashingUpdate();
         Color color;
-        string str = _str;
         // The row position is taken from the cursor and the scroll, so the _line argument is used
         // only for indexing the cost above. Row 2 on screen is at y 126 + 80 for English and 120 +
         // 80 otherwise.
@@ -558,7 +555,7 @@ public class CommandMode
         }
         if (battleUnit._player_or_enemy_id == 258)
         {
-            if (num == 4)
+            if (_page == 4)
             {
                 if (this.cursorLine == 0)
                 {
@@ -602,7 +599,7 @@ public class CommandMode
                 color = this.GetStringColor(CommandMode.COLOR_TYPE.WHITE);
             }
         }
-        else if (!_reoneed_flag && num == 5)
+        else if (!_reoneed_flag && _page == 5)
         {
             // A cost of "255" means the command spends everything. It is gray when the pool is
             // already 0, even though the numeric cost check passes. Berserk grays the whole spell
@@ -616,7 +613,7 @@ public class CommandMode
                 color = this.GetStringColor(CommandMode.COLOR_TYPE.WHITE);
             }
         }
-        else if (num3 != 0 && battleUnit.wp < num3 || (commandSkillDataList[num4].costPoint == "255" && battleUnit.wp <= 0 || num != 6 && this.cursorLine != 0 && battleUnit._berserker_flag))
+        else if (num3 != 0 && battleUnit.wp < num3 || (commandSkillDataList[num4].costPoint == "255" && battleUnit.wp <= 0 || _page != 6 && this.cursorLine != 0 && battleUnit._berserker_flag))
         {
             color = this.GetStringColor(CommandMode.COLOR_TYPE.GRAY);
         }
@@ -631,7 +628,7 @@ public class CommandMode
         {
             num6 = 1f;
         }
-        GS.DrawStringMenu(str, x, num5, 0, color, GS.FontEffect.CURSOR, frame, escapeColor, num6);
+        GS.DrawStringMenu(_str, x, num5, 0, color, GS.FontEffect.CURSOR, frame, escapeColor, num6);
     }
 
     /// <summary>
@@ -1635,8 +1632,7 @@ public class CommandMode
     private void DiscriminantNext(int _stickCursorId)
     {
         BattleLogic.BattleUnit battleUnit = GameCore.m_battle._unit_players[this.actCharNum];
-        int num = _stickCursorId;
-        switch (num)
+        switch (_stickCursorId)
         {
             case 0:
                 {
@@ -1861,7 +1857,6 @@ public class CommandMode
     private bool IsTouchString(string _touchName)
     {
         int num = this.menuElement;
-        string text = _touchName;
         string[] array = this.commandTouch;
         if (6 < num)
         {
@@ -1869,7 +1864,7 @@ public class CommandMode
         }
         for (int i = 0; i < num; i++)
         {
-            if (array[i] == text)
+            if (array[i] == _touchName)
             {
                 return true;
             }
@@ -1880,11 +1875,10 @@ public class CommandMode
     private bool IsTouchObj(string _touchName)
     {
         int num = this.characterTouch.Length;
-        string text = _touchName;
         string[] array = this.characterTouch;
         for (int i = 0; i < num; i++)
         {
-            if (array[i] == text)
+            if (array[i] == _touchName)
             {
                 return true;
             }
@@ -1899,8 +1893,7 @@ public class CommandMode
     private int GetBecomeCursorStick(int _useSkill)
     {
         int num = 0;
-        int skillIdx = _useSkill;
-        num = BattleDataList.commandSkillDataList[skillIdx].targetFlag;
+        num = BattleDataList.commandSkillDataList[_useSkill].targetFlag;
         return num;
     }
 
@@ -2018,11 +2011,10 @@ public class CommandMode
 
     private bool IsTouchStringInfo(string touchName)
     {
-        string text = touchName;
         string[] array = this.infoResetTouch;
         for (int i = 0; i < array.Length; i++)
         {
-            if (array[i] == text)
+            if (array[i] == touchName)
             {
                 return true;
             }
@@ -2488,14 +2480,13 @@ public class CommandMode
             return;
         }
         string buttonNameTouchUp = InputManager.get_button_name_touch_up(0);
-        string text = buttonNameTouchUp;
-        if (text != null)
+        if (buttonNameTouchUp != null)
         {
-            if (text == "btn_reset")
+            if (buttonNameTouchUp == "btn_reset")
             {
                 this.StateInfoPushReset();
             }
-            else if (text == "btn_return")
+            else if (buttonNameTouchUp == "btn_return")
             {
                 this.StateInfoPushReturn();
             }

@@ -125,8 +125,7 @@ public class CommandPageNameWindow
 	private string GetEquipNameText(TYPE _type)
 	{
 		string result = string.Empty;
-		TYPE type = _type;
-		switch (type)
+		switch (_type)
 		{
 		case TYPE.WAZA:
 			result = "陣形技";

@@ -125,8 +125,6 @@ public class CommanderCursor
 	public void SetTargetCursor(string[] _array, string _name, int _target = BattleMenu.BattleMenuCursor.ATTACK_LEADER) {
 		this.selectCursor.SetVisible(true);
 
-		int t = _target;
-		
 		int px, py;
 		int sx = 0;
 		int sy = 0;
@@ -138,7 +136,7 @@ public class CommanderCursor
 		int i = System.Array.IndexOf(_array, _name);
 		
 
-		if(t == BattleMenu.BattleMenuCursor.ATTACK_ENEMY) {
+		if(_target == BattleMenu.BattleMenuCursor.ATTACK_ENEMY) {
 
 			List<MonsterGift> monsterList = BattleWork.monster_list;
 			// The size comes from the originally named monster, read before the scan below moves i
@@ -171,7 +169,7 @@ public class CommanderCursor
 
 			this.selectCursor.SetPos(px, py);
 		}
-		if(t == BattleMenu.BattleMenuCursor.ATTACK_LEADER || t == BattleMenu.BattleMenuCursor.ATTACK_REONEED) {
+		if(_target == BattleMenu.BattleMenuCursor.ATTACK_LEADER || _target == BattleMenu.BattleMenuCursor.ATTACK_REONEED) {
 			List<Character> party = BattleEffect.m_party_ch;
 			int max = GameCore.m_battle.memberMax;
 			BattleLogic.BattleUnit[] unit_pl = GameCore.m_battle._unit_players;
@@ -183,7 +181,7 @@ public class CommanderCursor
 					continue;
 				}
 				//リオネの脱出通知カーソルは選択不可
-				if(t == BattleMenu.BattleMenuCursor.ATTACK_REONEED && unit_pl[index]._reoneed_flag) {
+				if(_target == BattleMenu.BattleMenuCursor.ATTACK_REONEED && unit_pl[index]._reoneed_flag) {
 					continue;
 				}
 
@@ -453,24 +451,21 @@ public class CommanderCursor
 	/// <returns></returns>
 	public bool CharaCursorInput(ref int _cursor,int _inputKey,int _itemCount,int _cursorStick) {
 		int click;
-		int itemCount = _itemCount;
-		int inputKey = _inputKey;
-		int cursorStick = _cursorStick;
 
 		//タッチをさせられる敵を全取得
-		int[] touchableMonster = this.GetTouchableMonster(cursorStick);
+		int[] touchableMonster = this.GetTouchableMonster(_cursorStick);
 
 		//スティックに応じたキャラクタを取得
-		int[] touchableCharacterList = this.menuCursor.GetCursorStickCharacter(cursorStick);
+		int[] touchableCharacterList = this.menuCursor.GetCursorStickCharacter(_cursorStick);
 
-		if(itemCount == 0) {
+		if(_itemCount == 0) {
 			return false;
 		}
 		bool outside = true;			// 上下左右の端は端同士
 		bool isCharacterMove = false;	// 移動判定
 
 		//カーソルIDを選択状態へ
-		if(cursorStick == BattleMenu.BattleMenuCursor.ACTION_TRIPLE_STICK || cursorStick == BattleMenu.BattleMenuCursor.DOUBLE_CHO_STICK) {
+		if(_cursorStick == BattleMenu.BattleMenuCursor.ACTION_TRIPLE_STICK || _cursorStick == BattleMenu.BattleMenuCursor.DOUBLE_CHO_STICK) {
 			click = System.Array.IndexOf(touchableCharacterList, _cursor);
 		}else {
 			click = System.Array.IndexOf(touchableMonster, _cursor);
@@ -482,24 +477,24 @@ public class CommanderCursor
 		}
 
 		// UP and LEFT step back, and DOWN and RIGHT step forward, through one flat list.
-		if(inputKey == BattleMenu.BattleMenuCursor.UP || inputKey == BattleMenu.BattleMenuCursor.LEFT) {
+		if(_inputKey == BattleMenu.BattleMenuCursor.UP || _inputKey == BattleMenu.BattleMenuCursor.LEFT) {
 			isCharacterMove = true;
 			click--;
 
 			// If the target list is empty, wrapping yields -1, and the later lookup throws even
 			// though itemCount is non-zero.
 			if(click < 0 && outside) {                        // 一番上
-				if(cursorStick == BattleMenu.BattleMenuCursor.ACTION_TRIPLE_STICK || cursorStick == BattleMenu.BattleMenuCursor.DOUBLE_CHO_STICK) {
+				if(_cursorStick == BattleMenu.BattleMenuCursor.ACTION_TRIPLE_STICK || _cursorStick == BattleMenu.BattleMenuCursor.DOUBLE_CHO_STICK) {
 					click = touchableCharacterList.Length - 1;
 				}else {
 					click = touchableMonster.Length - 1;
 				}
 			}
-		} else if(inputKey == BattleMenu.BattleMenuCursor.DOWN || inputKey == BattleMenu.BattleMenuCursor.RIGHT) {
+		} else if(_inputKey == BattleMenu.BattleMenuCursor.DOWN || _inputKey == BattleMenu.BattleMenuCursor.RIGHT) {
 			isCharacterMove = true;
 			click++;
 
-			if(cursorStick == BattleMenu.BattleMenuCursor.ACTION_TRIPLE_STICK || cursorStick == BattleMenu.BattleMenuCursor.DOUBLE_CHO_STICK) {
+			if(_cursorStick == BattleMenu.BattleMenuCursor.ACTION_TRIPLE_STICK || _cursorStick == BattleMenu.BattleMenuCursor.DOUBLE_CHO_STICK) {
 				if(click >= touchableCharacterList.Length) {
 					if(outside) {
 						click = 0;
@@ -520,7 +515,7 @@ public class CommanderCursor
 			}
 		}
 		if(isCharacterMove) {
-			if(cursorStick == BattleMenu.BattleMenuCursor.ACTION_TRIPLE_STICK || cursorStick == BattleMenu.BattleMenuCursor.DOUBLE_CHO_STICK) {
+			if(_cursorStick == BattleMenu.BattleMenuCursor.ACTION_TRIPLE_STICK || _cursorStick == BattleMenu.BattleMenuCursor.DOUBLE_CHO_STICK) {
 				_cursor = touchableCharacterList[click];
 			}else {
 				_cursor = touchableMonster[click];
@@ -539,11 +534,10 @@ public class CommanderCursor
 		List<MonsterGift> monsterList = BattleWork.monster_list;					   // モンスターリスト
 		bool[] enemyList = BattleWork.is_enemy_live;				       	   // 敵の生存リスト
 
-		int cursorStick = _cursorStick;
 
 		// In front-row mode only live front enemies are targets. If the whole front row is down,
 		// every live enemy is a target.
-		if(cursorStick == BattleMenu.BattleMenuCursor.FRONT_TRIPLE_TOP_STICK) {
+		if(_cursorStick == BattleMenu.BattleMenuCursor.FRONT_TRIPLE_TOP_STICK) {
 			int[] front = GameCore.m_battle._enemy_mng.find_forward_list_enemy();		// 最前列の敵
 			//最前列が倒れているか
 			if(IsFrontLiveCheck(front)) {

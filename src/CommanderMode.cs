@@ -359,7 +359,6 @@ public class CommanderMode
         Color color = Color.white;
 
         StrFlashingUpdate();
-        string str = _str;
         // The line parameter is overwritten. The highlight is always drawn on the cursor's visible
         // row, cursor line minus scroll.
         _line = cursorLine - menuScroll;
@@ -394,7 +393,7 @@ public class CommanderMode
         else {
             color = GetStringColor(COLOR_TYPE.WHITE);
         }
-        GS.DrawStringMenu(str, strPosX, strPosY, strClass, color, GS.FontEffect.CURSOR, 0, 3, 0.9f);
+        GS.DrawStringMenu(_str, strPosX, strPosY, strClass, color, GS.FontEffect.CURSOR, 0, 3, 0.9f);
     }
 
     /// <summary>

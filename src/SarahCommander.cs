@@ -776,7 +776,6 @@ public class SarahCommander
         // Advances the blink once per call; it is called once per frame through the page draw.
         StrFlashingUpdate();
 
-        string str = _str;
         // Position comes from the cursor, not the caller, so the highlight always lands on the
         // selected row.
         _line = cursorLine - menuScroll;
@@ -887,7 +886,7 @@ public class SarahCommander
         // scale is capped at 1.0 so the highlight is never drawn larger than the plain rows.
         if (scale > 1.0f) scale = 1.0f;
 
-        GS.DrawStringMenu(str, posX, posY, 0, color
+        GS.DrawStringMenu(_str, posX, posY, 0, color
             , GS.FontEffect.CURSOR
             , shadowX, shadowY, scale);
     }

@@ -25,8 +25,7 @@ namespace BattleLogic
             int will
         )
         {
-            int hit = base_hit + will;
-            return hit;
+            return base_hit + will;
         }
 
         //HP割り合いダメージ
@@ -36,8 +35,7 @@ namespace BattleLogic
             int will
         )
         {
-            int hit = base_hit + C / 2 + will;
-            return hit;
+            return base_hit + C / 2 + will;
         }
 
         // 魅力の差による命中補正

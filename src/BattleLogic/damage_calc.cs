@@ -346,8 +346,7 @@ namespace BattleLogic
         /*カウンター*/
         int calc_counter(int skill_grow, int C, int dexterity, int weapon_power)
         {
-            int counter = (dexterity + weapon_power / 2) * C * skill_grow / 2;
-            return counter;
+            return (dexterity + weapon_power / 2) * C * skill_grow / 2;
         }
 
         /*魔法剣*/
@@ -444,8 +443,7 @@ namespace BattleLogic
 
         int calc_suction(int base_power, int skill_grow, int C, int force)
         {
-            int dmg = base_power * 4 + force * C * skill_grow / 4;
-            return dmg;
+            return base_power * 4 + force * C * skill_grow / 4;
         }
 
         /*アイテムグラ用*/

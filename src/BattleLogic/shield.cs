@@ -376,8 +376,7 @@ namespace BattleLogic
 
         public bool is_undead()
         {
-            bool flag = ((_slayer_bit & judge_bit_slayer.UNDEAD) == 0) ? false : true;
-            return flag;
+            return ((_slayer_bit & judge_bit_slayer.UNDEAD) == 0) ? false : true;
         }
 
         public bool is_different_sex(judge_bit_slayer ref_bit)

@@ -234,20 +234,18 @@ namespace BattleMenu
     public int GetResetCommandCursorLine(List<List<int>> commandList, int actCharaNum, int cursorPage)
     {
       var units = GameCore.m_battle._unit_players;
-      var charNum = actCharaNum;
-      var unit = units[charNum];
+      var unit = units[actCharaNum];
       var col = unit._cursorPage;
       var row = unit._cursorLine;
-      var commands = commandList;
       var cursorLine = 0;
 
       // A stored page or line of -1 means no saved position, so the cursor starts at the top.
       if (row == -1) return cursorLine;
       if (col == -1) return cursorLine;
-      if (commands[col].Count - 1 < row) return cursorLine;
+      if (commandList[col].Count - 1 < row) return cursorLine;
 
       var cmdSkills = BattleDataList.commandSkillDataList;
-      var cmdId = commands[col][row];
+      var cmdId = commandList[col][row];
       // 65535 marks an empty command slot.
       if (cmdId == 65535)
       {
@@ -260,14 +258,14 @@ namespace BattleMenu
          cmdData.costPoint != "0" &&
          cmdData.costPoint != "-")
       {
-        if (units[charNum].wp <= 0)
+        if (units[actCharaNum].wp <= 0)
         {
           cursorLine = 0;
           return cursorLine;
         }
       }
 
-      if (row < commands[col].Count) cursorLine = row;
+      if (row < commandList[col].Count) cursorLine = row;
       return cursorLine;
     }
 
@@ -277,20 +275,18 @@ namespace BattleMenu
     public int GetResetCommandCursorPage(List<List<int>> commandList, int actCharaNum)
     {
       var units = GameCore.m_battle._unit_players;
-      var num = actCharaNum;
-      var col = units[num]._cursorPage;
-      var commands = commandList;
-      var pageNum = units[num]._cursor_def_page;
+      var col = units[actCharaNum]._cursorPage;
+      var pageNum = units[actCharaNum]._cursor_def_page;
       // If a default page is set, the saved page is ignored and the first non-empty page is used.
       if(pageNum != -1)
       {
         pageNum = -1;
-        return FindFirstExistsPage(commands);
+        return FindFirstExistsPage(commandList);
       }
 
       if(PrivaRia.Math.is_out(col, 0, 6))
       {
-        return FindFirstExistsPage(commands);
+        return FindFirstExistsPage(commandList);
       }
 
       // Keeps the saved page only if its first slot holds a command.
@@ -303,8 +299,7 @@ namespace BattleMenu
     public int GetResetCommandMenuScroll(int actCharaNum, List<List<int>> commandList, int cursorPage, int cursorLine)
     {
       var units = GameCore.m_battle._unit_players;
-      var num = actCharaNum;
-      var scroll = units[num]._menuScroll;
+      var scroll = units[actCharaNum]._menuScroll;
 
       if (cursorLine < BattleMenuConfiguration.MENU_MAX)
       {

@@ -246,7 +246,6 @@ namespace BattleMenu
 			// gets the 65535 page.
 			int charaMaxWeaponNum = -1;									   //武器なしを示す値
 
-			int work = actCharaNum;
 			BattleLogic.BattleUnit[] battleUnit = GameCore.m_battle._unit_players;
 
 			//武器装備のパターン数だけ初期化
@@ -256,7 +255,7 @@ namespace BattleMenu
 			}
 
 			//バ蝙蝠のシンの太陽フラグが立っているときとバ蝙蝠のシンじゃないときの分岐
-			if(BattleWork.byuunei_btl_at_sky_flag && battleUnit[work]._player_or_enemy_id == 258)
+			if(BattleWork.byuunei_btl_at_sky_flag && battleUnit[actCharaNum]._player_or_enemy_id == 258)
 			{
 				for(int i = 0; i < 4; ++i)
 				{
@@ -276,7 +275,7 @@ namespace BattleMenu
 				menu[6].Add(258);
 				returnList.Add(menu[6]);
 			}
-			else if(battleUnit[work]._player_or_enemy_id == 282)
+			else if(battleUnit[actCharaNum]._player_or_enemy_id == 282)
 			{
 				for(int i = 0; i < 4; ++i)
 				{
@@ -307,7 +306,7 @@ namespace BattleMenu
 				{
 					if(i < 4)
 					{
-						weaponType[i] = battleUnit[work]._weapon_manager.get_weapon_item_id(i);
+						weaponType[i] = battleUnit[actCharaNum]._weapon_manager.get_weapon_item_id(i);
 					}
 					else if(i == 4)
 					{
@@ -327,7 +326,7 @@ namespace BattleMenu
 				for(int i = 0; i < 4; ++i)
 				{
 					int curWeapon = weaponType[i];
-					int[] equipArray = battleUnit[work]._skill_equip._idx;
+					int[] equipArray = battleUnit[actCharaNum]._skill_equip._idx;
 					//武器を装備していない場合は「なし」コマンド代入
 					if(curWeapon == charaMaxWeaponNum)
 					{
@@ -449,7 +448,7 @@ namespace BattleMenu
 
 				//戦術武器は必ず戦術武器のコマンドが一個に決まっているので個別に処理
 				menu[4].Insert(0, 0);
-				int[] matArray = GetMaterialArtCommand(work);
+				int[] matArray = GetMaterialArtCommand(actCharaNum);
 				for(int i = 0; i < matArray.Length; ++i)
 				{
 					menu[4].Add(matArray[i]);
@@ -457,32 +456,32 @@ namespace BattleMenu
 				returnList.Add(menu[4]);
 
 				//術装備の判定
-				int[] spellEquipArray = battleUnit[work]._spell_equip._idx;
+				int[] spellEquipArray = battleUnit[actCharaNum]._spell_equip._idx;
 
 				//気術装備判定
-				if(0 < battleUnit[work]._spell_Lv.chi.souryu)
+				if(0 < battleUnit[actCharaNum]._spell_Lv.chi.souryu)
 				{
 					menu[5].Add(170);
 				}
-				else if(0 < battleUnit[work]._spell_Lv.chi.syuchoh)
+				else if(0 < battleUnit[actCharaNum]._spell_Lv.chi.syuchoh)
 				{
 					menu[5].Add(177);
 				}
-				else if(0 < battleUnit[work]._spell_Lv.chi.byakko)
+				else if(0 < battleUnit[actCharaNum]._spell_Lv.chi.byakko)
 				{
 					menu[5].Add(184);
 				}
-				else if(0 < battleUnit[work]._spell_Lv.chi.genbu)
+				else if(0 < battleUnit[actCharaNum]._spell_Lv.chi.genbu)
 				{
 					menu[5].Add(191);
 				}
 
 				//天術装備判定
-				if(0 < battleUnit[work]._spell_Lv.ten.sun)
+				if(0 < battleUnit[actCharaNum]._spell_Lv.ten.sun)
 				{
 					menu[5].Add(198);
 				}
-				else if(0 < battleUnit[work]._spell_Lv.ten.moon)
+				else if(0 < battleUnit[actCharaNum]._spell_Lv.ten.moon)
 				{
 					menu[5].Add(205);
 				}
@@ -913,9 +912,8 @@ namespace BattleMenu
 		{
 			List<int> returnData			 = new List<int>();
 			List<CommandSkillData> searchWks = BattleDataList.commandSkillDataList;
-			int work							 = actCharaNum;
 			BattleLogic.BattleUnit[] searchUnit = GameCore.m_battle._unit_players;
-			int[] matArray					 = searchUnit[work]._skill_equip._idx;
+			int[] matArray					 = searchUnit[actCharaNum]._skill_equip._idx;
 			
 			//戦術技である(武器種族が戦術武器である)技とその技IDを代入
 			foreach(int matId in matArray)
