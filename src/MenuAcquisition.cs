@@ -124,16 +124,15 @@ public class MenuAcquisitionFund : MenuBase
 		{
 			if (button_name_touch_up.Length > 0)
 			{
-				string buttonName = button_name_touch_up;
-				if (buttonName != null)
+				if (button_name_touch_up != null)
 				{
-					if (!(buttonName == "btn_R_btn"))
+					if (!(button_name_touch_up == "btn_R_btn"))
 					{
-						if (!(buttonName == "btn_L_btn"))
+						if (!(button_name_touch_up == "btn_L_btn"))
 						{
-							if (!(buttonName == "btn_right"))
+							if (!(button_name_touch_up == "btn_right"))
 							{
-								if (!(buttonName == "btn_center"))
+								if (!(button_name_touch_up == "btn_center"))
 								{
 									if (base.CursorTouch(ref this.m_cursor, this.m_currentTouchList, button_name_touch_up))
 									{
@@ -482,16 +481,15 @@ public class MenuAcquisitionFundGroup : MenuBase
 		string button_name_touch_up = InputManager.get_button_name_touch_up(0);
 		if (button_name_touch_up.Length > 0)
 		{
-			string buttonName = button_name_touch_up;
-			if (buttonName != null)
+			if (button_name_touch_up != null)
 			{
-				if (!(buttonName == "btn_R_btn"))
+				if (!(button_name_touch_up == "btn_R_btn"))
 				{
-					if (!(buttonName == "btn_L_btn"))
+					if (!(button_name_touch_up == "btn_L_btn"))
 					{
-						if (!(buttonName == "btn_right"))
+						if (!(button_name_touch_up == "btn_right"))
 						{
-							if (!(buttonName == "btn_center"))
+							if (!(button_name_touch_up == "btn_center"))
 							{
 								if (base.CursorTouch(ref this.m_cursor, this.m_currentTouchList, button_name_touch_up))
 								{
@@ -777,12 +775,11 @@ public class MenuAcquisitionGroup : MenuBase
 			string button_name_touch_up = InputManager.get_button_name_touch_up(0);
 			if (button_name_touch_up.Length > 0)
 			{
-				string buttonName = button_name_touch_up;
-				if (buttonName != null)
+				if (button_name_touch_up != null)
 				{
-					if (!(buttonName == "btn_right"))
+					if (!(button_name_touch_up == "btn_right"))
 					{
-						if (buttonName == "btn_center")
+						if (button_name_touch_up == "btn_center")
 						{
 							this.Decision();
 						}
@@ -1031,16 +1028,15 @@ public class MenuAcquisitionTactics : MenuBase
 			string button_name_touch_up = InputManager.get_button_name_touch_up(0);
 			if (button_name_touch_up.Length > 0)
 			{
-				string buttonName = button_name_touch_up;
-				if (buttonName != null)
+				if (button_name_touch_up != null)
 				{
-					if (!(buttonName == "btn_R_btn"))
+					if (!(button_name_touch_up == "btn_R_btn"))
 					{
-						if (!(buttonName == "btn_L_btn"))
+						if (!(button_name_touch_up == "btn_L_btn"))
 						{
-							if (!(buttonName == "btn_right"))
+							if (!(button_name_touch_up == "btn_right"))
 							{
-								if (!(buttonName == "btn_center"))
+								if (!(button_name_touch_up == "btn_center"))
 								{
 									if (base.CursorTouch(ref this.m_cursor, this.m_currentTouchList, button_name_touch_up))
 									{

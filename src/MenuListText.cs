@@ -145,9 +145,8 @@ public class MenuListText
         {
             lang = GameCore.m_userProfile.language;
         }
-		int idx = lang;
-        int[][] tmpMenuMsgListTable = ms_MenuMsgListTable[ idx ];
-        byte[] tmpMenuMsgTxtTable = ms_MenuMsgTxtTable[ idx ];
+        int[][] tmpMenuMsgListTable = ms_MenuMsgListTable[ lang ];
+        byte[] tmpMenuMsgTxtTable = ms_MenuMsgTxtTable[ lang ];
 		// Text for id spans offsets [id-1, id), so id 0 and out-of-range ids return an empty
 		// string.
 		if( sheet >= 0 && sheet < 33 && id > 0 && id < tmpMenuMsgListTable[sheet].Length ) {
@@ -175,9 +174,8 @@ public class MenuListText
     /// </summary>
     public static string GetText_BtlUse(int sheet, int id, int lang)
     {
-        int idx = lang;
-        int[][] tmpMenuMsgListTable = ms_MenuMsgListTable[ idx ];
-        byte[] tmpMenuMsgTxtTable = ms_MenuMsgTxtTable[ idx ];
+        int[][] tmpMenuMsgListTable = ms_MenuMsgListTable[ lang ];
+        byte[] tmpMenuMsgTxtTable = ms_MenuMsgTxtTable[ lang ];
         if( sheet >= 0 && sheet < 33 && id > 0 && id < tmpMenuMsgListTable[sheet].Length ) {
             int top = tmpMenuMsgListTable[ sheet ][ id - 1 ];
             int end = tmpMenuMsgListTable[ sheet ][ id ];

@@ -116,8 +116,7 @@ internal class MenuTecLearning : MenuBase
 		string button_name_touch_up = InputManager.get_button_name_touch_up(0);
 		if (button_name_touch_up.Length > 0)
 		{
-			string text = button_name_touch_up;
-			switch (text)
+			switch (button_name_touch_up)
 			{
 			case "btn_L_btn":
 				this.LBtn();

@@ -158,8 +158,7 @@ internal class MenuTitleChara : MenuBase
 		string button_name_touch_up = InputManager.get_button_name_touch_up(0);
 		if (button_name_touch_up.Length > 0)
 		{
-			string text = button_name_touch_up;
-			switch (text)
+			switch (button_name_touch_up)
 			{
 			case "btn_center":
 				this.ProceesOK();

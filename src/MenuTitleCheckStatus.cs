@@ -69,12 +69,11 @@ public class MenuTitleCheckStatus : MenuBase {
         // A touch release takes priority, and keys are read only on frames without one. The L and
         // R buttons both toggle the page, since there are only two pages.
         if (name.Length > 0) {
-            string a = name;
-            if (a == "btn_R_btn" || a == "btn_L_btn") {
+            if (name == "btn_R_btn" || name == "btn_L_btn") {
                 this.ChangePage();
-            } else if (a == "btn_left") {
+            } else if (name == "btn_left") {
                 this.Close();
-            } else if (a == "btn_right") {
+            } else if (name == "btn_right") {
                 this.Cancel();
             } else if (this.CursorTouch(ref this.m_select, this.m_currentTouchList, name)) {
                 this.Decision();

@@ -44,12 +44,11 @@ internal class MenuTitleStar : MenuBase {
     protected override void Update() {
         string name = InputManager.get_button_name_touch_up(0);
         if (name.Length > 0) {
-            string a = name;
-            if (a == "btn_left") {
+            if (name == "btn_left") {
                 this.ProceesClose();
-            } else if (a == "btn_center") {
+            } else if (name == "btn_center") {
                 this.ProceesOK();
-            } else if (a == "btn_right") {
+            } else if (name == "btn_right") {
                 this.ProceesCancel();
             } else if (this.CursorTouch(ref this.m_Cursor, this.m_currentTouchList, name)) {
                 this.ProceesOK();

@@ -326,8 +326,7 @@ internal class MenuTournamentPrepare : MenuBase
 	{
 		if (m_objs != null)
 		{
-			MenuObjectBase[] array = m_objs;
-			foreach (MenuObjectBase menuObjectBase in array)
+			foreach (MenuObjectBase menuObjectBase in m_objs)
 			{
 				menuObjectBase.SetVisible(isVisible);
 			}
@@ -338,8 +337,7 @@ internal class MenuTournamentPrepare : MenuBase
 	{
 		if (windows != null)
 		{
-			CVariableWindow[] array = windows;
-			foreach (CVariableWindow cVariableWindow in array)
+			foreach (CVariableWindow cVariableWindow in windows)
 			{
 				cVariableWindow.SetVisible(isVisible);
 			}
