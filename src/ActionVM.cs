@@ -811,8 +811,7 @@ public class ActionVM
     /// <returns></returns>
     private int NPCIndexToPicIndex(int npcindex)
     {
-        int npcpicnum = GameCore.m_field.m_npc[npcindex].m_pic_no;
-        return npcpicnum;
+        return GameCore.m_field.m_npc[npcindex].m_pic_no;
     }
 
     /// <summary>
@@ -976,8 +975,7 @@ public class ActionVM
             string tmp = r3action[index + count, 0];
             if (tmp == label)
             {
-                int step = count - actionCounter;
-                return step;
+                return count - actionCounter;
             }
             count--;
         }
@@ -989,8 +987,7 @@ public class ActionVM
             string tmp = r3action[index + count, 0];
             if (tmp == label)
             {
-                int step = count - actionCounter;
-                return step;
+                return count - actionCounter;
             }
             count++;
         }
@@ -4719,8 +4716,7 @@ public class ActionVM
             GameCore.m_scriptDrive.memoryMonitor.Write("N/F: Idx不正 NULL を返しました!", Color.red, Color.grey);
             return null;
         }
-        Character ret = GameCore.m_field.m_npc[idx];
-        return ret;
+        return GameCore.m_field.m_npc[idx];
     }
 
     /// <summary>

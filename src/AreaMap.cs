@@ -350,8 +350,7 @@ public class AreaMap
 			return true;
 		}
 		int flag = GameCore.GetFlag(num);
-		bool result = (flag & num2) != 0;
-		return result;
+		return (flag & num2) != 0;
 	}
 
 	public void DebugFullOpen()

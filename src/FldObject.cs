@@ -1741,29 +1741,28 @@ public class FldObject
             material.m_mtl.SetFloat("_ShapeWeight", t);
 	    }
 
-	    GsModel.GsMeshset model3d = mesh_set;
 	    GsModel.GsMeshset shape1 = parent.GetChild(key1.shape_id).GetMeshset();
 	    GsModel.GsMeshset shape2 = parent.GetChild(key2.shape_id).GetMeshset();
-	    int vertex = model3d.vtx.Length;
+	    int vertex = mesh_set.vtx.Length;
 
 	    if ((obj.flag & FLD_OBJ_FLAG_SEQ_VTX) != 0)
         {
 		    for (int i = 0; i < vertex; i++)
 		    {
-                model3d.vtx[i] = Vector3.Lerp(shape1.vtx[i], shape2.vtx[i], t);
+                mesh_set.vtx[i] = Vector3.Lerp(shape1.vtx[i], shape2.vtx[i], t);
 		    }
 	    }
 	    if ((obj.flag & FLD_OBJ_FLAG_SEQ_COLOR) != 0)
 	    {
 		    for (int i = 0; i < vertex; i++)
 		    {
-			    model3d.color[i] = Color32.Lerp(shape1.color[i], shape2.color[i], t);
+			    mesh_set.color[i] = Color32.Lerp(shape1.color[i], shape2.color[i], t);
 		    }
 	    }
 	    // Both shapes' UVs are handed over as two channels, and the shader mixes them with
 	    // _ShapeWeight.
-	    model3d.uv = shape1.uv;
-	    model3d.uv2 = shape2.uv;
+	    mesh_set.uv = shape1.uv;
+	    mesh_set.uv2 = shape2.uv;
 
 	    return 0;
     }

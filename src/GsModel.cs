@@ -22,8 +22,7 @@ public class GsModel
 	public Vector2		uv_offset = new Vector2();
 	
 	public GsModel.GsMaterial Clone() {
-		GsModel.GsMaterial	ret = new GsModel.GsMaterial();
-		return ret;
+		return new GsModel.GsMaterial();
 	}
 	
 	};

@@ -445,7 +445,6 @@ public class Image {
 	public int m_touch_flag;
 	
 	public static Image LoadASync(string path, string name, bool img_only = false) {
-		Image img = new Image();
-		return img;
+		return new Image();
 	}
 }

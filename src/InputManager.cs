@@ -1071,18 +1071,15 @@ public enum KeyInputType
 	/// Squared distance, which avoids a square root when only comparing lengths.
 	/// </summary>
 	public static float GetDistance2S( Vector2 v1, Vector2 v2 ) {
-		float ret_pow = ((v2.x - v1.x) * (v2.x - v1.x)) + ( (v2.y - v1.y) * (v2.y - v1.y));
-		return ret_pow;
+		return ((v2.x - v1.x) * (v2.x - v1.x)) + ( (v2.y - v1.y) * (v2.y - v1.y));
 	}
 
 	public static float GetDistance( Vector2 v1, Vector2 v2 ) {
-		float ret = Mathf.Sqrt ( GetDistance2S( v1, v2 ) );
-		return ret;
+		return Mathf.Sqrt ( GetDistance2S( v1, v2 ) );
 	}
 
 	public static float GetRadian( Vector2 v1, Vector2 v2 ) {
-		float ret = Mathf.Atan2( v2.y - v1.y, v2.x - v1.x );
-		return ret;
+		return Mathf.Atan2( v2.y - v1.y, v2.x - v1.x );
 	}
 #endregion
 

@@ -307,10 +307,9 @@ public partial class ScriptDrive {
 					string label = "move_data";
 					label += string.Format("{0:x3}", ptn);
 
-					int idx = i;
 					// The mask assumes MaxR3Actor is a power of two. Npc indices past it wrap onto
 					// the same actor slot, for example 9 & 7 = 1.
-					int index = idx & (MaxR3Actor - 1);
+					int index = i & (MaxR3Actor - 1);
 					if (r3Actor[index] == null) {
 						Debug.Log("行動データ用メモリがとれてない:npcIndex="+index);
 						continue;
@@ -371,8 +370,7 @@ public partial class ScriptDrive {
 				string label = "move_data";
 				label += string.Format("{0:x3}", ptn);
 
-				int idx = npc_no;
-				int index = idx & (MaxR3Actor - 1);
+				int index = npc_no & (MaxR3Actor - 1);
 				if (r3Actor[index] == null) {
 					Debug.Log("行動データ用メモリがとれてない:npcIndex="+index);
 					return;

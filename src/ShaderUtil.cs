@@ -161,8 +161,7 @@ public static class ShaderUtil
 	/// </summary>
 	public static Material CreateMaterial( Type t )
 	{
-		Material tmpMaterial = new Material( m_mtl_list[(int)t] );
-		return tmpMaterial;
+		return new Material( m_mtl_list[(int)t] );
 	}
 
 	public static Shader GetShader( Type t )

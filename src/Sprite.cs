@@ -944,7 +944,6 @@ public static partial class GS
 			float b = rgb.b;
 			float max = Mathf.Max(r, Mathf.Max(g, b));
 			float min = Mathf.Min(r, Mathf.Min(g, b));
-			float brightness = max;
 
 			float hue,saturation;
 			if (max == min){	// 無彩色
@@ -966,7 +965,7 @@ public static partial class GS
 				saturation = diff/max;
 			}
 
-			return new HsvColor(hue, saturation, brightness);
+			return new HsvColor(hue, saturation, max);
 		}
 
 		// HSVからRGBに変換

@@ -156,7 +156,6 @@ public class TradeBg
   private Texture2D CreateTexture( string filename){
     string path = "menu/menu/";
     string fnam = path + filename + ".png";
-    Texture2D t = Util.LoadTexture(fnam, false);
-    return t;
+    return Util.LoadTexture(fnam, false);
   }
 }

@@ -2910,8 +2910,7 @@ class TradeManager
 	#region 物件計算
 	private long _GetPropertyAsset(int propertyId)
 	{
-		long a = GameCore.m_partyWork._bukken_sisan[propertyId] * 100L;
-		return a;
+		return GameCore.m_partyWork._bukken_sisan[propertyId] * 100L;
 	}
 	private long _GetPropertyAcquireAsset(int propertyId)
 	{
@@ -2939,8 +2938,7 @@ class TradeManager
 	private long _GetPropertyFee(int propertyId)
 	{
 		long value = _GetPropertyMarketPrice(propertyId);
-		long retval = value / 10;
-		return retval;
+		return value / 10;
 	}
 	private long _GetPropertyIncomeAnticipate(int propertyId)
 	{

@@ -635,7 +635,6 @@ public class Util
 	/// </summary>
     public static int GetScreenRightPos(int dx)
     {
-		int	x = Screen.width * 540 / (Screen.height) - dx;
-		return	x;
+		return Screen.width * 540 / (Screen.height) - dx;
     }
 }
