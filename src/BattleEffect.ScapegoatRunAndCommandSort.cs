@@ -211,17 +211,8 @@ public partial class BattleEffect
 		//	ターゲットに回避：身代わりが設定されているかどうかをチェック
 		int target_idx = action._you.IndexOf( tgt_no );
 		// Returns true with nothing created when the target is not in _you or is not marked
-		// SHADOW_SERVANT.
-		if( target_idx == -1 )
-		{
-			if( scapegoatChara.All( a => { return a == null; }) )
-			{
-				scapegoatChara = null;
-			}
-			return true;
-		}
-
-		if( action._avoid[target_idx] != AvoidType.SHADOW_SERVANT )
+		// SHADOW_SERVANT, releasing the decoy array if it holds no decoy.
+		if( target_idx == -1 || action._avoid[target_idx] != AvoidType.SHADOW_SERVANT )
 		{
 			if( scapegoatChara.All( a => { return a == null; }) )
 			{
