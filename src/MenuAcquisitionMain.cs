@@ -416,9 +416,9 @@ public class MenuAcquisitionMain : MenuBase
 		{
 			SEcancel();
 			m_state = MAIN;
+			SetSelectItem(false);
 			m_select = m_prevSelect;
 			SetSelectObject( m_currentTouchList[m_select], true, true );
-			SetSelectItem(false);
 			SetSelectWindow(m_selectMax);
 
 			SetMenuButton(	MenuButton.BUTTON_TYPE.PAUSE,

@@ -90,7 +90,15 @@ public class TradeTests
 				}
 				else if (main != null && main.IsCommandMode() && (long)Tr("pMoney") > 0)
 				{
-					MoveTo(main, System.Array.IndexOf(Field<int[]>(main, "m_selectList"), 3), 1);
+					int moneyCommand = System.Array.IndexOf(Field<int[]>(main, "m_selectList"), 3);
+					MoveTo(main, moneyCommand, 1);
+					if (bids == 0)
+					{
+						// The give-up prompt (KeyButton2), cancelled, puts the cursor back on the command it left.
+						Press("KeyButton2", 2);
+						Press("KeyButton1", 2);
+						Assert.Equal(moneyCommand, Field<int>(main, "m_select"));
+					}
 					Press("KeyButton0", 20);
 					MenuBase self = MenuManager.Instance.GetCurrentMenu();
 					Assert.Equal(MENU_ID.ACQUISITION_SELF, self.GetMenuType());
