@@ -210,8 +210,8 @@ public static class Program
 		return (int.Parse(w[0]), float.Parse(w[1], CultureInfo.InvariantCulture));
 	}
 
-	// The sounds playing: SoundManager's BGM and effects, and the test scene's own sound with its volume; "-" when
-	// none.
+	// The sounds playing: SoundManager's BGM and effects, and the test scene's own sound with its volume and switch
+	// value; "-" when none.
 	static string Playing()
 	{
 		var names = new List<string>();
@@ -221,7 +221,8 @@ public static class Program
 		}
 		if (m_sound != null && m_sound.State == SEAD.SEAD_SOUND_STATE.PLAYING)
 		{
-			names.Add(m_sound.seadSoundFile.name + " volume " + m_sound.Volume.ToString("F2", CultureInfo.InvariantCulture));
+			names.Add(m_sound.seadSoundFile.name + " volume " + m_sound.Volume.ToString("F2", CultureInfo.InvariantCulture)
+				+ " switch " + m_sound.SwitchValue.ToString("F2", CultureInfo.InvariantCulture));
 		}
 		return names.Count == 0 ? "-" : string.Join(" ", names);
 	}

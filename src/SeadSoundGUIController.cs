@@ -46,8 +46,8 @@ public class SeadSoundGUIController : MonoBehaviour
         int posy = (int)UIPosition.y + UI_MARGIN;
         if (state == SEAD.SEAD_SOUND_STATE.INACTIVE)
         {
-            // The switch value is only shown while inactive, and it is sent again on Play, so it
-            // is set before the sound starts.
+            // The switch value is only shown while inactive, and it is sent again on Play to the
+            // new sound.
             float v = GUI.HorizontalSlider(new Rect(posx + UI_WIDTH + UI_MARGIN, posy + UI_HEIGHT + UI_MARGIN + 4, SLIDER_WIDTH, UI_HEIGHT), switchValue_, 0f, 1f);
             if (v != switchValue_)
             {
@@ -62,10 +62,9 @@ public class SeadSoundGUIController : MonoBehaviour
                 pan_ = 0;
                 // A fresh array puts both zeroone sliders back at 0 for the new sound.
                 zeroone_ = new float[2];
-                // This call is made before Play, while hsound_ still holds the previous handle (or
-                // 0).
-                sound_.SetSwitchValue(switchValue_);
                 sound_.Play();
+                // Sent after Play, which creates the new sound handle that takes it.
+                sound_.SetSwitchValue(switchValue_);
             }
         }
         else
