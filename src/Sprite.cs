@@ -723,9 +723,8 @@ public static partial class GS
 	}
 
 	//フォント基本
-	public	static	void	SetFontType(FontStyle type)
+	public	static	void	SetFontType(FontType type)
 	{
-		// Stores a FontStyle value as the font index; only FontType.UI (0) has loaded fonts.
 		m_font_id=(int)type;
 	}
 
