@@ -2501,9 +2501,9 @@ public class ActionVM
         if (waitCounter < 0)
         {
             int time;
-            // The empty check is on parameter 1, but the time is read from parameter 2. The time
-            // counts re-moves, not frames: one is used each time the character comes to rest.
-            if ( currentActionParameter[0] == string.Empty)
+            // The time (parameter 2) counts re-moves, not frames: one is used each time the
+            // character comes to rest.
+            if ( currentActionParameter[1] == string.Empty)
             {
                 time = 30;
             }else
