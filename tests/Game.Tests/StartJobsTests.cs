@@ -197,9 +197,9 @@ public class StartJobsTests
 		Assert.Equal(new[] { "0 -", "10 BGM_044.sab volume 1.00 switch 0.00", "30 BGM_044.sab volume 0.50 switch 0.00", "40 -" }, lines);
 		Assert.Equal("", errors);
 
-		// player/seadsound.txt: the switch slider at 0.25 at 5, before it plays; "Play" at 10; while the effect plays (30 frames), the volume slider at 0.5 at 14, the
-		// pitch slider at 16, "Suspend" at 20 (no longer playing, nor counting its time), "Resume" at 40, "Stop" at 50;
-		// "Play" at 60, and the effect ends by itself at 90.
+		// player/seadsound.txt: the switch slider at 0.25 at 5, before it plays; "Play" at 10; while the effect plays
+		// (30 frames), the volume slider at 0.5 at 14, the pitch slider at 16, "Suspend" at 20 (no longer playing, nor
+		// counting its time), "Resume" at 40, "Stop" at 50; "Play" at 60, and the effect ends by itself at 90.
 		(lines, errors) = StartCommand(null, PlayerFile("seadsound.txt"), "--scene", "SeadSoundGUIController", "--frames", "100");
 		Assert.Equal(new[] { "0 -", "10 E_005.sab volume 1.00 switch 0.25", "14 E_005.sab volume 0.50 switch 0.25", "20 -",
 			"40 E_005.sab volume 0.50 switch 0.25", "50 -", "60 E_005.sab volume 1.00 switch 0.25", "90 -" }, lines);
